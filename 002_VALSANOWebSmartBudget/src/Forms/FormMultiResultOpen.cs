@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using VALSANO.Web.SmartBudget.Classes;
+
+namespace VALSANO.Web.SmartBudget.Forms
+{
+    public partial class FormMultiResultOpen : Form
+    {
+        /// <summary>
+        /// Paths of the separate workbooks, one button per entry, numbered from 1 in list order.
+        /// </summary>
+        private List<string> result;
+        /// <summary>
+        /// Running bottom edge of the layout; starts below the label, which ends at y = 65.
+        /// </summary>
+        private int lastTop = 65;
+        private int br = 20;
+        private int type;
+        public FormMultiResultOpen()
+        {
+            InitializeComponent();
+        }
+
+        public FormMultiResultOpen(List<string> resultList, int repType)
+        {
+            InitializeComponent();
+            result = resultList;
+            type = repType;
+        }
+
+        /// <summary>
+        /// Each button takes 3 * br = 60 pixels of height, so with two books lastTop ends at 185
+        /// and the form height becomes 185 + 40 = 225.
+        /// </summary>
+        private void FormMultiResultOpen_Load(object sender, EventArgs e)
+        {
+            int c = 0;
+            foreach (string x in result)
+            {
+                c++;
+                createBtn(x, c);
+            }
+            this.Height = lastTop + br * 2;
+        }
+
+        private void createBtn(string nameBook, int numBook)
+        {
+            Button b = new Button();
+            b.Top = lastTop + br;
+            b.Height = br * 2;
+            b.Width = this.Width - br;
+            b.Left = 10;
+            lastTop += br * 3;
+            b.Text = string.Format("Книга {0}", numBook);
+            b.Tag = nameBook;
+            b.Click += new EventHandler(openBook);
+            this.Controls.Add(b);
+        }
+
+        /// <summary>
+        /// Type 1 output is HTML that must be renamed to .xls before opening; types 0, 2 and 3 open
+        /// the file as is, and any other type does nothing.
+        /// </summary>
+        private void openBook(object sender, EventArgs e)
+        {
+            switch (type)
+            {
+                case 0:
+                case 2:
+                case 3:
+                    ReportClass.RunProcess((sender as Button).Tag.ToString(), " ");
+                    break;
+                case 1:
+                    FileInfo fInfo = new FileInfo((sender as Button).Tag.ToString());
+                    // MoveTo throws if the target .xls already exists, so a second click on the
+                    // same button fails; Replace also changes every ".htm" in the path, not just
+                    // the extension.
+                    fInfo.MoveTo(fInfo.FullName.Replace(".htm", ".xls"));
+                    ReportClass.RunProcess(fInfo.FullName.Replace(".htm", ".xls"), " ");
+                    break;
+            }
+        }
+
+    }
+}

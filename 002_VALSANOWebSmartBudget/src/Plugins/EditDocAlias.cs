@@ -1,0 +1,54 @@
+using System.Windows.Forms;
+using VALSANO.Web.SmartBudget.KSBase;
+using VALSANO.Web.SmartBudget.DocumentClasses;
+
+namespace VALSANO.Web.SmartBudget.Plugins
+{
+    /// <summary>
+    /// Плагин редактирования алиаса в документе
+    /// </summary>
+    [CallParameters("ARGS, DOCUMENT")]
+    public class EditDocAlias : IPluginInterface
+    {
+        #region IPluginInterface Members
+
+        /// <summary>
+        /// ARGS must hold exactly six strings. They are passed as they are to EditDocAlias.
+        /// </summary>
+        public object Execute(object[] callParameters)
+        {
+            PluginUtils.CheckCallParameters(callParameters, 2);
+
+            string[] arguments = callParameters[0] as string[];
+           
+            // A missing ARGS and a wrong count are logged separately, but the user gets one
+            // message for both.
+            if (arguments == null || arguments.Length != 6)
+            {
+                if (arguments == null)
+                {
+                    ClientLogger.Error("Ошибка вызова плагина EditDocAlias. args == null");
+                }
+                else
+                {
+                    ClientLogger.Error("Ошибка вызова плагина EditDocAlias. Неверное число параметров args");
+                }
+                MessageBox.Show("Некорректные параметры вызова модуля AddDocAlias.",
+                    "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+
+                return null;
+            }
+
+            // If the second parameter is not a Document, the call is silently ignored.
+            Document doc = callParameters[1] as Document;
+            if (doc != null)
+            {
+                doc.EditDocAlias(arguments);
+            }
+
+            return null;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,45 @@
+using System.Windows.Forms;
+using VALSANO.Web.SmartBudget.KSBase;
+using VALSANO.Web.SmartBudget.Interfaces;
+using VALSANO.Web.SmartBudget.Forms;
+
+namespace VALSANO.Web.SmartBudget.Plugins
+{
+    /// <summary>
+    /// Плагин изменения операции для всех
+    /// </summary>
+    [CallParameters("DOCUMENT, ARGS, CUR_COORD")]
+    public class OperationTreeChangeAll : IPluginInterface
+    {
+        #region IPluginInterface Members
+
+        /// <summary>
+        /// Changes the operations for all rows starting from the resolved coordinate. It uses the
+        /// same coordinate rule as single-row change.
+        /// </summary>
+        public object Execute(object[] callParameters)
+        {
+            PluginUtils.CheckCallParameters(callParameters, 3);
+
+            IDocument doc = (IDocument)callParameters[0];
+            string[] arguments = callParameters[1] as string[];
+            IDataCoordinates coord = (IDataCoordinates)callParameters[2];
+
+            // Without ARGS, the code uses alias "2" and column "OPER". With ARGS, it uses the
+            // alias and column given there.
+            coord = (arguments == null) ? coord.SmartCopy(doc.Schema.ResolveAlias("2"), "OPER") :
+                                          coord.SmartCopy(doc.Schema.ResolveAlias(arguments[0]), arguments[1]);
+
+            // A false result from ChangeOperationAll only shows a message to the user.
+            if (!OperationTree.ChangeOperationAll(doc, coord))
+            {
+                MessageBox.Show("Ошибка изменения операций.",
+                    "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+
+            return null;
+        }
+
+        #endregion
+    }
+}
