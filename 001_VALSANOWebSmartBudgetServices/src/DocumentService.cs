@@ -5,10 +5,7 @@ namespace VALSANO.Web.SmartBudget.Services
     using System.Data.SqlClient;
     using System.Text;
     using Microsoft.ApplicationBlocks.Data;
-    using VALSANO.KSPrimary;
-    using VALSANO.KSPrimary.Reports.Repmaker;
     using KSPrimary;
-    using ProjectReport;
 
     /// <summary>
     /// Сервис для работы с документами
