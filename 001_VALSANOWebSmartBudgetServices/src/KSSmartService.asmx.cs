@@ -340,7 +340,7 @@ namespace VALSANO.Web.SmartBudget.Services
         }
 
         [WebMethod(MessageName = "UpFn")]
-        public ServerQueryResult FuncUpdate(string cS, string oId, string fT, string pLn)
+        public ServerQueryResult FuncUpdate(string cS, string pLn, string oId, string fT)
         {
             return DocSettingsService.FuncUpdate(cS, oId, fT, pLn);
         }

@@ -292,7 +292,7 @@ namespace VALSANO.Web.SmartBudget.Services
             return new ServerQueryResult(res, true);
         }
 
-        private static DataSet AddGroup(SqlConnection sc, DataSet ds, object lnk)
+        internal static DataSet AddGroup(SqlConnection sc, DataSet ds, object lnk)
         {
             DataSet incomingDataSet = ds;
 

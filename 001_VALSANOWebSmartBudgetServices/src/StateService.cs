@@ -280,5 +280,43 @@ namespace VALSANO.Web.SmartBudget.Services
             }
         }
 
+        /// <summary>
+        /// Таблица бюджетных росписей и лимитов (БР/ЛБО) для строк документа: значения полей fields в строках values,
+        /// на дату dateStr за период period
+        /// </summary>
+        public static ServerQueryResult GetBrLboTable(string connectionString, string docLink, string docCode, string[] fields,
+            string[][] values, string dateStr, string period)
+        {
+            try
+            {
+                StringBuilder query = new StringBuilder("create table #BR_LBO_VALUES(row int, field varchar(100), value varchar(255))\r\n");
+                var parameters = new System.Collections.Generic.List<SqlParameter>();
+                for (int j = 0; j < fields.Length; j++)
+                {
+                    parameters.Add(new SqlParameter("@f" + j, fields[j]));
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        query.AppendFormat("insert #BR_LBO_VALUES(row, field, value) values({0}, @f{1}, @v{0}_{1})\r\n", i, j);
+                        parameters.Add(new SqlParameter(string.Format("@v{0}_{1}", i, j), (object)values[i][j] ?? DBNull.Value));
+                    }
+                }
+                query.Append("exec [dbo].[BR_LBO_TABLE] @nLink = @link, @cObjCode = @code, @cDate = @date, @cPeriod = @period, @cTable = '#BR_LBO_VALUES'");
+                parameters.Add(new SqlParameter("@link", long.Parse(docLink)));
+                parameters.Add(new SqlParameter("@code", docCode));
+                parameters.Add(new SqlParameter("@date", (object)dateStr ?? DBNull.Value));
+                parameters.Add(new SqlParameter("@period", (object)period ?? DBNull.Value));
+
+                DataSet ds = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, query.ToString(),
+                    Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
+                return new ServerQueryResult(Misc.SerializeAndCompress(ds), true);
+            }
+            catch (Exception exc)
+            {
+                Logger.Error(string.Format("Ошибка получения таблицы БР/ЛБО [{0}, {1}] {2}", docCode, docLink,
+                    Utils.GetConnParams(connectionString)), exc);
+                return new ServerQueryResult(null, false, "Ошибка получения таблицы БР/ЛБО", exc.Message);
+            }
+        }
+
     }
 }

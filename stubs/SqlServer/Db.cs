@@ -105,12 +105,16 @@ namespace SqlServerStub
         public static void RegisterFunctions(SqliteConnection c, string login)
         {
             Func<string, Func<object[], object>> query = sql => a => Scalar(c, sql, a);
-            c.CreateFunction("get_val", query(
-                "select value from settings where object = $1 and property = $2 and users in (0, ifnull($3, 0)) order by users desc limit 1"));
+            // user 0 or NULL: the current user's own value, else the value for everybody (users = 0)
+            c.CreateFunction("get_val", (object[] a) => Scalar(c,
+                "select value from settings where object = $1 and property = $2 and users in (0, $3) order by users desc limit 1",
+                Arg(a, 0), Arg(a, 1), Convert.ToInt64(Arg(a, 2) ?? 0L) == 0 ? Scalar(c, "select uid from s_users where name = $1", login) : Arg(a, 2)));
             c.CreateFunction("obj_id", query("select link from s_objects where code = $1"));
+            c.CreateFunction("PROP_ID", query("select link from s_objects where code = $1"));
             c.CreateFunction("obj_code", query("select code from s_objects where link = $1"));
             c.CreateFunction("user_id", (object[] a) => Scalar(c, "select uid from s_users where name = $1", Arg(a, 0) ?? login));
             c.CreateFunction("suser_sname", (object[] a) => login);
+            c.CreateFunction("scope_identity", (object[] a) => Scalar(c, "select last_insert_rowid()"));
             c.CreateFunction("getdate", (object[] a) => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture));
             c.CreateFunction("tsql_add", (object[] a) => Add(Arg(a, 0), Arg(a, 1)));
             c.CreateFunction("upper", (object[] a) => Arg(a, 0) == null ? null : Convert.ToString(a[0], CultureInfo.InvariantCulture).ToUpperInvariant());

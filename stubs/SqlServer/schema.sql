@@ -34,3 +34,168 @@ create table navigator (
     code text collate nocase,
     image text
 );
+
+-- documents (rem1) and their attributes (rem1_app: a value of an attribute object for a document)
+create table rem1 (
+    link integer primary key,
+    link_up integer,
+    object integer not null,
+    number text,
+    date text,
+    summa real,
+    note text
+);
+
+create table rem1_app (
+    link integer primary key,
+    link_up integer not null,
+    object integer not null,
+    value text,
+    orders integer not null default 0
+);
+
+-- links handed to a procedure under a request id (RID)
+create table sys_link (
+    link integer not null,
+    rid text not null collate nocase
+);
+
+-- reports and their settings: gate (a print call: its print object and report), object_var (reports, filters,
+-- selections, groupings; link_self: the owner), their values per user, records and grouping tree
+create table gate (
+    link integer primary key,
+    object integer,
+    object_var integer
+);
+
+create table object_var (
+    link integer primary key,
+    object integer,
+    name text,
+    code text collate nocase,
+    orders integer not null default 0,
+    users integer,
+    link_self integer,
+    link_state integer
+);
+
+create table object_var_values (
+    link integer primary key,
+    link_up integer not null,
+    property integer,
+    value text,
+    users integer
+);
+
+create table object_var_records (
+    link_up integer not null,
+    record integer
+);
+
+create table object_var_tree (
+    link integer primary key,
+    link_up integer,
+    name text,
+    record integer,
+    checked integer not null default 0,
+    orders integer not null default 0,
+    link_self integer
+);
+
+-- budget schedule (BR) and obligation limits (LBO) by budget classification code (its parts joined by '.')
+create table br_lbo (
+    kbk text not null,
+    date text not null,
+    br real not null default 0,
+    lbo real not null default 0
+);
+
+-- document settings (DocSettingsService): the properties of a document's settings; their values are rows of
+-- settings (object = document code, users = the user, 0 = everybody)
+create table doc_settings (
+    object text not null collate nocase,
+    property text not null collate nocase,
+    name text not null,
+    type text not null collate nocase,
+    users integer not null default 0,
+    reset_all integer not null default 0,
+    extra text collate nocase,
+    orders integer not null default 0,
+    primary key (object, property)
+);
+
+-- reference lists the REFER settings choose from, with their display formats, and their entries
+create table refer_lists (
+    code text primary key collate nocase,
+    name text,
+    fmt_none text,
+    fmt_one text,
+    fmt_many text,
+    fmt_all text
+);
+
+create table refer_items (
+    list text not null collate nocase,
+    link integer not null,
+    code text collate nocase,
+    name text,
+    primary key (list, link)
+);
+
+-- the entries checked in a REFER setting, per user (0 = everybody)
+create table doc_setting_refers (
+    object text not null collate nocase,
+    property text not null collate nocase,
+    users integer not null default 0,
+    link integer not null,
+    primary key (object, property, users, link)
+);
+
+-- operation automata of OPERATION settings: the automaton, the fields its conditions test, its tree
+-- (operations, AND/OR/NOT functions, conditions) and the reference entries a condition checks
+create table automats (
+    link integer primary key,
+    object text not null collate nocase,
+    property text not null collate nocase,
+    list text collate nocase,
+    caption text,
+    allow_sql integer not null default 0,
+    generated text
+);
+
+create table auto_fields (
+    automat integer not null,
+    orders integer not null default 0,
+    name text not null,
+    code text not null collate nocase,
+    type text,
+    vals text
+);
+
+create table auto_items (
+    link integer primary key,
+    automat integer not null,
+    parent integer,
+    kind text not null,
+    num integer,
+    code text,
+    field text collate nocase,
+    func text,
+    value text
+);
+
+create table auto_checks (
+    item integer not null,
+    link text not null
+);
+
+-- string formats of a document's properties per user (0 = everybody)
+create table doc_formats (
+    object text not null collate nocase,
+    property text not null collate nocase,
+    users integer not null default 0,
+    caption text,
+    format text,
+    value text,
+    primary key (object, property, users)
+);
