@@ -199,3 +199,40 @@ create table doc_formats (
     value text,
     primary key (object, property, users)
 );
+
+-- toolbars and menus (exec GET_DOC_MENU): the tool rows of an object's toolbar or of the main menu (code MAIN_MENU).
+-- obj_code: the tool's key (in the main menu its first 8 characters give its kind: MENU_BAR a button, MENU_POP a
+-- popup); parent_code: the toolbar or popup it sits on (null for the bar itself); script: the plug-in call string;
+-- tool_code: the command the plug-in gets as the pressed tool
+create table doc_menu (
+    link integer primary key,
+    code text not null collate nocase,
+    obj_code text not null collate nocase,
+    parent_code text collate nocase,
+    orders integer not null default 0,
+    title text,
+    script text,
+    tool_code text
+);
+
+-- document lists (issue 8): the fields of a document type (exec GET_OBJECT_FIELDS; kind: view - a column of its
+-- list, edit - a field of its form; calias: the table the field is in), the aliases of a document's tables by their
+-- number (exec EDIT_ALIASES), and the rights a toolbar tool needs (doc_menu.access: 1 - view, 2 - edit; 0 - none)
+create table obj_fields (
+    object text not null collate nocase,
+    kind text not null collate nocase,
+    orders integer not null default 0,
+    obj_code text,
+    field_data text,
+    title text,
+    calias text,
+    class_name text
+);
+
+create table obj_aliases (
+    object text not null collate nocase,
+    calias text not null,
+    orders integer not null
+);
+
+alter table doc_menu add column access integer not null default 0;

@@ -119,3 +119,80 @@ insert into auto_items (link, automat, parent, kind, num, code, field, func, val
 
 insert into auto_checks (item, link) values
     (4, '1');
+
+-- the main menu (GET_DOC_MENU 'MAIN_MENU'): Окно (обычные окна, вкладки), Справка (о программе)
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code) values
+    (1, 'MAIN_MENU', 'MAIN_MENU', null, 0, 'Главное меню', null, null),
+    (2, 'MAIN_MENU', 'MENU_POP_WINDOW', 'MAIN_MENU', 1, 'Окно', null, null),
+    (3, 'MAIN_MENU', 'MENU_BAR_MDS_DEFAULT', 'MENU_POP_WINDOW', 1, 'Обычные окна', 'SmartBudget.FormMenuCommand', 'mds_default'),
+    (4, 'MAIN_MENU', 'MENU_BAR_MDS_TABBED', 'MENU_POP_WINDOW', 2, 'Вкладки', 'SmartBudget.FormMenuCommand', 'mds_tabbed'),
+    (5, 'MAIN_MENU', 'MENU_POP_HELP', 'MAIN_MENU', 2, 'Справка', null, null),
+    (6, 'MAIN_MENU', 'MENU_BAR_INFO', 'MENU_POP_HELP', 1, 'О программе', 'SmartBudget.Info', null);
+
+-- document lists (issue 8): payment orders (DOCUMENTS_0401060) and budget obligations (DOCUMENTS_7700022) with the
+-- fields of their lists and forms, a few documents of each, and their toolbars
+insert into s_objects (link, code, name) values
+    (60, 'ATTR_CORR', 'Получатель'),
+    (61, 'ATTR_KBK', 'Код бюджетной классификации');
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (103, null, 2, '3', '2026-12-03 00:00:00.000', 7200, 'Аренда помещения за декабрь'),
+    (201, null, 3, 'БО-1', '2026-11-20 00:00:00.000', 50000, 'Договор поставки 12'),
+    (202, null, 3, 'БО-2', '2026-11-25 00:00:00.000', 12000, 'Договор на услуги связи'),
+    (203, null, 3, 'БО-3', '2026-12-01 00:00:00.000', 86400, 'Договор аренды 5');
+
+insert into rem1_app (link_up, object, value) values
+    (101, 60, 'ООО "Ромашка"'),
+    (102, 60, 'ПАО "Связь"'),
+    (103, 60, 'ИП Иванов'),
+    (201, 61, '01.02.0001'),
+    (202, 61, '01.03.0002'),
+    (203, 61, '01.02.0001');
+
+insert into obj_aliases (object, calias, orders) values
+    ('DOCUMENTS_0401060', 'pp', 1),
+    ('DOCUMENTS_7700022', 'bo', 1);
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name) values
+    ('DOCUMENTS_0401060', 'view', 1, 'NUMBER', 'number', 'Номер', 'pp', null),
+    ('DOCUMENTS_0401060', 'view', 2, 'DATE', 'date', 'Дата', 'pp', null),
+    ('DOCUMENTS_0401060', 'view', 3, 'SUMMA', 'summa', 'Сумма', 'pp', null),
+    ('DOCUMENTS_0401060', 'view', 4, 'CORR', 'corr', 'Получатель', 'pp', null),
+    ('DOCUMENTS_0401060', 'view', 5, 'NOTE', 'note', 'Назначение платежа', 'pp', null),
+    ('DOCUMENTS_0401060', 'edit', 1, 'NUMBER', 'number', 'Номер', 'pp', 'TEXT_CLASS'),
+    ('DOCUMENTS_0401060', 'edit', 2, 'DATE', 'date', 'Дата', 'pp', 'DATE_CLASS'),
+    ('DOCUMENTS_0401060', 'edit', 3, 'SUMMA', 'summa', 'Сумма', 'pp', 'NUMBER_CLASS'),
+    ('DOCUMENTS_0401060', 'edit', 4, 'CORR', 'corr', 'Получатель', 'pp', 'TEXT_CLASS'),
+    ('DOCUMENTS_0401060', 'edit', 5, 'NOTE', 'note', 'Назначение платежа', 'pp', 'TEXT_CLASS'),
+    ('DOCUMENTS_7700022', 'view', 1, 'NUMBER', 'number', 'Номер БО', 'bo', null),
+    ('DOCUMENTS_7700022', 'view', 2, 'DATE', 'date', 'Дата', 'bo', null),
+    ('DOCUMENTS_7700022', 'view', 3, 'KBK', 'kbk', 'КБК', 'bo', null),
+    ('DOCUMENTS_7700022', 'view', 4, 'SUMMA', 'summa', 'Сумма обязательства', 'bo', null),
+    ('DOCUMENTS_7700022', 'view', 5, 'NOTE', 'note', 'Основание', 'bo', null),
+    ('DOCUMENTS_7700022', 'edit', 1, 'NUMBER', 'number', 'Номер БО', 'bo', 'TEXT_CLASS'),
+    ('DOCUMENTS_7700022', 'edit', 2, 'DATE', 'date', 'Дата', 'bo', 'DATE_CLASS'),
+    ('DOCUMENTS_7700022', 'edit', 3, 'KBK', 'kbk', 'КБК', 'bo', 'TEXT_CLASS'),
+    ('DOCUMENTS_7700022', 'edit', 4, 'SUMMA', 'summa', 'Сумма обязательства', 'bo', 'NUMBER_CLASS'),
+    ('DOCUMENTS_7700022', 'edit', 5, 'NOTE', 'note', 'Основание', 'bo', 'TEXT_CLASS');
+
+-- toolbars of the lists (GET_DOC_MENU '<code>'): refresh, checks, export and printing of the lines, deleting
+-- local documents (needs the right to edit)
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
+    (101, 'DOCUMENTS_0401060', 'DOCUMENTS_0401060', null, 0, 'Платёжные поручения', null, null, 0),
+    (102, 'DOCUMENTS_0401060', 'BUTTON_REFRESH', 'DOCUMENTS_0401060', 1, 'Обновить', 'SmartBudget.RefreshDocumentList', null, 1),
+    (103, 'DOCUMENTS_0401060', 'BUTTON_GALKA', 'DOCUMENTS_0401060', 2, 'Отметить', null, null, 0),
+    (104, 'DOCUMENTS_0401060', 'BUTTON_MARK_ALL', 'BUTTON_GALKA', 1, 'Отметить все', 'SmartBudget.CheckDocuments(''ALL'')', null, 0),
+    (105, 'DOCUMENTS_0401060', 'BUTTON_MARK_TILL_CURRENT', 'BUTTON_GALKA', 2, 'Отметить до текущего', 'SmartBudget.CheckDocuments(''TILL_CURRENT'')', null, 0),
+    (106, 'DOCUMENTS_0401060', 'BUTTON_MARK_FROM_CURRENT', 'BUTTON_GALKA', 3, 'Отметить от текущего', 'SmartBudget.CheckDocuments(''FROM_CURRENT'')', null, 0),
+    (107, 'DOCUMENTS_0401060', 'BUTTON_MARK_BETWEEN', 'BUTTON_GALKA', 4, 'Отметить между отмеченными', 'SmartBudget.CheckDocuments(''BETWEEN'')', null, 0),
+    (108, 'DOCUMENTS_0401060', 'BUTTON_INVERSE', 'BUTTON_GALKA', 5, 'Инвертировать отметки', 'SmartBudget.CheckDocuments(''INVERSE'')', null, 0),
+    (109, 'DOCUMENTS_0401060', 'BUTTON_UNMARK', 'DOCUMENTS_0401060', 3, 'Снять отметки', 'SmartBudget.CheckDocuments(''NONE'')', null, 0),
+    (110, 'DOCUMENTS_0401060', 'BUTTON_EXPORT', 'DOCUMENTS_0401060', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
+    (111, 'DOCUMENTS_0401060', 'BUTTON_PRINT_LINES', 'DOCUMENTS_0401060', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1),
+    (112, 'DOCUMENTS_0401060', 'BUTTON_DEL_LOCAL', 'DOCUMENTS_0401060', 6, 'Удалить локальные', 'SmartBudget.DeleteLocalDocuments', null, 2),
+    (121, 'DOCUMENTS_7700022', 'DOCUMENTS_7700022', null, 0, 'Бюджетные обязательства', null, null, 0),
+    (122, 'DOCUMENTS_7700022', 'BUTTON_REFRESH', 'DOCUMENTS_7700022', 1, 'Обновить', 'SmartBudget.RefreshDocumentList', null, 1),
+    (123, 'DOCUMENTS_7700022', 'BUTTON_MARK_ALL', 'DOCUMENTS_7700022', 2, 'Отметить все', 'SmartBudget.CheckDocuments(''ALL'')', null, 0),
+    (124, 'DOCUMENTS_7700022', 'BUTTON_INVERSE', 'DOCUMENTS_7700022', 3, 'Инвертировать отметки', 'SmartBudget.CheckDocuments(''INVERSE'')', null, 0),
+    (125, 'DOCUMENTS_7700022', 'BUTTON_EXPORT', 'DOCUMENTS_7700022', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
+    (126, 'DOCUMENTS_7700022', 'BUTTON_PRINT_LINES', 'DOCUMENTS_7700022', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1);

@@ -20,6 +20,10 @@
         /// <summary>
         /// Операция завершена успешно
         /// </summary>
-        Success
+        Success,
+        /// <summary>
+        /// Сохранение не выполнено
+        /// </summary>
+        SaveFailed
     }
 }

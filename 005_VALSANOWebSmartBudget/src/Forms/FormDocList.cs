@@ -1072,7 +1072,7 @@ namespace VALSANO.Web.SmartBudget.Forms
             // manual call in CopyToDraftAsync writes nothing to the log.
             if (result != OperationResult.SaveFailed)
             {
-                if (result == OperationResult.Cancaled)
+                if (result == OperationResult.Canceled)
                     ClientLogger.Debug("Документ в черновики скопирован не был. Отменено пользователем");
                 else if (sender is Document document)
                     ClientLogger.Error($"Ошибка копирования документа [{document.Schema.ObjectCode}, {document.Link}]");

@@ -1,9 +1,12 @@
 -- A stand-in for SQL Server with the budget database, which can't be had here.
 -- LIST: the documents of an object; with @rid, only those whose link (or, for attached documents, whose
--- parent) was handed in sys_link under that request id.
+-- parent) was handed in sys_link under that request id. An unknown object is an error.
 -- params: @cObjCode varchar, @rid varchar = NULL, @cFields varchar = NULL, @cFrom varchar = NULL, @PRID varchar = NULL, @cDocCode varchar = NULL
+select raiserror('Объект ' || @cObjCode || ' не найден.') as "@cObjCode" where obj_id(@cObjCode) is null;
 select r.link, r.link_up, r.number, r.date, r.summa, r.note,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('URL_PRIMARY_IMAGE')) as path
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('URL_PRIMARY_IMAGE')) as path,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk
 from rem1 r
 where r.object = obj_id(@cObjCode)
   and (@rid is null or r.link in (select link from sys_link where rid = @rid) or r.link_up in (select link from sys_link where rid = @rid))

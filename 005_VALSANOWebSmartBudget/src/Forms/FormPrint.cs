@@ -1,0 +1,23 @@
+using System.Drawing;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+
+namespace VALSANO.Web.SmartBudget.Forms
+{
+    /// <summary>
+    /// Просмотр html-отчета (протокола) в виде текста
+    /// </summary>
+    public class FormPrint : Form
+    {
+        public FormPrint(string html)
+        {
+            string text = Regex.Replace(html ?? "", @"<br\s*/?>|</p>|</tr>|</h\d>", "\r\n", RegexOptions.IgnoreCase);
+            text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", ""));
+            Controls.Add(new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, Text = text.Trim() });
+            Text = "Отчет";
+            ClientSize = new Size(700, 500);
+            StartPosition = FormStartPosition.CenterParent;
+        }
+    }
+}

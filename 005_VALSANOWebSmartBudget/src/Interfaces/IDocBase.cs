@@ -1,0 +1,14 @@
+namespace VALSANO.Web.SmartBudget.Interfaces
+{
+    /// <summary>
+    /// Данные документа по координатам (алиас таблицы, поле, строка)
+    /// </summary>
+    public interface IDocBase
+    {
+        IDocumentSchema Schema { get; }
+
+        bool HasColumn(IDataCoordinates coord);
+
+        object GetValue(IDataCoordinates coord);
+    }
+}

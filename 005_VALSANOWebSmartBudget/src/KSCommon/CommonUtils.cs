@@ -1,0 +1,112 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Infragistics.Win.UltraWinStatusBar;
+using KSCommon.Services;
+using VALSANO.Web.SmartBudget.DocumentClasses;
+using VALSANO.Web.SmartBudget.Interfaces;
+using VALSANO.Web.SmartBudget.KSBase;
+using VALSANO.Web.SmartBudget.KSPrimary;
+
+namespace VALSANO.Web.SmartBudget.KSCommon
+{
+    /// <summary>
+    /// Общие функции клиента
+    /// </summary>
+    public static class CommonUtils
+    {
+        /// <summary>
+        /// Показывает ошибку результата (сообщение пользователю, иначе сообщение сервера); true - была ошибка
+        /// </summary>
+        public static bool ShowErrMsg(ServerResult result, string prefix)
+        {
+            if (result != null && result.S)
+            {
+                return false;
+            }
+            string message = result == null ? "Нет результата операции." : !Misc.IsStringEmpty(result.U) ? result.U : result.L;
+            ClientLogger.Error(String.Format("{0}{1}", prefix, result == null ? message : result.L));
+            MessageBox.Show(String.Format("{0}{1}", prefix, message), "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            return true;
+        }
+
+        /// <summary>
+        /// Показывает ошибку загрузки объекта; true - была ошибка
+        /// </summary>
+        public static bool ShowErrMsg(ILoadResult loaded, string prefix)
+        {
+            return ShowErrMsg(loaded == null ? null : loaded.LoadResult, prefix);
+        }
+
+        /// <summary>Схема черновиков (DOCUMENTS_T...)</summary>
+        public static bool IsDraftSchema(DocumentSchema schema)
+        {
+            return schema.ObjectCode.StartsWith("DOCUMENTS_T", StringComparison.InvariantCultureIgnoreCase);
+        }
+
+        /// <summary>Есть ли среди документов локальные (закэшированные)</summary>
+        public static bool HasLocalDocuments(IDocumentSchema schema, string[] links)
+        {
+            return links.Any(link => new Document(schema, link, null).IsCached);
+        }
+
+        /// <summary>
+        /// Выполняет SQL на сервере (EPD); D результата - DataSet
+        /// </summary>
+        public static ServerResult GetDataSet(string sql)
+        {
+            ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
+            if (!sgr.S)
+            {
+                return sgr;
+            }
+            ServerQueryResult result = sgr.Service.ExecutePackedDS(SmartClientSettings.ConnectionString, Misc.SerializeAndCompress(sql));
+            if (result.S)
+            {
+                result.D = Misc.UnPackData<DataSet>((byte[])result.D);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Отметка в строке состояния, получены ли данные с сервера или из локального кэша
+        /// </summary>
+        public static void SetStatusImage(UltraStatusBar statusBar, bool fromService)
+        {
+            if (statusBar.IsDisposed)
+            {
+                return;
+            }
+            UltraStatusPanel panel = statusBar.Panels["image"];
+            panel.Text = fromService ? "С" : "К";
+            panel.ToolTipText = fromService ? "Данные получены с сервера" : "Данные загружены из локального кэша";
+        }
+
+        /// <summary>
+        /// Вызывает модули xml-сценария: каждый дочерний элемент корня - строка вызова плагина; не xml - одна строка вызова
+        /// </summary>
+        public static void ExecuteXmlPlugins(object pressedTool, string xml, ArgumentResolverHandler argResolver)
+        {
+            string toolKey = pressedTool as string ?? "";
+            var doc = new XmlDocument();
+            try
+            {
+                doc.LoadXml(xml);
+            }
+            catch (XmlException)
+            {
+                Utils.ExecutePlugin(xml, toolKey, argResolver);
+                return;
+            }
+            foreach (XmlNode node in doc.DocumentElement.ChildNodes)
+            {
+                if (!Misc.IsStringEmpty(node.InnerText))
+                {
+                    Utils.ExecutePlugin(node.InnerText.Trim(), toolKey, argResolver);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using VALSANO.Web.SmartBudget.Forms;
+using VALSANO.Web.SmartBudget.KSCommon;
+using VALSANO.Web.SmartBudget.KSCore;
+using Xunit;
+
+namespace VALSANO.Web.SmartBudget.Tests
+{
+    /// <summary>
+    /// Запуск клиента с сервером, запущенным командой README: проверка соединения (LoginManager) и главная форма
+    /// </summary>
+    [Collection(ServedServiceCollection.NAME)]
+    public class ClientStartTests
+    {
+        private readonly ServedServiceFixture m_server;
+
+        public ClientStartTests(ServedServiceFixture server)
+        {
+            m_server = server;
+        }
+
+        private static void Settings(string appServer, string password)
+        {
+            SmartClientSettings.AppServer = appServer;
+            SmartClientSettings.SqlServer = "127.0.0.1,14391";
+            SmartClientSettings.DataBase = "budget";
+            SmartClientSettings.UserName = "budget";
+            SmartClientSettings.Password = password;
+        }
+
+        [Fact]
+        public void TestConnectionSucceeds()
+        {
+            Settings(m_server.Url, "budget");
+            LoginResult result = LoginManager.TestConnection();
+            Assert.True(result.WebServiceAccessible);
+            Assert.Equal(SqlConnectResult.Success, result.SqlConnectResult);
+        }
+
+        [Fact]
+        public void TestConnectionWithWrongPasswordFailsLogin()
+        {
+            Settings(m_server.Url, "wrong");
+            LoginResult result = LoginManager.TestConnection();
+            Assert.True(result.WebServiceAccessible);
+            Assert.Equal(SqlConnectResult.LoginFailed, result.SqlConnectResult);
+            Assert.Contains("Login failed", result.SqlConnectErrorMessage);
+            Assert.False(result.AllowOffline);
+        }
+
+        [Fact]
+        public void TestConnectionWithWrongAddressFindsNoWebService()
+        {
+            Settings("http://127.0.0.1:1/KSSmartService.asmx", "budget");
+            LoginResult result = LoginManager.TestConnection();
+            Assert.False(result.WebServiceAccessible);
+            Assert.False(string.IsNullOrEmpty(result.WebServiceAccessErrorMessage));
+            Assert.Equal(SqlConnectResult.Failed, result.SqlConnectResult);
+        }
+
+        /// <summary>
+        /// Пункты меню "Окно" вызывают SmartBudget.FormMenuCommand через Utils.ExecutePlugin. Плагины ищутся в папке
+        /// запуска (Application.StartupPath), а под dotnet test это папка testhost, поэтому форма показывается в
+        /// отдельном процессе: ClientTests.exe из папки тестов, рядом с SmartBudget.exe (см. Main)
+        /// </summary>
+        [Fact]
+        public void FormMenuCommandSwitchesTabbedView()
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(typeof(ClientStartTests).Assembly.Location));
+            var info = new ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\"", exe, m_server.Url));
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            // Mono изредка (около 1 из 100 запусков) не открывает дисплей Xvfb: тогда процесс запускается еще раз
+            for (int attempt = 1; ; attempt++)
+            {
+                using (Process process = Process.Start(info))
+                {
+                    if (!process.WaitForExit(120000))
+                    {
+                        process.Kill();
+                    }
+                    string output = process.StandardOutput.ReadToEnd();
+                    if (attempt < 3 && output.Contains("Could not open display"))
+                    {
+                        continue;
+                    }
+                    Assert.True(process.HasExited && process.ExitCode == 0, output);
+                    return;
+                }
+            }
+        }
+
+        /// <summary>ClientTests.exe &lt;адрес веб-сервиса&gt;: главная форма, меню "Окно" - "Вкладки", "Обычные окна"</summary>
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            if (args.Length > 1)
+            {
+                return DocumentListTests.Run(args[0], args[1]);
+            }
+            try
+            {
+                Settings(args[0], "budget");
+                using (var main = new FormMain(false))
+                {
+                    main.Show();
+                    var child = new Form { MdiParent = main, Text = "Окно документов" };
+                    child.Show();
+                    Application.DoEvents();
+                    TabControl tabs = main.Controls.OfType<TabControl>().Single();
+
+                    MenuItem(main, "Вкладки").PerformClick();
+                    Assert.True(tabs.Visible);
+                    Assert.Equal(FormWindowState.Maximized, child.WindowState);
+                    Assert.Equal(new[] { "Окно документов" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+
+                    MenuItem(main, "Обычные окна").PerformClick();
+                    Assert.False(tabs.Visible);
+                    Assert.Equal(FormWindowState.Normal, child.WindowState);
+                }
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex);
+                return 1;
+            }
+        }
+
+        private static ToolStripMenuItem MenuItem(Control control, string text)
+        {
+            return Descendants(control).OfType<MenuStrip>().SelectMany(m => m.Items.OfType<ToolStripMenuItem>())
+                .SelectMany(i => i.DropDownItems.OfType<ToolStripMenuItem>()).Single(i => i.Text == text);
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+    }
+
+    /// <summary>
+    /// Один сервер на все классы тестов клиента (он занимает одни и те же порты): классы коллекции идут по очереди
+    /// </summary>
+    [CollectionDefinition(NAME)]
+    public class ServedServiceCollection : ICollectionFixture<ServedServiceFixture>
+    {
+        public const string NAME = "Served service";
+    }
+}
