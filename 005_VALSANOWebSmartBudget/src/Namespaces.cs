@@ -4,3 +4,12 @@ namespace VALSANO.Web.SmartBudget.Plans { }
 namespace VALSANO.Web.SmartBudget.Documents.KSCore.Plugins.ExcelPrinting { }
 namespace VALSANO.Web.SmartBudget.KSBase.ExcelPrint { }
 namespace KSCommon.Interaction { }
+namespace VALSANO.Web.SmartBudget.Conf { }
+namespace VALSANO.Web.SmartBudget.SQLClasses { }
+namespace VALSANO.Web.SmartBudget.Changers { }
+namespace VALSANO.Web.SmartBudget.KSDial.QueryObjects { }
+namespace VALSANO.Web.SmartBudget.ExcelUtils { }
+namespace VALSANO.Web.SmartBudget.Structure { }
+namespace VALSANO.Web.SmartBudget.Scripts { }
+namespace VALSANO.Web.SmartBudget.KSCommon.Properties { }
+namespace VALSANO.Web.SmartBudget.KSCommon.ExcelPrint { }
