@@ -95,13 +95,16 @@ namespace VALSANO.Web.SmartBudget.Tests
             }
         }
 
-        /// <summary>ClientTests.exe &lt;адрес веб-сервиса&gt;: главная форма, меню "Окно" - "Вкладки", "Обычные окна"</summary>
+        /// <summary>
+        /// ClientTests.exe &lt;адрес веб-сервиса&gt;: главная форма, меню "Окно" - "Вкладки", "Обычные окна";
+        /// ClientTests.exe &lt;адрес&gt; &lt;Класс.Метод&gt;: сценарий ClientProcess
+        /// </summary>
         [STAThread]
         public static int Main(string[] args)
         {
             if (args.Length > 1)
             {
-                return DocumentListTests.Run(args[0], args[1]);
+                return ClientProcess.RunScenario(args[0], args[1]);
             }
             try
             {
@@ -134,13 +137,8 @@ namespace VALSANO.Web.SmartBudget.Tests
 
         private static ToolStripMenuItem MenuItem(Control control, string text)
         {
-            return Descendants(control).OfType<MenuStrip>().SelectMany(m => m.Items.OfType<ToolStripMenuItem>())
+            return ClientProcess.Descendants(control).OfType<MenuStrip>().SelectMany(m => m.Items.OfType<ToolStripMenuItem>())
                 .SelectMany(i => i.DropDownItems.OfType<ToolStripMenuItem>()).Single(i => i.Text == text);
-        }
-
-        private static IEnumerable<Control> Descendants(Control control)
-        {
-            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
         }
     }
 

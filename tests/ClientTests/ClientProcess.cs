@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinStatusBar;
+using VALSANO.Web.SmartBudget.Forms;
+using VALSANO.Web.SmartBudget.KSCommon;
+using Xunit;
+
+namespace VALSANO.Web.SmartBudget.Tests
+{
+    /// <summary>
+    /// Сценарий клиента в отдельном процессе ClientTests.exe рядом с SmartBudget.exe (плагины ищутся в папке запуска),
+    /// со своими кэшем и временной папкой: ClientTests.exe &lt;адрес веб-сервиса&gt; &lt;Класс.Метод&gt;. Сценарий -
+    /// статический метод класса тестов с аргументом FormMain (главная форма уже показана)
+    /// </summary>
+    public static class ClientProcess
+    {
+        public const int TIMEOUT = 60000;
+
+        /// <summary>Запуск сценария scenario класса type; тест падает с выводом процесса, если сценарий не прошел</summary>
+        public static void Run(ServedServiceFixture server, Type type, string scenario)
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(typeof(ClientProcess).Assembly.Location));
+            string home = Path.Combine(Path.GetTempPath(), "client-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            var info = new ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\" {2}.{3}", exe, server.Url, type.Name, scenario));
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            info.EnvironmentVariables["XDG_DATA_HOME"] = home;
+            info.EnvironmentVariables["TMPDIR"] = home;
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            try
+            {
+                using (Process process = Process.Start(info))
+                {
+                    // вывод читается, пока ждем: зависший процесс (например, модальное окно) снимается по таймауту
+                    Task<string> output = process.StandardOutput.ReadToEndAsync();
+                    bool exited = process.WaitForExit(120000);
+                    if (!exited)
+                    {
+                        process.Kill();
+                    }
+                    Assert.True(exited && process.ExitCode == 0, output.Result);
+                }
+            }
+            finally
+            {
+                Directory.Delete(home, true);
+            }
+        }
+
+        /// <summary>Сценарий "Класс.Метод" в главной форме; 0 - успех</summary>
+        public static int RunScenario(string appServer, string scenario)
+        {
+            try
+            {
+                SmartClientSettings.AppServer = appServer;
+                SmartClientSettings.SqlServer = "127.0.0.1,14391";
+                SmartClientSettings.DataBase = "budget";
+                SmartClientSettings.UserName = "budget";
+                SmartClientSettings.Password = "budget";
+                string[] name = scenario.Split('.');
+                MethodInfo method = typeof(ClientProcess).Assembly.GetTypes().Single(t => t.Name == name[0]).GetMethod(name[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                using (var main = new FormMain(false))
+                {
+                    main.Show();
+                    Application.DoEvents();
+                    method.Invoke(null, new object[] { main });
+                }
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex is TargetInvocationException ? ex.InnerException : ex);
+                return 1;
+            }
+        }
+
+        /// <summary>Двойной щелчок по узлу навигатора; ждем, пока список загрузится</summary>
+        public static FormDocList OpenFromNavigator(FormMain main, string nodeText)
+        {
+            TreeView tree = Descendants(main).OfType<TreeView>().Single();
+            TreeNode node = Nodes(tree.Nodes).Single(n => n.Text == nodeText);
+            typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) });
+            FormDocList form = main.MdiChildren.OfType<FormDocList>().Last();
+            WaitFor(() => Status(form).StartsWith("Всего документов"));
+            return form;
+        }
+
+        /// <summary>
+        /// Окна, которые откроются поверх главной формы (сообщения, диалоги) и не пропущены skip: их заголовки
+        /// и тексты пишутся в список, и они закрываются, пока таймер не остановлен
+        /// </summary>
+        public static System.Windows.Forms.Timer WatchDialogs(FormMain main, List<string> dialogs, Func<Form, bool> skip)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != main && f.MdiParent == null && !skip(f)).ToList())
+                {
+                    dialogs.Add(dialog.Text + ": " + string.Join(" ", Descendants(dialog).Select(c => c.Text)));
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.ElapsedMilliseconds < TIMEOUT, "Не дождались");
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        public static string Status(Form form)
+        {
+            return Descendants(form).OfType<UltraStatusBar>().Single().Panels["status"].Text;
+        }
+
+        /// <summary>Кнопка панели инструментов (или пункт ее выпадающего меню popup)</summary>
+        public static ToolStripItem Tool(Form form, string text, string popup = null)
+        {
+            IEnumerable<ToolStripItem> items = Tools(form);
+            if (popup != null)
+            {
+                items = ((ToolStripDropDownItem)items.Single(i => i.Text == popup)).DropDownItems.Cast<ToolStripItem>();
+            }
+            return items.Single(i => i.Text == text);
+        }
+
+        public static IEnumerable<ToolStripItem> Tools(Form form)
+        {
+            return Descendants(form).OfType<ToolStrip>().Where(s => !(s is StatusStrip)).SelectMany(s => s.Items.Cast<ToolStripItem>());
+        }
+
+        public static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+        }
+
+        public static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+    }
+}
