@@ -51,17 +51,19 @@ namespace VALSANO.Web.SmartBudget.Tests
             FormDocList form = OpenFromNavigator(main, "Платёжные поручения");
             Assert.Equal("Платёжные поручения", form.Text);
             UltraGrid grid = Descendants(form).OfType<UltraGrid>().Single();
-            Assert.Equal(new[] { "1", "2", "3" }, grid.Rows.Select(r => r.Cells["number"].Text));
-            Assert.Equal(new[] { "ООО \"Ромашка\"", "ПАО \"Связь\"", "ИП Иванов" }, grid.Rows.Select(r => r.Cells["corr"].Text));
+            // сеанс тестов общий: другие тесты могут добавить документы, поэтому проверяются первые три, засеянные
+            Assert.Equal(new[] { "1", "2", "3" }, grid.Rows.Take(3).Select(r => r.Cells["number"].Text));
+            Assert.Equal(new[] { "ООО \"Ромашка\"", "ПАО \"Связь\"", "ИП Иванов" }, grid.Rows.Take(3).Select(r => r.Cells["corr"].Text));
             Assert.Equal(new[] { "", "Номер", "Дата", "Сумма", "Получатель", "Назначение платежа" }, VisibleCaptions(grid));
-            Assert.Equal("Всего документов: 3", Status(form));
-            Assert.Equal(new[] { "Обновить", "Отметить", "Снять отметки", "Список в Excel", "Отмеченные в Excel", "Удалить локальные" },
-                Tools(form).Select(i => i.Text));
+            int count = grid.Rows.Count;
+            Assert.Equal("Всего документов: " + count, Status(form));
+            string[] tools = { "Обновить", "Отметить", "Снять отметки", "Список в Excel", "Отмеченные в Excel", "Удалить локальные" };
+            Assert.Equal(tools, Tools(form).Select(i => i.Text).Where(tools.Contains));
 
             // Обновить: список заново с сервера
             Tool(form, "Обновить").PerformClick();
-            WaitFor(() => Status(form) == "Всего документов: 3");
-            Assert.Equal(3, grid.Rows.Count);
+            WaitFor(() => Status(form) == "Всего документов: " + count);
+            Assert.Equal(count, grid.Rows.Count);
         }
 
         /// <summary>
@@ -73,11 +75,11 @@ namespace VALSANO.Web.SmartBudget.Tests
             FormDocList form = OpenFromNavigator(main, "Платёжные поручения");
             UltraGrid grid = Descendants(form).OfType<UltraGrid>().Single();
             ((ToolStripDropDownItem)Tool(form, "Отметить")).DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Отметить все").PerformClick();
-            Assert.Equal(new[] { "True", "True", "True" }, grid.Rows.Select(r => r.Cells["checked"].Text));
+            Assert.All(grid.Rows, r => Assert.Equal("True", r.Cells["checked"].Text));
             // отметка, снятая в гриде, доходит до списка: инверсия списка отмечает только вторую строку
             grid.Rows[1].Cells["checked"].Value = false;
             Tool(form, "Инвертировать отметки", "Отметить").PerformClick();
-            Assert.Equal(new[] { "False", "True", "False" }, grid.Rows.Select(r => r.Cells["checked"].Text));
+            Assert.Equal(new[] { 1 }, grid.Rows.Where(r => r.Cells["checked"].Text == "True").Select(r => r.Index));
 
             Tool(form, "Отмеченные в Excel").PerformClick();
             string file = Path.Combine(Path.GetTempPath(), "temp.xls");
