@@ -1024,8 +1024,8 @@ namespace VALSANO.Web.SmartBudget.Services
                                      "(select left(ltrim(value), 254) from s_corr_app where object=dbo.obj_id('COLUMN_DICT_CORR_FIO_BUH') and link_up= " + corrLink + ") BUH_FIO, " +
                                      "(select left(ltrim(value), 254) from s_corr_app  where object=dbo.obj_id('REFERENCE_BUH_DOL') and link_up= " + corrLink + ") BUH_DOL," +
                                      "(select left(ltrim(value), 254) from s_corr_app  where object=dbo.obj_id('REFERENCE_BOSS_DOL') and link_up= " + corrLink + ") BOSS_DOL," +
-                                     "dbo.get_val('NASTR_REPORT_USER_DOL','CHAR_VALUE',0) ISP_FIO," +
-                                     "dbo.get_val('NASTR_REPORT_USER_MAKER','CHAR_VALUE',0) ISP_DOL," +
+                                     "dbo.get_val('NASTR_REPORT_USER_MAKER','CHAR_VALUE',0) ISP_FIO," +
+                                     "dbo.get_val('NASTR_REPORT_USER_DOL','CHAR_VALUE',0) ISP_DOL," +
                                      "dbo.get_val('NASTR_REPORT_USER_PHONE','CHAR_VALUE',0) ISP_PHONE";
 
                 var result = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
@@ -1102,7 +1102,7 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                var cmd = string.Format("declare @p3 int declare @reason varchar(100) set @p3=NULL exec DOC_EDIT_FLAGS @ObjCode='{0}',@link={1},@bFlags=@p3 output,@cReason=@reason select @p3,@reason", EscapeSql(code), link);
+                var cmd = string.Format("declare @p3 int declare @reason varchar(100) set @p3=NULL exec DOC_EDIT_FLAGS @ObjCode='{0}',@link={1},@bFlags=@p3 output,@cReason=@reason output select @p3,@reason", EscapeSql(code), link);
                 var prim = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
                 return new ServerQueryResult(prim.Tables[0].Rows[0][0].ToString(), true, prim.Tables[0].Rows[0][1].ToString(), null);
             }

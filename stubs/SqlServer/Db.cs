@@ -120,6 +120,8 @@ namespace SqlServerStub
             c.CreateFunction("upper", (object[] a) => Arg(a, 0) == null ? null : Convert.ToString(a[0], CultureInfo.InvariantCulture).ToUpperInvariant());
             c.CreateFunction("lower", (object[] a) => Arg(a, 0) == null ? null : Convert.ToString(a[0], CultureInfo.InvariantCulture).ToLowerInvariant());
             c.CreateFunction("len", (object[] a) => Arg(a, 0) == null ? null : (object)(long)Convert.ToString(a[0], CultureInfo.InvariantCulture).TrimEnd().Length);
+            // issue 22: left(s, n), the first n characters of s
+            c.CreateFunction("left", (object[] a) => Arg(a, 0) == null ? null : Convert.ToString(a[0], CultureInfo.InvariantCulture) is string s && s.Length > Convert.ToInt32(a[1]) ? s.Substring(0, Convert.ToInt32(a[1])) : a[0]);
             // raiserror(message): ends the statement with an error (SQL Server's RAISERROR), message as given
             c.CreateFunction<object>("raiserror", (object[] a) => throw new SqlError(50000, Convert.ToString(Arg(a, 0), CultureInfo.InvariantCulture)));
             c.CreateFunction("object_id", (object[] a) =>

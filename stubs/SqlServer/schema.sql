@@ -236,3 +236,25 @@ create table obj_aliases (
 );
 
 alter table doc_menu add column access integer not null default 0;
+
+-- issue 22: the server's remaining web methods
+-- values handed to a procedure under a request id (RID): a name (code) with a number (int) or a text (varchar)
+create table sys_values (
+    rid text not null collate nocase,
+    code text collate nocase,
+    int integer,
+    varchar text
+);
+
+-- attributes of correspondents (s_corr_app: a value of an attribute object for the correspondent link_up)
+create table s_corr_app (
+    link integer primary key,
+    link_up integer not null,
+    object integer not null,
+    value text
+);
+
+-- corr_user_data(): the personal accounts the user works with (ACCOUNT: the link, CACCOUNT: the number), the entries
+-- of the dictionary of personal accounts (a table-valued function, read from this view as issue 19's Engine reads them)
+create view corr_user_data as
+select link as ACCOUNT, code as CACCOUNT, name as NAME from refer_items where list = 'DICTIONARY_PERSONAL_ACCOUNT';

@@ -196,3 +196,52 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (124, 'DOCUMENTS_7700022', 'BUTTON_INVERSE', 'DOCUMENTS_7700022', 3, 'Инвертировать отметки', 'SmartBudget.CheckDocuments(''INVERSE'')', null, 0),
     (125, 'DOCUMENTS_7700022', 'BUTTON_EXPORT', 'DOCUMENTS_7700022', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
     (126, 'DOCUMENTS_7700022', 'BUTTON_PRINT_LINES', 'DOCUMENTS_7700022', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1);
+
+-- issue 22: the server's remaining web methods
+-- two payment orders of this job's tests; 22002 may not be changed (its ATTR_EDIT_LOCK reason, DOC_EDIT_FLAGS)
+insert into s_objects (link, code, name) values
+    (22000, 'ATTR_EDIT_LOCK', 'Причина запрета изменения'),
+    (22001, 'COLUMN_DICT_CORR_FIO_BOSS', 'ФИО руководителя'),
+    (22002, 'COLUMN_DICT_CORR_FIO_BUH', 'ФИО главного бухгалтера'),
+    (22003, 'REFERENCE_BUH_DOL', 'Должность главного бухгалтера'),
+    (22004, 'REFERENCE_BOSS_DOL', 'Должность руководителя');
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (22001, null, 2, '22-1', '2026-12-14 00:00:00.000', 640, 'Оплата канцтоваров'),
+    (22002, null, 2, '22-2', '2026-12-14 00:00:00.000', 2100, 'Оплата связи за ноябрь');
+
+insert into rem1_app (link_up, object, value) values
+    (22001, 60, 'ООО "Ромашка"'),
+    (22002, 60, 'ПАО "Связь"'),
+    (22002, 22000, 'Документ подписан и отправлен в банк');
+
+-- the heads of the correspondent 1 (ООО "Ромашка") and the maker of the print forms (SetAddAttr)
+insert into s_corr_app (link, link_up, object, value) values
+    (22001, 1, 22001, '  Петров Пётр Петрович'),
+    (22002, 1, 22002, 'Смирнова Анна Ивановна'),
+    (22003, 1, 22003, 'Главный бухгалтер'),
+    (22004, 1, 22004, 'Генеральный директор');
+
+-- the complex's fields (GET_OBJECT_FIELDS 'PROJECT')
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name) values
+    ('PROJECT', 'edit', 1, 'PROJECT_NAME', 'name', 'Наименование комплекса', 'project', 'TEXT_CLASS'),
+    ('PROJECT', 'edit', 2, 'RELEASE_NUMBER', 'release', 'Номер релиза', 'project', 'TEXT_CLASS');
+
+-- settings: the maker of the print forms; the payment order's init mode (a mode of DOC_ALL_MODE_EXEC) and
+-- auto-numbering (on for the user budget only); the search of correspondents for payment orders and the dictionary's
+-- method; the SQL that saves primary images (EXECUTE_SQL_OBJECTS, run after the caller's SQL, which fills #exec_doc)
+insert into settings (object, property, users, value) values
+    ('NASTR_REPORT_USER_MAKER', 'CHAR_VALUE', 0, 'Кузнецова Мария Сергеевна'),
+    ('NASTR_REPORT_USER_DOL', 'CHAR_VALUE', 0, 'Экономист'),
+    ('NASTR_REPORT_USER_PHONE', 'CHAR_VALUE', 0, '+7 (495) 123-45-67'),
+    ('DOCUMENTS_0401060', 'OBJECT_INIT_METHOD', 0, 'FILL_FROM_BO'),
+    ('DOCUMENTS_0401060', 'NASTR_AUTO_NUMBER', 0, '0'),
+    ('DOCUMENTS_0401060', 'NASTR_AUTO_NUMBER', 1, '1'),
+    ('SEARCH_CORR', 'DOCUMENTS_0401060', 0, 'DICTIONARY_CORR'),
+    ('DICTIONARY_CORR', 'CONTROL_DICT_METHOD', 0, 'SELECT_DICT_CORR'),
+    ('DOCUMENTS_PRIMARY', 'EXECUTE_SQL_OBJECTS', 0, 'insert into rem1_app (link_up, object, value) select link, dbo.obj_id(''URL_PRIMARY_IMAGE''), path from #exec_doc '
+        || 'select ''<p>Сохранено образов: '' + convert(varchar(10), @@ROWCOUNT) + ''</p>'' as HTMLCODE, 0 as RESULT');
+
+-- the format of the payment order's sum for everybody
+insert into doc_formats (object, property, users, caption, format, value) values
+    ('DOCUMENTS_0401060', 'SUMMA', 0, 'Сумма', '# ##0.00', '1 500.50');

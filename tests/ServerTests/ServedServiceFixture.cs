@@ -32,6 +32,12 @@ namespace VALSANO.Web.SmartBudget.Tests
 
         public string ConnectionString { get; private set; }
 
+        /// <summary>Папка запуска сервера: его журнал KSSmartService.log</summary>
+        public string RunDir
+        {
+            get { return m_runDir; }
+        }
+
         public string ConnectionStringFor(string password)
         {
             return "Data Source=127.0.0.1,14391;Initial Catalog=budget;User ID=budget;Password=" + password;
@@ -74,6 +80,23 @@ namespace VALSANO.Web.SmartBudget.Tests
                         foreach (string item in (string[])value)
                         {
                             writer.WriteElementString("string", NS, item);
+                        }
+                    }
+                    else if (value is object[][])
+                    {
+                        // object[][] (issue 22): строки ArrayOfAnyType из строковых значений anyType
+                        foreach (object[] row in (object[][])value)
+                        {
+                            writer.WriteStartElement("ArrayOfAnyType", NS);
+                            foreach (object item in row)
+                            {
+                                writer.WriteStartElement("anyType", NS);
+                                writer.WriteAttributeString("xmlns", "xsd", null, "http://www.w3.org/2001/XMLSchema");
+                                writer.WriteAttributeString("type", "http://www.w3.org/2001/XMLSchema-instance", "xsd:string");
+                                writer.WriteString((string)item);
+                                writer.WriteEndElement();
+                            }
+                            writer.WriteEndElement();
                         }
                     }
                     else if (value is byte[])

@@ -1,7 +1,8 @@
 -- A stand-in for SQL Server with the budget database, which can't be had here.
 -- GET_OBJECT_FIELDS: the fields of an object in four tables: view (the columns of its list), edit (the fields of its
 -- form), select (fields chosen from dictionaries), property (its properties).
--- params: @cObj varchar
+-- @nVisible (1: only the visible fields) chooses nothing here.
+-- params: @cObj varchar, @nVisible int = 1
 select obj_code as OBJ_CODE, field_data as FIELD_DATA, title as TITLE, calias as CALIAS
 from obj_fields where object = @cObj and kind = 'view' order by orders;
 select obj_code as OBJ_CODE, class_name as CLASS_NAME, '' as ATTRIBUTES, field_data as FIELD_DATA, title as TITLE, calias as CALIAS
