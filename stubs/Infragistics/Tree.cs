@@ -44,6 +44,7 @@ namespace Infragistics.Win.UltraWinTree
         public UltraTree()
         {
             Nodes = new NodesCollection(base.Nodes);
+            Override = m_override;
         }
 
         public new NodesCollection Nodes { get; }

@@ -718,6 +718,36 @@ namespace SqlServerStub
                 string name = s.Into.BaseIdentifier.Value;
                 AddBefore(s.FirstTokenIndex, "create " + (name.StartsWith("#") ? "temp " : "") + "table \"" + name + "\" as ");
             }
+
+            // issue 20: table-valued functions
+            /// <summary>A table-valued function in FROM, name(args): the select of procs/name.sql as a subquery, each of
+            /// its parameters replaced by the text of its argument.</summary>
+            public override void Visit(SchemaObjectFunctionTableReference f)
+            {
+                string name = f.SchemaObject.BaseIdentifier.Value;
+                string dir = Path.Combine(Db.Home, "procs");
+                string file = Directory.GetFiles(dir, "*.sql").FirstOrDefault(x => Path.GetFileNameWithoutExtension(x).Equals(name, StringComparison.OrdinalIgnoreCase));
+                if (file == null)
+                {
+                    throw new SqlError(208, "Invalid object name '" + name + "'.");
+                }
+                string text = File.ReadAllText(file);
+                string body = string.Join(" ", SplitScript(text)).Trim();
+                List<ProcParam> pars = ParseHeader(text);
+                for (int i = 0; i < pars.Count && i < f.Parameters.Count; i++)
+                {
+                    string arg = string.Concat(Enumerable.Range(f.Parameters[i].FirstTokenIndex, f.Parameters[i].LastTokenIndex - f.Parameters[i].FirstTokenIndex + 1)
+                        .Select(t => m_tokens[t].TokenType == TSqlTokenType.UnicodeStringLiteral ? m_tokens[t].Text.Substring(1) : m_tokens[t].Text));
+                    body = Regex.Replace(body, "(?<![@\\w])" + pars[i].Name + "\\b", "(" + arg.Replace("$", "$$") + ")", RegexOptions.IgnoreCase);
+                }
+                int close = f.Alias == null ? f.LastTokenIndex : f.Alias.FirstTokenIndex - 1;
+                while (m_tokens[close].TokenType != TSqlTokenType.RightParenthesis)
+                {
+                    close--;
+                }
+                Drop(f.FirstTokenIndex, close);
+                Replace[f.FirstTokenIndex] = "(" + body + ")" + (f.Alias == null ? " as " + Quote(name) : "");
+            }
         }
 
         string Text(TSqlFragment f)

@@ -236,3 +236,10 @@ create table obj_aliases (
 );
 
 alter table doc_menu add column access integer not null default 0;
+
+-- issue 20: administration: the users' administrator rights (exec admin_users_groups; adm_arm 4 - complex administrator)
+create table user_rights (
+    uid integer primary key,
+    adm_sys integer not null default 0,
+    adm_arm integer not null default 0
+);

@@ -196,3 +196,57 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (124, 'DOCUMENTS_7700022', 'BUTTON_INVERSE', 'DOCUMENTS_7700022', 3, 'Инвертировать отметки', 'SmartBudget.CheckDocuments(''INVERSE'')', null, 0),
     (125, 'DOCUMENTS_7700022', 'BUTTON_EXPORT', 'DOCUMENTS_7700022', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
     (126, 'DOCUMENTS_7700022', 'BUTTON_PRINT_LINES', 'DOCUMENTS_7700022', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1);
+
+-- issue 20: attached (primary) documents, scanner input, administration, personal accounts
+-- a payment order for this job's tests and tries; attached documents (DOCUMENTS_PRIMARY, link_up: the document) keep
+-- the file's path in the storage (URL_PRIMARY_IMAGE) and its name on the client (ATTR_FILE_NAME)
+insert into s_objects (link, code, name) values
+    (20001, 'ATTR_FILE_NAME', 'Имя файла первичного документа');
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (20001, null, 2, '20-1', '2026-12-10 00:00:00.000', 980, 'Оплата сканера платежек');
+
+insert into rem1_app (link_up, object, value) values
+    (20001, 60, 'ООО "Ромашка"');
+
+insert into obj_aliases (object, calias, orders) values
+    ('DOCUMENTS_PRIMARY', 'pd', 1);
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name) values
+    ('DOCUMENTS_PRIMARY', 'view', 1, 'FILENAME', 'filename', 'Файл', 'pd', null),
+    ('DOCUMENTS_PRIMARY', 'view', 2, 'DATE', 'date', 'Дата', 'pd', null),
+    ('DOCUMENTS_PRIMARY', 'view', 3, 'NOTE', 'note', 'Примечание', 'pd', null);
+
+-- the payment orders' tools: their attached documents, input from the payment scanner; the attached documents'
+-- toolbar: view one, delete the checked ones
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
+    (20001, 'DOCUMENTS_0401060', 'X401003_SHOW', 'DOCUMENTS_0401060', 20, 'Первичные документы', 'SmartBudget.ViewPrimaryDocument', null, 1),
+    (20002, 'DOCUMENTS_0401060', 'BUTTON_SCAN', 'DOCUMENTS_0401060', 21, 'Ввод со сканера', 'SmartBudget.ScannerInput', null, 2),
+    (20010, 'DOCUMENTS_PRIMARY', 'DOCUMENTS_PRIMARY', null, 0, 'Первичные документы', null, null, 0),
+    (20011, 'DOCUMENTS_PRIMARY', 'BUTTON_REFRESH', 'DOCUMENTS_PRIMARY', 1, 'Обновить', 'SmartBudget.RefreshDocumentList', null, 1),
+    (20012, 'DOCUMENTS_PRIMARY', 'BUTTON_GALKA', 'DOCUMENTS_PRIMARY', 2, 'Отметить все', 'SmartBudget.CheckDocuments(''ALL'')', null, 0),
+    (20013, 'DOCUMENTS_PRIMARY', 'BUTTON_UNMARK', 'DOCUMENTS_PRIMARY', 3, 'Снять отметки', 'SmartBudget.CheckDocuments(''NONE'')', null, 0),
+    (20014, 'DOCUMENTS_PRIMARY', 'BUTTON_VIEW', 'DOCUMENTS_PRIMARY', 4, 'Просмотр', 'SmartBudget.ViewPrimaryDocument', null, 1),
+    (20015, 'DOCUMENTS_PRIMARY', 'BUTTON_DELETE', 'DOCUMENTS_PRIMARY', 5, 'Удалить', 'SmartBudget.DeleteDocuments', null, 2);
+
+-- the main menu: Администрирование (SmartBudget.Administration, the operations by the command's code)
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code) values
+    (20020, 'MAIN_MENU', 'MENU_POP_ADMIN', 'MAIN_MENU', 3, 'Администрирование', null, null),
+    (20021, 'MAIN_MENU', 'MENU_BAR_ADMIN_CACHE', 'MENU_POP_ADMIN', 1, 'Сбросить кэш клиентов', 'SmartBudget.Administration', 'clear_cache'),
+    (20022, 'MAIN_MENU', 'MENU_BAR_ADMIN_TEMP', 'MENU_POP_ADMIN', 2, 'Очистить временные файлы', 'SmartBudget.Administration', 'clear_temp'),
+    (20023, 'MAIN_MENU', 'MENU_BAR_ADMIN_PRIMARY', 'MENU_POP_ADMIN', 3, 'Проверить файлы первичных документов', 'SmartBudget.Administration', 'check_primary');
+
+-- budget is a complex administrator; clerk has no administrator rights
+insert into s_users (uid, name, password, full_name) values
+    (20001, 'clerk', 'clerk', 'Операционист');
+
+insert into user_rights (uid, adm_sys, adm_arm) values
+    (1, 1, 4);
+
+-- personal accounts (corr_user_data()); the default one is a record of NASTR_DEFAULT_PERSONAL_ACCOUNT (SET_TFD)
+insert into refer_lists (code, name, fmt_none, fmt_one, fmt_many, fmt_all) values
+    ('DICTIONARY_PERSONAL_ACCOUNT', 'Лицевые счета', 'Не выбрано', '{NAME}', 'Выбрано: ', 'Все');
+
+insert into refer_items (list, link, code, name) values
+    ('DICTIONARY_PERSONAL_ACCOUNT', 20001, '03201001', 'Лицевой счет учреждения'),
+    ('DICTIONARY_PERSONAL_ACCOUNT', 20002, '05201002', 'Лицевой счет для учета средств во временном распоряжении');

@@ -105,12 +105,20 @@ namespace VALSANO.Web.SmartBudget.Tests
             {
                 foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != main && f.MdiParent == null && !skip(f)).ToList())
                 {
-                    dialogs.Add(dialog.Text + ": " + string.Join(" ", Descendants(dialog).Select(c => c.Text)));
+                    dialogs.Add(DialogText(dialog));
                     dialog.Close();
                 }
             };
             timer.Start();
             return timer;
+        }
+
+        /// <summary>Заголовок окна и его тексты; у сообщения (MessageBox) Mono - и сам текст сообщения</summary>
+        public static string DialogText(Form dialog)
+        {
+            FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            IEnumerable<string> texts = Descendants(dialog).Select(c => c.Text);
+            return dialog.Text + ": " + string.Join(" ", message == null ? texts : new[] { (string)message.GetValue(dialog) }.Concat(texts));
         }
 
         public static void WaitFor(Func<bool> condition)

@@ -62,5 +62,43 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Contains("Удалено первичных документов: 1", Misc.UnPackData<string>(Convert.FromBase64String(Value(removed, "D"))));
             Assert.Equal("false", Value(m_server.Call("GPD", "cS", m_server.ConnectionString, "dcPh", path), "S"));
         }
+
+        // issue 20: personal accounts (GDfAcc, StDfAcc) and administration (SAD, MW, CCV)
+        private string[] DefaultAccount()
+        {
+            XmlElement result = m_server.Call("GDfAcc", "cS", m_server.ConnectionString);
+            Assert.Equal("true", Value(result, "S"));
+            return result["D", result.NamespaceURI].ChildNodes.Cast<XmlNode>().Select(n => n.InnerText).ToArray();
+        }
+
+        /// <summary>Лицевой счет по умолчанию: запомненный (SET_TFD) читается с номером, прежний заменяется новым</summary>
+        [Fact]
+        public void DefaultPersonalAccountSetAndReadBack()
+        {
+            Assert.Equal(new[] { "", "", "20001", "20002" }, DefaultAccount());
+            Assert.Equal("true", Value(m_server.Call("StDfAcc", "cS", m_server.ConnectionString, "oAcc", "", "nAcc", "20002"), "S"));
+            Assert.Equal(new[] { "20002", "05201002", "20001", "20002" }, DefaultAccount());
+            Assert.Equal("true", Value(m_server.Call("StDfAcc", "cS", m_server.ConnectionString, "oAcc", "20002", "nAcc", "20001"), "S"));
+            Assert.Equal(new[] { "20001", "03201001", "20001", "20002" }, DefaultAccount());
+        }
+
+        /// <summary>
+        /// Комплексный администратор (budget) и пользователь без прав (clerk): работы MW для него не выполняются;
+        /// версия кэша клиента ниже серверной получает серверную, равная - 0
+        /// </summary>
+        [Fact]
+        public void AdministratorRightsAndCacheVersion()
+        {
+            string clerk = m_server.ConnectionString.Replace("User ID=budget;Password=budget", "User ID=clerk;Password=clerk");
+            Assert.Equal("true", m_server.Call("SAD", "cS", m_server.ConnectionString).InnerText);
+            Assert.Equal("false", m_server.Call("SAD", "cS", clerk).InnerText);
+            XmlElement work = m_server.Call("MW", "cS", clerk, "cU", false, "cT", false, "chP", true);
+            Assert.Equal("true", Value(work, "S"));
+            Assert.Null(work["D", work.NamespaceURI]);
+
+            string counter = Value(m_server.Call("CCV", "cS", m_server.ConnectionString, "vn", "0"), "D");
+            Assert.True(int.Parse(counter) > 0, counter);
+            Assert.Equal("0", Value(m_server.Call("CCV", "cS", m_server.ConnectionString, "vn", counter), "D"));
+        }
     }
 }
