@@ -254,7 +254,9 @@ create table s_corr_app (
     value text
 );
 
--- corr_user_data(): the personal accounts the user works with (ACCOUNT: the link, CACCOUNT: the number), the entries
--- of the dictionary of personal accounts (a table-valued function, read from this view as issue 19's Engine reads them)
-create view corr_user_data as
-select link as ACCOUNT, code as CACCOUNT, name as NAME from refer_items where list = 'DICTIONARY_PERSONAL_ACCOUNT';
+-- issue 20: administration: the users' administrator rights (exec admin_users_groups; adm_arm 4 - complex administrator)
+create table user_rights (
+    uid integer primary key,
+    adm_sys integer not null default 0,
+    adm_arm integer not null default 0
+);
