@@ -813,6 +813,11 @@ namespace SqlServerStub
                 {
                     sb.Append(t.Text);
                 }
+                // issue 17: T-SQL reads "1or" as 1 or; SQLite needs the space
+                if ((t.TokenType == TSqlTokenType.Integer || t.TokenType == TSqlTokenType.Numeric) && i < f.LastTokenIndex && char.IsLetter(m_tokens[i + 1].Text[0]))
+                {
+                    sb.Append(' ');
+                }
                 if (edits.After.TryGetValue(i, out string after))
                 {
                     sb.Append(after);

@@ -236,3 +236,6 @@ create table obj_aliases (
 );
 
 alter table doc_menu add column access integer not null default 0;
+
+-- issue 17: printing. The name of a print call (gate), shown as the report's name
+alter table gate add column name text;

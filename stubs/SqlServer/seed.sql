@@ -196,3 +196,56 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (124, 'DOCUMENTS_7700022', 'BUTTON_INVERSE', 'DOCUMENTS_7700022', 3, 'Инвертировать отметки', 'SmartBudget.CheckDocuments(''INVERSE'')', null, 0),
     (125, 'DOCUMENTS_7700022', 'BUTTON_EXPORT', 'DOCUMENTS_7700022', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
     (126, 'DOCUMENTS_7700022', 'BUTTON_PRINT_LINES', 'DOCUMENTS_7700022', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1);
+
+-- issue 17: printing (PrintReestr). Payment orders print through a report (PRINT_OBJECT_METHOD m_print_sq: gate 17001,
+-- report REP_PP_CHECKED: the documents of its selection "Документы", a date setting, a grouping, two saved variants
+-- of user 1); budget obligations print directly by their SQL_PRINT (reportData maps DOCUMENTS_7700022 to
+-- DOCUMENTS_0520713). Templates: NEW_REP/<name>.xml of the web root.
+insert into s_objects (link, code, name) values
+    (17000, 'SQUERY_REPORT', 'Шаблон отчета'),
+    (17001, 'QUERY_REPORT', 'Шаблон отчета старого вида'),
+    (17002, 'SQUERY_NASTR', 'Настройка отчета');
+
+insert into gate (link, object, object_var, name) values (17001, 40, 17010, 'Реестр отмеченных платёжных поручений');
+
+insert into object_var (link, object, name, code, orders, users, link_self, link_state) values
+    (17010, 40, 'Реестр отмеченных платёжных поручений', 'REP_PP_CHECKED', 1, null, null, null),
+    (17011, 42, 'Документы', null, 1, null, 17010, null),
+    (17012, 17002, 'Дата реестра', null, 2, null, 17010, null),
+    (17013, 51, 'Группировка', null, 3, null, 17010, null),
+    (17014, 52, 'Получатель', null, 1, null, 17013, null),
+    (17015, 52, 'Дата', null, 2, null, 17013, null),
+    (17020, 41, 'Основной вариант', null, 2, 1, 17010, null),
+    (17021, 43, 'Документы', null, 1, 1, 17020, 17011),
+    (17022, 41, 'Вариант бухгалтерии', null, 1, 1, 17010, null),
+    (17023, 43, 'Документы', null, 1, 1, 17022, 17011);
+
+insert into object_var_values (link_up, property, value, users) values
+    (17010, 17000, '"REESTR_PP"', null),
+    (17012, 46, 'date_rep', null),
+    (17012, 48, 'DATEBOX', null),
+    (17012, 49, '', null),
+    (17014, 52, 'corr', null),
+    (17015, 52, 'date', null),
+    (17021, 44, '', 1),
+    (17021, 45, '', 1),
+    (17023, 44, '', 1),
+    (17023, 45, '', 1);
+
+insert into object_var_tree (link, link_up, name, record, checked, orders) values
+    (17001, 17013, 'Получатель', 17014, 0, 1),
+    (17002, 17013, 'Дата', 17015, 0, 2);
+
+insert into settings (object, property, users, value) values
+    ('DOCUMENTS_0401060', 'PRINT_OBJECT_METHOD', 0, 'm_print_sq(17001,"REP_PP_CHECKED")'),
+    ('DOCUMENTS_0520713', 'NASTR_XL_SHABLON', 0, '[REESTR_BO]'),
+    ('DOCUMENTS_0520713', 'SQL_PRINT', 0, 'select r.link, r.number, substring(r.date, 9, 2) + ''.'' + substring(r.date, 6, 2) + ''.'' + substring(r.date, 1, 4) as date, r.summa, (select a.value from rem1_app a where a.link_up = r.link and a.object = dbo.obj_id(''ATTR_KBK'')) as kbk, r.note from rem1 r, sys_link s where s.rid = @RID and s.link = r.link order by r.link'),
+    ('NASTR_ORG', 'NAME', 0, 'Финансовое управление'),
+    ('NASTR_ORG', 'INN', 0, '7701000017'),
+    ('NASTR_ORG', 'CODE_ORFK', 0, '7300'),
+    ('NASTR_ORG', 'CODE', 0, '01017'),
+    ('NASTR_PRINT', 'Rep_Place', 0, 'г. Москва');
+
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
+    (17001, 'DOCUMENTS_0401060', 'BUTTON_PRINT_REESTR', 'DOCUMENTS_0401060', 7, 'Печать реестра', 'SmartBudget.PrintReestr', null, 1),
+    (17002, 'DOCUMENTS_7700022', 'BUTTON_PRINT_REESTR', 'DOCUMENTS_7700022', 6, 'Печать реестра', 'SmartBudget.PrintReestr', null, 1);

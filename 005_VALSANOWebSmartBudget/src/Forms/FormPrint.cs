@@ -8,7 +8,7 @@ namespace VALSANO.Web.SmartBudget.Forms
     /// <summary>
     /// Просмотр html-отчета (протокола) в виде текста
     /// </summary>
-    public class FormPrint : Form
+    public partial class FormPrint : Form
     {
         public FormPrint(string html)
         {

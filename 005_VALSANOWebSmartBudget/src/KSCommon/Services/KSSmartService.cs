@@ -401,5 +401,76 @@ namespace KSCommon.Services
         {
             return (ServerQueryResult)Invoke("AutoSetDocsAnaliticSigns", new object[] { cS, lns, mU })[0];
         }
+
+        // issue 17: печать реестра и отчеты (FormPrint)
+        [SoapDocumentMethod(NS + "GDTp", RequestElementName = "GDTp", RequestNamespace = NS, ResponseElementName = "GDTpResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GDTpResult")]
+        public ServerQueryResult GetDocType(string dC, string cS)
+        {
+            return (ServerQueryResult)Invoke("GetDocType", new object[] { dC, cS })[0];
+        }
+
+        [SoapDocumentMethod(NS + "GUSAs", RequestElementName = "GUSAs", RequestNamespace = NS, ResponseElementName = "GUSAsResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GUSAsResult")]
+        public ServerQueryResult GetUserSqueryAccess(string cS, string cd, string uN)
+        {
+            return (ServerQueryResult)Invoke("GetUserSqueryAccess", new object[] { cS, cd, uN })[0];
+        }
+
+        [SoapDocumentMethod(NS + "GRSs", RequestElementName = "GRSs", RequestNamespace = NS, ResponseElementName = "GRSsResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GRSsResult")]
+        public ServerQueryResult GetReportSettings(string cS, string gL, string rpNm, string ur)
+        {
+            return (ServerQueryResult)Invoke("GetReportSettings", new object[] { cS, gL, rpNm, ur })[0];
+        }
+
+        [SoapDocumentMethod(NS + "GGr", RequestElementName = "GGr", RequestNamespace = NS, ResponseElementName = "GGrResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GGrResult")]
+        public ServerQueryResult GetGroup(string cS, string ln, string rpN, string pr)
+        {
+            return (ServerQueryResult)Invoke("GetGroup", new object[] { cS, ln, rpN, pr })[0];
+        }
+
+        [SoapDocumentMethod(NS + "GNRpV", RequestElementName = "GNRpV", RequestNamespace = NS, ResponseElementName = "GNRpVResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GNRpVResult")]
+        public ServerQueryResult GetNewReportVariant(string cS, string ln, string vt, string ur)
+        {
+            return (ServerQueryResult)Invoke("GetNewReportVariant", new object[] { cS, ln, vt, ur })[0];
+        }
+
+        [SoapDocumentMethod(NS + "GRpD", RequestElementName = "GRpD", RequestNamespace = NS, ResponseElementName = "GRpDResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GRpDResult")]
+        public ServerResult GetReportData(string uN, string cS, string rpC, string lns, string pT, string pD, string nr, string ors, string rpN, string tr, string crT, string crG, string gL, string vt, [XmlElementAttribute(DataType="base64Binary")] byte[] rcC)
+        {
+            return (ServerResult)Invoke("GetReportData", new object[] { uN, cS, rpC, lns, pT, pD, nr, ors, rpN, tr, crT, crG, gL, vt, rcC })[0];
+        }
+
+        [SoapDocumentMethod(NS + "SRSs", RequestElementName = "SRSs", RequestNamespace = NS, ResponseElementName = "SRSsResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("SRSsResult")]
+        public bool SaveReportSettings([XmlElementAttribute(DataType="base64Binary")] byte[] rC, string cS)
+        {
+            return (bool)Invoke("SaveReportSettings", new object[] { rC, cS })[0];
+        }
+
+        [SoapDocumentMethod(NS + "PrMs", RequestElementName = "PrMs", RequestNamespace = NS, ResponseElementName = "PrMsResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("PrMsResult")]
+        public ServerQueryResult PrepareModules()
+        {
+            return (ServerQueryResult)Invoke("PrepareModules", new object[0])[0];
+        }
+
+        [SoapDocumentMethod(NS + "PrTt", RequestElementName = "PrTt", RequestNamespace = NS, ResponseElementName = "PrTtResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("PrTtResult")]
+        public ServerQueryResult PrepareTemplate(string t)
+        {
+            return (ServerQueryResult)Invoke("PrepareTemplate", new object[] { t })[0];
+        }
+
+        [SoapDocumentMethod(NS + "GH", RequestElementName = "GH", RequestNamespace = NS, ResponseElementName = "GHResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GHResult", DataType="base64Binary")]
+        public byte[] GetHash(string f)
+        {
+            return (byte[])Invoke("GetHash", new object[] { f })[0];
+        }
     }
 }
