@@ -260,3 +260,6 @@ create table user_rights (
     adm_sys integer not null default 0,
     adm_arm integer not null default 0
 );
+
+-- issue 17: printing. The name of a print call (gate), shown as the report's name
+alter table gate add column name text;
