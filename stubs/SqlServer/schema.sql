@@ -41,7 +41,7 @@ create table rem1 (
     link_up integer,
     object integer not null,
     number text,
-    date text,
+    date datetime,
     summa real,
     note text
 );
@@ -236,3 +236,27 @@ create table obj_aliases (
 );
 
 alter table doc_menu add column access integer not null default 0;
+
+-- issue 11: the document form (job C3): the rows of a document (rem2: its second table), the values a save hands to
+-- SAVE, SAVE_DOC and CHECK under a request id (sys_table: table alias, row, field, value), the tools of a document's
+-- form (doc_menu.in_form = 1, GET_DOC_MENU @nVisible2 = 1) and the attributes of a form's fields (obj_fields.attributes:
+-- <Attr><Ctrl><prop name="...">value</prop></Ctrl></Attr>)
+create table rem2 (
+    link integer primary key,
+    link_up integer not null,
+    orders integer not null default 0,
+    kbk text,
+    summa real,
+    note text
+);
+
+create table sys_table (
+    rid text not null collate nocase,
+    calias text not null collate nocase,
+    row_num integer not null,
+    field text not null collate nocase,
+    value text
+);
+
+alter table doc_menu add column in_form integer not null default 0;
+alter table obj_fields add column attributes text;

@@ -196,3 +196,57 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (124, 'DOCUMENTS_7700022', 'BUTTON_INVERSE', 'DOCUMENTS_7700022', 3, 'Инвертировать отметки', 'SmartBudget.CheckDocuments(''INVERSE'')', null, 0),
     (125, 'DOCUMENTS_7700022', 'BUTTON_EXPORT', 'DOCUMENTS_7700022', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
     (126, 'DOCUMENTS_7700022', 'BUTTON_PRINT_LINES', 'DOCUMENTS_7700022', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1);
+
+-- issue 11: the document form (job C3): payment orders get a table of rows (alias pp_rows: КБК, сумма, назначение),
+-- the recipient chosen from the dictionary of correspondents, required fields, the tools of their form (in_form = 1)
+-- and a list button "Создать"; the dictionaries of correspondents and KBK codes with their list columns; two payment
+-- orders of this issue's tests
+insert into s_objects (link, code, name) values
+    (11000, 'DICTIONARY_KBK', 'Коды бюджетной классификации');
+
+insert into obj_aliases (object, calias, orders) values
+    ('DOCUMENTS_0401060', 'pp_rows', 2);
+
+update obj_fields set attributes = '<Attr><Ctrl><prop name="required">true</prop></Ctrl></Attr>'
+where object = 'DOCUMENTS_0401060' and kind = 'edit' and field_data in ('number', 'date', 'summa');
+
+update obj_fields set class_name = 'DICT_CLASS', attributes = '<Attr><Ctrl><prop name="dictionary">DICTIONARY_CORR</prop><prop name="dictfields">note</prop><prop name="columnsfields">1.corr</prop></Ctrl></Attr>'
+where object = 'DOCUMENTS_0401060' and kind = 'edit' and field_data = 'corr';
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes) values
+    ('DOCUMENTS_0401060', 'edit', 6, 'GRID_ROWS', '', 'Расшифровка', 'pp_rows', 'GRID_CLASS', '<Attr><Ctrl><prop name="height">140</prop><prop name="extendtoright">true</prop><prop name="extendtobottom">true</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 7, 'KBK', 'kbk', 'КБК', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 8, 'SUMMA', 'summa', 'Сумма', 'pp_rows', 'NUMBER_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 9, 'NOTE', 'note', 'Назначение', 'pp_rows', 'TEXT_CLASS', null),
+    ('DICTIONARY_CORR', 'view', 1, 'NUMBER', 'number', 'Код', null, null, null),
+    ('DICTIONARY_CORR', 'view', 2, 'NOTE', 'note', 'Наименование', null, null, null),
+    ('DICTIONARY_KBK', 'view', 1, 'NUMBER', 'number', 'КБК', null, null, null),
+    ('DICTIONARY_KBK', 'view', 2, 'NOTE', 'note', 'Наименование', null, null, null);
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (11001, null, 4, '001', null, null, 'ООО "Ромашка"'),
+    (11002, null, 4, '002', null, null, 'ИП Иванов'),
+    (11003, null, 4, '003', null, null, 'МУП "Водоканал"'),
+    (11004, null, 11000, '01.02.0001', null, null, 'Оплата поставок'),
+    (11005, null, 11000, '01.03.0002', null, null, 'Услуги связи'),
+    (11010, null, 2, '11-1', '2026-12-10 00:00:00.000', 2500, 'Оплата по счету 11-1'),
+    (11020, null, 2, '11-2', '2026-12-11 00:00:00.000', 900, 'Оплата по счету 11-2');
+
+insert into rem1_app (link_up, object, value) values
+    (11010, 60, 'ИП Иванов'),
+    (11020, 60, 'МУП "Водоканал"');
+
+insert into rem2 (link, link_up, orders, kbk, summa, note) values
+    (11011, 11010, 0, '01.02.0001', 2500, 'Поставка по счету 11-1');
+
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access, in_form) values
+    (11001, 'DOCUMENTS_0401060', 'BUTTON_NEW', 'DOCUMENTS_0401060', 7, 'Создать', 'SmartBudget.Form_doc(''DOCUMENTS_0401060'')', null, 2, 0),
+    (11002, 'DOCUMENTS_0401060', 'DOCUMENT_0401060', null, 0, 'Платёжное поручение', null, null, 0, 1),
+    (11003, 'DOCUMENTS_0401060', 'BUTTON_SAVE', 'DOCUMENT_0401060', 1, 'Сохранить', 'SmartBudget.AddDocSaveEx', null, 2, 1),
+    (11004, 'DOCUMENTS_0401060', 'BUTTON_SAVE_NOCHECK', 'DOCUMENT_0401060', 2, 'Сохранить без контроля', 'SmartBudget.AddDocSave', null, 2, 1),
+    (11005, 'DOCUMENTS_0401060', 'BUTTON_SAVE_EDIT', 'DOCUMENT_0401060', 3, 'Сохранить изменения', 'SmartBudget.EditDocSave(''1'',''link'')', null, 2, 1),
+    (11006, 'DOCUMENTS_0401060', 'BUTTON_ADD_LINE', 'DOCUMENT_0401060', 4, 'Добавить строку', 'SmartBudget.AddLine', null, 2, 1),
+    (11007, 'DOCUMENTS_0401060', 'BUTTON_DEL_LINE', 'DOCUMENT_0401060', 5, 'Удалить строку', 'SmartBudget.DelLine', null, 2, 1),
+    (11008, 'DOCUMENTS_0401060', 'BUTTON_ADD_KBK', 'DOCUMENT_0401060', 6, 'Добавить КБК', 'SmartBudget.AddDocAlias(''2'',''DICTIONARY_KBK'',''number,note'',''2.kbk,2.note'','''',''Выбор КБК'')', null, 2, 1),
+    (11009, 'DOCUMENTS_0401060', 'BUTTON_EDIT_KBK', 'DOCUMENT_0401060', 7, 'Изменить КБК', 'SmartBudget.EditDocAlias(''2'',''DICTIONARY_KBK'',''number,note'',''2.kbk,2.note'','''',''Выбор КБК'')', null, 2, 1),
+    (11010, 'DOCUMENTS_0401060', 'BUTTON_CLEAR_ROWS', 'DOCUMENT_0401060', 8, 'Очистить расшифровку', 'SmartBudget.DelDocAlias(''2'')', null, 2, 1);

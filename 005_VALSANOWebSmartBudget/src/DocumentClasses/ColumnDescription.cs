@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Specialized;
 using System.Data;
+using System.Xml;
 
 namespace VALSANO.Web.SmartBudget.DocumentClasses
 {
@@ -16,6 +18,8 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             ControlSourceEdit = Get(row, "CONTROL_SOURCE_EDIT");
             Alias = Get(row, "CALIAS").ToLower().Trim();
             Title = Get(row, "TITLE");
+            ClassName = Get(row, "CLASS_NAME");
+            Attributes = ParseAttributes(Get(row, "ATTRIBUTES"));
         }
 
         /// <summary>Алиас таблицы документа; пустой - таблица "1"</summary>
@@ -35,6 +39,35 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         /// <summary>Заголовок</summary>
         public string Title { get; private set; }
+
+        /// <summary>Класс элемента управления формы (TEXT_CLASS, NUMBER_CLASS, DATE_CLASS, CHECK_CLASS, DICT_CLASS, GRID_CLASS)</summary>
+        public string ClassName { get; private set; }
+
+        /// <summary>Атрибуты элемента (&lt;Attr&gt;&lt;Ctrl&gt;&lt;prop name="..."&gt;значение&lt;/prop&gt;...): required, dictionary, height...</summary>
+        public StringDictionary Attributes { get; private set; }
+
+        private static StringDictionary ParseAttributes(string xml)
+        {
+            var attributes = new StringDictionary();
+            if (xml.Trim().Length == 0)
+            {
+                return attributes;
+            }
+            var doc = new XmlDocument { XmlResolver = null };
+            try
+            {
+                doc.LoadXml(xml);
+            }
+            catch (XmlException)
+            {
+                return attributes;
+            }
+            foreach (XmlElement prop in doc.GetElementsByTagName("prop"))
+            {
+                attributes[prop.GetAttribute("name").Trim()] = prop.InnerText.Trim();
+            }
+            return attributes;
+        }
 
         private static string Get(DataRow row, string column)
         {

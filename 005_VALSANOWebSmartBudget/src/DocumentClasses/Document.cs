@@ -1,7 +1,12 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
+using System.Text;
+using System.Windows.Forms;
 using KSCommon.Services;
+using VALSANO.Web.SmartBudget.Classes;
+using VALSANO.Web.SmartBudget.Forms;
 using VALSANO.Web.SmartBudget.Interfaces;
 using VALSANO.Web.SmartBudget.KSBase;
 using VALSANO.Web.SmartBudget.KSCommon;
@@ -10,42 +15,61 @@ using VALSANO.Web.SmartBudget.KSPrimary;
 namespace VALSANO.Web.SmartBudget.DocumentClasses
 {
     /// <summary>
-    /// Документ: таблицы значений по алиасам схемы (EDIT), загружаемые с сервера (GDcVls) или из локального кэша.
+    /// Документ: таблицы значений по алиасам схемы (EDIT), загружаемые с сервера (GDcVls) или из локального кэша,
+    /// и его представление (DocumentView), связанное с ним контроллером (DocumentController).
     /// Линк "0" - новый документ, отрицательный - локальный, не сохраненный на сервере
     /// </summary>
-    public class Document : DocBase, IGetable, ILoadResult, ICacheable
+    public class Document : DocBase, IGetable, ILoadResult, ICacheable, IMultiRow
     {
         /// <summary>Загруженные значения (с сервера или из кэша)</summary>
         protected DataSet m_loadedValues;
         /// <summary>Значения документа</summary>
         protected DataSet m_documentValues;
-        protected string m_link;
+        /// <summary>Представление документа</summary>
+        protected DocumentView m_docViewBase;
         /// <summary>Список документов, из которого открыт документ</summary>
         protected IDocumentList m_docList;
         private readonly IDocumentSchema m_schema;
 
         public Document(IDocumentSchema schema, string link, IDocumentList docList)
+            : this(schema, new DocumentController(), new DocumentView(), link, docList)
+        {
+        }
+
+        public Document(IDocumentSchema schema, DocumentController controller, DocumentView view, string link, IDocumentList docList)
         {
             m_schema = schema;
             m_link = link;
             m_docList = docList;
+            var documentSchema = schema as DocumentSchema;
+            m_documentValues = documentSchema != null && documentSchema.DocumentValues != null ? documentSchema.DocumentValues.Copy() : new DataSet();
             CheckRequiredFields = true;
+            m_docViewBase = view;
+            controller.AssignDocument(this, view);
+            controller.Init();
         }
 
         /// <summary>Копирование документа (CopyToDraftAsync) завершено</summary>
         public event AsyncCompletedHandler Copied;
+
+        /// <summary>Изменено значение документа</summary>
+        public event ColumnHandler Changed;
+
+        /// <summary>Значения документа заменены (FillDocument)</summary>
+        public event EventHandler AfterRefresh;
 
         public override IDocumentSchema Schema
         {
             get { return m_schema; }
         }
 
-        public override string Link
-        {
-            get { return m_link; }
-        }
-
         public ServerResult LoadResult { get; set; }
+
+        /// <summary>Представление документа</summary>
+        public DocumentView View
+        {
+            get { return m_docViewBase; }
+        }
 
         /// <summary>Документ есть в локальном кэше</summary>
         public bool IsCached
@@ -60,38 +84,96 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         public bool IsServerDocument
         {
-            get { return !IsNewDocument && !m_link.StartsWith("-"); }
+            get { return IsServerLink(m_link); }
         }
 
         /// <summary>Проверять обязательные поля при сохранении</summary>
         public bool CheckRequiredFields { get; set; }
 
         /// <summary>
-        /// Значения нового документа: пустые таблицы схемы, в основной таблице - одна строка
+        /// Новый документ: в основной таблице - одна (пустая) строка
         /// </summary>
         public virtual void Init()
         {
-            var schema = m_schema as DocumentSchema;
-            m_documentValues = schema != null && schema.DocumentValues != null ? schema.DocumentValues.Copy() : new DataSet();
-            string main = m_schema.ResolveAlias("1");
-            if (m_documentValues.Tables.Contains(main) && m_documentValues.Tables[main].Rows.Count == 0)
+            DataTable main = Table(m_schema.ResolveAlias("1"));
+            if (main != null && main.Rows.Count == 0)
             {
-                m_documentValues.Tables[main].Rows.Add(m_documentValues.Tables[main].NewRow());
+                main.Rows.Add(main.NewRow());
             }
         }
 
         /// <summary>Значения документа из загруженных</summary>
-        public void FillDocument()
+        public virtual void FillDocument()
         {
-            if (m_loadedValues != null)
+            if (m_loadedValues == null)
             {
-                m_documentValues = m_loadedValues.Copy();
+                return;
             }
+            m_documentValues = m_loadedValues.Copy();
+            if (AfterRefresh != null)
+            {
+                AfterRefresh(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Значения для формы документа: новый - пустые (Init), иначе - загруженные из кэша (локальный документ) или с
+        /// сервера; false - загрузить не удалось (причина - в LoadResult)
+        /// </summary>
+        public virtual bool LoadValues()
+        {
+            if (!IsNewDocument && m_loadedValues == null && !LoadFromStore())
+            {
+                ClientLogger.Error(String.Format("Не удалось загрузить документ [{0}, {1}].", m_schema.ObjectCode, m_link));
+                return false;
+            }
+            Init();
+            FillDocument();
+            return true;
+        }
+
+        /// <summary>
+        /// Загружает значения документа: из кэша, если он там есть, иначе с сервера; документ, попавший в кэш только
+        /// ради загрузки, из кэша удаляется
+        /// </summary>
+        private bool LoadFromStore()
+        {
+            bool wasCached = IsCached;
+            ObjectManager manager = ObjectManager.PrepareManager(this);
+            if (manager == null || manager.Load() == null)
+            {
+                return false;
+            }
+            if (!wasCached)
+            {
+                ObjectManager.DeleteFromCache(this);
+            }
+            return true;
+        }
+
+        /// <summary>Отображает документ в контейнере (форме документа)</summary>
+        public void Draw(Control container)
+        {
+            m_docViewBase.Init();
+            m_docViewBase.Draw(container);
         }
 
         private DataTable Table(string alias)
         {
-            return m_documentValues != null && m_documentValues.Tables.Contains(alias) ? m_documentValues.Tables[alias] : null;
+            return m_documentValues != null && alias != null && m_documentValues.Tables.Contains(alias) ? m_documentValues.Tables[alias] : null;
+        }
+
+        /// <summary>Таблица алиаса: значения документа или загруженные (loaded); null - нет такой</summary>
+        public DataTable GetTable(string alias, bool loaded)
+        {
+            DataSet values = loaded ? m_loadedValues : m_documentValues;
+            return values != null && alias != null && values.Tables.Contains(alias) ? values.Tables[alias] : null;
+        }
+
+        /// <summary>Алиас таблицы поля формы (пустой - основная таблица)</summary>
+        public string GetAlias(ColumnDescription cd)
+        {
+            return Misc.IsStringEmpty(cd.Alias) ? m_schema.ResolveAlias("1") : cd.Alias;
         }
 
         public override bool HasColumn(IDataCoordinates coord)
@@ -111,13 +193,13 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return value == DBNull.Value ? null : value;
         }
 
-        public string GetText(IDataCoordinates coord)
+        public override string GetText(IDataCoordinates coord)
         {
             object value = GetValue(coord);
             return Misc.IsStringEmpty(value) ? "" : value.ToString();
         }
 
-        public bool SetValue(IDataCoordinates coord, object value)
+        public override bool SetValue(IDataCoordinates coord, object value)
         {
             int row = coord.GetRowNum();
             if (!HasColumn(coord) || row >= Table(coord.Alias).Rows.Count)
@@ -128,16 +210,20 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             try
             {
                 Table(coord.Alias).Rows[row][coord.Field] = value ?? DBNull.Value;
-                return true;
             }
             catch (Exception ex)
             {
                 ClientLogger.Error(String.Format("Ошибка записи значения {0} в поле {1}. ", value, coord), ex);
                 return false;
             }
+            if (Changed != null)
+            {
+                Changed(coord, value);
+            }
+            return true;
         }
 
-        public int GetRowCount(string alias)
+        public override int GetRowCount(string alias)
         {
             DataTable table = Table(alias);
             return table == null ? 0 : table.Rows.Count;
@@ -155,6 +241,19 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return true;
         }
 
+        /// <summary>Удаляет строку координат из таблицы их алиаса</summary>
+        public bool DeleteRow(IDataCoordinates coord)
+        {
+            DataTable table = Table(coord.Alias);
+            int row = coord.GetRowNum();
+            if (table == null || row >= table.Rows.Count)
+            {
+                return false;
+            }
+            table.Rows.RemoveAt(row);
+            return true;
+        }
+
         /// <summary>
         /// Координаты полей "номер_таблицы.ПОЛЕ" через запятую: {алиас, поле}; поле без номера - из таблицы "1"
         /// </summary>
@@ -167,11 +266,155 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             }).ToArray();
         }
 
-        /// <summary>
-        /// Сохраняет документ в локальный кэш; новый документ получает отрицательный (локальный) линк
-        /// </summary>
-        public void SaveToLocal()
+        /// <summary>Координаты элемента управления, активного в представлении; null - нет такого</summary>
+        public IDataCoordinates GetActiveCoord()
         {
+            return m_docViewBase.GetActiveCoord();
+        }
+
+        /// <summary>Сообщение представлению документа; true - оно его обработало</summary>
+        public bool SendMessage(GUISubMessage message, GUISubMessageArg arg)
+        {
+            return m_docViewBase.OnSubMessage(message, arg);
+        }
+
+        /// <summary>
+        /// Проверка значения, введенного в представлении: записывается в документ; false - не подходит полю
+        /// </summary>
+        public virtual bool OnValidate(IDataCoordinates coord, object value)
+        {
+            return SetValue(coord, value);
+        }
+
+        /// <summary>
+        /// Вызов справочника поля (атрибуты dictionary, dictfields, columnsfields): значения выбранной строки - в
+        /// поля документа; false - у поля нет справочника или ничего не выбрано
+        /// </summary>
+        public virtual bool OnCallDictionary(IDataCoordinates coord, object value)
+        {
+            ColumnDescription cd = m_schema.ControlsList.Cast<ColumnDescription>().FirstOrDefault(c =>
+                GetAlias(c).Equals(coord.Alias, StringComparison.InvariantCultureIgnoreCase) && c.FieldData.Equals(coord.Field, StringComparison.InvariantCultureIgnoreCase));
+            if (cd == null || Misc.IsStringEmpty(cd.Attributes["dictionary"]))
+            {
+                return false;
+            }
+            string[] values = ChooseFromDictionary(cd.Attributes["dictionary"], cd.Attributes["dictfields"], "", cd.Title);
+            return values != null && SetValues(cd.Attributes["columnsfields"], coord.GetRowNum(), values);
+        }
+
+        /// <summary>
+        /// Выбор строки справочника code (с отбором filter); значения ее полей dictFields; null - не выбрано
+        /// </summary>
+        private static string[] ChooseFromDictionary(string code, string dictFields, string filter, string caption)
+        {
+            Dictionary dictionary = Dictionary.PrepareDictionary(code, (dictFields ?? "").Split(','));
+            dictionary.Caption = caption;
+            if (!Misc.IsStringEmpty(filter))
+            {
+                dictionary.CallParams.ConditionClient = new ParamRecord("", filter, "");
+                dictionary.Filtered = true;
+            }
+            if (!dictionary.GetDictionaryWithProgress())
+            {
+                CommonUtils.ShowErrMsg(dictionary, String.Format("Ошибка загрузки справочника {0}. ", code));
+                return null;
+            }
+            return dictionary.Show() ? dictionary.Values : null;
+        }
+
+        /// <summary>Значения values - в поля columnsFields ("номер_таблицы.ПОЛЕ" через запятую) строки row</summary>
+        private bool SetValues(string columnsFields, int row, string[] values)
+        {
+            string[][] aliases = GetCallAliases(columnsFields ?? "");
+            bool result = true;
+            for (int i = 0; i < aliases.Length && i < values.Length; i++)
+            {
+                result &= SetValue(new MultiRowCoord(aliases[i][0], aliases[i][1], row), values[i]);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Строка из справочника в таблицу: args - {номер таблицы, справочник, его поля, поля документа
+        /// ("номер_таблицы.ПОЛЕ"), отбор строк справочника, заголовок окна выбора}; строка добавляется, если выбрана
+        /// </summary>
+        public virtual void AddDocAlias(string[] args)
+        {
+            string alias = m_schema.ResolveAlias(args[0]);
+            if (Table(alias) == null)
+            {
+                ClientLogger.Error(String.Format("Нет таблицы {0} в документе {1}.", args[0], m_schema.ObjectCode));
+                return;
+            }
+            string[] values = ChooseFromDictionary(args[1], args[2], args[4], args[5]);
+            if (values == null)
+            {
+                return;
+            }
+            int row = GetRowCount(alias);
+            AddRow(new MultiRowCoord(alias, "", row));
+            SetValues(args[3], row, values);
+        }
+
+        /// <summary>
+        /// Значения активной строки таблицы из справочника; args - как у AddDocAlias
+        /// </summary>
+        public virtual void EditDocAlias(string[] args)
+        {
+            string alias = m_schema.ResolveAlias(args[0]);
+            IDataCoordinates coord = GetActiveCoord();
+            if (coord == null || !alias.Equals(coord.Alias, StringComparison.InvariantCultureIgnoreCase) || coord.GetRowNum() >= GetRowCount(alias))
+            {
+                MessageBox.Show("Выберите строку таблицы для изменения.", "Внимание", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            string[] values = ChooseFromDictionary(args[1], args[2], args[4], args[5]);
+            if (values != null)
+            {
+                SetValues(args[3], coord.GetRowNum(), values);
+            }
+        }
+
+        /// <summary>Удаляет все строки таблиц с номерами args</summary>
+        public virtual void DelDocAlias(string[] args)
+        {
+            foreach (string number in args)
+            {
+                DataTable table = Table(m_schema.ResolveAlias(number));
+                if (table != null)
+                {
+                    table.Rows.Clear();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Заполнены ли обязательные поля (атрибут required) основной строки; о первом незаполненном - сообщение
+        /// </summary>
+        private bool HasRequiredFields()
+        {
+            foreach (ColumnDescription cd in m_schema.ControlsList)
+            {
+                if (cd.Attributes["required"] == "true" && Misc.IsStringEmpty(GetValue(new DataCoordinates(GetAlias(cd), cd.FieldData))))
+                {
+                    MessageBox.Show(String.Format("Не заполнено обязательное поле \"{0}\". Документ не сохранен.", cd.Title), "Внимание",
+                        MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Сохраняет документ в локальный кэш; новый документ получает отрицательный (локальный) линк; false - не
+        /// заполнены обязательные поля
+        /// </summary>
+        public bool SaveToLocal()
+        {
+            if (CheckRequiredFields && !HasRequiredFields())
+            {
+                return false;
+            }
             if (IsNewDocument)
             {
                 do
@@ -181,6 +424,184 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 while (IsCached);
             }
             ObjectManager.SaveAsObjectCache(this, m_documentValues);
+            return true;
+        }
+
+        /// <summary>Добавляет документ (локальный или только что сохраненный) в список, из которого он открыт</summary>
+        public void AddToList()
+        {
+            var list = m_docList as DocumentList;
+            if (list != null)
+            {
+                list.AddLocalDocument(this);
+            }
+        }
+
+        /// <summary>Сохраняет документ на сервере без контроля; линк сохраненного документа, null - не сохранен</summary>
+        public virtual object AddDocSave(object[] args)
+        {
+            return SaveToServer(m_link, true);
+        }
+
+        /// <summary>Сохраняет документ на сервере с контролем (CHECK); линк сохраненного документа, null - не сохранен</summary>
+        public virtual object AddDocSaveEx(object[] args)
+        {
+            return SaveToServer(m_link, false);
+        }
+
+        /// <summary>
+        /// Сохраняет отредактированный серверный документ link (SAVE_DOC) с контролем; новый или локальный - нельзя
+        /// </summary>
+        public virtual object EditDocSave(string link, object[] args)
+        {
+            if (!IsServerLink(link))
+            {
+                MessageBox.Show("Документ еще не сохранен на сервере.", "Внимание", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return null;
+            }
+            return SaveToServer(link, false);
+        }
+
+        private static bool IsServerLink(string link)
+        {
+            return !Misc.IsStringEmpty(link) && link != "0" && !link.StartsWith("-");
+        }
+
+        /// <summary>
+        /// Сохранение на сервере (SD): значения документа - строки SYS_TABLE под идентификатором запроса; новый документ
+        /// сохраняет SAVE, серверный - SAVE_DOC (идентификатор - в #SAVE_RID). После сохранения документ загружается с
+        /// сервера заново, его строка в списке обновляется, локальная копия удаляется; протоколы контроля и сохранения
+        /// показываются. Линк сохраненного документа, null - не сохранен
+        /// </summary>
+        protected string SaveToServer(string link, bool skipControl)
+        {
+            if (CheckRequiredFields && !HasRequiredFields())
+            {
+                return null;
+            }
+            bool newSave = !IsServerLink(link);
+            string rid = Guid.NewGuid().ToString();
+            string values = GetSaveSql(rid);
+            byte[] data = Misc.SerializeAndCompress(new[] { String.Format("{0}select '{1}' as RID into #SAVE_RID", values, rid), values });
+            ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
+            if (CommonUtils.ShowErrMsg(sgr, "Ошибка сохранения документа. "))
+            {
+                return null;
+            }
+            SaveDocumentResult result = sgr.Service.SaveDocument(SmartClientSettings.ConnectionString, newSave ? "0" : link, m_schema.ObjectCode, data, skipControl, newSave, rid);
+            if (!result.S)
+            {
+                ClientLogger.Error(String.Format("Документ [{0}, {1}] не сохранен. {2}", m_schema.ObjectCode, link, result.ER));
+                if (result.CDR != null && result.CDR.HT != null)
+                {
+                    ShowProtocol(result.CDR.HT, "Протокол контроля");
+                }
+                else
+                {
+                    MessageBox.Show(String.Format("Документ не сохранен. {0}", result.ER), "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                return null;
+            }
+            if (IsCached)
+            {
+                ObjectManager.DeleteFromCache(this);
+            }
+            m_link = result.LN;
+            m_loadedValues = null;
+            LoadValues();
+            var list = m_docList as DocumentList;
+            if (list != null)
+            {
+                if (result.D != null)
+                {
+                    result.D = Misc.UnPackData<DataTable>((byte[])result.D);
+                }
+                if (newSave)
+                {
+                    AddToList();
+                }
+                list.UpdateListData(m_link, result, null);
+            }
+            ShowProtocol(result.HT, "Протокол сохранения");
+            return m_link;
+        }
+
+        private static void ShowProtocol(byte[] packed, string caption)
+        {
+            string html = packed == null ? null : Misc.UnPackData<string>(packed);
+            if (Misc.IsStringEmpty(html))
+            {
+                return;
+            }
+            using (var form = new FormPrint(html) { Text = caption })
+            {
+                form.ShowDialog();
+            }
+        }
+
+        /// <summary>
+        /// Значения документа - строки SYS_TABLE (RID, CALIAS, ROW_NUM, FIELD, VALUE), по оператору на строку таблицы
+        /// </summary>
+        private string GetSaveSql(string rid)
+        {
+            var sql = new StringBuilder();
+            foreach (DataTable table in m_documentValues.Tables)
+            {
+                for (int row = 0; row < table.Rows.Count; row++)
+                {
+                    sql.Append("insert into SYS_TABLE (RID, CALIAS, ROW_NUM, FIELD, VALUE) values ");
+                    sql.Append(String.Join(", ", table.Columns.Cast<DataColumn>().Select(c => String.Format("('{0}', {1}, {2}, {3}, {4})",
+                        rid, SqlText(table.TableName), row, SqlText(c.ColumnName), SqlText(table.Rows[row][c])))));
+                    sql.AppendLine();
+                }
+            }
+            return sql.ToString();
+        }
+
+        /// <summary>Значение - строковый литерал SQL (NULL - пустое); дата - в формате базы</summary>
+        private static string SqlText(object value)
+        {
+            if (value == null || value == DBNull.Value)
+            {
+                return "NULL";
+            }
+            string text = value is DateTime ? DateTimeConverter.ConvertDBDate((DateTime)value) : value is bool ? ((bool)value ? "1" : "0")
+                : Convert.ToString(value, CultureInfo.InvariantCulture);
+            return "N'" + text.Replace("'", "''") + "'";
+        }
+
+        /// <summary>
+        /// Режим подгрузки сумм (LoadSum): код объекта документа для процедуры подгрузки
+        /// </summary>
+        public virtual string GetLoadSumMode()
+        {
+            return m_schema.ObjectCode;
+        }
+
+        /// <summary>
+        /// Заменяет строки таблицы алиаса строками table: значения колонок с теми же именами
+        /// </summary>
+        public virtual void SmartReplace(string alias, DataTable table)
+        {
+            DataTable target = Table(alias);
+            if (target == null)
+            {
+                ClientLogger.Error(String.Format("Нет таблицы {0} в документе {1}.", alias, m_schema.ObjectCode));
+                return;
+            }
+            target.Rows.Clear();
+            foreach (DataRow source in table.Rows)
+            {
+                DataRow row = target.NewRow();
+                foreach (DataColumn column in table.Columns)
+                {
+                    if (target.Columns.Contains(column.ColumnName))
+                    {
+                        row[column.ColumnName] = source[column];
+                    }
+                }
+                target.Rows.Add(row);
+            }
         }
 
         /// <summary>
@@ -189,16 +610,10 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// </summary>
         public bool MakeCopy(LinkCopyMode linkCopyMode)
         {
-            bool wasCached = IsCached;
-            ObjectManager manager = ObjectManager.PrepareManager(this);
-            if (manager == null || manager.Load() == null)
+            if (!LoadFromStore())
             {
                 ClientLogger.Error(String.Format("Не удалось загрузить документ [{0}, {1}] для копирования ({2}).", m_schema.ObjectCode, m_link, linkCopyMode));
                 return false;
-            }
-            if (!wasCached)
-            {
-                ObjectManager.DeleteFromCache(this);
             }
             FillDocument();
             m_link = "0";
@@ -227,7 +642,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 null);
         }
 
-        public ServerResult GetFromWebService(KSSmartService service)
+        public virtual ServerResult GetFromWebService(KSSmartService service)
         {
             ServerQueryResult result = service.GetDocumentValues(SmartClientSettings.ConnectionString, m_schema.ObjectCode, m_link, false, null);
             if (!result.S)

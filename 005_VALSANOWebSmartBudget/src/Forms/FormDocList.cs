@@ -273,7 +273,7 @@ namespace VALSANO.Web.SmartBudget.Forms
 
             //Если кнопки редактирования нет - вызываем модуль редактирования напрямую, иначе через кнопку
             if (toolbarsManager.Tools.IndexOf("BUTTON_EDIT") < 0)
-                Utils.ExecutePlugin("Smartbudget.EditDocument", "", ArgResolver);
+                Utils.ExecutePlugin("SmartBudget.EditDocument", "", ArgResolver);
             else
                 Utils.ExecutePlugin(toolbarsManager, "BUTTON_EDIT", ArgResolver);
         }

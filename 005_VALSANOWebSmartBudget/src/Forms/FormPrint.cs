@@ -19,5 +19,10 @@ namespace VALSANO.Web.SmartBudget.Forms
             ClientSize = new Size(700, 500);
             StartPosition = FormStartPosition.CenterParent;
         }
+
+        public FormPrint(string html, bool showInTaskbar) : this(html)
+        {
+            ShowInTaskbar = showInTaskbar;
+        }
     }
 }

@@ -10,5 +10,11 @@ namespace VALSANO.Web.SmartBudget.Interfaces
         bool HasColumn(IDataCoordinates coord);
 
         object GetValue(IDataCoordinates coord);
+
+        string GetText(IDataCoordinates coord);
+
+        bool SetValue(IDataCoordinates coord, object value);
+
+        int GetRowCount(string alias);
     }
 }

@@ -4,7 +4,7 @@
 -- params: @cObj varchar
 select obj_code as OBJ_CODE, field_data as FIELD_DATA, title as TITLE, calias as CALIAS
 from obj_fields where object = @cObj and kind = 'view' order by orders;
-select obj_code as OBJ_CODE, class_name as CLASS_NAME, '' as ATTRIBUTES, field_data as FIELD_DATA, title as TITLE, calias as CALIAS
+select obj_code as OBJ_CODE, class_name as CLASS_NAME, ifnull(attributes, '') as ATTRIBUTES, field_data as FIELD_DATA, title as TITLE, calias as CALIAS
 from obj_fields where object = @cObj and kind = 'edit' order by orders;
 select obj_code as OBJ_CODE, field_data as FIELD_DATA
 from obj_fields where object = @cObj and kind = 'select' order by orders;

@@ -401,5 +401,20 @@ namespace KSCommon.Services
         {
             return (ServerQueryResult)Invoke("AutoSetDocsAnaliticSigns", new object[] { cS, lns, mU })[0];
         }
+
+        // issue 11: the document form (GANN - its settings) and the offline signing it brings into the build (CRvLs)
+        [SoapDocumentMethod(NS + "GANN", RequestElementName = "GANN", RequestNamespace = NS, ResponseElementName = "GANNResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GANNResult")]
+        public ServerQueryResult GetAutoNumNastr(string cS, string cO, string cP)
+        {
+            return (ServerQueryResult)Invoke("GetAutoNumNastr", new object[] { cS, cO, cP })[0];
+        }
+
+        [SoapDocumentMethod(NS + "CRvLs", RequestElementName = "CRvLs", RequestNamespace = NS, ResponseElementName = "CRvLsResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("CRvLsResult")]
+        public ServerQueryResult CheckRevocationList(string cS)
+        {
+            return (ServerQueryResult)Invoke("CheckRevocationList", new object[] { cS })[0];
+        }
     }
 }

@@ -1,0 +1,25 @@
+-- A stand-in for SQL Server with the budget database, which can't be had here.
+-- SAVE: saves a new document from the values its save put in sys_table under @RID (table alias, row, field, value):
+-- the first table (alias orders 1) gives its rem1 row, its fields with an attribute object ATTR_<FIELD> their rem1_app
+-- values, the second table its rows (rem2); @Link gets the new link; then the protocol.
+-- params: @ObjCode varchar, @RID varchar, @Link int OUTPUT, @isSlimClient int = 0
+insert into rem1 (object, number, date, summa, note)
+select obj_id(@ObjCode), max(case when field = 'number' then value end), max(case when field = 'date' then value end),
+       cast(max(case when field = 'summa' then value end) as real), max(case when field = 'note' then value end)
+from sys_table
+where rid = @RID and row_num = 0 and calias = (select calias from obj_aliases where object = @ObjCode and orders = 1);
+select last_insert_rowid() as "@Link";
+delete from rem1_app where link_up = @Link and object in (select obj_id('ATTR_' || upper(field)) from sys_table
+    where rid = @RID and row_num = 0 and calias = (select calias from obj_aliases where object = @ObjCode and orders = 1));
+insert into rem1_app (link_up, object, value)
+select @Link, obj_id('ATTR_' || upper(field)), value from sys_table
+where rid = @RID and row_num = 0 and calias = (select calias from obj_aliases where object = @ObjCode and orders = 1)
+  and obj_id('ATTR_' || upper(field)) is not null and value is not null;
+delete from rem2 where link_up = @Link and exists (select 1 from obj_aliases where object = @ObjCode and orders = 2);
+insert into rem2 (link_up, orders, kbk, summa, note)
+select @Link, row_num, max(case when field = 'kbk' then value end), cast(max(case when field = 'summa' then value end) as real),
+       max(case when field = 'note' then value end)
+from sys_table
+where rid = @RID and calias = (select calias from obj_aliases where object = @ObjCode and orders = 2)
+group by row_num;
+select '<p>Документ № ' || ifnull(number, '') || ' сохранен.</p>' as HTMLCODE, 0 as RESULT from rem1 where link = @Link;
