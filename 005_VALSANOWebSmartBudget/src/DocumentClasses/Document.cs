@@ -470,8 +470,8 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// <summary>
         /// Сохранение на сервере (SD): значения документа - строки SYS_TABLE под идентификатором запроса; новый документ
         /// сохраняет SAVE, серверный - SAVE_DOC (идентификатор - в #SAVE_RID). После сохранения документ загружается с
-        /// сервера заново, его строка в списке обновляется, локальная копия удаляется; протоколы контроля и сохранения
-        /// показываются. Линк сохраненного документа, null - не сохранен
+        /// сервера заново, его строка в списке обновляется (новый - список загружается заново), локальная копия
+        /// удаляется; протоколы контроля и сохранения показываются. Линк сохраненного документа, null - не сохранен
         /// </summary>
         protected string SaveToServer(string link, bool skipControl)
         {
@@ -510,16 +510,13 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             m_loadedValues = null;
             LoadValues();
             var list = m_docList as DocumentList;
-            if (list != null)
+            if (list != null && newSave)
             {
-                if (result.D != null)
-                {
-                    result.D = Misc.UnPackData<DataTable>((byte[])result.D);
-                }
-                if (newSave)
-                {
-                    AddToList();
-                }
+                list.RefreshAsync(true);
+            }
+            else if (list != null)
+            {
+                result.D = result.D == null ? null : Misc.UnPackData<DataTable>((byte[])result.D);
                 list.UpdateListData(m_link, result, null);
             }
             ShowProtocol(result.HT, "Протокол сохранения");
