@@ -106,17 +106,20 @@ namespace VALSANO.Web.SmartBudget.Tests
             Timer timer = WatchDialogs(main, dialogs, f => f is FormDocument);
             string link = null;
             string empty = null;
+            string shown = null;
             OnShown(f => f is FormDocument, f =>
             {
                 empty = Field(f, "number").Text + Field(f, "summa").Text;
                 Fill(f, number, "700");
                 Tool(f, "Сохранить").PerformClick();
                 link = Doc((FormDocument)f).Link;
+                shown = f.Text + " " + Field(f, "summa").Text;
                 f.Close();
             });
             Tool(list, "Создать").PerformClick();
             timer.Stop();
             Assert.Equal("", empty);
+            Assert.Equal("Платёжные поручения [" + link + "] 700", shown);
             Assert.Contains(dialogs, d => d.StartsWith("Протокол сохранения: Документ № " + number + " сохранен"));
             Assert.Equal(number, FromServer(list, link).GetText(new DataCoordinates("pp", "number")));
             Tool(list, "Обновить").PerformClick();

@@ -160,7 +160,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         private DataTable Table(string alias)
         {
-            return m_documentValues != null && alias != null && m_documentValues.Tables.Contains(alias) ? m_documentValues.Tables[alias] : null;
+            return GetTable(alias, false);
         }
 
         /// <summary>Таблица алиаса: значения документа или загруженные (loaded); null - нет такой</summary>

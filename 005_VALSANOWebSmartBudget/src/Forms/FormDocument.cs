@@ -19,7 +19,6 @@ namespace VALSANO.Web.SmartBudget.Forms
     {
         private readonly Document m_document;
         private readonly bool m_modal;
-        private ToolBarManager m_toolbarManager;
 
         private System.ComponentModel.IContainer components;
         private UltraToolbarsManager toolbarsManager;
@@ -65,12 +64,12 @@ namespace VALSANO.Web.SmartBudget.Forms
             Cursor.Current = Cursors.WaitCursor;
             try
             {
-                m_toolbarManager = ToolBarManager.PrepareToolBarManager(m_document.Schema.ObjectCode, true, m_document.Link);
-                ObjectManager manager = ObjectManager.PrepareManager(m_toolbarManager);
+                ToolBarManager toolbarManager = ToolBarManager.PrepareToolBarManager(m_document.Schema.ObjectCode, true, m_document.Link);
+                ObjectManager manager = ObjectManager.PrepareManager(toolbarManager);
                 if (manager != null && manager.Load() != null)
                 {
                     var schema = m_document.Schema as DocumentSchema;
-                    m_toolbarManager.BuildToolBar(toolbarsManager, schema == null ? 0 : schema.ObjectAccess);
+                    toolbarManager.BuildToolBar(toolbarsManager, schema == null ? 0 : schema.ObjectAccess);
                 }
                 if (!m_document.LoadValues())
                 {
