@@ -179,6 +179,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             // локальный документ: в кэше клиента, с отрицательным линком
             var local = new Document(list.Schema, "-20", list);
             local.Init();
+            local.CheckRequiredFields = false;
             local.SaveToLocal();
             list.AddLocalDocument(local);
             Grid(orders).Rows.Single(r => r.Cells["link"].Text == local.Link).Cells["checked"].Value = true;
