@@ -236,3 +236,13 @@ create table obj_aliases (
 );
 
 alter table doc_menu add column access integer not null default 0;
+
+-- issue 15: electronic signatures (online): the signatures of documents, one per document and user (a detached
+-- PKCS#7 signature, base64, of the document's text from SIGNGETTEXT)
+create table doc_signs (
+    link integer primary key,
+    link_up integer not null,
+    users integer not null,
+    date text not null,
+    signature text not null
+);

@@ -196,3 +196,27 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (124, 'DOCUMENTS_7700022', 'BUTTON_INVERSE', 'DOCUMENTS_7700022', 3, 'Инвертировать отметки', 'SmartBudget.CheckDocuments(''INVERSE'')', null, 0),
     (125, 'DOCUMENTS_7700022', 'BUTTON_EXPORT', 'DOCUMENTS_7700022', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
     (126, 'DOCUMENTS_7700022', 'BUTTON_PRINT_LINES', 'DOCUMENTS_7700022', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1);
+
+-- issue 15: electronic signatures (online): signing in use (NASTR_USE_EDS), crypto settings (GCrSts: no certificate
+-- id - the user chooses one by the filter, the provider, the filter's OID - e-mail protection), a user who does not
+-- sign, two payment orders to sign, and the list's tool that opens their signatures
+insert into s_users (uid, name, password, full_name) values
+    (15001, 'nosign', 'nosign', 'Пользователь без ЭЦП');
+
+insert into settings (object, property, users, value) values
+    ('NASTR_USE_EDS', 'CASE_VALUE', 0, '1#Да'),
+    ('NASTR_USE_EDS', 'CASE_VALUE', 15001, '0#Нет'),
+    ('NASTR_EDS_KEYID', 'CHAR_VALUE', 0, ''),
+    ('NASTR_ALGO_CRYPT', 'CASE_VALUE', 0, '24#RSA, SHA-256'),
+    ('NASTR_EDS_OID', 'CHAR_VALUE', 0, '1.3.6.1.5.5.7.3.4');
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (15001, null, 2, '15-1', '2026-12-10 00:00:00.000', 4100, 'Оплата по договору 15 (к подписи)'),
+    (15002, null, 2, '15-2', '2026-12-11 00:00:00.000', 950.75, 'Оплата услуг по договору 15 (к подписи)');
+
+insert into rem1_app (link_up, object, value) values
+    (15001, 60, 'ООО "Ромашка"'),
+    (15002, 60, 'МУП "Водоканал"');
+
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
+    (15001, 'DOCUMENTS_0401060', 'BUTTON_CRYPTO', 'DOCUMENTS_0401060', 7, 'ЭЦП', 'SmartBudget.SignDocuments', null, 2);

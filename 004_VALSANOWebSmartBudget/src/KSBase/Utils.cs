@@ -153,6 +153,11 @@ namespace VALSANO.Web.SmartBudget.KSBase
             return false;
         }
 
+        public static BackgroundWorker StartToWork(DoWorkEventHandler workHandler, RunWorkerCompletedEventHandler completeHandler)
+        {
+            return StartToWork(workHandler, null, completeHandler, null);
+        }
+
         public static BackgroundWorker StartToWork(DoWorkEventHandler workHandler, RunWorkerCompletedEventHandler completeHandler, object passValue)
         {
             return StartToWork(workHandler, null, completeHandler, passValue);

@@ -52,6 +52,18 @@ namespace VALSANO.Web.SmartBudget.KSCommon
             return links.Any(link => new Document(schema, link, null).IsCached);
         }
 
+        // issue 15: electronic signatures
+        /// <summary>
+        /// Можно ли менять документ на сервере (например, подписывать): нельзя, если он не сохранен на сервер
+        /// (отрицательный линк) или есть его локальная копия; msg - причина
+        /// </summary>
+        public static bool IsAllowServerModify(string docCode, string link, out string msg)
+        {
+            bool allow = !Misc.IsStringEmpty(link) && !link.StartsWith("-") && !HasLocalDocuments(new DocumentSchema(docCode), new[] { link });
+            msg = allow ? "" : String.Format("Документ {0} локальный: предварительно сохраните его на сервер.", link);
+            return allow;
+        }
+
         /// <summary>
         /// Выполняет SQL на сервере (EPD); D результата - DataSet
         /// </summary>

@@ -1,0 +1,82 @@
+// Stand-in for the crypto component XCrypt10 (the COM library XCRYPT10Lib of XCrypt10.ocx), which can't be had
+// here, with the members the client calls. A signature is a detached PKCS#7 (CMS) signature, base64, made with
+// System.Security.Cryptography.Pkcs.SignedCms by a certificate of the user's store (CurrentUser\My) that has its
+// private key: the text is signed as UTF-8, a file (CalcURL) as its bytes. A certificate is named by its thumbprint
+// (or a part of its subject); the filter "OID=<oid>" keeps the certificates with that enhanced key usage. The
+// provider type chooses nothing here (the digest is SHA-256). The native exports of XCrypt10.ocx are not stood in.
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+
+namespace XCRYPT10Lib
+{
+    public class XCrypt10Class
+    {
+        private const string OID_FILTER = "OID=";
+
+        private string m_filter = "";
+
+        public string Version()
+        {
+            return "1,0,0,0";
+        }
+
+        public void SetFilter(string filter)
+        {
+            m_filter = filter ?? "";
+        }
+
+        /// <summary>Отпечаток первого сертификата с закрытым ключом, подходящего под фильтр и имя; "" - такого нет</summary>
+        public string SelectCertificate(string signer)
+        {
+            X509Certificate2 cert = FindCertificate(signer, m_filter);
+            return cert == null ? "" : cert.Thumbprint;
+        }
+
+        /// <summary>Отсоединенная подпись текста data (base64); "" - нет сертификата signer</summary>
+        public string CPGetSignature(string data, string signer, short provider)
+        {
+            return Sign(Encoding.UTF8.GetBytes(data ?? ""), signer);
+        }
+
+        /// <summary>Отсоединенная подпись файла по адресу file:///путь (base64); "" - нет сертификата signer</summary>
+        public string CalcURL(string url, string signer, short mode)
+        {
+            return Sign(File.ReadAllBytes(new Uri(url).LocalPath), signer);
+        }
+
+        private static string Sign(byte[] content, string signer)
+        {
+            X509Certificate2 cert = string.IsNullOrEmpty(signer) ? null : FindCertificate(signer, "");
+            if (cert == null)
+            {
+                return "";
+            }
+            var cms = new SignedCms(new ContentInfo(content), true);
+            cms.ComputeSignature(new CmsSigner(cert) { DigestAlgorithm = new Oid("2.16.840.1.101.3.4.2.1") });
+            return Convert.ToBase64String(cms.Encode());
+        }
+
+        private static X509Certificate2 FindCertificate(string signer, string filter)
+        {
+            string oid = filter.StartsWith(OID_FILTER, StringComparison.OrdinalIgnoreCase) ? filter.Substring(OID_FILTER.Length).Trim() : "";
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadOnly);
+            try
+            {
+                return store.Certificates.Cast<X509Certificate2>().FirstOrDefault(c => c.HasPrivateKey
+                    && (string.IsNullOrEmpty(signer) || c.Thumbprint.Equals(signer.Replace(" ", ""), StringComparison.OrdinalIgnoreCase)
+                        || c.Subject.IndexOf(signer, StringComparison.OrdinalIgnoreCase) >= 0)
+                    && (oid.Length == 0 || c.Extensions.OfType<X509EnhancedKeyUsageExtension>().Any(e => e.EnhancedKeyUsages.Cast<Oid>().Any(o => o.Value == oid))));
+            }
+            finally
+            {
+                store.Close();
+            }
+        }
+    }
+}
