@@ -34,6 +34,8 @@ namespace VALSANO.Web.SmartBudget.Tests
             info.RedirectStandardOutput = true;
             info.EnvironmentVariables["XDG_DATA_HOME"] = home;
             info.EnvironmentVariables["TMPDIR"] = home;
+            // issue 15: свое хранилище сертификатов Mono (~/.config/.mono)
+            info.EnvironmentVariables["XDG_CONFIG_HOME"] = home;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             try
             {

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinGrid;
+using VALSANO.Web.SmartBudget.DocumentClasses;
+using VALSANO.Web.SmartBudget.Forms;
+using VALSANO.Web.SmartBudget.KSBase;
+using VALSANO.Web.SmartBudget.KSCommon;
+using Xunit;
+using static VALSANO.Web.SmartBudget.Tests.ClientProcess;
+
+namespace VALSANO.Web.SmartBudget.Tests
+{
+    /// <summary>
+    /// ЭЦП документов (FormCrypto) из списка платёжных поручений: кнопка "ЭЦП" (SignDocuments) для отмеченных
+    /// документов 15-1 и 15-2 (линки 15001, 15002); сертификат - в хранилище процесса сценария (makecert, certmgr)
+    /// </summary>
+    [Collection(ServedServiceCollection.NAME)]
+    public class SignatureTests
+    {
+        private const string SIGNED = "select link_up, signature from doc_signs where link_up in (15001, 15002) order by link_up";
+
+        private readonly ServedServiceFixture m_server;
+
+        public SignatureTests(ServedServiceFixture server)
+        {
+            m_server = server;
+        }
+
+        [Fact]
+        public void CheckedDocumentsAreSignedAndUnsigned()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(SignAndDelete));
+        }
+
+        [Fact]
+        public void SigningIsRefused()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(Refusals));
+        }
+
+        /// <summary>
+        /// Подписать: протокол установки, подписи сохранены на сервере и проверяются по подписанному тексту
+        /// документа; Удалить ЭЦП: протокол удаления, подписей нет
+        /// </summary>
+        private static void SignAndDelete(FormMain main)
+        {
+            string thumbprint = InstallCertificate();
+            FormDocList list = OpenWithChecked(main, "15-1", "15-2");
+            FormCrypto crypto = null;
+            var reports = new List<string>();
+            DataTable texts = null, signed = null, unsigned = null;
+            Modal(() => Tool(list, "ЭЦП").PerformClick(),
+                () => (crypto = Application.OpenForms.OfType<FormCrypto>().SingleOrDefault()) != null && Signers(crypto).Length == 2
+                      && Click(crypto, "Подписать"),
+                () => Close(reports, "Установка ЭЦП"),
+                () => Signers(crypto).All(s => s == "Пользователь бюджета") && (texts = SignInfo(crypto).Tables[1]) != null
+                      && (signed = Query(SIGNED)) != null && Click(crypto, "Удалить ЭЦП"),
+                () => Close(reports, "Удаление ЭЦП"),
+                () => Signers(crypto).All(s => s == "") && (unsigned = Query(SIGNED)) != null && Click(crypto, "Выход"));
+
+            Assert.Contains("Подписано документов: 2", reports[0]);
+            Assert.Equal(new[] { 15001L, 15002L }, signed.Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r["link_up"])));
+            foreach (DataRow row in signed.Rows)
+            {
+                string text = (string)texts.Select("link = " + row["link_up"]).Single()["text"];
+                Assert.Contains("Номер: 15-", text);
+                var cms = new SignedCms(new ContentInfo(Encoding.UTF8.GetBytes(text)), true);
+                cms.Decode(Convert.FromBase64String((string)row["signature"]));
+                cms.CheckSignature(true);
+                Assert.Equal(thumbprint, cms.SignerInfos[0].Certificate.Thumbprint);
+            }
+            Assert.Contains("Удалено подписей: 2", reports[1]);
+            Assert.Equal(0, unsigned.Rows.Count);
+        }
+
+        /// <summary>
+        /// Ничего не отмечено - сообщение; нет сертификата - ошибка подписи; локальная копия документа и
+        /// пользователь, который не подписывает (NASTR_USE_EDS), - кнопка "Подписать" недоступна
+        /// </summary>
+        private static void Refusals(FormMain main)
+        {
+            FormDocList list = OpenWithChecked(main);
+            var messages = new List<string>();
+            Modal(() => Tool(list, "ЭЦП").PerformClick(), () => Close(messages, "Внимание"));
+            Assert.Equal("Отметьте документы для подписания.", messages[0]);
+
+            list = OpenWithChecked(main, "15-1");
+            FormCrypto crypto = null;
+            Modal(() => Tool(list, "ЭЦП").PerformClick(),
+                () => (crypto = Application.OpenForms.OfType<FormCrypto>().SingleOrDefault()) != null && Signers(crypto).Length == 1
+                      && Click(crypto, "Подписать"),
+                () => Close(messages, "Внимание"),
+                () => Click(crypto, "Выход"));
+            Assert.Equal("Ошибка установки ЭЦП на сервере : Не задан идентификатор ключа.", messages[1]);
+
+            var local = new Document(new DocumentSchema("DOCUMENTS_0401060"), "15001", null);
+            ObjectManager.SaveAsObjectCache(local, new DataSet());
+            bool[] enabled = null;
+            Modal(() => Tool(list, "ЭЦП").PerformClick(),
+                () => Close(messages, "Внимание"),
+                () => (crypto = Application.OpenForms.OfType<FormCrypto>().Single()) != null && (enabled = SignDelete(crypto)) != null && Click(crypto, "Выход"));
+            ObjectManager.DeleteFromCache(local);
+            Assert.StartsWith("Попытка подписания документа(ов) запрещенного(ых) к подписыванию. Документ 15001 локальный", messages[2]);
+            Assert.Equal(new[] { false, true }, enabled);
+
+            SmartClientSettings.UserName = SmartClientSettings.Password = "nosign";
+            Modal(() => Tool(list, "ЭЦП").PerformClick(),
+                () => (crypto = Application.OpenForms.OfType<FormCrypto>().SingleOrDefault()) != null && Signers(crypto).Length == 1
+                      && (enabled = SignDelete(crypto)) != null && Click(crypto, "Выход"));
+            Assert.Equal(new[] { false, true }, enabled);
+            Assert.Equal(3, messages.Count);
+        }
+
+        /// <summary>Сертификат с закрытым ключом в хранилище пользователя, как в README; его отпечаток</summary>
+        private static string InstallCertificate()
+        {
+            string pfx = Path.Combine(Path.GetTempPath(), "signer.pfx");
+            RunTool("makecert", "-r -n \"CN=Test Signer\" -sky signature -eku 1.3.6.1.5.5.7.3.4 -p12 \"" + pfx + "\" test");
+            RunTool("certmgr", "-add -c -p test My \"" + pfx + "\"");
+            RunTool("certmgr", "-importKey -c -p test My \"" + pfx + "\"");
+            return new X509Certificate2(pfx, "test").Thumbprint;
+        }
+
+        private static void RunTool(string file, string arguments)
+        {
+            using (Process process = Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, output);
+            }
+        }
+
+        /// <summary>Список платёжных поручений с отметками у документов с номерами numbers</summary>
+        private static FormDocList OpenWithChecked(FormMain main, params string[] numbers)
+        {
+            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
+            foreach (UltraGridRow row in Descendants(list).OfType<UltraGrid>().Single().Rows.Where(r => numbers.Contains(r.Cells["number"].Text)))
+            {
+                row.Cells["checked"].Value = true;
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Открывает модальное окно (open) и, пока оно открыто, по таймеру выполняет шаги по порядку: шаг
+        /// выполнен, когда вернул true. Ошибка шага или таймаут закрывают модальные окна
+        /// </summary>
+        private static void Modal(Action open, params Func<bool>[] steps)
+        {
+            int done = 0;
+            Exception error = null;
+            var watch = Stopwatch.StartNew();
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                try
+                {
+                    if (done < steps.Length && steps[done]())
+                    {
+                        done++;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                if (error != null || watch.ElapsedMilliseconds > TIMEOUT)
+                {
+                    Application.OpenForms.OfType<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                }
+            };
+            timer.Start();
+            open();
+            timer.Stop();
+            Assert.Null(error);
+            Assert.True(done == steps.Length, "Не выполнен шаг " + done);
+        }
+
+        /// <summary>Закрывает открытое окно (протокол FormPrint или сообщение) с заголовком title; его текст - в texts</summary>
+        private static bool Close(List<string> texts, string title)
+        {
+            Form form = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Text == title);
+            if (form == null)
+            {
+                return false;
+            }
+            FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            texts.Add(message != null ? (string)message.GetValue(form) : string.Join(" ", Descendants(form).Select(c => c.Text)));
+            form.Close();
+            return true;
+        }
+
+        private static bool Click(Form form, string text)
+        {
+            Descendants(form).OfType<Button>().Single(b => b.Text == text).PerformClick();
+            return true;
+        }
+
+        /// <summary>Кто подписал документы (строки грида ЭЦП)</summary>
+        private static string[] Signers(FormCrypto crypto)
+        {
+            return Descendants(crypto).OfType<UltraGrid>().Single().Rows.Select(r => r.Cells["signer"].Text).ToArray();
+        }
+
+        private static bool[] SignDelete(FormCrypto crypto)
+        {
+            return new[] { "Подписать", "Удалить ЭЦП" }.Select(t => Descendants(crypto).OfType<Button>().Single(b => b.Text == t).Enabled).ToArray();
+        }
+
+        private static DataSet SignInfo(FormCrypto crypto)
+        {
+            return (DataSet)typeof(FormCrypto).GetField("m_signInfoDataSet", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(crypto);
+        }
+
+        private static DataTable Query(string sql)
+        {
+            return ((DataSet)((global::KSCommon.Services.ServerQueryResult)CommonUtils.GetDataSet(sql)).D).Tables[0];
+        }
+    }
+}
