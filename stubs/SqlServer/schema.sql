@@ -287,3 +287,13 @@ create table sys_table (
 
 alter table doc_menu add column in_form integer not null default 0;
 alter table obj_fields add column attributes text;
+
+-- issue 15: electronic signatures (online): the signatures of documents, one per document and user (a detached
+-- PKCS#7 signature, base64, of the document's text from SIGNGETTEXT)
+create table doc_signs (
+    link integer primary key,
+    link_up integer not null,
+    users integer not null,
+    date text not null,
+    signature text not null
+);
