@@ -109,6 +109,8 @@ namespace SqlServerStub
             c.CreateFunction("get_val", (object[] a) => Scalar(c,
                 "select value from settings where object = $1 and property = $2 and users in (0, $3) order by users desc limit 1",
                 Arg(a, 0), Arg(a, 1), Convert.ToInt64(Arg(a, 2) ?? 0L) == 0 ? Scalar(c, "select uid from s_users where name = $1", login) : Arg(a, 2)));
+            // issue 16: a setting's case (choice) value, kept as get_val's
+            c.CreateFunction("get_val_case", (object[] a) => Scalar(c, "select get_val($1, $2, $3)", Arg(a, 0), Arg(a, 1), Arg(a, 2)));
             c.CreateFunction("obj_id", query("select link from s_objects where code = $1"));
             c.CreateFunction("PROP_ID", query("select link from s_objects where code = $1"));
             c.CreateFunction("obj_code", query("select code from s_objects where link = $1"));

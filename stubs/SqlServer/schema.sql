@@ -236,3 +236,26 @@ create table obj_aliases (
 );
 
 alter table doc_menu add column access integer not null default 0;
+
+-- issue 16: electronic exchange
+-- formats of the exchange files of an object (EDE import: SIMPLEEOD; EOD file: web_eod_form_text): text lines
+-- "TAG=value"; the tag whose field is null starts a document, the others give its fields (number, date as dd.mm.yyyy,
+-- summa, corr, note), in the order of orders
+create table eod_formats (
+    object text not null collate nocase,
+    tag text not null,
+    field text,
+    orders integer not null default 0
+);
+
+-- the financial body's revenue records that the 28n export (V_EOD_FO2FNS) sends to the tax offices: by budget account,
+-- tax office, administrative-territorial unit (refer_items of the lists BACCOUNT, IMNS, ATE) and income code
+-- (rem1 of DICTIONARY_KBK_ALL)
+create table fo2fns (
+    date text not null,
+    baccount integer,
+    ifns integer,
+    ate integer,
+    income integer,
+    summa real not null default 0
+);

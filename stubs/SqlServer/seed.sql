@@ -196,3 +196,45 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (124, 'DOCUMENTS_7700022', 'BUTTON_INVERSE', 'DOCUMENTS_7700022', 3, 'Инвертировать отметки', 'SmartBudget.CheckDocuments(''INVERSE'')', null, 0),
     (125, 'DOCUMENTS_7700022', 'BUTTON_EXPORT', 'DOCUMENTS_7700022', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
     (126, 'DOCUMENTS_7700022', 'BUTTON_PRINT_LINES', 'DOCUMENTS_7700022', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1);
+
+-- issue 16: electronic exchange. The format of payment orders' exchange files (a document: ДОКУМЕНТ=..., then НОМЕР=,
+-- ДАТА=dd.mm.yyyy, СУММА=, ПОЛУЧАТЕЛЬ=, НАЗНАЧЕНИЕ=), their toolbar's import and EOD file buttons, the main menu's
+-- 28n export, the settings the exchange methods read (GRlSt, GPS), and the 28n dictionaries with revenue records
+insert into eod_formats (object, tag, field, orders) values
+    ('DOCUMENTS_0401060', 'ДОКУМЕНТ', null, 0),
+    ('DOCUMENTS_0401060', 'НОМЕР', 'number', 1),
+    ('DOCUMENTS_0401060', 'ДАТА', 'date', 2),
+    ('DOCUMENTS_0401060', 'СУММА', 'summa', 3),
+    ('DOCUMENTS_0401060', 'ПОЛУЧАТЕЛЬ', 'corr', 4),
+    ('DOCUMENTS_0401060', 'НАЗНАЧЕНИЕ', 'note', 5);
+
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
+    (16001, 'DOCUMENTS_0401060', 'BUTTON_EDE_LOAD', 'DOCUMENTS_0401060', 16, 'Загрузить из файла', 'SmartBudget.EDELoadDocument', null, 2),
+    (16002, 'DOCUMENTS_0401060', 'BUTTON_EOD_FILE', 'DOCUMENTS_0401060', 17, 'Файл обмена ЭоД', 'SmartBudget.GetEodFileTxt', null, 1),
+    (16003, 'MAIN_MENU', 'MENU_POP_EXCHANGE', 'MAIN_MENU', 3, 'Обмен', null, null, 0),
+    (16004, 'MAIN_MENU', 'MENU_BAR_EXPORT_28N', 'MENU_POP_EXCHANGE', 1, 'Выгрузка 28н', 'SmartBudget.Export28n', null, 0);
+
+insert into settings (object, property, users, value) values
+    ('PROTOCOLS_EOD_0401060', 'NASTR_CHAR_TRANSLATE', 0, '№=N;ё=е'),
+    ('PROTOCOLS_EOD_0401002', 'NASTR_EOD_NAZNPLAT_TEMPLATE', 0, '1');
+
+insert into s_objects (link, code, name) values
+    (16000, 'DICTIONARY_KBK_ALL', 'Коды бюджетной классификации доходов');
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (16001, null, 16000, '18210102010011000110', null, null, 'Налог на доходы физических лиц'),
+    (16002, null, 16000, '18210601020041000110', null, null, 'Налог на имущество физических лиц'),
+    (16003, null, 16000, '18210606032041000110', null, null, 'Земельный налог с организаций');
+
+insert into refer_items (list, link, code, name) values
+    ('BACCOUNT', 16011, '40101810100000010001', 'Счет доходов бюджета'),
+    ('BACCOUNT', 16012, '40204810800000000001', 'Счет бюджета городского округа'),
+    ('ATE', 16021, '45286560000', 'Район Таганский'),
+    ('ATE', 16022, '45293554000', 'Район Хамовники'),
+    ('IMNS', 16031, '7709', 'ИФНС России № 9'),
+    ('IMNS', 16032, '7704', 'ИФНС России № 4');
+
+insert into fo2fns (date, baccount, ifns, ate, income, summa) values
+    ('2026-11-10', 16011, 16031, 16021, 16001, 1200),
+    ('2026-11-20', 16012, 16031, 16022, 16002, 800.5),
+    ('2026-12-05', 16011, 16032, 16021, 16003, 350);

@@ -230,7 +230,7 @@ namespace VALSANO.Web.SmartBudget.Forms
                     ClientLogger.Error(String.Format("Ошибка на сервисе получения линков на отборы 28н. {0}", queryresult.L));
                     return;
                 }
-                resultDataSet = queryresult.D as DataSet;
+                resultDataSet = Misc.UnPackData<DataSet>(queryresult.D as byte[]);
                 // This is called before Set28nSelects, because the values can only be saved under
                 // links the server has just created.
                 selectionLinks = GetSelectionLinks(resultDataSet, exportParameters);

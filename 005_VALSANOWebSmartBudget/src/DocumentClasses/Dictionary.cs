@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Windows.Forms;
 using KSCommon.Services;
 using VALSANO.Web.SmartBudget.Interfaces;
 using VALSANO.Web.SmartBudget.KSBase;
@@ -31,6 +32,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
     {
         private readonly string m_code;
         private DataTable m_data;
+        private string m_selected;
 
         private Dictionary(string code)
         {
@@ -41,7 +43,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         public static Dictionary PrepareDictionary(string code, string selected)
         {
-            return new Dictionary(code);
+            return new Dictionary(code) { m_selected = selected };
         }
 
         public CallParams CallParams { get; private set; }
@@ -105,6 +107,53 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         {
             m_data = (DataTable)data;
             return m_data;
+        }
+    
+        // issue 16: выбор элементов справочника (отборы выгрузки 28н)
+        /// <summary>Линки элементов, отмеченных в окне выбора (Show); null - выбор отменен</summary>
+        public string[] SelectedLinks { get; private set; }
+
+        /// <summary>
+        /// Загружает справочник с сервера (или из кэша), показывая курсор ожидания; false - не загружен (сообщение
+        /// об ошибке уже показано)
+        /// </summary>
+        public bool GetDictionaryWithProgress()
+        {
+            ObjectManager.PrepareManager(this).LoadWithProgress();
+            return !CommonUtils.ShowErrMsg(this, String.Format("Ошибка получения справочника {0}. ", m_code)) && m_data != null;
+        }
+
+        /// <summary>
+        /// Окно выбора элементов справочника флажками; отмечены выбранные ранее (линки при подготовке). OK - их
+        /// линки в SelectedLinks (пустой массив - не отмечено ничего)
+        /// </summary>
+        public bool Show()
+        {
+            SelectedLinks = null;
+            string[] selected = (m_selected ?? "").Split(',');
+            DataTable view = m_data.Copy();
+            view.Columns.Add(DocumentList.CHECKED_COLUMN, typeof(bool)).SetOrdinal(0);
+            foreach (DataRow row in view.Rows)
+            {
+                row[DocumentList.CHECKED_COLUMN] = selected.Contains(Convert.ToString(row["link"]));
+            }
+            var grid = new DataGridView { Dock = DockStyle.Fill, DataSource = view, AllowUserToAddRows = false, AllowUserToDeleteRows = false };
+            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Right };
+            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
+            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 28 };
+            buttons.Controls.AddRange(new Control[] { ok, cancel });
+            using (var form = new Form { Text = "Выбор из справочника", Width = 500, Height = 400, AcceptButton = ok, CancelButton = cancel, StartPosition = FormStartPosition.CenterParent })
+            {
+                form.Controls.AddRange(new Control[] { grid, buttons });
+                form.Load += (s, e) => grid.Columns["link"].Visible = false;
+                if (form.ShowDialog() != DialogResult.OK)
+                {
+                    return false;
+                }
+                SelectedLinks = grid.Rows.Cast<DataGridViewRow>().Where(r => true.Equals(r.Cells[DocumentList.CHECKED_COLUMN].EditedFormattedValue))
+                    .Select(r => Convert.ToString(r.Cells["link"].Value)).ToArray();
+            }
+            return true;
         }
     }
 }

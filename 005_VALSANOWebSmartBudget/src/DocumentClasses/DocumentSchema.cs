@@ -151,6 +151,13 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return m_model;
         }
 
+        // issue 16: electronic exchange
+        /// <summary>Схемы таблиц документа (GSh: пустые таблицы EDIT по алиасам); null - схема не загружена</summary>
+        public TableSchemaCollection TableSchemas
+        {
+            get { return m_model == null || m_model.SchemaTables == null ? null : new TableSchemaCollection(m_model.SchemaTables); }
+        }
+
         private static string Property(DataRow row, string column)
         {
             return row.Table.Columns.Contains(column) ? Convert.ToString(row[column]) : "";

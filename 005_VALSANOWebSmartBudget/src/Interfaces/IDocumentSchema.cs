@@ -1,4 +1,5 @@
 using System.Collections;
+using VALSANO.Web.SmartBudget.KSBase;
 
 namespace VALSANO.Web.SmartBudget.Interfaces
 {
@@ -33,5 +34,9 @@ namespace VALSANO.Web.SmartBudget.Interfaces
 
         /// <summary>Алиас таблицы по ее номеру; если не найден - сам номер</summary>
         string ResolveAlias(string num);
+
+        // issue 16: electronic exchange
+        /// <summary>Схемы таблиц документа (для временных таблиц электронного приема)</summary>
+        TableSchemaCollection TableSchemas { get; }
     }
 }

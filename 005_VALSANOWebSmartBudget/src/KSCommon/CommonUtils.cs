@@ -20,7 +20,7 @@ namespace VALSANO.Web.SmartBudget.KSCommon
         /// <summary>
         /// Показывает ошибку результата (сообщение пользователю, иначе сообщение сервера); true - была ошибка
         /// </summary>
-        public static bool ShowErrMsg(ServerResult result, string prefix)
+        public static bool ShowErrMsg(this ServerResult result, string prefix)
         {
             if (result != null && result.S)
             {

@@ -31,6 +31,13 @@ namespace VALSANO.Web.SmartBudget.KSCommon
             get { return Path.Combine(LocalPath, "Cache"); }
         }
 
+        // issue 16: electronic exchange
+        /// <summary>Протоколы (электронного приема); папка создается, если ее нет</summary>
+        public static string ProtocolsPath
+        {
+            get { return Directory.CreateDirectory(Path.Combine(LocalPath, "Protocols")).FullName; }
+        }
+
         /// <summary>
         /// Файл кэша объекта: документы - в папке локальных документов, остальное - в папке кэша
         /// </summary>

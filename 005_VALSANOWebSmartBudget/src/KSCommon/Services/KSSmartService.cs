@@ -401,5 +401,13 @@ namespace KSCommon.Services
         {
             return (ServerQueryResult)Invoke("AutoSetDocsAnaliticSigns", new object[] { cS, lns, mU })[0];
         }
+
+        // issue 16: electronic exchange (EOD file)
+        [SoapDocumentMethod(NS + "GEdFlTx", RequestElementName = "GEdFlTx", RequestNamespace = NS, ResponseElementName = "GEdFlTxResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GEdFlTxResult")]
+        public ServerQueryResult GetEdeFileText(string cS, string dC, string sLns)
+        {
+            return (ServerQueryResult)Invoke("GetEdeFileText", new object[] { cS, dC, sLns })[0];
+        }
     }
 }
