@@ -415,7 +415,9 @@ namespace VALSANO.Web.SmartBudget.Services
                         }
                     }
                 }
-                SqlHelper.ExecuteDataset(connectionString, CommandType.Text, sb.ToString(), Utils.ExtSqlCmdTimeout(connectionString));
+                // без отмеченных элементов (отбор "все элементы") выполнять нечего
+                if (sb.Length > 0)
+                    SqlHelper.ExecuteDataset(connectionString, CommandType.Text, sb.ToString(), Utils.ExtSqlCmdTimeout(connectionString));
 
                 return new ServerQueryResult(null, true);
             }

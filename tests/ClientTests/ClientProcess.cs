@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -153,6 +154,99 @@ namespace VALSANO.Web.SmartBudget.Tests
         public static IEnumerable<Control> Descendants(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        // issue 16: модальные окна обмена (выбор файла, прием, выгрузка)
+        /// <summary>
+        /// Модальное окно, которое откроет обработчик (сценарий ждет, пока его не закроют): когда откроется видимое окно,
+        /// для которого match - true, с ним выполняется action. Возвращает проверку, которую сценарий вызывает после:
+        /// окно открывалось и action прошел (его ошибка закрывает окно и выбрасывается из проверки)
+        /// </summary>
+        public static Action WhenShown(Func<Form, bool> match, Action<Form> action)
+        {
+            Exception error = null;
+            bool shown = false;
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
+                if (form == null)
+                {
+                    return;
+                }
+                timer.Stop();
+                shown = true;
+                try
+                {
+                    action(form);
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                    form.Close();
+                }
+            };
+            timer.Start();
+            return () =>
+            {
+                timer.Stop();
+                if (error != null)
+                {
+                    ExceptionDispatchInfo.Capture(error).Throw();
+                }
+                Assert.True(shown, "Окно не открылось");
+            };
+        }
+
+        /// <summary>Стандартный диалог выбора файла (OpenFileDialog) или папки (FolderBrowserDialog) отвечает OK с путем path</summary>
+        public static Action AnswerFileDialog(string path)
+        {
+            return WhenShown(f => DialogOf(f) != null, f =>
+            {
+                CommonDialog dialog = DialogOf(f);
+                if (dialog is FileDialog)
+                {
+                    // закрываясь, диалог Mono ждет поток эскизов файлов, а тот может ждать окно (Invoke): кнопка
+                    // нажимается, когда поток не занят, и занять его, пока она работает, поток не может
+                    object view = Field(dialog, typeof(FileDialog), "mwfFileView");
+                    object thumbnails = Field(view, view.GetType(), "thumbCreator");
+                    object sync = thumbnails == null ? new object() : Field(thumbnails, thumbnails.GetType(), "lockobject");
+                    while (!Monitor.TryEnter(sync))
+                    {
+                        Application.DoEvents();
+                    }
+                    try
+                    {
+                        ((ComboBox)Field(dialog, typeof(FileDialog), "fileNameComboBox")).Text = path;
+                        typeof(FileDialog).GetMethod("OnClickOpenSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                    }
+                    finally
+                    {
+                        Monitor.Exit(sync);
+                    }
+                    return;
+                }
+                typeof(FolderBrowserDialog).GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, path);
+                f.DialogResult = DialogResult.OK;
+            });
+        }
+
+        private static object Field(object target, Type type, string name)
+        {
+            return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        /// <summary>Текст окна сообщения MessageBox (Mono рисует его сам, без элемента управления)</summary>
+        public static string MessageText(Form form)
+        {
+            return (string)Field(form, form.GetType(), "msgbox_text");
+        }
+
+        /// <summary>Стандартный диалог (окно CommonDialog в Mono), которому принадлежит окно; null - окно не такое</summary>
+        public static CommonDialog DialogOf(Form form)
+        {
+            FieldInfo owner = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance);
+            return owner == null ? null : owner.GetValue(form) as CommonDialog;
         }
     }
 }

@@ -62,5 +62,24 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Contains("Удалено первичных документов: 1", Misc.UnPackData<string>(Convert.FromBase64String(Value(removed, "D"))));
             Assert.Equal("false", Value(m_server.Call("GPD", "cS", m_server.ConnectionString, "dcPh", path), "S"));
         }
+
+        // issue 16: электронный обмен (группа L)
+        /// <summary>
+        /// Настройки обмена (GRlSt, GPS) из засеянных строк; отбор 28н без отмеченных элементов ("все элементы")
+        /// сохраняется (S28S); файл ЭоД объекта без формата обмена - ошибка процедуры (GEdFlTx)
+        /// </summary>
+        [Fact]
+        public void ExchangeSettingsSelectionsAndEodRefusal()
+        {
+            string cs = m_server.ConnectionString;
+            Assert.Equal("№=N;ё=е", Value(m_server.Call("GRlSt", "cS", cs, "nC", "PROTOCOLS_EOD_0401060"), "D"));
+            XmlElement parse = m_server.Call("GPS", "cS", cs);
+            Assert.Equal(new[] { "0", "1" }, parse["D", parse.NamespaceURI].ChildNodes.Cast<XmlNode>().Select(n => n.InnerText));
+            Assert.Equal("true", Value(m_server.Call("D28S", "cS", cs), "S"));
+            Assert.Equal("true", Value(m_server.Call("S28S", "cS", cs, "sLs", new[] { "0", "0", "0", "0" }, "rLs", new[] { "", "", "", "" }), "S"));
+            XmlElement eod = m_server.Call("GEdFlTx", "cS", cs, "dC", "DOCUMENTS_7700022", "sLns", "201");
+            Assert.Equal("false", Value(eod, "S"));
+            Assert.Equal("Для объекта DOCUMENTS_7700022 не задан формат электронного обмена.", Value(eod, "U"));
+        }
     }
 }

@@ -6,7 +6,7 @@
 -- whose numbers the client put into the table @TableLinks (here #smartedelinks) are saved as new documents of the
 -- object, then the protocol (HTMLCODE, RESULT). An object without a format is an error.
 -- params: @ObjCode varchar, @isShowList tinyint = 1, @Text varchar = NULL output, @TableLinks varchar = NULL
-select raiserror('Для объекта ' || @ObjCode || ' не задан формат электронного обмена.') where not exists (select 1 from eod_formats where object = @ObjCode);
+select raiserror('Для объекта ' || @ObjCode || ' не задан формат электронного обмена.') as "@ObjCode" where not exists (select 1 from eod_formats where object = @ObjCode);
 create temp table if not exists "#smartedelinks" (link int);
 drop table if exists "#eod_lines";
 create temp table "#eod_lines" as
