@@ -25,6 +25,11 @@ namespace VALSANO.Web.SmartBudget.Tests
                 m_root = Path.GetDirectoryName(m_root);
             }
             Url = RunServer("").Trim().Split('\n').Last();
+            if (!Url.StartsWith("http"))
+            {
+                // сервер не запустился: тесты падают сразу, с журналом заглушки SQL Server
+                throw new InvalidOperationException(File.ReadAllText(Path.Combine(m_runDir, "sql.log")));
+            }
             ConnectionString = ConnectionStringFor("budget");
         }
 

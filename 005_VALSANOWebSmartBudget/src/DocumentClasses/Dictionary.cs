@@ -34,17 +34,19 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
     {
         private readonly string m_code;
         private DataTable m_data;
+        private string m_selected;
 
         private Dictionary(string code)
         {
             m_code = code;
             CallParams = new CallParams();
             IsCacheable = true;
+            MarkerEnabled = true;
         }
 
         public static Dictionary PrepareDictionary(string code, string selected)
         {
-            return new Dictionary(code);
+            return new Dictionary(code) { m_selected = selected };
         }
 
         /// <summary>Справочник, значения которого - поля fields выбранной строки (в том же порядке)</summary>
@@ -60,8 +62,11 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// <summary>Заголовок окна выбора (пустой - название справочника)</summary>
         public string Caption { get; set; }
 
-        /// <summary>Линк строки, выбранной в окне выбора; null - не выбрана</summary>
+        /// <summary>Линки выбранной строки или элементов, отмеченных в окне выбора (Show); null - выбор отменен</summary>
         public string[] SelectedLinks { get; private set; }
+
+        /// <summary>Выбор флажками нескольких элементов (иначе - одной строки)</summary>
+        public bool MarkerEnabled { get; set; }
 
         /// <summary>Отбирать строки по CallParams.ConditionClient</summary>
         public bool Filtered { get; set; }
@@ -93,22 +98,17 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return true;
         }
 
-        /// <summary>Загружает справочник, показывая курсор ожидания; false - не загружен (причина - в LoadResult)</summary>
-        public bool GetDictionaryWithProgress()
+        /// <summary>Окно выбора: с флажками (MarkerEnabled) - нескольких элементов, без них - одной строки</summary>
+        public bool Show()
         {
-            ObjectManager manager = ObjectManager.PrepareManager(this);
-            if (manager != null)
-            {
-                manager.LoadWithProgress();
-            }
-            return m_data != null && LoadResult != null && LoadResult.S;
+            return MarkerEnabled ? ShowMarked() : ShowSingle();
         }
 
         /// <summary>
         /// Окно выбора строки справочника (с отбором CallParams.ConditionClient, если Filtered): видны колонки списка
         /// справочника из его схемы. Выбранная строка дает Values и SelectedLinks; false - ничего не выбрано
         /// </summary>
-        public bool Show()
+        private bool ShowSingle()
         {
             Values = null;
             SelectedLinks = null;
@@ -179,6 +179,50 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         {
             m_data = (DataTable)data;
             return m_data;
+        }
+    
+        // issue 16: выбор элементов справочника (отборы выгрузки 28н)
+        /// <summary>
+        /// Загружает справочник с сервера (или из кэша), показывая курсор ожидания; false - не загружен (сообщение
+        /// об ошибке уже показано)
+        /// </summary>
+        public bool GetDictionaryWithProgress()
+        {
+            ObjectManager.PrepareManager(this).LoadWithProgress();
+            return !CommonUtils.ShowErrMsg(this, String.Format("Ошибка получения справочника {0}. ", m_code)) && m_data != null;
+        }
+
+        /// <summary>
+        /// Окно выбора элементов справочника флажками; отмечены выбранные ранее (линки при подготовке). OK - их
+        /// линки в SelectedLinks (пустой массив - не отмечено ничего)
+        /// </summary>
+        private bool ShowMarked()
+        {
+            SelectedLinks = null;
+            string[] selected = (m_selected ?? "").Split(',');
+            DataTable view = m_data.Copy();
+            view.Columns.Add(DocumentList.CHECKED_COLUMN, typeof(bool)).SetOrdinal(0);
+            foreach (DataRow row in view.Rows)
+            {
+                row[DocumentList.CHECKED_COLUMN] = selected.Contains(Convert.ToString(row["link"]));
+            }
+            var grid = new DataGridView { Dock = DockStyle.Fill, DataSource = view, AllowUserToAddRows = false, AllowUserToDeleteRows = false };
+            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Right };
+            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
+            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 28 };
+            buttons.Controls.AddRange(new Control[] { ok, cancel });
+            using (var form = new Form { Text = "Выбор из справочника", Width = 500, Height = 400, AcceptButton = ok, CancelButton = cancel, StartPosition = FormStartPosition.CenterParent })
+            {
+                form.Controls.AddRange(new Control[] { grid, buttons });
+                form.Load += (s, e) => grid.Columns["link"].Visible = false;
+                if (form.ShowDialog() != DialogResult.OK)
+                {
+                    return false;
+                }
+                SelectedLinks = grid.Rows.Cast<DataGridViewRow>().Where(r => true.Equals(r.Cells[DocumentList.CHECKED_COLUMN].EditedFormattedValue))
+                    .Select(r => Convert.ToString(r.Cells["link"].Value)).ToArray();
+            }
+            return true;
         }
     }
 }

@@ -309,17 +309,13 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         {
             Dictionary dictionary = Dictionary.PrepareDictionary(code, (dictFields ?? "").Split(','));
             dictionary.Caption = caption;
+            dictionary.MarkerEnabled = false;
             if (!Misc.IsStringEmpty(filter))
             {
                 dictionary.CallParams.ConditionClient = new ParamRecord("", filter, "");
                 dictionary.Filtered = true;
             }
-            if (!dictionary.GetDictionaryWithProgress())
-            {
-                CommonUtils.ShowErrMsg(dictionary, String.Format("Ошибка загрузки справочника {0}. ", code));
-                return null;
-            }
-            return dictionary.Show() ? dictionary.Values : null;
+            return dictionary.GetDictionaryWithProgress() && dictionary.Show() ? dictionary.Values : null;
         }
 
         /// <summary>Значения values - в поля columnsFields ("номер_таблицы.ПОЛЕ" через запятую) строки row</summary>
