@@ -1586,7 +1586,7 @@ namespace VALSANO.Web.SmartBudget.Settings
                             // The function type is the third '_' part of the kind:
                             // "AUTO_OPERATOR_AND" gives "AND".
                             string funcType = res[2].Split('_')[2];
-                            if ("insert".Equals(res[6], System.StringComparison.InvariantCultureIgnoreCase))
+                            if (!"insert".Equals(res[6], System.StringComparison.InvariantCultureIgnoreCase))
                             {
                                 result = UpdateFunctionFinally(res[0], funcType, parentId).S;
                                 break;
@@ -1791,7 +1791,7 @@ namespace VALSANO.Web.SmartBudget.Settings
         {
             // Success carrying the "$NO_EXPORT$" marker when nothing was selected and a full
             // export was not requested. No service call is made.
-            ServerResult res = ServiceWrapper.GetResultObject(null, true, "", "$NO_EXPORT$");
+            ServerResult res = ServiceWrapper.GetResultObject("$NO_EXPORT$", true);
             if (allExport || (checks != null && checks.Length > 0))
             {
                 res = DoExportAutomat(checks, allExport);
@@ -1984,6 +1984,55 @@ namespace VALSANO.Web.SmartBudget.Settings
                 ClientLogger.Error("Ошибка получения данных для OPER через WEB-сервис. ", ex);
                 // Cleared after an exception, so RenderData refuses to build from stale data.
                 m_operData = null;
+                return ServiceWrapper.GetResultObject(null, ex);
+            }
+        }
+
+        /// <summary>
+        /// Сбросить значение свойства пользователя к общему
+        /// </summary>
+        public override ServerResult ResetUserProperty()
+        {
+            return ResetValue(false);
+        }
+
+        /// <summary>
+        /// Сбросить значения свойства всех пользователей к общему
+        /// </summary>
+        public override ServerResult ResetAll()
+        {
+            return ResetValue(true);
+        }
+
+        /// <summary>
+        /// Сброс через WEB-сервис; отображаемое значение - действующее после сброса
+        /// </summary>
+        ServerResult ResetValue(bool all)
+        {
+            try
+            {
+                ServerGetResult cServer = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
+                if (!cServer.S)
+                {
+                    return cServer;
+                }
+                string[] param = { m_settingCode, PropertyDescription[1], m_users.CurrentUid };
+                ServerQueryResult res = all ? cServer.Service.ResetPropValueAll(SmartClientSettings.ConnectionString, param)
+                    : cServer.Service.ResetPropertyValue(SmartClientSettings.ConnectionString, param);
+                if (res.S)
+                {
+                    PropertyDescription[5] = res.D as string;
+                    m_dataHasChanged = true;
+                }
+                else
+                {
+                    ClientLogger.Error(string.Format("Ошибка на сервисе при сбросе значения OPER. {0}", res.L));
+                }
+                return res;
+            }
+            catch (System.Exception ex)
+            {
+                ClientLogger.Error("Ошибка сброса значения автомата через WEB-сервис. ", ex);
                 return ServiceWrapper.GetResultObject(null, ex);
             }
         }

@@ -27,7 +27,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
     /// <summary>
     /// Справочник (GetDictionaryView), загружаемый через ObjectManager
     /// </summary>
-    public class Dictionary : IGetable, ILoadResult, ICacheable
+    public partial class Dictionary : IGetable, ILoadResult, ICacheable
     {
         private readonly string m_code;
         private DataTable m_data;
@@ -41,7 +41,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         public static Dictionary PrepareDictionary(string code, string selected)
         {
-            return new Dictionary(code);
+            return new Dictionary(code) { m_selected = selected };
         }
 
         public CallParams CallParams { get; private set; }

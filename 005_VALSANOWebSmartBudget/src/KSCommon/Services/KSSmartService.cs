@@ -320,9 +320,9 @@ namespace KSCommon.Services
 
         [SoapDocumentMethod(NS + "UpFn", RequestElementName = "UpFn", RequestNamespace = NS, ResponseElementName = "UpFnResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElementAttribute("UpFnResult")]
-        public ServerQueryResult FuncUpdate(string cS, string oId, string fT, string pLn)
+        public ServerQueryResult FuncUpdate(string cS, string pLn, string oId, string fT)
         {
-            return (ServerQueryResult)Invoke("FuncUpdate", new object[] { cS, oId, fT, pLn })[0];
+            return (ServerQueryResult)Invoke("FuncUpdate", new object[] { cS, pLn, oId, fT })[0];
         }
 
         [SoapDocumentMethod(NS + "InFn", RequestElementName = "InFn", RequestNamespace = NS, ResponseElementName = "InFnResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
@@ -400,6 +400,35 @@ namespace KSCommon.Services
         public ServerQueryResult AutoSetDocsAnaliticSigns(string cS, string[] lns, bool mU)
         {
             return (ServerQueryResult)Invoke("AutoSetDocsAnaliticSigns", new object[] { cS, lns, mU })[0];
+        }
+
+        // job C10: the document settings window
+        [SoapDocumentMethod(NS + "GUrLs", RequestElementName = "GUrLs", RequestNamespace = NS, ResponseElementName = "GUrLsResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GUrLsResult")]
+        public ServerQueryResult GetUserList(string cS, bool gS)
+        {
+            return (ServerQueryResult)Invoke("GetUserList", new object[] { cS, gS })[0];
+        }
+
+        [SoapDocumentMethod(NS + "GStsPms", RequestElementName = "GStsPms", RequestNamespace = NS, ResponseElementName = "GStsPmsResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GStsPmsResult")]
+        public ServerQueryResult GetSettingsParams(string cS, string dC, string id, string[] ids)
+        {
+            return (ServerQueryResult)Invoke("GetSettingsParams", new object[] { cS, dC, id, ids })[0];
+        }
+
+        [SoapDocumentMethod(NS + "RsPrVl", RequestElementName = "RsPrVl", RequestNamespace = NS, ResponseElementName = "RsPrVlResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("RsPrVlResult")]
+        public ServerQueryResult ResetPropertyValue(string cS, string[] ps)
+        {
+            return (ServerQueryResult)Invoke("ResetPropertyValue", new object[] { cS, ps })[0];
+        }
+
+        [SoapDocumentMethod(NS + "RsPrVsAl", RequestElementName = "RsPrVsAl", RequestNamespace = NS, ResponseElementName = "RsPrVsAlResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("RsPrVsAlResult")]
+        public ServerQueryResult ResetPropValueAll(string cS, string[] ps)
+        {
+            return (ServerQueryResult)Invoke("ResetPropValueAll", new object[] { cS, ps })[0];
         }
     }
 }
