@@ -112,6 +112,8 @@ namespace SqlServerStub
             c.CreateFunction("obj_id", query("select link from s_objects where code = $1"));
             c.CreateFunction("PROP_ID", query("select link from s_objects where code = $1"));
             c.CreateFunction("obj_code", query("select code from s_objects where link = $1"));
+            // issue 19: the name of an object (the dictionary of the automaton's functions)
+            c.CreateFunction("OBJ_NAME", query("select name from s_objects where link = $1"));
             c.CreateFunction("user_id", (object[] a) => Scalar(c, "select uid from s_users where name = $1", Arg(a, 0) ?? login));
             c.CreateFunction("suser_sname", (object[] a) => login);
             c.CreateFunction("scope_identity", (object[] a) => Scalar(c, "select last_insert_rowid()"));

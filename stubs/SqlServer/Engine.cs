@@ -687,6 +687,28 @@ namespace SqlServerStub
                 }
             }
 
+            /// <summary>issue 19: a table-valued function f(a, b) is read from the view f, whose columns arg1, arg2
+            /// hold the arguments: (select * from f where arg1 = a and arg2 = b).</summary>
+            public override void Visit(SchemaObjectFunctionTableReference f)
+            {
+                AddBefore(f.SchemaObject.FirstTokenIndex, "(select * from ");
+                int depth = 0, arg = 0;
+                for (int i = f.SchemaObject.LastTokenIndex + 1; i <= f.LastTokenIndex; i++)
+                {
+                    TSqlTokenType type = m_tokens[i].TokenType;
+                    depth += type == TSqlTokenType.LeftParenthesis ? 1 : type == TSqlTokenType.RightParenthesis ? -1 : 0;
+                    if ((type == TSqlTokenType.LeftParenthesis && depth == 1) || (type == TSqlTokenType.Comma && depth == 1))
+                    {
+                        Replace[i] = f.Parameters.Count == 0 ? "" : (arg == 0 ? " where" : " and") + " arg" + ++arg + " = ";
+                    }
+                    else if (type == TSqlTokenType.RightParenthesis && depth == 0)
+                    {
+                        Replace[i] = ")";
+                        return;
+                    }
+                }
+            }
+
             /// <summary>convert(type, x) is cast(x as type); the style is not kept.</summary>
             public override void Visit(ConvertCall c)
             {

@@ -236,3 +236,14 @@ create table obj_aliases (
 );
 
 alter table doc_menu add column access integer not null default 0;
+
+-- issue 19: document settings (C10): the classes of objects; OBJ_CLASS_ID_M(class) (a table-valued function, read
+-- from this view with the argument in arg1) gives the objects of a class, as the dictionary of the automaton's
+-- functions (AUTO_OPERATOR_CLASS) asks
+create table obj_classes (
+    class text not null collate nocase,
+    object integer not null
+);
+
+create view OBJ_CLASS_ID_M as
+select c.class as arg1, o.link as LINK, o.code as CODE from obj_classes c join s_objects o on o.link = c.object;

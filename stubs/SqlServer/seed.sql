@@ -196,3 +196,52 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (124, 'DOCUMENTS_7700022', 'BUTTON_INVERSE', 'DOCUMENTS_7700022', 3, 'Инвертировать отметки', 'SmartBudget.CheckDocuments(''INVERSE'')', null, 0),
     (125, 'DOCUMENTS_7700022', 'BUTTON_EXPORT', 'DOCUMENTS_7700022', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
     (126, 'DOCUMENTS_7700022', 'BUTTON_PRINT_LINES', 'DOCUMENTS_7700022', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1);
+
+-- issue 19: document settings (C10): the button "Настройки" (SmartBudget.Settings, which FormDocList turns into
+-- ShowDocumentSettings) and "Итоги" (CountTotal over the list's grid) on the lists; the dictionaries the settings
+-- choose from (operations, budget codes, the automaton's functions); budget obligations get settings of their own:
+-- a reference property (budget codes, per user) and an operation automaton with one operation
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
+    (19001, 'DOCUMENTS_0401060', 'BUTTON_SETTINGS', 'DOCUMENTS_0401060', 19, 'Настройки', 'SmartBudget.Settings', null, 2),
+    (19002, 'DOCUMENTS_0401060', 'BUTTON_COUNT_TOTAL', 'DOCUMENTS_0401060', 19, 'Итоги', 'SmartBudget.CountTotal', null, 1),
+    (19003, 'DOCUMENTS_7700022', 'BUTTON_SETTINGS', 'DOCUMENTS_7700022', 19, 'Настройки', 'SmartBudget.Settings', null, 2),
+    (19004, 'DOCUMENTS_7700022', 'BUTTON_COUNT_TOTAL', 'DOCUMENTS_7700022', 19, 'Итоги', 'SmartBudget.CountTotal', null, 1);
+
+insert into s_objects (link, code, name) values
+    (19001, 'DICTIONARY_OPERATIONS', 'Операции'),
+    (19002, 'DICTIONARY_KBK', 'Коды бюджетной классификации'),
+    (19003, 'AUTO_OPERATOR_AND', 'И'),
+    (19004, 'AUTO_OPERATOR_OR', 'ИЛИ'),
+    (19005, 'AUTO_OPERATOR_NOT', 'НЕ');
+
+insert into obj_classes (class, object) values
+    ('AUTO_OPERATOR_CLASS', 19003),
+    ('AUTO_OPERATOR_CLASS', 19004),
+    ('AUTO_OPERATOR_CLASS', 19005);
+
+insert into doc_settings (object, property, name, type, users, reset_all, extra, orders) values
+    ('DOCUMENTS_7700022', 'KBK_FILTER', 'Коды бюджетной классификации', 'REFER', 1, 1, 'DICTIONARY_KBK', 1),
+    ('DOCUMENTS_7700022', 'AUTOMAT', 'Автомат операций', 'OPERATION', 0, 0, '', 2);
+
+insert into refer_lists (code, name, fmt_none, fmt_one, fmt_many, fmt_all) values
+    ('DICTIONARY_KBK', 'Коды бюджетной классификации', 'Не выбрано', '{CODE}', 'Выбрано: ', 'Все');
+
+insert into refer_items (list, link, code, name) values
+    ('DICTIONARY_KBK', 19001, '01.02.0001', 'Оплата труда'),
+    ('DICTIONARY_KBK', 19002, '01.03.0002', 'Услуги связи'),
+    ('DICTIONARY_KBK', 19003, '01.04.0003', 'Аренда');
+
+insert into settings (object, property, users, value) values
+    ('DOCUMENTS_7700022', 'KBK_FILTER', 0, 'Не выбрано'),
+    ('DOCUMENTS_7700022', 'AUTOMAT', 0, '1 - 101 Оплата поставщику');
+
+insert into automats (link, object, property, list, caption, allow_sql) values
+    (19001, 'DOCUMENTS_7700022', 'AUTOMAT', 'DICTIONARY_OPERATIONS', 'Автомат операций бюджетного обязательства', 0);
+
+insert into auto_fields (automat, orders, name, code, type, vals) values
+    (19001, 1, 'Сумма', 'SUMMA', 'Числовое значение', ''),
+    (19001, 2, 'Очередность', 'QUEUE', 'Список значений', 'первая,вторая,пятая'),
+    (19001, 3, 'Корреспондент', 'CORR', 'Справочник', 'DICTIONARY_CORR');
+
+insert into auto_items (link, automat, parent, kind, num, code, field, func, value) values
+    (19001, 19001, null, 'OPERATION', 1, '101', null, null, null);

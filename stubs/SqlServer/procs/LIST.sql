@@ -6,8 +6,12 @@ select raiserror('Объект ' || @cObjCode || ' не найден.') as "@cOb
 select r.link, r.link_up, r.number, r.date, r.summa, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('URL_PRIMARY_IMAGE')) as path,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk,
+       null as code, null as name
 from rem1 r
 where r.object = obj_id(@cObjCode)
   and (@rid is null or r.link in (select link from sys_link where rid = @rid) or r.link_up in (select link from sys_link where rid = @rid))
-order by r.link;
+-- issue 19: a reference list's entries (refer_items), the dictionaries that document settings choose from
+union all
+select i.link, null, null, null, null, null, null, null, null, i.code, i.name from refer_items i where i.list = @cObjCode
+order by link;

@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinGrid;
+using Infragistics.Win.UltraWinTree;
+using KSCommon.Services;
+using VALSANO.Web.SmartBudget.Forms;
+using VALSANO.Web.SmartBudget.KSBase;
+using VALSANO.Web.SmartBudget.Settings;
+using Xunit;
+using static VALSANO.Web.SmartBudget.Tests.ClientProcess;
+
+namespace VALSANO.Web.SmartBudget.Tests
+{
+    /// <summary>
+    /// Настройки документа (ShowDocumentSettings) со списка бюджетных обязательств, у которых свои засеянные
+    /// настройки: выбор из справочного списка и автомат операций; итоги колонки списка (CountTotal)
+    /// </summary>
+    [Collection(ServedServiceCollection.NAME)]
+    public class DocumentSettingsTests
+    {
+        private const string DOC = "DOCUMENTS_7700022";
+        private readonly ServedServiceFixture m_server;
+
+        public DocumentSettingsTests(ServedServiceFixture server)
+        {
+            m_server = server;
+        }
+
+        [Fact]
+        public void ReferSelectionIsSavedAndShown()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(ReferSelection));
+        }
+
+        [Fact]
+        public void OperationWithFunctionAndConditionIsSaved()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(OperationSaved));
+        }
+
+        [Fact]
+        public void ExportedAutomatIsImportedAsTheSameTree()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(ExportImport));
+        }
+
+        [Fact]
+        public void ColumnTotalsOfTheList()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(ColumnTotals));
+        }
+
+        /// <summary>
+        /// "Настройки": значения свойств; "Изменить" на справочном списке, отметка кода и "Сохранить"; окно настроек
+        /// показывает новое значение и после повторного открытия
+        /// </summary>
+        private static void ReferSelection(FormMain main)
+        {
+            FormDocList list = OpenFromNavigator(main, "Бюджетные обязательства");
+            var values = new List<string>();
+            Run(() => Tool(list, "Настройки").PerformClick(),
+                () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f =>
+                {
+                    values.Add(Values(f)[0]);
+                    Button(f, "Изменить").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsRefer>(f => Descendants(f).OfType<UltraGrid>().Single().Rows.Count == 3, f =>
+                {
+                    UltraGrid grid = Descendants(f).OfType<UltraGrid>().Single();
+                    grid.Rows.Single(r => r.Cells["CODE"].Text == "01.04.0003").Cells["CHECK"].Value = true;
+                    Button(f, "Сохранить").PerformClick();
+                }),
+                () => Ready<FormDocumentSettings>(f => Values(f)[0] != values[0], f =>
+                {
+                    values.Add(Values(f)[0]);
+                    f.Close();
+                }));
+            Run(() => Tool(list, "Настройки").PerformClick(),
+                () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f =>
+                {
+                    values.Add(Values(f)[0]);
+                    f.Close();
+                }));
+            Assert.Equal(new[] { "Не выбрано", "01.04.0003", "01.04.0003" }, values);
+        }
+
+        /// <summary>
+        /// Автомат операций: удалить нечего (ничего не выбрано), новая операция из справочника операций, условие без
+        /// поля не проходит контроль, условие "Очередность = вторая", функция "НЕ" вокруг него, сохранение; дерево
+        /// автомата на сервере
+        /// </summary>
+        private static void OperationSaved(FormMain main)
+        {
+            FormDocList list = OpenFromNavigator(main, "Бюджетные обязательства");
+            var messages = new List<string>();
+            bool deleteEnabled = true;
+            string condition = null;
+            Run(() => Tool(list, "Настройки").PerformClick(),
+                () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f =>
+                {
+                    Grid(f).CurrentCell = Grid(f).Rows[1].Cells[0];
+                    Button(f, "Изменить").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count > 0, f =>
+                {
+                    deleteEnabled = Tool(f, "Удалить объект").Enabled;
+                    Tool(f, "Добавить объект").PerformClick();
+                }),
+                () => Ready<Form>(f => f.Text == "Справочник", f =>
+                {
+                    DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
+                    grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => "102".Equals(c.Value))).Cells[1];
+                    Descendants(f).OfType<Button>().Single(b => b.Text == "Выбрать").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 2, f => Tool(f, "Добавить элемент условия").PerformClick()),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[1].HasNodes, f => Tool(f, "Контроль автомата").PerformClick()),
+                () => Ready<Form>(IsMessage, f => { messages.Add(Message(f)); f.Close(); }),
+                () => Ready<FormDocumentSettingsOper>(f => true, f =>
+                {
+                    ComboBox field = Combo(f, "fieldBox");
+                    field.SelectedIndex = field.Items.IndexOf("Очередность");
+                    Combo(f, "valueBox").SelectedIndex = 1;
+                    condition = Tree(f).Nodes[1].Nodes[0].Text;
+                    Tree(f).ActiveNode = Tree(f).Nodes[1];
+                    Tool(f, "Добавить элемент условия").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[1].Nodes[0].Text == "НЕ", f => Tool(f, "Сохранить").PerformClick()),
+                () => Ready<Form>(IsMessage, f => { messages.Add(Message(f)); f.Close(); }),
+                () => Ready<FormDocumentSettingsOper>(f => true, f => f.Close()),
+                () => Ready<FormDocumentSettings>(f => Values(f)[1].Contains("102 Перечисление налога"), f => f.Close()));
+            Assert.False(deleteEnabled);
+            Assert.Contains("Операция содержит неопределенное условие.", messages[0]);
+            Assert.Contains("обратитесь к системному администратору", messages[1]);
+            Assert.Equal("Очередность = вторая", condition);
+            string[][] tree = OperTree();
+            string[] operation = tree.Single(r => r[1] == "2 - 102 Перечисление налога");
+            string[] function = tree.Single(r => r[3] == operation[0]);
+            Assert.Equal(new[] { "НЕ", "AUTO_OPERATOR_NOT" }, function.Skip(1).Take(2));
+            Assert.Equal(new[] { "Очередность = вторая", "AUTO_EXPR", function[0] }, tree.Single(r => r[3] == function[0]).Skip(1).Take(3));
+        }
+
+        /// <summary>
+        /// Выгрузка всего автомата и загрузка с заменой дают то же дерево; без отмеченных операций выгружать нечего
+        /// </summary>
+        private static void ExportImport(FormMain main)
+        {
+            DocPropertyOper property = Automat();
+            ObjectManager.PrepareManager(property).Load();
+            Assert.True(property.LoadResult.S, property.LoadResult.L);
+            string[] before = OperTree().Select(r => r[1]).ToArray();
+            Assert.Equal("$NO_EXPORT$", ((ServerQueryResult)property.ExportAutomat(new string[0], false)).D);
+            ServerResult export = property.ExportAutomat(null, true);
+            Assert.True(export.S, export.L);
+            ServerResult import = property.ImportAutomat((string)((ServerQueryResult)export).D, true);
+            Assert.True(import.S, import.L);
+            Assert.Equal(before, OperTree().Select(r => r[1]));
+        }
+
+        /// <summary>"Итоги" списка платёжных поручений: сумма колонки "Сумма" по всем документам списка</summary>
+        private static void ColumnTotals(FormMain main)
+        {
+            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
+            UltraGrid grid = Descendants(list).OfType<UltraGrid>().Single();
+            decimal expected = grid.Rows.Sum(r => Convert.ToDecimal(r.Cells["summa"].Value, CultureInfo.InvariantCulture));
+            string total = null;
+            Run(() => Tool(list, "Итоги").PerformClick(),
+                () => Ready<FormDocumentSettingsReferUtils>(f => true, f =>
+                {
+                    total = Convert.ToString(Grid(f).Rows.Cast<DataGridViewRow>().Single(r => "Сумма".Equals(r.Cells[0].Value)).Cells[1].Value);
+                    f.Close();
+                }));
+            Assert.Equal(expected, decimal.Parse(total, CultureInfo.CurrentCulture));
+        }
+
+        /// <summary>
+        /// Запускает start (он открывает модальное окно) и по таймеру выполняет шаги по очереди: шаг, вернувший
+        /// true, сделан; тест падает, если не все шаги сделаны
+        /// </summary>
+        private static void Run(Action start, params Func<bool>[] steps)
+        {
+            int done = 0;
+            var watch = Stopwatch.StartNew();
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                if (done < steps.Length && steps[done]())
+                {
+                    done++;
+                }
+                else if (watch.ElapsedMilliseconds > TIMEOUT)
+                {
+                    timer.Stop();
+                    Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                }
+            };
+            timer.Start();
+            start();
+            timer.Stop();
+            Assert.True(done == steps.Length, "Не выполнен шаг " + done);
+        }
+
+        /// <summary>Открытое окно типа T, готовое по ready: действие с ним - после шага таймера (оно может открыть свое модальное окно)</summary>
+        private static bool Ready<T>(Func<T, bool> ready, Action<T> act) where T : Form
+        {
+            T form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible);
+            if (form == null || !ready(form))
+            {
+                return false;
+            }
+            form.BeginInvoke(act, form);
+            return true;
+        }
+
+        private static bool IsMessage(Form form)
+        {
+            return form.GetType().Name == "MessageBoxForm";
+        }
+
+        private static string Message(Form form)
+        {
+            return form.Text + ": " + string.Join(" ", Descendants(form).Select(c => c.Text)) + " " + form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(form);
+        }
+
+        private static DataGridView Grid(Form form)
+        {
+            return Descendants(form).OfType<DataGridView>().First();
+        }
+
+        private static string[] Values(FormDocumentSettings form)
+        {
+            return Grid(form).Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[1].Value).TrimEnd('\n')).ToArray();
+        }
+
+        private static Button Button(Form form, string text)
+        {
+            return Descendants(form).OfType<Button>().Single(b => b.Text == text);
+        }
+
+        private static UltraTree Tree(Form form)
+        {
+            return Descendants(form).OfType<UltraTree>().Single();
+        }
+
+        private static ComboBox Combo(Form form, string name)
+        {
+            return Descendants(form).OfType<ComboBox>().Single(c => c.Name == name);
+        }
+
+        private static DocPropertyOper Automat()
+        {
+            return new DocPropertyOper(DOC, new DocumentSettingsUsers(), new[] { "Автомат операций", "AUTOMAT", "OPERATION", "", "0", "", "" });
+        }
+
+        /// <summary>Элементы автомата бюджетных обязательств на сервере {id, текст, вид, id родителя, ...}</summary>
+        private static string[][] OperTree()
+        {
+            DocPropertyOper property = Automat();
+            ObjectManager.PrepareManager(property).Load();
+            Assert.True(property.LoadResult.S, property.LoadResult.L);
+            return ((string[][][])((ServerQueryResult)property.LoadResult).D)[2];
+        }
+    }
+}
