@@ -142,7 +142,7 @@ namespace VALSANO.Web.SmartBudget.Settings
 
         /// <summary>
         /// Узел дерева после (up - перед) start в порядке обхода в глубину, текст которого содержит text
-        /// (wholeText - совпадает с ним); null - не найден
+        /// (partial = false - совпадает с ним); null - не найден
         /// </summary>
         public static UltraTreeNode SearchInTree(UltraTree tree, UltraTreeNode start, string text, bool up, bool ignoreCase, bool partial)
         {
