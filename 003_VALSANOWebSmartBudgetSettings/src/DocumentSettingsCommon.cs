@@ -18,8 +18,12 @@ namespace VALSANO.Web.SmartBudget.Settings
         /// <summary>Функции сравнения условия автомата</summary>
         static readonly string[] m_functions = { "=", "<>", "<", "<=", ">", ">=" };
 
+        /// <summary>Свойство колонки таблицы: ее номер в описании колонок с сервера</summary>
+        const string SOURCE = "source";
+
         /// <summary>
-        /// Колонки таблицы и грида по описанию {ключ, заголовок, вид: check - отметка, key - скрытый ключ, text}.
+        /// Колонки таблицы и грида по описанию {ключ, заголовок, вид: check - отметка, key - скрытый ключ, text}:
+        /// видимые по порядку, скрытый ключ - последним (индексы видимых колонок - их порядок на экране).
         /// res: [0] число видимых колонок, [1] индекс колонки отметок, [2] индекс колонки ключа
         /// </summary>
         public static bool BuildTableColumns(UltraGrid grid, DataTable table, string[][] cols, int[] res)
@@ -28,25 +32,27 @@ namespace VALSANO.Web.SmartBudget.Settings
             {
                 table.Rows.Clear();
                 table.Columns.Clear();
-                foreach (string[] col in cols)
+                foreach (int source in Enumerable.Range(0, cols.Length).OrderBy(i => "key".Equals(cols[i][2])))
                 {
-                    table.Columns.Add(col[0], "check".Equals(col[2]) ? typeof(bool) : typeof(string));
+                    DataColumn dataColumn = table.Columns.Add(cols[source][0], "check".Equals(cols[source][2]) ? typeof(bool) : typeof(string));
+                    dataColumn.ExtendedProperties[SOURCE] = source;
                 }
                 grid.DataSource = table;
                 res[0] = 0;
                 res[1] = res[2] = -1;
                 for (int i = 0; i < cols.Length; i++)
                 {
+                    string[] col = cols[(int)table.Columns[i].ExtendedProperties[SOURCE]];
                     UltraGridColumn column = grid.DisplayLayout.Bands[0].Columns[i];
-                    column.Header.Caption = cols[i][1];
-                    column.Hidden = "key".Equals(cols[i][2]);
+                    column.Header.Caption = col[1];
+                    column.Hidden = "key".Equals(col[2]);
                     if (column.Hidden)
                     {
                         res[2] = i;
                         continue;
                     }
                     res[0]++;
-                    if ("check".Equals(cols[i][2]))
+                    if ("check".Equals(col[2]))
                     {
                         res[1] = i;
                         column.Style = ColumnStyle.CheckBox;
@@ -78,7 +84,8 @@ namespace VALSANO.Web.SmartBudget.Settings
                     DataRow dataRow = table.NewRow();
                     for (int i = 0; i < table.Columns.Count; i++)
                     {
-                        dataRow[i] = table.Columns[i].DataType == typeof(bool) ? (object)"true".Equals(row[i], StringComparison.InvariantCultureIgnoreCase) : row[i];
+                        string value = row[(int)table.Columns[i].ExtendedProperties[SOURCE]];
+                        dataRow[i] = table.Columns[i].DataType == typeof(bool) ? (object)"true".Equals(value, StringComparison.InvariantCultureIgnoreCase) : value;
                         if (i == res[1] && (bool)dataRow[i] && res[3] < 0)
                         {
                             res[3] = table.Rows.Count;

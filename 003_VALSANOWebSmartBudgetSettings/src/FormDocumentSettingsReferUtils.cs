@@ -43,7 +43,7 @@ namespace VALSANO.Web.SmartBudget.Settings
             OperParams = operParams;
             StartPosition = FormStartPosition.CenterParent;
             MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-            ClientSize = new Size(460, 320);
+            ClientSize = new Size(600, 320);
             m_grid.Dock = DockStyle.Fill;
             m_grid.AllowUserToAddRows = m_grid.AllowUserToDeleteRows = false;
             m_grid.RowHeadersVisible = false;
@@ -59,9 +59,9 @@ namespace VALSANO.Web.SmartBudget.Settings
             {
                 case ReferFormMode.Sort:
                     Text = "Сортировка";
-                    var direction = new DataGridViewComboBoxColumn { Name = "direction", HeaderText = "Сортировка" };
-                    direction.Items.AddRange(m_directionNames);
-                    m_grid.Columns.Add(direction);
+                    m_grid.Columns.Add("direction", "Сортировка (щелчок - сменить)");
+                    m_grid.Columns[1].ReadOnly = true;
+                    m_grid.CellClick += (s, e) => Cycle(e, m_directionNames);
                     foreach (string[] param in operParams)
                     {
                         m_grid.Rows.Add(param[1], m_directionNames[Math.Max(0, Array.IndexOf(m_directions, param[0]))]);
@@ -85,9 +85,9 @@ namespace VALSANO.Web.SmartBudget.Settings
                     break;
                 case ReferFormMode.Search:
                     Text = "Поиск";
-                    var condition = new DataGridViewComboBoxColumn { Name = "condition", HeaderText = "Условие" };
-                    condition.Items.AddRange("", "=", "<>");
-                    m_grid.Columns.Add(condition);
+                    m_grid.Columns.Add("condition", "Условие (щелчок - сменить)");
+                    m_grid.Columns[1].ReadOnly = true;
+                    m_grid.CellClick += (s, e) => Cycle(e, new[] { "", "=", "<>" });
                     m_grid.Columns.Add("value", "Значение");
                     foreach (string[] param in operParams.Skip(1))
                     {
@@ -130,6 +130,17 @@ namespace VALSANO.Web.SmartBudget.Settings
             }
             m_buttons.Controls.Add(button);
             return button;
+        }
+
+        /// <summary>Щелчок по ячейке второй колонки: следующее значение из values</summary>
+        void Cycle(DataGridViewCellEventArgs e, string[] values)
+        {
+            if (e.ColumnIndex != 1 || e.RowIndex < 0)
+            {
+                return;
+            }
+            DataGridViewCell cell = m_grid.Rows[e.RowIndex].Cells[1];
+            cell.Value = values[(Array.IndexOf(values, Convert.ToString(cell.Value)) + 1) % values.Length];
         }
 
         void MoveRow(int step)
