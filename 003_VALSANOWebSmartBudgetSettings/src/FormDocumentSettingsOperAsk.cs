@@ -1,12 +1,13 @@
 using System.Drawing;
 using System.Windows.Forms;
+using VALSANO.Web.SmartBudget.Classes;
 
 namespace VALSANO.Web.SmartBudget.Settings
 {
     /// <summary>
     /// Вопрос редактора автомата: Yes - новая функция "НЕ" вокруг элемента, No - условие внутрь функции, Cancel - отмена
     /// </summary>
-    public class FormDocumentSettingsOperAsk : Form
+    public class FormDocumentSettingsOperAsk : BoundsStorableForm
     {
         public enum DialogAskMode
         {

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
+using VALSANO.Web.SmartBudget.Classes;
 
 namespace VALSANO.Web.SmartBudget.Settings
 {
@@ -23,7 +24,7 @@ namespace VALSANO.Web.SmartBudget.Settings
     /// строках данных, ...}; поиск - строка 0 {нажатая кнопка: searchButton, selectButton; назад; от текущей строки;
     /// точное совпадение}, далее по колонке {заголовок, ключ, условие: "", =, &lt;&gt;; значение}
     /// </summary>
-    public class FormDocumentSettingsReferUtils : Form
+    public class FormDocumentSettingsReferUtils : BoundsStorableForm
     {
         static readonly string[] m_directions = { "empty", "up", "down" };
         static readonly string[] m_directionNames = { "", "По возрастанию", "По убыванию" };

@@ -23,6 +23,7 @@ namespace VALSANO.Web.SmartBudget.Tests
     public class DocumentSettingsTests
     {
         private const string DOC = "DOCUMENTS_7700022";
+        private static readonly List<Form> s_closed = new List<Form>();
         private readonly ServedServiceFixture m_server;
 
         public DocumentSettingsTests(ServedServiceFixture server)
@@ -118,7 +119,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 }),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 2, f => Tool(f, "Добавить элемент условия").PerformClick()),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[1].HasNodes, f => Tool(f, "Контроль автомата").PerformClick()),
-                () => Ready<Form>(IsMessage, f => { messages.Add(Message(f)); f.Close(); }),
+                () => Ready<Form>(IsMessage, f => { messages.Add(Message(f)); f.Close(); s_closed.Add(f); }),
                 () => Ready<FormDocumentSettingsOper>(f => true, f =>
                 {
                     ComboBox field = Combo(f, "fieldBox");
@@ -129,7 +130,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                     Tool(f, "Добавить элемент условия").PerformClick();
                 }),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[1].Nodes[0].Text == "НЕ", f => Tool(f, "Сохранить").PerformClick()),
-                () => Ready<Form>(IsMessage, f => { messages.Add(Message(f)); f.Close(); }),
+                () => Ready<Form>(IsMessage, f => { messages.Add(Message(f)); f.Close(); s_closed.Add(f); }),
                 () => Ready<FormDocumentSettingsOper>(f => true, f => f.Close()),
                 () => Ready<FormDocumentSettings>(f => Values(f)[1].Contains("102 Перечисление налога"), f => f.Close()));
             Assert.False(deleteEnabled);
@@ -200,6 +201,8 @@ namespace VALSANO.Web.SmartBudget.Tests
             timer.Start();
             start();
             timer.Stop();
+            // окна сообщений Mono не освобождаются: их финализатор раскладывает окно-владельца не в своем потоке
+            s_closed.ForEach(f => f.Dispose());
             Assert.True(done == steps.Length, "Не выполнен шаг " + done);
         }
 

@@ -13,6 +13,18 @@ namespace VALSANO.Web.SmartBudget.Classes
     /// </summary>
     public class BoundsStorableForm : Form
     {
+        /// <summary>
+        /// issue 19: a dialog shown with ShowDialog and never disposed is not torn down by its finalizer: under Mono
+        /// Form.Dispose lays out the owner form from the finalizer thread, which fails in GDI+ and ends the program
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                base.Dispose(disposing);
+            }
+        }
+
         public void LoadBounds()
         {
             LoadBounds(Name);
