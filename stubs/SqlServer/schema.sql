@@ -320,3 +320,10 @@ create table fo2fns (
     income integer,
     summa real not null default 0
 );
+
+-- issue 19: document settings (C10): the classes of objects (OBJ_CLASS_ID_M(class), procs/OBJ_CLASS_ID_M.sql, gives
+-- the objects of a class, as the dictionary of the automaton's functions (AUTO_OPERATOR_CLASS) asks)
+create table obj_classes (
+    class text not null collate nocase,
+    object integer not null
+);

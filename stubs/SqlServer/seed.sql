@@ -355,11 +355,8 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
 
 -- issue 11: the document form (job C3): payment orders get a table of rows (alias pp_rows: КБК, сумма, назначение),
 -- the recipient chosen from the dictionary of correspondents, required fields, the tools of their form (in_form = 1)
--- and a list button "Создать"; the dictionaries of correspondents and KBK codes with their list columns; two payment
--- orders of this issue's tests
-insert into s_objects (link, code, name) values
-    (11000, 'DICTIONARY_KBK', 'Коды бюджетной классификации');
-
+-- and a list button "Создать"; the list columns of the dictionaries of correspondents and KBK codes (their entries:
+-- refer_items); two payment orders of this issue's tests
 insert into obj_aliases (object, calias, orders) values
     ('DOCUMENTS_0401060', 'pp_rows', 2);
 
@@ -380,11 +377,6 @@ insert into obj_fields (object, kind, orders, obj_code, field_data, title, calia
     ('DICTIONARY_KBK', 'view', 2, 'NOTE', 'note', 'Наименование', null, null, null);
 
 insert into rem1 (link, link_up, object, number, date, summa, note) values
-    (11001, null, 4, '001', null, null, 'ООО "Ромашка"'),
-    (11002, null, 4, '002', null, null, 'ИП Иванов'),
-    (11003, null, 4, '003', null, null, 'МУП "Водоканал"'),
-    (11004, null, 11000, '01.02.0001', null, null, 'Оплата поставок'),
-    (11005, null, 11000, '01.03.0002', null, null, 'Услуги связи'),
     (11010, null, 2, '11-1', '2026-12-10 00:00:00.000', 2500, 'Оплата по счету 11-1'),
     (11020, null, 2, '11-2', '2026-12-11 00:00:00.000', 900, 'Оплата по счету 11-2');
 
@@ -472,3 +464,52 @@ insert into fo2fns (date, baccount, ifns, ate, income, summa) values
     ('2026-11-10', 16011, 16031, 16021, 16001, 1200),
     ('2026-11-20', 16012, 16031, 16022, 16002, 800.5),
     ('2026-12-05', 16011, 16032, 16021, 16003, 350);
+
+-- issue 19: document settings (C10): the button "Настройки" (SmartBudget.Settings, which FormDocList turns into
+-- ShowDocumentSettings) and "Итоги" (CountTotal over the list's grid) on the lists; the dictionaries the settings
+-- choose from (operations, budget codes, the automaton's functions); budget obligations get settings of their own:
+-- a reference property (budget codes, per user) and an operation automaton with one operation
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
+    (19001, 'DOCUMENTS_0401060', 'BUTTON_SETTINGS', 'DOCUMENTS_0401060', 19, 'Настройки', 'SmartBudget.Settings', null, 2),
+    (19002, 'DOCUMENTS_0401060', 'BUTTON_COUNT_TOTAL', 'DOCUMENTS_0401060', 19, 'Итоги', 'SmartBudget.CountTotal', null, 1),
+    (19003, 'DOCUMENTS_7700022', 'BUTTON_SETTINGS', 'DOCUMENTS_7700022', 19, 'Настройки', 'SmartBudget.Settings', null, 2),
+    (19004, 'DOCUMENTS_7700022', 'BUTTON_COUNT_TOTAL', 'DOCUMENTS_7700022', 19, 'Итоги', 'SmartBudget.CountTotal', null, 1);
+
+insert into s_objects (link, code, name) values
+    (19001, 'DICTIONARY_OPERATIONS', 'Операции'),
+    (19002, 'DICTIONARY_KBK', 'Коды бюджетной классификации'),
+    (19003, 'AUTO_OPERATOR_AND', 'И'),
+    (19004, 'AUTO_OPERATOR_OR', 'ИЛИ'),
+    (19005, 'AUTO_OPERATOR_NOT', 'НЕ');
+
+insert into obj_classes (class, object) values
+    ('AUTO_OPERATOR_CLASS', 19003),
+    ('AUTO_OPERATOR_CLASS', 19004),
+    ('AUTO_OPERATOR_CLASS', 19005);
+
+insert into doc_settings (object, property, name, type, users, reset_all, extra, orders) values
+    ('DOCUMENTS_7700022', 'KBK_FILTER', 'Коды бюджетной классификации', 'REFER', 1, 1, 'DICTIONARY_KBK', 1),
+    ('DOCUMENTS_7700022', 'AUTOMAT', 'Автомат операций', 'OPERATION', 0, 0, '', 2);
+
+insert into refer_lists (code, name, fmt_none, fmt_one, fmt_many, fmt_all) values
+    ('DICTIONARY_KBK', 'Коды бюджетной классификации', 'Не выбрано', '{CODE}', 'Выбрано: ', 'Все');
+
+insert into refer_items (list, link, code, name) values
+    ('DICTIONARY_KBK', 19001, '01.02.0001', 'Оплата труда'),
+    ('DICTIONARY_KBK', 19002, '01.03.0002', 'Услуги связи'),
+    ('DICTIONARY_KBK', 19003, '01.04.0003', 'Аренда');
+
+insert into settings (object, property, users, value) values
+    ('DOCUMENTS_7700022', 'KBK_FILTER', 0, 'Не выбрано'),
+    ('DOCUMENTS_7700022', 'AUTOMAT', 0, '1 - 101 Оплата поставщику');
+
+insert into automats (link, object, property, list, caption, allow_sql) values
+    (19001, 'DOCUMENTS_7700022', 'AUTOMAT', 'DICTIONARY_OPERATIONS', 'Автомат операций бюджетного обязательства', 0);
+
+insert into auto_fields (automat, orders, name, code, type, vals) values
+    (19001, 1, 'Сумма', 'SUMMA', 'Числовое значение', ''),
+    (19001, 2, 'Очередность', 'QUEUE', 'Список значений', 'первая,вторая,пятая'),
+    (19001, 3, 'Корреспондент', 'CORR', 'Справочник', 'DICTIONARY_CORR');
+
+insert into auto_items (link, automat, parent, kind, num, code, field, func, value) values
+    (19001, 19001, null, 'OPERATION', 1, '101', null, null, null);

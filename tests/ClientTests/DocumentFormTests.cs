@@ -258,12 +258,12 @@ namespace VALSANO.Web.SmartBudget.Tests
         /// <summary>В окне выбора справочника, когда оно откроется, выбирается строка с текстом text</summary>
         private static void Choose(string text, List<string> captions)
         {
-            OnShown(f => f.Controls.OfType<Button>().Any(b => b.Text == "Выбрать"), f =>
+            OnShown(f => Descendants(f).OfType<Button>().Any(b => b.Text == "Выбрать"), f =>
             {
                 captions.Add(f.Text);
-                UltraGrid grid = Descendants(f).OfType<UltraGrid>().Single();
-                grid.ActiveRow = grid.Rows.Single(r => r.Cells.IndexOf("note") >= 0 && r.Cells["note"].Text == text);
-                f.Controls.OfType<Button>().Single().PerformClick();
+                DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
+                grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => text.Equals(r.Cells["note"].Value)).Cells["note"];
+                Descendants(f).OfType<Button>().Single(b => b.Text == "Выбрать").PerformClick();
             });
         }
 

@@ -157,7 +157,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 Control(f, "ultraDateTimeEditor1", out UltraDateTimeEditor begin).DateTime = new DateTime(2026, 11, 1);
                 Control(f, "ultraDateTimeEditor2", out UltraDateTimeEditor end).DateTime = new DateTime(2026, 11, 30);
                 Control(f, "uceDocumentType1", out UltraCheckEditor type1).Checked = true;
-                Action chosen = WhenShown(d => d.Text == "Выбор из справочника", d =>
+                Action chosen = WhenShown(d => d.Text == "Справочник", d =>
                 {
                     DataGridView dictionary = Descendants(d).OfType<DataGridView>().Single();
                     dictionary.Rows.Cast<DataGridViewRow>().Single(r => Convert.ToString(r.Cells["code"].Value) == "7709").Cells["checked"].Value = true;

@@ -59,7 +59,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         public CallParams CallParams { get; private set; }
 
-        /// <summary>Заголовок окна выбора (пустой - название справочника)</summary>
+        /// <summary>Заголовок окна выбора (пустой - "Справочник")</summary>
         public string Caption { get; set; }
 
         /// <summary>Линки выбранной строки или элементов, отмеченных в окне выбора (Show); null - выбор отменен</summary>
@@ -67,6 +67,12 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         /// <summary>Выбор флажками нескольких элементов (иначе - одной строки)</summary>
         public bool MarkerEnabled { get; set; }
+
+        /// <summary>Фильтр строк (DataTable.Select), если Filtered; без него - CallParams.ConditionClient</summary>
+        public string CustomFilter { get; set; }
+
+        /// <summary>Наименования выбранных строк через запятую</summary>
+        public string DisplayString { get; private set; }
 
         /// <summary>Отбирать строки по CallParams.ConditionClient</summary>
         public bool Filtered { get; set; }
@@ -87,7 +93,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             {
                 return false;
             }
-            string filter = Filtered && CallParams.ConditionClient != null ? CallParams.ConditionClient.Value : "";
+            string filter = Filter;
             DataRow[] rows = m_data.Select(filter);
             if (rows.Length != 1)
             {
@@ -98,56 +104,85 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return true;
         }
 
-        /// <summary>Окно выбора: с флажками (MarkerEnabled) - нескольких элементов, без них - одной строки</summary>
-        public bool Show()
+        /// <summary>Отбор строк, если Filtered: CustomFilter, иначе CallParams.ConditionClient (фильтр DataTable.Select)</summary>
+        private string Filter
         {
-            return MarkerEnabled ? ShowMarked() : ShowSingle();
+            get
+            {
+                if (!Filtered)
+                {
+                    return "";
+                }
+                return CustomFilter ?? (CallParams.ConditionClient != null ? CallParams.ConditionClient.Value : "");
+            }
         }
 
         /// <summary>
-        /// Окно выбора строки справочника (с отбором CallParams.ConditionClient, если Filtered): видны колонки списка
-        /// справочника из его схемы. Выбранная строка дает Values и SelectedLinks; false - ничего не выбрано
+        /// Окно выбора (колонки - с заголовками схемы справочника). С флажками (MarkerEnabled) отмечены выбранные
+        /// ранее (линки при подготовке); OK - линки отмеченных в SelectedLinks (пустой массив - не отмечено ничего).
+        /// Без флажков выбирается текущая строка: Values, SelectedLinks, DisplayString; false - отмена
         /// </summary>
-        private bool ShowSingle()
+        public bool Show()
         {
             Values = null;
             SelectedLinks = null;
+            DisplayString = null;
             if (m_data == null)
             {
                 return false;
             }
             var schema = new DocumentSchema(m_code);
-            ObjectManager.PrepareManager(schema).Load();
-            var view = new DataView(m_data, Filtered && CallParams.ConditionClient != null ? CallParams.ConditionClient.Value : "", "", DataViewRowState.CurrentRows);
-            using (var form = new Form { Text = Misc.IsStringEmpty(Caption) ? schema.ObjectName ?? m_code : Caption, ClientSize = new Size(500, 350), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false, MinimizeBox = false })
+            ObjectManager manager = ObjectManager.PrepareManager(schema);
+            var titles = (manager != null && manager.Load() != null ? schema.DocListColumns.Cast<ColumnDescription>() : Enumerable.Empty<ColumnDescription>()).ToDictionary(cd => cd.FieldData, cd => cd.Title, StringComparer.InvariantCultureIgnoreCase);
+            DataRow[] rows = m_data.Select(Filter);
+            string[] columns = m_data.Columns.Cast<DataColumn>().Select(c => c.ColumnName)
+                .Where(c => !new[] { "checked", "link" }.Contains(c, StringComparer.OrdinalIgnoreCase) && (titles.Count > 0 ? titles.ContainsKey(c) : rows.Any(r => !(r[c] is DBNull)))).ToArray();
+            string[] checkedLinks = (m_selected ?? "").Split(',');
+            using (var form = new Form { Text = Misc.IsStringEmpty(Caption) ? "Справочник" : Caption, StartPosition = FormStartPosition.CenterParent, ClientSize = new Size(500, 320), MinimizeBox = false, ShowInTaskbar = false })
             {
-                var grid = new UltraGrid { Dock = DockStyle.Fill };
-                var choose = new Button { Text = "Выбрать", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-                form.Controls.Add(grid);
-                form.Controls.Add(choose);
-                form.AcceptButton = choose;
-                grid.DataSource = view;
-                var titles = schema.DocListColumns.Cast<ColumnDescription>().ToDictionary(cd => cd.FieldData, cd => cd.Title, StringComparer.InvariantCultureIgnoreCase);
-                form.Load += (sender, e) =>
+                var grid = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill };
+                grid.Columns.Add(new DataGridViewCheckBoxColumn { Name = "checked", HeaderText = "", Visible = MarkerEnabled, FillWeight = 20 });
+                foreach (string column in columns)
                 {
-                    foreach (UltraGridColumn column in grid.DisplayLayout.Bands[0].Columns)
-                    {
-                        string title;
-                        column.Hidden = titles.Count > 0 && !titles.TryGetValue(column.Key, out title);
-                        column.Header.Caption = titles.TryGetValue(column.Key, out title) ? title : column.Key;
-                        column.CellActivation = Activation.ActivateOnly;
-                    }
-                };
-                grid.DoubleClickRow += (sender, e) => form.DialogResult = DialogResult.OK;
-                if (form.ShowDialog() != DialogResult.OK || grid.ActiveRow == null)
+                    string title;
+                    grid.Columns.Add(column, titles.TryGetValue(column, out title) ? title : column);
+                    grid.Columns[column].ReadOnly = true;
+                }
+                foreach (DataRow row in rows)
+                {
+                    grid.Rows.Add(new object[] { checkedLinks.Contains(Link(row)) }.Concat(columns.Select(c => row[c])).ToArray());
+                }
+                grid.CellDoubleClick += (sender, e) => form.DialogResult = MarkerEnabled || e.RowIndex < 0 ? DialogResult.None : DialogResult.OK;
+                var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 34 };
+                var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, AutoSize = true };
+                var ok = new Button { Text = "Выбрать", DialogResult = DialogResult.OK, AutoSize = true };
+                buttons.Controls.AddRange(new Control[] { cancel, ok });
+                form.Controls.Add(grid);
+                form.Controls.Add(buttons);
+                form.AcceptButton = ok;
+                form.CancelButton = cancel;
+                if (form.ShowDialog() != DialogResult.OK)
                 {
                     return false;
                 }
-                DataRowView row = view[grid.ActiveRow.ListIndex];
-                Values = (CallParams.DictionaryFields ?? "").Split(',').Select(f => Convert.ToString(row[f.Trim()])).ToArray();
-                SelectedLinks = new[] { m_data.Columns.Contains("link") ? Convert.ToString(row["link"]) : "" };
+                grid.EndEdit();
+                DataRow[] selected = MarkerEnabled ? rows.Where((r, i) => true.Equals(grid.Rows[i].Cells[0].Value)).ToArray()
+                    : grid.CurrentRow != null ? new[] { rows[grid.CurrentRow.Index] } : new DataRow[0];
+                if (selected.Length == 0 && !MarkerEnabled)
+                {
+                    return false;
+                }
+                SelectedLinks = selected.Select(Link).ToArray();
+                DisplayString = string.Join(", ", selected.Select(r => Convert.ToString(m_data.Columns.Contains("name") ? r["name"] : r[columns[0]])));
+                Values = selected.Length == 0 ? null : (CallParams.DictionaryFields ?? "").Split(',').Where(f => f.Length > 0).Select(f => Convert.ToString(selected[0][f.Trim()])).ToArray();
+                ClientLogger.Debug(String.Format("Из справочника {0} выбрано: {1}", m_code, DisplayString));
                 return true;
             }
+        }
+
+        private string Link(DataRow row)
+        {
+            return m_data.Columns.Contains("link") ? Convert.ToString(row["link"]) : "";
         }
 
         public ServerResult GetFromWebService(KSSmartService service)
@@ -180,8 +215,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             m_data = (DataTable)data;
             return m_data;
         }
-    
-        // issue 16: выбор элементов справочника (отборы выгрузки 28н)
+
         /// <summary>
         /// Загружает справочник с сервера (или из кэша), показывая курсор ожидания; false - не загружен (сообщение
         /// об ошибке уже показано)
@@ -190,39 +224,6 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         {
             ObjectManager.PrepareManager(this).LoadWithProgress();
             return !CommonUtils.ShowErrMsg(this, String.Format("Ошибка получения справочника {0}. ", m_code)) && m_data != null;
-        }
-
-        /// <summary>
-        /// Окно выбора элементов справочника флажками; отмечены выбранные ранее (линки при подготовке). OK - их
-        /// линки в SelectedLinks (пустой массив - не отмечено ничего)
-        /// </summary>
-        private bool ShowMarked()
-        {
-            SelectedLinks = null;
-            string[] selected = (m_selected ?? "").Split(',');
-            DataTable view = m_data.Copy();
-            view.Columns.Add(DocumentList.CHECKED_COLUMN, typeof(bool)).SetOrdinal(0);
-            foreach (DataRow row in view.Rows)
-            {
-                row[DocumentList.CHECKED_COLUMN] = selected.Contains(Convert.ToString(row["link"]));
-            }
-            var grid = new DataGridView { Dock = DockStyle.Fill, DataSource = view, AllowUserToAddRows = false, AllowUserToDeleteRows = false };
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Right };
-            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
-            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 28 };
-            buttons.Controls.AddRange(new Control[] { ok, cancel });
-            using (var form = new Form { Text = "Выбор из справочника", Width = 500, Height = 400, AcceptButton = ok, CancelButton = cancel, StartPosition = FormStartPosition.CenterParent })
-            {
-                form.Controls.AddRange(new Control[] { grid, buttons });
-                form.Load += (s, e) => grid.Columns["link"].Visible = false;
-                if (form.ShowDialog() != DialogResult.OK)
-                {
-                    return false;
-                }
-                SelectedLinks = grid.Rows.Cast<DataGridViewRow>().Where(r => true.Equals(r.Cells[DocumentList.CHECKED_COLUMN].EditedFormattedValue))
-                    .Select(r => Convert.ToString(r.Cells["link"].Value)).ToArray();
-            }
-            return true;
         }
     }
 }
