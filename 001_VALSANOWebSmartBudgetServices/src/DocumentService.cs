@@ -951,7 +951,7 @@ namespace VALSANO.Web.SmartBudget.Services
             {
                 Logger.Debug(string.Format("Проставляем автоматически значения аналитических признаков {0}, {1}", string.Join(",", docLinks), Utils.GetConnParams(connectionString) ));
                 var tempCreationLinks = PrepareTempTableSql("#TABLE_FOR_AUTOMAT", "LINK int", docLinks);
-                cmd += undoMode ? " P_UNDO_ANALITIC " : " exec P_SETAUTO 'AUTOMAT_ANALITIC' ";
+                cmd += tempCreationLinks + (undoMode ? " exec P_UNDO_ANALITIC " : " exec P_SETAUTO 'AUTOMAT_ANALITIC' ");
                 SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
                 return new ServerQueryResult(null, true);
             }

@@ -120,6 +120,8 @@ namespace SqlServerStub
             c.CreateFunction("upper", (object[] a) => Arg(a, 0) == null ? null : Convert.ToString(a[0], CultureInfo.InvariantCulture).ToUpperInvariant());
             c.CreateFunction("lower", (object[] a) => Arg(a, 0) == null ? null : Convert.ToString(a[0], CultureInfo.InvariantCulture).ToLowerInvariant());
             c.CreateFunction("len", (object[] a) => Arg(a, 0) == null ? null : (object)(long)Convert.ToString(a[0], CultureInfo.InvariantCulture).TrimEnd().Length);
+            // issue 14: the code of an object's class (a document type's: which analytic signs procedures serve it)
+            c.CreateFunction("obj_class_code", query("select class from obj_classes where object = obj_id($1)"));
             // raiserror(message): ends the statement with an error (SQL Server's RAISERROR), message as given
             c.CreateFunction<object>("raiserror", (object[] a) => throw new SqlError(50000, Convert.ToString(Arg(a, 0), CultureInfo.InvariantCulture)));
             c.CreateFunction("object_id", (object[] a) =>

@@ -236,3 +236,25 @@ create table obj_aliases (
 );
 
 alter table doc_menu add column access integer not null default 0;
+
+-- issue 14: marks and modes (C5): the classes of objects, read by obj_class_code() (issue 19 makes the same table);
+-- the analytic signs of a document type (mask: the LIKE pattern on a document's note by which the automaton
+-- AUTOMAT_ANALITIC sets the sign) and the signs of documents (run: 0 - set by a user, n - by the n-th automatic run)
+create table if not exists obj_classes (
+    class text not null collate nocase,
+    object integer not null
+);
+
+create table analitic_signs (
+    link integer primary key,
+    object text not null collate nocase,
+    name text not null,
+    mask text
+);
+
+create table doc_analitic (
+    link_up integer not null,
+    sign integer not null,
+    run integer not null default 0,
+    primary key (link_up, sign)
+);

@@ -196,3 +196,42 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (124, 'DOCUMENTS_7700022', 'BUTTON_INVERSE', 'DOCUMENTS_7700022', 3, 'Инвертировать отметки', 'SmartBudget.CheckDocuments(''INVERSE'')', null, 0),
     (125, 'DOCUMENTS_7700022', 'BUTTON_EXPORT', 'DOCUMENTS_7700022', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
     (126, 'DOCUMENTS_7700022', 'BUTTON_PRINT_LINES', 'DOCUMENTS_7700022', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1);
+
+-- issue 14: marks and modes (C5): payment orders of their own (141: analytic signs, 143: break reason, 144: service
+-- modes), the class of payment orders, their analytic signs, the attributes a document's state (service modes) and
+-- break reason are kept in, and the list's tools
+insert into s_objects (link, code, name) values
+    (14001, 'ATTR_STATE', 'Состояние документа'),
+    (14002, 'ATTR_BREAK_REASON', 'Причина браковки');
+
+insert into obj_classes (class, object) values ('DOCUMENT_PP_CLASS', 2);
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (14001, null, 2, '141', '2026-12-10 00:00:00.000', 25000, 'Оплата аренды склада за декабрь'),
+    (14002, null, 2, '142', '2026-12-11 00:00:00.000', 860, 'Оплата услуг связи за ноябрь'),
+    (14003, null, 2, '143', '2026-12-12 00:00:00.000', 4300, 'Оплата канцелярских товаров'),
+    (14004, null, 2, '144', '2026-12-14 00:00:00.000', 12500, 'Перечисление налога на имущество');
+
+insert into rem1_app (link_up, object, value) values
+    (14001, 60, 'ООО "Склад-Сервис"'),
+    (14002, 60, 'ПАО "Связь"'),
+    (14003, 60, 'ООО "Канцторг"'),
+    (14004, 60, 'УФК по области');
+
+insert into analitic_signs (link, object, name, mask) values
+    (14001, 'DOCUMENTS_0401060', 'Аренда', '%аренд%'),
+    (14002, 'DOCUMENTS_0401060', 'Связь', '%связ%'),
+    (14003, 'DOCUMENTS_0401060', 'На контроле', null);
+
+-- ServiceModule: the confirmation is the call's argument, the service mode its tool code
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
+    (14001, 'DOCUMENTS_0401060', 'BUTTON_ANALITIC', 'DOCUMENTS_0401060', 20, 'Аналитические признаки', null, null, 0),
+    (14002, 'DOCUMENTS_0401060', 'BUTTON_ANALITIC_SET', 'BUTTON_ANALITIC', 1, 'Расставить признаки', 'SmartBudget.SetAnaliticSigns', null, 2),
+    (14003, 'DOCUMENTS_0401060', 'BUTTON_ANALITIC_RUN', 'BUTTON_ANALITIC', 2, 'Проставить автоматически', 'SmartBudget.RunAnaliticSigns', null, 2),
+    (14004, 'DOCUMENTS_0401060', 'BUTTON_ANALITIC_UNDO', 'BUTTON_ANALITIC', 3, 'Отменить последнее проставление', 'SmartBudget.UndoAnaliticSigns', null, 2),
+    (14005, 'DOCUMENTS_0401060', 'BUTTON_ANALITIC_RESET', 'BUTTON_ANALITIC', 4, 'Сбросить признаки', 'SmartBudget.ResetAnaliticSigns', null, 2),
+    (14006, 'DOCUMENTS_0401060', 'BUTTON_BREAK', 'DOCUMENTS_0401060', 21, 'Забраковать', 'SmartBudget.SetBreakReason', null, 2),
+    (14007, 'DOCUMENTS_0401060', 'BUTTON_BREAK_VIEW', 'DOCUMENTS_0401060', 22, 'Причины браковки', 'SmartBudget.ViewBreakReason', null, 1),
+    (14008, 'DOCUMENTS_0401060', 'BUTTON_SERVICE', 'DOCUMENTS_0401060', 23, 'Сервис', null, null, 0),
+    (14009, 'DOCUMENTS_0401060', 'BUTTON_AUTHORIZE', 'BUTTON_SERVICE', 1, 'Авторизовать', 'SmartBudget.ServiceModule(''Авторизовать отмеченные документы?'')', 'AUTHORIZE', 2),
+    (14010, 'DOCUMENTS_0401060', 'BUTTON_DEAUTHORIZE', 'BUTTON_SERVICE', 2, 'Снять авторизацию', 'SmartBudget.ServiceModule(''Снять авторизацию с отмеченных документов?'')', 'DEAUTHORIZE', 2);

@@ -11,7 +11,7 @@ namespace VALSANO.Web.SmartBudget.Tests
     /// <summary>
     /// Веб-методы через SOAP: версия (GV), проверка соединения (TSC), файл первички (AdPD, GPDsL, GPD, RmPDs)
     /// </summary>
-    public class ServedServiceTests : IClassFixture<ServedServiceFixture>
+    public partial class ServedServiceTests : IClassFixture<ServedServiceFixture>
     {
         private readonly ServedServiceFixture m_server;
 

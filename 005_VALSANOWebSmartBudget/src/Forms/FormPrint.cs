@@ -13,11 +13,19 @@ namespace VALSANO.Web.SmartBudget.Forms
         public FormPrint(string html)
         {
             string text = Regex.Replace(html ?? "", @"<br\s*/?>|</p>|</tr>|</h\d>", "\r\n", RegexOptions.IgnoreCase);
+            // ячейки таблицы протокола - через табуляцию
+            text = Regex.Replace(text, @"</t[dh]>", "\t", RegexOptions.IgnoreCase);
             text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", ""));
             Controls.Add(new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, Text = text.Trim() });
             Text = "Отчет";
             ClientSize = new Size(700, 500);
             StartPosition = FormStartPosition.CenterParent;
+        }
+
+        /// <summary>Протокол; wordWrap - переносить длинные строки текста (иначе - прокрутка по горизонтали)</summary>
+        public FormPrint(string html, bool wordWrap) : this(html)
+        {
+            ((TextBox)Controls[0]).WordWrap = wordWrap;
         }
     }
 }

@@ -108,5 +108,33 @@ namespace VALSANO.Web.SmartBudget.KSCommon
                 }
             }
         }
+
+        /// <summary>
+        /// Выполняет сервисный режим toolCode над документами links типа objCode (ESM) и показывает его протокол
+        /// </summary>
+        public static void ExecServiceModule(string objCode, string toolCode, string[] links)
+        {
+            ServerResult result;
+            try
+            {
+                ClientLogger.Debug(String.Format("Выполнение сервисного режима {0} документов {1}", toolCode, objCode));
+                ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
+                result = sgr.S ? sgr.Service.ExecuteServiceMode(SmartClientSettings.ConnectionString, objCode, toolCode, links) : (ServerResult)sgr;
+            }
+            catch (Exception ex)
+            {
+                ClientLogger.Error("Ошибка выполнения сервисного режима через Web-сервис. ", ex);
+                result = ServiceWrapper.GetResultObject(null, ex);
+            }
+            if (ShowErrMsg(result, "Ошибка выполнения сервисного режима. "))
+            {
+                return;
+            }
+            string protocol = Misc.UnPackData<string>((byte[])((ServerQueryResult)result).D);
+            using (var form = new Forms.FormPrint(protocol) { Text = "Протокол сервисного режима" })
+            {
+                form.ShowDialog();
+            }
+        }
     }
 }

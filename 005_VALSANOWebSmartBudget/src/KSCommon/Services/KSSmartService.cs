@@ -401,5 +401,13 @@ namespace KSCommon.Services
         {
             return (ServerQueryResult)Invoke("AutoSetDocsAnaliticSigns", new object[] { cS, lns, mU })[0];
         }
+
+        // issue 14: сервисные режимы
+        [SoapDocumentMethod(NS + "ESM", RequestElementName = "ESM", RequestNamespace = NS, ResponseElementName = "ESMResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("ESMResult")]
+        public ServerQueryResult ExecuteServiceMode(string cS, string d, string m, string[] l)
+        {
+            return (ServerQueryResult)Invoke("ExecuteServiceMode", new object[] { cS, d, m, l })[0];
+        }
     }
 }
