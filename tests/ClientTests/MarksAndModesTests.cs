@@ -83,7 +83,7 @@ namespace VALSANO.Web.SmartBudget.Tests
 
             Mark(form, "141", "142");
             Reloaded(form, () => Tool(form, "Расставить признаки", SIGNS).PerformClick());
-            Assert.Equal(new[] { "Аренда=Indeterminate", "Связь=Indeterminate", "На контроле=Unchecked" }, states);
+            Assert.Equal(new[] { "Аренда (у части документов)=Indeterminate", "Связь (у части документов)=Indeterminate", "На контроле=Unchecked" }, states);
             Assert.Equal("2,2,1", Signs());
 
             Mark(form, "141", "142");

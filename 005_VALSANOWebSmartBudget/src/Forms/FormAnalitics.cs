@@ -55,8 +55,9 @@ namespace VALSANO.Web.SmartBudget.Forms
             foreach (DataRow row in ((DataSet)((ServerQueryResult)result).D).Tables[0].Rows)
             {
                 m_notes.Add(row["NOTE"].ToString());
-                int index = m_signs.Items.Add(row["NAME"].ToString());
                 string state = row["checked"].ToString();
+                // серая отметка под Mono не отличается от обычной - признак части документов назван и в тексте
+                int index = m_signs.Items.Add(row["NAME"] + (state == "2" ? " (у части документов)" : ""));
                 m_signs.SetItemCheckState(index, state == "1" ? CheckState.Checked : state == "2" ? CheckState.Indeterminate : CheckState.Unchecked);
             }
         }
