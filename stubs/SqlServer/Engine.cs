@@ -287,12 +287,22 @@ namespace SqlServerStub
                     }
                     m_vars[p.Name] = new Var { Type = p.Type, Value = Coerce(p.Type, value) };
                 }
-                foreach (string st in SplitScript(text))
+                // a line "-- when <condition>" (SQLite, over the parameters) starts statements that run only when the
+                // condition holds, as T-SQL's IF: Split gives the statements before the first one, then condition, statements...
+                string[] parts = Regex.Split(text, @"^--\s*when\s+(.*)$", RegexOptions.Multiline);
+                for (int k = 0; k < parts.Length && !m_returned; k += 2)
                 {
-                    RunSql(st, true);
-                    if (m_returned)
+                    if (k > 0 && Convert.ToInt64(Scalar("select case when " + parts[k - 1] + " then 1 else 0 end")) != 1)
                     {
-                        break;
+                        continue;
+                    }
+                    foreach (string st in SplitScript(parts[k]))
+                    {
+                        RunSql(st, true);
+                        if (m_returned)
+                        {
+                            break;
+                        }
                     }
                 }
                 foreach (ProcParam p in pars.Where(x => x.Output))

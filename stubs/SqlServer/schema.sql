@@ -327,3 +327,20 @@ create table obj_classes (
     class text not null collate nocase,
     object integer not null
 );
+
+-- issue 14: marks and modes (C5): the analytic signs of a document type (mask: the LIKE pattern on a document's note
+-- by which the automaton AUTOMAT_ANALITIC sets the sign) and the signs of documents (run: 0 - set by a user, n - by
+-- the n-th automatic run); the classes of objects (obj_classes above) are read by obj_class_code()
+create table analitic_signs (
+    link integer primary key,
+    object text not null collate nocase,
+    name text not null,
+    mask text
+);
+
+create table doc_analitic (
+    link_up integer not null,
+    sign integer not null,
+    run integer not null default 0,
+    primary key (link_up, sign)
+);

@@ -13,6 +13,8 @@ namespace VALSANO.Web.SmartBudget.Forms
         public FormPrint(string html)
         {
             string text = Regex.Replace(html ?? "", @"<br\s*/?>|</p>|</tr>|</h\d>", "\r\n", RegexOptions.IgnoreCase);
+            // ячейки таблицы протокола - через табуляцию
+            text = Regex.Replace(text, @"</t[dh]>", "\t", RegexOptions.IgnoreCase);
             text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", ""));
             Controls.Add(new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, Text = text.Trim() });
             Text = "Отчет";
