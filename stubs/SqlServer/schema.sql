@@ -344,3 +344,21 @@ create table doc_analitic (
     run integer not null default 0,
     primary key (link_up, sign)
 );
+
+-- issue 14: the operation tree (C5): operations with their postings, the entries of the dictionary DICTIONARY_OPER_PROV
+-- (LIST; oper_sn: the posting's number in its operation; SELECT_OPER_RELATION: the operations a posting's credit
+-- account leads to), and the operation of a document's row (rem2)
+create table oper_prov (
+    link integer primary key,
+    oper text not null collate nocase,
+    oper_sname text,
+    cdebit text,
+    ccredit text,
+    oper_sn integer
+);
+
+alter table rem2 add column oper text;
+alter table rem2 add column oper_sname text;
+alter table rem2 add column cdebit text;
+alter table rem2 add column ccredit text;
+alter table rem2 add column oper_sn integer;

@@ -552,3 +552,48 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (14008, 'DOCUMENTS_0401060', 'BUTTON_SERVICE', 'DOCUMENTS_0401060', 23, 'Сервис', null, null, 0),
     (14009, 'DOCUMENTS_0401060', 'BUTTON_AUTHORIZE', 'BUTTON_SERVICE', 1, 'Авторизовать', 'SmartBudget.ServiceModule(''Авторизовать отмеченные документы?'')', 'AUTHORIZE', 2),
     (14010, 'DOCUMENTS_0401060', 'BUTTON_DEAUTHORIZE', 'BUTTON_SERVICE', 2, 'Снять авторизацию', 'SmartBudget.ServiceModule(''Снять авторизацию с отмеченных документов?'')', 'DEAUTHORIZE', 2);
+
+-- issue 14: the operation tree (C5): the dictionary of operations with their postings (DICTIONARY_OPER_PROV: its list
+-- columns, its entries in oper_prov), the operations of payment orders' rows (grid columns), two payment orders of
+-- this job (14-1: a row with the operation 103 and one without; 14-2: two rows for changing), the form's tools
+insert into s_objects (link, code, name) values
+    (14100, 'DICTIONARY_OPER_PROV', 'Операции с проводками');
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes) values
+    ('DICTIONARY_OPER_PROV', 'view', 1, 'OPER', 'oper', 'Операция', null, null, null),
+    ('DICTIONARY_OPER_PROV', 'view', 2, 'OPER_SNAME', 'oper_sname', 'Наименование', null, null, null),
+    ('DICTIONARY_OPER_PROV', 'view', 3, 'OPER_SN', 'oper_sn', '№ проводки', null, null, null),
+    ('DICTIONARY_OPER_PROV', 'view', 4, 'CDEBIT', 'cdebit', 'Дебет', null, null, null),
+    ('DICTIONARY_OPER_PROV', 'view', 5, 'CCREDIT', 'ccredit', 'Кредит', null, null, null),
+    ('DOCUMENTS_0401060', 'edit', 14, 'OPER', 'oper', 'Операция', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 14, 'OPER_SNAME', 'oper_sname', 'Наименование операции', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 14, 'CDEBIT', 'cdebit', 'Дебет', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 14, 'CCREDIT', 'ccredit', 'Кредит', 'pp_rows', 'TEXT_CLASS', null);
+
+insert into oper_prov (link, oper, oper_sname, cdebit, ccredit, oper_sn) values
+    (14101, '101', 'Оплата поставщику', '1.302.34', '1.304.05', 1),
+    (14102, '101', 'Оплата поставщику', '1.502.12', '1.502.15', 2),
+    (14103, '102', 'Перечисление налога', '1.303.12', '1.304.05', 1),
+    (14104, '103', 'Начисление задолженности поставщику', '1.105.34', '1.302.34', 1);
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (14100, null, 2, '14-1', '2026-12-14 00:00:00.000', 3000, 'Оплата материалов по счету 14-1'),
+    (14110, null, 2, '14-2', '2026-12-15 00:00:00.000', 1700, 'Оплата по счету 14-2');
+
+insert into rem1_app (link_up, object, value) values
+    (14100, 60, 'ООО "Ромашка"'),
+    (14110, 60, 'ИП Иванов');
+
+insert into rem2 (link, link_up, orders, kbk, summa, note, oper, oper_sname, cdebit, ccredit, oper_sn) values
+    (14101, 14100, 0, '01.02.0001', 2000, 'Материалы', '103', 'Начисление задолженности поставщику', '1.105.34', '1.302.34', 1),
+    (14102, 14100, 1, '01.04.0003', 1000, 'Доставка', null, null, null, null, null),
+    (14111, 14110, 0, '01.02.0001', 1200, 'Поставка', null, null, null, null, null),
+    (14112, 14110, 1, '01.03.0002', 500, 'Связь', null, null, null, null, null);
+
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access, in_form) values
+    (14100, 'DOCUMENTS_0401060', 'BUTTON_OPER', 'DOCUMENT_0401060', 14, 'Операция', null, null, 0, 1),
+    (14101, 'DOCUMENTS_0401060', 'BUTTON_OPER_TREE', 'BUTTON_OPER', 1, 'Дерево операции', 'SmartBudget.ViewOperationTree', null, 1, 1),
+    (14102, 'DOCUMENTS_0401060', 'BUTTON_OPER_CHANGE', 'BUTTON_OPER', 2, 'Изменить операцию', 'SmartBudget.OperationTreeChange', null, 2, 1),
+    (14103, 'DOCUMENTS_0401060', 'BUTTON_OPER_CHANGE_ALL', 'BUTTON_OPER', 3, 'Изменить операцию во всех строках', 'SmartBudget.OperationTreeChangeAll', null, 2, 1),
+    (14104, 'DOCUMENTS_0401060', 'BUTTON_OPER_RESET', 'BUTTON_OPER', 4, 'Сбросить операцию', 'SmartBudget.OperationTreeReset', null, 2, 1),
+    (14105, 'DOCUMENTS_0401060', 'BUTTON_OPER_RESET_ALL', 'BUTTON_OPER', 5, 'Сбросить операцию во всех строках', 'SmartBudget.OperationTreeResetAll', null, 2, 1);

@@ -8,6 +8,7 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinStatusBar;
 using VALSANO.Web.SmartBudget.Forms;
 using VALSANO.Web.SmartBudget.KSCommon;
@@ -257,6 +258,19 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             FieldInfo owner = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance);
             return owner == null ? null : owner.GetValue(form) as CommonDialog;
+        }
+
+        // issue 14: формы документов открывают тесты формы документа и дерева операций
+        /// <summary>Форма документа с номером number, открытая двойным щелчком в списке платежных поручений</summary>
+        public static FormDocument Open(FormMain main, string number)
+        {
+            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
+            UltraGrid grid = Descendants(list).OfType<UltraGrid>().Single();
+            UltraGridRow row = grid.Rows.Single(r => r.Cells["number"].Text == number);
+            grid.ActiveRow = row;
+            typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
+            return main.MdiChildren.OfType<FormDocument>().Single();
         }
     }
 }

@@ -212,18 +212,6 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal(0, rows.Rows.Count);
         }
 
-        /// <summary>Форма документа с номером number, открытая двойным щелчком в списке платежных поручений</summary>
-        private static FormDocument Open(FormMain main, string number)
-        {
-            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
-            UltraGrid grid = Descendants(list).OfType<UltraGrid>().Single();
-            UltraGridRow row = grid.Rows.Single(r => r.Cells["number"].Text == number);
-            grid.ActiveRow = row;
-            typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
-            return main.MdiChildren.OfType<FormDocument>().Single();
-        }
-
         /// <summary>Поле ввода формы для поля документа</summary>
         private static Control Field(Form form, string field)
         {

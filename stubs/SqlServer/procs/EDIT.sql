@@ -6,4 +6,4 @@ select r.link, r.number, r.date, r.summa, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk
 from rem1 r
 where r.link = @Link and r.object = obj_id(@ObjCode);
-select r2.link, r2.kbk, r2.summa, r2.note from rem2 r2 where r2.link_up = @Link order by r2.orders, r2.link;
+select r2.link, r2.kbk, r2.summa, r2.note, r2.oper, r2.oper_sname, r2.cdebit, r2.ccredit, r2.oper_sn from rem2 r2 where r2.link_up = @Link order by r2.orders, r2.link;

@@ -3,6 +3,7 @@
 -- parent) was handed in sys_link under that request id. An unknown object is an error.
 -- params: @cObjCode varchar, @rid varchar = NULL, @cFields varchar = NULL, @cFrom varchar = NULL, @PRID varchar = NULL, @cDocCode varchar = NULL
 select raiserror('Объект ' || @cObjCode || ' не найден.') as "@cObjCode" where obj_id(@cObjCode) is null;
+-- when upper(@cObjCode) <> 'DICTIONARY_OPER_PROV'
 select r.link, r.link_up, r.number, r.date, r.summa, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('URL_PRIMARY_IMAGE')) as path,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
@@ -16,3 +17,6 @@ where r.object = obj_id(@cObjCode)
 union all
 select i.link, null, i.code, null, null, i.name, null, null, null, null, i.code, i.name from refer_items i where i.list = @cObjCode
 order by link;
+-- issue 14: the operations with their postings (oper_prov)
+-- when upper(@cObjCode) = 'DICTIONARY_OPER_PROV'
+select link, oper, oper_sname, oper_sn, cdebit, ccredit from oper_prov order by oper, oper_sn;

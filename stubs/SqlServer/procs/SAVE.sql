@@ -22,4 +22,12 @@ select @Link, row_num, max(case when field = 'kbk' then value end), cast(max(cas
 from sys_table
 where rid = @RID and calias = (select calias from obj_aliases where object = @ObjCode and orders = 2)
 group by row_num;
+-- issue 14: the rows' operations
+update rem2 set (oper, oper_sname, cdebit, ccredit, oper_sn) = (
+    select max(case when field = 'oper' then value end), max(case when field = 'oper_sname' then value end),
+           max(case when field = 'cdebit' then value end), max(case when field = 'ccredit' then value end),
+           cast(max(case when field = 'oper_sn' then value end) as integer)
+    from sys_table
+    where rid = @RID and row_num = rem2.orders and calias = (select calias from obj_aliases where object = @ObjCode and orders = 2))
+where link_up = @Link;
 select '<p>Документ № ' || ifnull(number, '') || ' сохранен.</p>' as HTMLCODE, 0 as RESULT from rem1 where link = @Link;
