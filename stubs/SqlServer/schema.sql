@@ -344,3 +344,23 @@ create table doc_analitic (
     run integer not null default 0,
     primary key (link_up, sign)
 );
+
+-- issue 21: the extra forms of a document's plug-ins: the key field of a form's field (obj_fields.field_key: the id of
+-- the value chosen from its dictionary), the budget classification's schema (get_bk_fields: the fields of a document's
+-- BK rows on the tabs 1-3 of the BK window) and the RBS accounts of budget accounts and correspondents (getRBSaccount)
+alter table obj_fields add column field_key text;
+
+create table bk_fields (
+    tab integer not null,
+    tab_name text not null,
+    field text not null collate nocase,
+    title text,
+    orders integer not null default 0
+);
+
+create table rbs_accounts (
+    account integer not null,
+    corr integer not null,
+    code text not null,
+    name text
+);

@@ -552,3 +552,62 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (14008, 'DOCUMENTS_0401060', 'BUTTON_SERVICE', 'DOCUMENTS_0401060', 23, 'Сервис', null, null, 0),
     (14009, 'DOCUMENTS_0401060', 'BUTTON_AUTHORIZE', 'BUTTON_SERVICE', 1, 'Авторизовать', 'SmartBudget.ServiceModule(''Авторизовать отмеченные документы?'')', 'AUTHORIZE', 2),
     (14010, 'DOCUMENTS_0401060', 'BUTTON_DEAUTHORIZE', 'BUTTON_SERVICE', 2, 'Снять авторизацию', 'SmartBudget.ServiceModule(''Снять авторизацию с отмеченных документов?'')', 'DEAUTHORIZE', 2);
+
+-- issue 21: the extra forms of the payment order's plug-ins (job C12): bases (ViewBasis through the schema BASISES,
+-- DocExttraAttrEdit: a row's КБК and purpose into the header), the budget mode (schema BUDGET_MODE: the BK account
+-- and the correspondent from their dictionaries, their ids kept in the document's attributes baccount and bcorr),
+-- additional entries, the budget classification (ShowBK: tabs 1 and 2, no new rows; the schema of its tabs, RBS
+-- accounts); a payment order of this issue's tests
+insert into s_objects (link, code, name) values
+    (21001, 'ATTR_BACCOUNT', 'Счет бюджетной классификации'),
+    (21002, 'ATTR_BCORR', 'Корреспондент бюджетной классификации'),
+    (21003, 'BASISES', 'Основания'),
+    (21004, 'BUDGET_MODE', 'Режим бюджета'),
+    (21005, 'DICTIONARY_BK_ACCOUNT', 'Счета бюджетной классификации');
+
+insert into obj_aliases (object, calias, orders) values
+    ('BUDGET_MODE', 'bm', 1);
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes, field_key) values
+    ('BASISES', 'edit', 1, 'KBK', 'kbk', 'КБК', null, 'TEXT_CLASS', null, null),
+    ('BASISES', 'edit', 2, 'SUMMA', 'summa', 'Сумма', null, 'NUMBER_CLASS', null, null),
+    ('BASISES', 'edit', 3, 'NOTE', 'note', 'Назначение', null, 'TEXT_CLASS', null, null),
+    ('BUDGET_MODE', 'edit', 1, 'COLUMN_DOC_BUDG_ACCOUNT', 'kbk', 'Счет БК', 'bm', 'DICT_CLASS', '<Attr><Ctrl><prop name="dictionary">DICTIONARY_BK_ACCOUNT</prop><prop name="dictfields">number,link</prop><prop name="columnsfields">1.kbk,1.baccount</prop></Ctrl></Attr>', 'baccount'),
+    ('BUDGET_MODE', 'edit', 2, 'COLUMN_DOC_BUDG_CCORR', 'corr', 'Корреспондент', 'bm', 'DICT_CLASS', '<Attr><Ctrl><prop name="dictionary">DICTIONARY_CORR</prop><prop name="dictfields">note,link</prop><prop name="columnsfields">1.corr,1.bcorr</prop></Ctrl></Attr>', 'bcorr'),
+    ('DICTIONARY_BK_ACCOUNT', 'view', 1, 'NUMBER', 'number', 'КБК', null, null, null, null),
+    ('DICTIONARY_BK_ACCOUNT', 'view', 2, 'NOTE', 'note', 'Наименование', null, null, null, null);
+
+insert into refer_items (list, link, code, name) values
+    ('DICTIONARY_BK_ACCOUNT', 21001, '01.02.0001', 'Оплата труда'),
+    ('DICTIONARY_BK_ACCOUNT', 21002, '01.03.0002', 'Услуги связи'),
+    ('DICTIONARY_BK_ACCOUNT', 21003, '01.04.0003', 'Аренда');
+
+insert into bk_fields (tab, tab_name, field, title, orders) values
+    (1, 'КБК', 'kbk', 'КБК', 1),
+    (2, 'Суммы', 'kbk', 'КБК', 1),
+    (2, 'Суммы', 'summa', 'Сумма', 2),
+    (3, 'Назначение', 'kbk', 'КБК', 1),
+    (3, 'Назначение', 'note', 'Назначение', 2);
+
+insert into rbs_accounts (account, corr, code, name) values
+    (21001, 2, '03201021001', 'Лицевой счет РБС по оплате труда'),
+    (21002, 3, '03201021002', 'Лицевой счет РБС по услугам связи');
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (21010, null, 2, '21-1', '2026-12-14 00:00:00.000', 2300, 'Оплата по счету 21-1');
+
+insert into rem1_app (link_up, object, value) values
+    (21010, 60, 'ИП Иванов'),
+    (21010, 21001, '21001'),
+    (21010, 21002, '2');
+
+insert into rem2 (link, link_up, orders, kbk, summa, note) values
+    (21011, 21010, 0, '01.02.0001', 1500, 'Оплата труда за ноябрь'),
+    (21012, 21010, 1, '01.03.0002', 800, 'Услуги связи за ноябрь');
+
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access, in_form) values
+    (21001, 'DOCUMENTS_0401060', 'BUTTON_BASIS', 'DOCUMENT_0401060', 21, 'Основания', 'SmartBudget.ViewBasis(''2'')', null, 2, 1),
+    (21002, 'DOCUMENTS_0401060', 'BUTTON_BASIS_ATTR', 'DOCUMENT_0401060', 22, 'Реквизиты', 'SmartBudget.DocExttraAttrEdit(''BASISES'',''2'',''1'',''note'',''kbk'')', null, 2, 1),
+    (21003, 'DOCUMENTS_0401060', 'BUTTON_BUDGET_MODE', 'DOCUMENT_0401060', 23, 'Режим бюджета', 'SmartBudget.ViewBudgetMode(''BUDGET_MODE'',''21002'',''3'')', null, 2, 1),
+    (21004, 'DOCUMENTS_0401060', 'BUTTON_ADD_ENTRIES', 'DOCUMENT_0401060', 24, 'Дополнительные записи', 'SmartBudget.AdditionalEntries', null, 2, 1),
+    (21005, 'DOCUMENTS_0401060', 'BUTTON_BK', 'DOCUMENT_0401060', 25, 'Бюджетная классификация', 'SmartBudget.ShowBK(''3'',''0'')', null, 2, 1);

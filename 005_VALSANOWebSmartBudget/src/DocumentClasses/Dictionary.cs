@@ -216,6 +216,13 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return m_data;
         }
 
+        // issue 21: справочники полей формы (MacroProcessor)
+        /// <summary>Поля документа через запятую для значений (CallParams.ColumnsFields)</summary>
+        public string GetColumnsFields()
+        {
+            return CallParams.ColumnsFields ?? "";
+        }
+
         /// <summary>
         /// Загружает справочник с сервера (или из кэша), показывая курсор ожидания; false - не загружен (сообщение
         /// об ошибке уже показано)

@@ -30,6 +30,9 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// <summary>Список документов, из которого открыт документ</summary>
         protected IDocumentList m_docList;
         private readonly IDocumentSchema m_schema;
+        // issue 21: справочники полей формы (BudgetModeDocument)
+        /// <summary>Справочники полей формы документа</summary>
+        protected readonly MacroProcessor m_macroProcessor;
 
         public Document(IDocumentSchema schema, string link, IDocumentList docList)
             : this(schema, new DocumentController(), new DocumentView(), link, docList)
@@ -45,6 +48,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             m_documentValues = documentSchema != null && documentSchema.DocumentValues != null ? documentSchema.DocumentValues.Copy() : new DataSet();
             CheckRequiredFields = true;
             m_docViewBase = view;
+            m_macroProcessor = new MacroProcessor(this);
             controller.AssignDocument(this, view);
             controller.Init();
         }
@@ -292,14 +296,20 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// </summary>
         public virtual bool OnCallDictionary(IDataCoordinates coord, object value)
         {
-            ColumnDescription cd = m_schema.ControlsList.Cast<ColumnDescription>().FirstOrDefault(c =>
-                GetAlias(c).Equals(coord.Alias, StringComparison.InvariantCultureIgnoreCase) && c.FieldData.Equals(coord.Field, StringComparison.InvariantCultureIgnoreCase));
+            ColumnDescription cd = GetControl(coord);
             if (cd == null || Misc.IsStringEmpty(cd.Attributes["dictionary"]))
             {
                 return false;
             }
             string[] values = ChooseFromDictionary(cd.Attributes["dictionary"], cd.Attributes["dictfields"], "", cd.Title);
             return values != null && SetValues(cd.Attributes["columnsfields"], coord.GetRowNum(), values);
+        }
+
+        /// <summary>Поле формы с координатами coord; null - нет такого</summary>
+        public ColumnDescription GetControl(IDataCoordinates coord)
+        {
+            return m_schema.ControlsList.Cast<ColumnDescription>().FirstOrDefault(c =>
+                GetAlias(c).Equals(coord.Alias, StringComparison.InvariantCultureIgnoreCase) && c.FieldData.Equals(coord.Field, StringComparison.InvariantCultureIgnoreCase));
         }
 
         /// <summary>

@@ -8,11 +8,12 @@ select r.link, r.link_up, r.number, r.date, r.summa, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_FILE_NAME')) as filename,
-       null as code, null as name
+       null as code, null as name, null as baccount
 from rem1 r
 where r.object = obj_id(@cObjCode)
   and (@rid is null or r.link in (select link from sys_link where rid = @rid) or r.link_up in (select link from sys_link where rid = @rid))
--- a dictionary's entries (refer_items: its code and name, also as number and note)
+-- a dictionary's entries (refer_items: its code and name, also as number and note; baccount: the entry's link, the
+-- BK account record of an entry of the BK accounts)
 union all
-select i.link, null, i.code, null, null, i.name, null, null, null, null, i.code, i.name from refer_items i where i.list = @cObjCode
+select i.link, null, i.code, null, null, i.name, null, null, null, null, i.code, i.name, i.link from refer_items i where i.list = @cObjCode
 order by link;

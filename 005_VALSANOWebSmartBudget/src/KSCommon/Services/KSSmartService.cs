@@ -532,5 +532,20 @@ namespace KSCommon.Services
         {
             return (ServerQueryResult)Invoke("ExecuteServiceMode", new object[] { cS, d, m, l })[0];
         }
+
+        // issue 21: бюджетная классификация документа (FormBC)
+        [SoapDocumentMethod(NS + "GBKFs", RequestElementName = "GBKFs", RequestNamespace = NS, ResponseElementName = "GBKFsResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GBKFsResult")]
+        public ServerQueryResult GetBKFields(string cS)
+        {
+            return (ServerQueryResult)Invoke("GetBKFields", new object[] { cS })[0];
+        }
+
+        [SoapDocumentMethod(NS + "GRA", RequestElementName = "GRA", RequestNamespace = NS, ResponseElementName = "GRAResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GRAResult")]
+        public ServerQueryResult GetRBSAccount(string cS, string nC, string nA, string oC)
+        {
+            return (ServerQueryResult)Invoke("GetRBSAccount", new object[] { cS, nC, nA, oC })[0];
+        }
     }
 }
