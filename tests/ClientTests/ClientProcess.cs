@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinStatusBar;
+using VALSANO.Web.SmartBudget.DocumentClasses;
 using VALSANO.Web.SmartBudget.Forms;
 using VALSANO.Web.SmartBudget.KSCommon;
 using Xunit;
@@ -260,7 +261,6 @@ namespace VALSANO.Web.SmartBudget.Tests
             return owner == null ? null : owner.GetValue(form) as CommonDialog;
         }
 
-        // issue 14: формы документов открывают тесты формы документа и дерева операций
         /// <summary>Форма документа с номером number, открытая двойным щелчком в списке платежных поручений</summary>
         public static FormDocument Open(FormMain main, string number)
         {
@@ -271,6 +271,17 @@ namespace VALSANO.Web.SmartBudget.Tests
             typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
             return main.MdiChildren.OfType<FormDocument>().Single();
+        }
+
+        /// <summary>Поле ввода формы для поля документа</summary>
+        public static Control Field(Form form, string field)
+        {
+            return Descendants(form).Single(c => !(c is UltraGrid) && c.Tag is ColumnDescription && ((ColumnDescription)c.Tag).FieldData == field);
+        }
+
+        public static Document Doc(FormDocument form)
+        {
+            return (Document)typeof(FormDocument).GetField("m_document", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
     }
 }
