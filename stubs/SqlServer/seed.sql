@@ -552,3 +552,22 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (14008, 'DOCUMENTS_0401060', 'BUTTON_SERVICE', 'DOCUMENTS_0401060', 23, 'Сервис', null, null, 0),
     (14009, 'DOCUMENTS_0401060', 'BUTTON_AUTHORIZE', 'BUTTON_SERVICE', 1, 'Авторизовать', 'SmartBudget.ServiceModule(''Авторизовать отмеченные документы?'')', 'AUTHORIZE', 2),
     (14010, 'DOCUMENTS_0401060', 'BUTTON_DEAUTHORIZE', 'BUTTON_SERVICE', 2, 'Снять авторизацию', 'SmartBudget.ServiceModule(''Снять авторизацию с отмеченных документов?'')', 'DEAUTHORIZE', 2);
+
+-- issue 20: AddMultiPrimary: files added to a document's attached list (a local attached document per file), the form
+-- of an attached document (its file, date, note) and its save, which sends the file to the storage (AdPD/APDBP);
+-- a payment order for this job's tests and tries
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (20100, null, 2, '20-2', '2026-12-14 00:00:00.000', 1250, 'Оплата по акту 20-2');
+
+insert into rem1_app (link_up, object, value) values
+    (20100, 60, 'ООО "Вектор"');
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name) values
+    ('DOCUMENTS_PRIMARY', 'edit', 1, 'FILENAME', 'filename', 'Файл', 'pd', 'TEXT_CLASS'),
+    ('DOCUMENTS_PRIMARY', 'edit', 2, 'DATE', 'date', 'Дата', 'pd', 'DATE_CLASS'),
+    ('DOCUMENTS_PRIMARY', 'edit', 3, 'NOTE', 'note', 'Примечание', 'pd', 'TEXT_CLASS');
+
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access, in_form) values
+    (20100, 'DOCUMENTS_PRIMARY', 'BUTTON_ADD_PRIMARY', 'DOCUMENTS_PRIMARY', 6, 'Добавить файлы', 'SmartBudget.AddMultiPrimary', null, 2, 0),
+    (20101, 'DOCUMENTS_PRIMARY', 'DOCUMENT_PRIMARY', null, 0, 'Первичный документ', null, null, 0, 1),
+    (20102, 'DOCUMENTS_PRIMARY', 'BUTTON_SAVE', 'DOCUMENT_PRIMARY', 1, 'Сохранить', 'SmartBudget.AddDocSave', null, 2, 1);

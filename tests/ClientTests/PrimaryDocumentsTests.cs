@@ -79,6 +79,18 @@ namespace VALSANO.Web.SmartBudget.Tests
         }
 
         [Fact]
+        public void AddedFilesSavedAttachedViewedAndRemoved()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(AddSaveViewRemove));
+        }
+
+        [Fact]
+        public void CancelledChoiceAndMissingFileAttachNothing()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(AddRefusals));
+        }
+
+        [Fact]
         public void PrimaryDocumentsRefusedWithoutServerDocuments()
         {
             ClientProcess.Run(m_server, GetType(), nameof(Refusals));
@@ -110,29 +122,56 @@ namespace VALSANO.Web.SmartBudget.Tests
         /// </summary>
         private static void ListViewRemove(FormMain main)
         {
-            FormDocList orders = OpenFromNavigator(main, "Платёжные поручения");
-            Grid(orders).Rows.Single(r => r.Cells["number"].Text == "20-1").Cells["checked"].Value = true;
-            Tool(orders, "Первичные документы").PerformClick();
-            FormDocList primary = main.MdiChildren.OfType<FormDocList>().Last();
-            Assert.NotSame(orders, primary);
-            WaitFor(() => Status(primary) == "Всего документов: 2");
+            FormDocList primary = OpenAttached(main, "20-1");
+            Assert.Equal("Всего документов: 2", Status(primary));
             UltraGrid grid = Grid(primary);
             Assert.Equal(new[] { @"C:\scans\act5.txt", @"C:\scans\invoice17.txt" }, grid.Rows.Select(r => r.Cells["filename"].Text));
 
+            string file = View(primary, grid.Rows[0]);
+            Assert.Equal(".txt", Path.GetExtension(file));
+            Assert.Equal(ACT, File.ReadAllText(file));
+
+            List<string> dialogs = Remove(main, primary, grid.Rows[1]);
+            Assert.Contains("Выбран 1 документ для удаления. Продолжить?", dialogs[0]);
+            Assert.Contains("Удалено первичных документов: 1", dialogs[1]);
+            Assert.Equal(@"C:\scans\act5.txt", grid.Rows.Single().Cells["filename"].Text);
+        }
+
+        /// <summary>"Первичные документы" у отмеченного платёжного поручения number: загруженный список его прикрепленных</summary>
+        private static FormDocList OpenAttached(FormMain main, string number)
+        {
+            FormDocList orders = OpenFromNavigator(main, "Платёжные поручения");
+            Grid(orders).Rows.Single(r => r.Cells["number"].Text == number).Cells["checked"].Value = true;
+            Tool(orders, "Первичные документы").PerformClick();
+            FormDocList primary = main.MdiChildren.OfType<FormDocList>().Last();
+            Assert.NotSame(orders, primary);
+            WaitFor(() => Grid(primary).DataSource != null);
+            return primary;
+        }
+
+        /// <summary>
+        /// "Просмотр" строки row: страница primary.html с файлом (iexplore.exe здесь - сценарий, записывающий свой
+        /// аргумент); путь к файлу страницы
+        /// </summary>
+        private static string View(FormDocList primary, UltraGridRow row)
+        {
             string bin = Path.Combine(Path.GetTempPath(), "bin");
             string opened = Path.Combine(bin, "opened");
             Directory.CreateDirectory(bin);
             File.WriteAllText(Path.Combine(bin, "iexplore.exe"), "#!/bin/sh\necho \"$1\" > \"$(dirname \"$0\")/opened\"\n");
             Process.Start("chmod", "+x " + Path.Combine(bin, "iexplore.exe")).WaitForExit();
             Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-            grid.ActiveRow = grid.Rows[0];
+            Grid(primary).ActiveRow = row;
             Tool(primary, "Просмотр").PerformClick();
             WaitFor(() => File.Exists(opened) && File.ReadAllText(opened).Trim().Length > 0);
             string page = File.ReadAllText(File.ReadAllText(opened).Trim());
-            string file = Regex.Match(page, "file:///([^\"]+)\"").Groups[1].Value;
-            Assert.Equal(".txt", Path.GetExtension(file));
-            Assert.Equal(ACT, File.ReadAllText(file));
+            return Regex.Match(page, "file:///([^\"]+)\"").Groups[1].Value;
+        }
 
+        /// <summary>"Удалить" отмеченной строки row, подтвержденное; тексты подтверждения и протокола</summary>
+        private static List<string> Remove(FormMain main, FormDocList primary, UltraGridRow row)
+        {
+            int count = Grid(primary).Rows.Count;
             var dialogs = new List<string>();
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
@@ -152,13 +191,103 @@ namespace VALSANO.Web.SmartBudget.Tests
                 }
             };
             timer.Start();
-            grid.Rows[1].Cells["checked"].Value = true;
+            row.Cells["checked"].Value = true;
             Tool(primary, "Удалить").PerformClick();
-            WaitFor(() => Status(primary) == "Всего документов: 1");
+            WaitFor(() => Status(primary) == "Всего документов: " + (count - 1));
             timer.Stop();
-            Assert.Contains("Выбран 1 документ для удаления. Продолжить?", dialogs[0]);
-            Assert.Contains("Удалено первичных документов: 1", dialogs[1]);
-            Assert.Equal(@"C:\scans\act5.txt", grid.Rows.Single().Cells["filename"].Text);
+            return dialogs;
+        }
+
+        // issue 20: AddMultiPrimary
+        /// <summary>
+        /// "Добавить файлы" в списке прикрепленных к 20-2 (AddMultiPrimary): два файла с примечанием - два локальных
+        /// документа; каждый, открытый и сохраненный ("Сохранить", AddDocSave), передается на сервис (больший части - по
+        /// частям) и прикрепляется к 20-2; "Просмотр" возвращает файл байт в байт; "Удалить" убирает документ с его файлом
+        /// </summary>
+        private static void AddSaveViewRemove(FormMain main)
+        {
+            string act = Path.Combine(Path.GetTempPath(), "act20.txt");
+            string scan = Path.Combine(Path.GetTempPath(), "scan20.bin");
+            File.WriteAllText(act, ACT);
+            File.WriteAllBytes(scan, Enumerable.Range(0, 600000).Select(i => (byte)(i % 251)).ToArray());
+            FormDocList primary = OpenAttached(main, "20-2");
+            AddFiles(primary, act, scan);
+            UltraGrid grid = Grid(primary);
+            Assert.Equal(new[] { act, scan }, grid.Rows.Select(r => r.Cells["filename"].Text).OrderBy(f => f));
+            Assert.All(grid.Rows, r => Assert.Equal("скан", r.Cells["note"].Text));
+
+            var dialogs = new List<string>();
+            Timer timer = WatchDialogs(main, dialogs, f => false);
+            foreach (string file in new[] { act, scan })
+            {
+                SaveAttached(main, grid, grid.Rows.Single(r => r.Cells["filename"].Text == file));
+                WaitFor(() => grid.Rows.Any(r => r.Cells["filename"].Text == file && !r.Cells["link"].Text.StartsWith("-")));
+            }
+            timer.Stop();
+            Assert.Equal(2, dialogs.Count(d => d.StartsWith("Протокол сохранения")));
+            Assert.Equal("Всего документов: 2", Status(primary));
+
+            UltraGridRow saved = grid.Rows.Single(r => r.Cells["filename"].Text == scan);
+            Assert.Equal(File.ReadAllBytes(scan), File.ReadAllBytes(View(primary, saved)));
+            UltraGridRow removed = grid.Rows.Single(r => r.Cells["filename"].Text == act);
+            string path = removed.Cells["path"].Text;
+            Assert.Contains("Удалено первичных документов: 1", Remove(main, primary, removed)[1]);
+            Assert.Equal(scan, grid.Rows.Single().Cells["filename"].Text);
+            Assert.False(DocumentList.LoadPrimaryDocument(new[] { path, Path.Combine(Path.GetTempPath(), "removed.txt") }).S);
+        }
+
+        /// <summary>
+        /// Выбор файлов отменен - документов нет; файл, удаленный до сохранения его документа, не передается: сообщение,
+        /// документ остается локальным
+        /// </summary>
+        private static void AddRefusals(FormMain main)
+        {
+            FormDocList primary = OpenAttached(main, "20-2");
+            UltraGrid grid = Grid(primary);
+            int count = grid.Rows.Count;
+            Action cancelled = WhenShown(f => f is FormMultiPrimary, f => Descendants(f).OfType<Button>().Single(b => b.Text == "Отмена").PerformClick());
+            Tool(primary, "Добавить файлы").PerformClick();
+            cancelled();
+            Assert.Equal(count, grid.Rows.Count);
+
+            string gone = Path.Combine(Path.GetTempPath(), "gone20.txt");
+            File.WriteAllText(gone, INVOICE);
+            AddFiles(primary, gone);
+            File.Delete(gone);
+            var dialogs = new List<string>();
+            Timer timer = WatchDialogs(main, dialogs, f => false);
+            SaveAttached(main, grid, grid.Rows.Single(r => r.Cells["filename"].Text == gone));
+            timer.Stop();
+            Assert.StartsWith("Ошибка: Ошибка передачи файла первичного документа.", dialogs.Single());
+            Tool(primary, "Обновить").PerformClick();
+            WaitFor(() => Status(primary) == "Всего документов: " + (count + 1));
+            Assert.StartsWith("-", grid.Rows.Single(r => r.Cells["filename"].Text == gone).Cells["link"].Text);
+        }
+
+        /// <summary>"Добавить файлы" (AddMultiPrimary): в окне выбора - файлы files и примечание "скан"</summary>
+        private static void AddFiles(FormDocList primary, params string[] files)
+        {
+            Action chosen = AnswerFileDialog(files.Length == 1 ? files[0] : string.Join(" ", files.Select(f => "\"" + f + "\"")));
+            Action added = WhenShown(f => f is FormMultiPrimary, f =>
+            {
+                Descendants(f).OfType<Button>().Single(b => b.Text == "Выбрать файлы...").PerformClick();
+                Descendants(f).OfType<TextBox>().Single().Text = "скан";
+                Descendants(f).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            });
+            Tool(primary, "Добавить файлы").PerformClick();
+            added();
+            chosen();
+        }
+
+        /// <summary>Прикрепленный документ строки row открывается двойным щелчком и сохраняется ("Сохранить")</summary>
+        private static void SaveAttached(FormMain main, UltraGrid grid, UltraGridRow row)
+        {
+            grid.ActiveRow = row;
+            typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
+            FormDocument form = main.MdiChildren.OfType<FormDocument>().Single();
+            Tool(form, "Сохранить").PerformClick();
+            form.Close();
         }
 
         /// <summary>

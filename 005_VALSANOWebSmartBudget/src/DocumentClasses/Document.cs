@@ -99,6 +99,12 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             if (main != null && main.Rows.Count == 0)
             {
                 main.Rows.Add(main.NewRow());
+                // issue 20: новый первичный документ прикрепляется к документу своего списка
+                var list = m_docList as DocumentList;
+                if (m_schema is PrimaryDocumentSchema && list != null && main.Columns.Contains("link_up"))
+                {
+                    main.Rows[0]["link_up"] = list.Link;
+                }
             }
         }
 
@@ -476,6 +482,10 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 return null;
             }
             bool newSave = !IsServerLink(link);
+            if (newSave && m_schema is PrimaryDocumentSchema && !AddPrimaryFile())
+            {
+                return null;
+            }
             string rid = Guid.NewGuid().ToString();
             string values = GetSaveSql(rid);
             byte[] data = Misc.SerializeAndCompress(new[] { String.Format("{0}select '{1}' as RID into #SAVE_RID", values, rid), values });
@@ -517,6 +527,22 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             }
             ShowProtocol(result.HT, "Протокол сохранения");
             return m_link;
+        }
+
+        // issue 20: файл первичного документа
+        /// <summary>
+        /// Файл нового первичного документа (поле filename) - в хранилище сервиса; путь к нему - в поле path; false -
+        /// файл не передан (сообщение показано)
+        /// </summary>
+        private bool AddPrimaryFile()
+        {
+            string alias = m_schema.ResolveAlias("1");
+            ServerResult result = PrimaryManager.AddPrimaryDocument(GetText(new DataCoordinates(alias, "filename")));
+            if (CommonUtils.ShowErrMsg(result, "Ошибка передачи файла первичного документа. "))
+            {
+                return false;
+            }
+            return SetValue(new DataCoordinates(alias, "path"), ((ServerQueryResult)result).D);
         }
 
         private static void ShowProtocol(byte[] packed, string caption)

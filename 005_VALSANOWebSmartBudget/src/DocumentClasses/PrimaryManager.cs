@@ -53,5 +53,50 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             }
             return res;
         }
+
+        // issue 20: передача файла первичного документа на сервис
+        /// <summary>Размер части файла, передаваемой за один вызов APDBP</summary>
+        private const int PART_SIZE = 512 * 1024;
+
+        /// <summary>
+        /// Передает файл первичного документа в хранилище сервиса: частями (APDBP), если сервис их принимает (CAPBP),
+        /// иначе целиком (AdPD); сервис сверяет хэш файла. D результата - путь к файлу в хранилище
+        /// </summary>
+        public static ServerResult AddPrimaryDocument(string fileName)
+        {
+            ServerGetResult service = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
+            if (!service.S)
+                return service;
+            try
+            {
+                byte[] hash = Misc.GetHashFromFile(fileName);
+                ServerQueryResult byPart = service.Service.CanAddPrimaryByPart();
+                if (!byPart.S || !true.Equals(byPart.D))
+                    return service.Service.AddPrimaryDocument(SmartClientSettings.ConnectionString, File.ReadAllBytes(fileName), fileName, hash);
+                using (FileStream stream = File.OpenRead(fileName))
+                {
+                    // первая часть создает на сервисе временный файл, его имя передается со следующими частями;
+                    // последняя сохраняет файл в хранилище
+                    string partName = fileName;
+                    bool first = true;
+                    while (true)
+                    {
+                        byte[] part = new byte[Math.Min(PART_SIZE, stream.Length - stream.Position)];
+                        stream.Read(part, 0, part.Length);
+                        bool last = stream.Position == stream.Length;
+                        ServerQueryResult res = service.Service.AddPrimaryDocumentByPart(SmartClientSettings.ConnectionString, part, partName, first, last, hash);
+                        if (!res.S || last)
+                            return res;
+                        partName = (string)res.D;
+                        first = false;
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                ClientLogger.Error(String.Format("Ошибка передачи файла первичного документа {0}. ", fileName), e);
+                return ServiceWrapper.GetResultObject(null, e);
+            }
+        }
     }
 }

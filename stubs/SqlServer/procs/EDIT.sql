@@ -1,9 +1,17 @@
 -- A stand-in for SQL Server with the budget database, which can't be had here.
 -- EDIT: the tables of a document: its header with its attributes, then its rows (rem2); @Link = -1: the empty tables.
 -- params: @Link int, @ObjCode varchar
+-- when @ObjCode not like 'DOCUMENTS_PRIMARY%'
 select r.link, r.number, r.date, r.summa, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk
 from rem1 r
 where r.link = @Link and r.object = obj_id(@ObjCode);
 select r2.link, r2.kbk, r2.summa, r2.note from rem2 r2 where r2.link_up = @Link order by r2.orders, r2.link;
+-- issue 20: an attached (primary) document: the document it is attached to, its file's name and path in the storage
+-- when @ObjCode like 'DOCUMENTS_PRIMARY%'
+select r.link, r.link_up, r.date, r.note,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_FILE_NAME')) as filename,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('URL_PRIMARY_IMAGE')) as path
+from rem1 r
+where r.link = @Link and r.object = obj_id(@ObjCode);

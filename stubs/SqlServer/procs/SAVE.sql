@@ -23,3 +23,12 @@ from sys_table
 where rid = @RID and calias = (select calias from obj_aliases where object = @ObjCode and orders = 2)
 group by row_num;
 select '<p>Документ № ' || ifnull(number, '') || ' сохранен.</p>' as HTMLCODE, 0 as RESULT from rem1 where link = @Link;
+-- issue 20: an attached (primary) document: the document it is attached to, its file's path in the storage and name
+-- when @ObjCode like 'DOCUMENTS_PRIMARY%'
+update rem1 set link_up = (select cast(value as integer) from sys_table where rid = @RID and row_num = 0 and field = 'link_up'
+    and calias = (select calias from obj_aliases where object = @ObjCode and orders = 1))
+where link = @Link;
+insert into rem1_app (link_up, object, value)
+select @Link, obj_id(case when field = 'path' then 'URL_PRIMARY_IMAGE' else 'ATTR_FILE_NAME' end), value from sys_table
+where rid = @RID and row_num = 0 and field in ('path', 'filename') and value is not null
+  and calias = (select calias from obj_aliases where object = @ObjCode and orders = 1);

@@ -532,5 +532,27 @@ namespace KSCommon.Services
         {
             return (ServerQueryResult)Invoke("ExecuteServiceMode", new object[] { cS, d, m, l })[0];
         }
+
+        // issue 20: передача файлов первичных документов
+        [SoapDocumentMethod(NS + "CAPBP", RequestElementName = "CAPBP", RequestNamespace = NS, ResponseElementName = "CAPBPResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("CAPBPResult")]
+        public ServerQueryResult CanAddPrimaryByPart()
+        {
+            return (ServerQueryResult)Invoke("CanAddPrimaryByPart", new object[0])[0];
+        }
+
+        [SoapDocumentMethod(NS + "AdPD", RequestElementName = "AdPD", RequestNamespace = NS, ResponseElementName = "AdPDResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("AdPDResult")]
+        public ServerQueryResult AddPrimaryDocument(string cS, [XmlElementAttribute(DataType="base64Binary")] byte[] bts, string fN, [XmlElementAttribute(DataType="base64Binary")] byte[] hash)
+        {
+            return (ServerQueryResult)Invoke("AddPrimaryDocument", new object[] { cS, bts, fN, hash })[0];
+        }
+
+        [SoapDocumentMethod(NS + "APDBP", RequestElementName = "APDBP", RequestNamespace = NS, ResponseElementName = "APDBPResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("APDBPResult")]
+        public ServerQueryResult AddPrimaryDocumentByPart(string cS, [XmlElementAttribute(DataType="base64Binary")] byte[] bts, string fN, bool f, bool l, [XmlElementAttribute(DataType="base64Binary")] byte[] hash)
+        {
+            return (ServerQueryResult)Invoke("AddPrimaryDocumentByPart", new object[] { cS, bts, fN, f, l, hash })[0];
+        }
     }
 }
