@@ -344,3 +344,8 @@ create table doc_analitic (
     run integer not null default 0,
     primary key (link_up, sign)
 );
+
+-- issue 12: the document form's plug-ins (C3): the rows of a document keep their account and correspondent's account
+-- (the keys by which RaspExtendEdit groups them)
+alter table rem2 add column account2 text;
+alter table rem2 add column corr2 text;

@@ -552,3 +552,86 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (14008, 'DOCUMENTS_0401060', 'BUTTON_SERVICE', 'DOCUMENTS_0401060', 23, 'Сервис', null, null, 0),
     (14009, 'DOCUMENTS_0401060', 'BUTTON_AUTHORIZE', 'BUTTON_SERVICE', 1, 'Авторизовать', 'SmartBudget.ServiceModule(''Авторизовать отмеченные документы?'')', 'AUTHORIZE', 2),
     (14010, 'DOCUMENTS_0401060', 'BUTTON_DEAUTHORIZE', 'BUTTON_SERVICE', 2, 'Снять авторизацию', 'SmartBudget.ServiceModule(''Снять авторизацию с отмеченных документов?'')', 'DEAUTHORIZE', 2);
+
+-- issue 12: the document form's plug-ins (C3). The payment order's form gets the fields they fill (the recipient's link
+-- from the dictionary of correspondents, his print attributes, the budget obligation it is filled from, the "other
+-- accounts" fields, a personal account from a list, the bases as a tree; its rows: account, correspondent's account and
+-- the loaded sums), kept as attributes; its grid and its rows' fields come after them (orders + 20). Its toolbar gets
+-- three popups: Реквизиты, Расшифровка, Основания. Two payment orders of this issue's tests.
+insert into s_objects (link, code, name) values
+    (12001, 'ATTR_CORR_LINK', 'Линк получателя'),
+    (12002, 'ATTR_BOSS', 'Руководитель получателя'),
+    (12003, 'ATTR_BUH_FIO', 'Главный бухгалтер получателя'),
+    (12004, 'ATTR_LINK_BO', 'Линк бюджетного обязательства'),
+    (12005, 'ATTR_BO_NUMBER', 'Номер бюджетного обязательства'),
+    (12006, 'ATTR_PURPOSE', 'Прочие счета'),
+    (12007, 'ATTR_DICT', 'Счет не из справочника'),
+    (12008, 'ATTR_CCORR', 'Счет получателя'),
+    (12009, 'ATTR_CORR_N', 'Наименование счета получателя'),
+    (12010, 'ATTR_ACCOUNT_PAGE_CASH', 'Лицевой счет кассы'),
+    (12011, 'ATTR_BASIS', 'Основания платежа');
+
+update obj_fields set orders = orders + 20 where object = 'DOCUMENTS_0401060' and kind = 'edit' and orders >= 6;
+
+update obj_fields set attributes = '<Attr><Ctrl><prop name="dictionary">DICTIONARY_CORR</prop><prop name="dictfields">note,link</prop><prop name="columnsfields">1.corr,1.corr_link</prop></Ctrl></Attr>'
+where object = 'DOCUMENTS_0401060' and kind = 'edit' and field_data = 'corr';
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes) values
+    ('DOCUMENTS_0401060', 'edit', 6, 'BO_NUMBER', 'bo_number', 'Бюджетное обязательство', 'pp', 'DICT_CLASS', '<Attr><Ctrl><prop name="dictionary">DOCUMENTS_7700022</prop><prop name="dictfields">number,link</prop><prop name="columnsfields">1.bo_number,1.link_bo</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 7, 'PURPOSE', 'purpose', 'Прочие счета', 'pp', 'CHECK_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 8, 'DICT', 'dict', 'Счет не из справочника', 'pp', 'CHECK_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 9, 'CCORR', 'ccorr', 'Счет получателя', 'pp', 'TEXT_CLASS', '<Attr><Ctrl><prop name="readonly">true</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 10, 'CORR_N', 'corr_n', 'Наименование счета', 'pp', 'TEXT_CLASS', '<Attr><Ctrl><prop name="readonly">true</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 11, 'DICT_ACCOUNT_PAGE_CASH', 'account_page_cash', 'Лицевой счет кассы', 'pp', 'COMBO_CLASS', '<Attr><Ctrl><prop name="dictionary">DICTIONARY_ACCOUNT</prop><prop name="dictfields">note</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 12, 'BOSS', 'boss', 'Руководитель получателя', 'pp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 13, 'BUH_FIO', 'buh_fio', 'Главный бухгалтер', 'pp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 14, 'BASIS', 'basis', 'Основания', 'pp', 'TREE_CLASS', '<Attr><Ctrl><prop name="height">70</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 30, 'ACCOUNT2', 'account2', 'Счет', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 31, 'CORR2', 'corr2', 'Корр. счет', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 32, 'REST', 'rest', 'Остаток БР/ЛБО', 'pp_rows', 'NUMBER_CLASS', null);
+
+-- the personal accounts of the cash page (the list of the field Лицевой счет кассы)
+insert into refer_items (list, link, code, name) values
+    ('DICTIONARY_ACCOUNT', 12001, '03201001', 'Лицевой счет учреждения'),
+    ('DICTIONARY_ACCOUNT', 12002, '04201002', 'Лицевой счет кассы учреждения');
+
+-- RaspExtendEdit and InitRaspExtendEdit act (a single order per account)
+insert into settings (object, property, users, value) values
+    ('NASTR_SINGLE_ORDER', 'CASE_VALUE', 0, '1');
+
+-- 12-1: its recipient ООО "Ромашка" (correspondent 1), bases, three rows of two accounts; 12-2: empty rows
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (12010, null, 2, '12-1', '2026-12-10 00:00:00.000', 1700, 'Оплата по договору 12-1'),
+    (12020, null, 2, '12-2', '2026-03-01 00:00:00.000', 300, 'Оплата по договору 12-2');
+
+insert into rem1_app (link_up, object, value) values
+    (12010, 60, 'ООО "Ромашка"'),
+    (12010, 12001, '1'),
+    (12010, 12011, 'Договор 12' || char(10) || '  Счет 45' || char(10) || '  Акт 7' || char(10) || 'Письмо 3'),
+    (12020, 60, 'ИП Иванов'),
+    (12020, 12001, '2');
+
+insert into rem2 (link, link_up, orders, kbk, summa, note, account2, corr2) values
+    (12011, 12010, 0, '01.02.0001', null, 'Аванс', '40101', '30201'),
+    (12012, 12010, 1, '01.02.0001', 1500, 'Оплата', '40101', '30201'),
+    (12013, 12010, 2, '01.03.0002', 200, 'Связь', '40102', '30202');
+
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access, in_form) values
+    (12001, 'DOCUMENTS_0401060', 'BUTTON_ATTRS', 'DOCUMENT_0401060', 12, 'Реквизиты', null, null, 0, 1),
+    (12002, 'DOCUMENTS_0401060', 'BUTTON_ADD_ATTR', 'BUTTON_ATTRS', 1, 'Подписи получателя', 'SmartBudget.SetAddAttr(''1.corr_link'',''1.boss,1.buh_fio'')', null, 2, 1),
+    (12003, 'DOCUMENTS_0401060', 'BUTTON_FILL_BO', 'BUTTON_ATTRS', 2, 'Заполнить из БО', 'SmartBudget.bStringfDS(''FILL_FROM_BO'',''LINK_BO'',''1.link_bo'')', null, 2, 1),
+    (12004, 'DOCUMENTS_0401060', 'BUTTON_ACC_OTHERS', 'BUTTON_ATTRS', 3, 'Прочие счета', 'SmartBudget.InitAccOthers', null, 2, 1),
+    (12005, 'DOCUMENTS_0401060', 'BUTTON_LOCK_CORR', 'BUTTON_ATTRS', 4, 'Блокировка получателя', 'SmartBudget.DisableControlsByValues(''1.purpose'',''1'','''',''1.corr'')', null, 2, 1),
+    (12010, 'DOCUMENTS_0401060', 'BUTTON_ROWS', 'DOCUMENT_0401060', 13, 'Расшифровка', null, null, 0, 1),
+    (12011, 'DOCUMENTS_0401060', 'BUTTON_LOAD_BR', 'BUTTON_ROWS', 1, 'Подгрузить БР', 'SmartBudget.LoadSum(''1'',''1'')', null, 2, 1),
+    (12012, 'DOCUMENTS_0401060', 'BUTTON_LOAD_LBO', 'BUTTON_ROWS', 2, 'Подгрузить ЛБО', 'SmartBudget.LoadSum(''2'',''1'')', null, 2, 1),
+    (12013, 'DOCUMENTS_0401060', 'BUTTON_MOVE_REST', 'BUTTON_ROWS', 3, 'Остатки в суммы', 'SmartBudget.MoveCandidates(''2.rest'',''2.summa'')', null, 2, 1),
+    (12014, 'DOCUMENTS_0401060', 'BUTTON_ROWS_FOLD', 'BUTTON_ROWS', 4, 'Свернуть по счетам', 'SmartBudget.InitRaspExtendEdit', null, 2, 1),
+    (12015, 'DOCUMENTS_0401060', 'BUTTON_ROWS_UNFOLD', 'BUTTON_ROWS', 5, 'Развернуть по счетам', 'SmartBudget.RaspExtendEdit', null, 2, 1),
+    (12020, 'DOCUMENTS_0401060', 'BUTTON_BASIS', 'DOCUMENT_0401060', 14, 'Основания', null, null, 0, 1),
+    (12021, 'DOCUMENTS_0401060', 'BUTTON_BASIS_CUT', 'BUTTON_BASIS', 1, 'Вырезать', 'SmartBudget.EditControl(''cut'')', null, 2, 1),
+    (12022, 'DOCUMENTS_0401060', 'BUTTON_BASIS_COPY', 'BUTTON_BASIS', 2, 'Копировать', 'SmartBudget.EditControl(''copy'')', null, 2, 1),
+    (12023, 'DOCUMENTS_0401060', 'BUTTON_BASIS_PASTE', 'BUTTON_BASIS', 3, 'Вставить', 'SmartBudget.EditControl(''paste'')', null, 2, 1),
+    (12024, 'DOCUMENTS_0401060', 'BUTTON_BASIS_DELETE', 'BUTTON_BASIS', 4, 'Удалить', 'SmartBudget.EditControl(''delete'')', null, 2, 1),
+    (12025, 'DOCUMENTS_0401060', 'BUTTON_BASIS_NEW', 'BUTTON_BASIS', 5, 'Добавить', 'SmartBudget.EditControl(''new'')', null, 2, 1),
+    (12026, 'DOCUMENTS_0401060', 'BUTTON_BASIS_EDIT', 'BUTTON_BASIS', 6, 'Изменить', 'SmartBudget.EditControl(''edit'')', null, 2, 1);

@@ -180,6 +180,13 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             }
         }
 
+        // issue 12: пункты выпадающего списка формы документа
+        /// <summary>Значения поля field всех строк справочника (загруженного); нет поля - пусто</summary>
+        public object[] GetColumn(string field)
+        {
+            return m_data == null || !m_data.Columns.Contains(field) ? new object[0] : m_data.Rows.Cast<DataRow>().Select(r => r[field]).ToArray();
+        }
+
         private string Link(DataRow row)
         {
             return m_data.Columns.Contains("link") ? Convert.ToString(row["link"]) : "";

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
@@ -564,15 +565,24 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         }
 
         /// <summary>
-        /// Режим подгрузки сумм (LoadSum): код объекта документа для процедуры подгрузки
+        /// Режим подгрузки сумм (LoadSum): код объекта документа для процедуры подгрузки; пустой - получены не все части
+        /// документа (таблицы его схемы, строка основной таблицы)
         /// </summary>
         public virtual string GetLoadSumMode()
         {
+            var schema = m_schema as DocumentSchema;
+            string missing = schema == null ? null : schema.Relations.Select(r => r.Alias).FirstOrDefault(a => Table(a) == null);
+            if (missing != null || GetRowCount(m_schema.ResolveAlias("1")) == 0)
+            {
+                ClientLogger.Error(String.Format("Документ {0} [{1}] получен не полностью ({2}).", m_schema.ObjectCode, m_link, missing ?? m_schema.ResolveAlias("1")));
+                return "";
+            }
             return m_schema.ObjectCode;
         }
 
         /// <summary>
-        /// Заменяет строки таблицы алиаса строками table: значения колонок с теми же именами
+        /// Заменяет строки таблицы алиаса строками table: значения колонок с теми же именами (регистр не важен), затем
+        /// представление показывает значения заново
         /// </summary>
         public virtual void SmartReplace(string alias, DataTable table)
         {
@@ -594,6 +604,148 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                     }
                 }
                 target.Rows.Add(row);
+            }
+            if (AfterRefresh != null)
+            {
+                AfterRefresh(this, EventArgs.Empty);
+            }
+        }
+
+        // issue 12: плагины формы документа: реквизиты печатной формы, перенос кандидатов, заполнение режимом сервера
+        /// <summary>
+        /// Доп. атрибуты печатной формы (StAdAt: руководитель, главный бухгалтер, исполнитель) корреспондента, линк
+        /// которого - в поле key ("номер_таблицы.ПОЛЕ"), - в поля fields (через запятую) с именами атрибутов (BOSS,
+        /// BOSS_DOL, BUH_FIO, BUH_DOL, ISP_FIO, ISP_DOL, ISP_PHONE)
+        /// </summary>
+        public virtual void SetAddAttr(string key, string fields)
+        {
+            string corrLink = FieldNumber(key);
+            if (corrLink == null)
+            {
+                return;
+            }
+            ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
+            if (CommonUtils.ShowErrMsg(sgr, "Ошибка получения реквизитов печатной формы. "))
+            {
+                return;
+            }
+            ServerQueryResult result = sgr.Service.SetAddAttr(SmartClientSettings.ConnectionString, corrLink);
+            if (CommonUtils.ShowErrMsg(result, "Ошибка получения реквизитов печатной формы. ") || result.D == null)
+            {
+                return;
+            }
+            DataTable attributes = Misc.UnPackData<DataTable>((byte[])result.D);
+            foreach (string[] field in GetCallAliases(fields).Where(f => attributes.Columns.Contains(f[1])))
+            {
+                object value = attributes.Rows[0][field[1]];
+                SetValue(new DataCoordinates(field[0], field[1]), value == DBNull.Value ? null : value);
+            }
+        }
+
+        /// <summary>Целое значение поля field ("номер_таблицы.ПОЛЕ"); не заполнено (не число) - сообщение и null</summary>
+        private string FieldNumber(string field)
+        {
+            string[][] coord = GetCallAliases(field);
+            long number;
+            if (coord.Length == 1 && long.TryParse(GetText(new DataCoordinates(coord[0][0], coord[0][1])), out number))
+            {
+                return number.ToString(CultureInfo.InvariantCulture);
+            }
+            MessageBox.Show(String.Format("Не заполнено поле {0}.", field), "Внимание", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            return null;
+        }
+
+        /// <summary>
+        /// Перенос кандидатов: значения полей from ("номер_таблицы.ПОЛЕ" через запятую) каждой строки их таблицы, где
+        /// они заполнены, - в поля to (столько же, одной таблицы): той же строки, если таблица та же, иначе - новой
+        /// строки; поля from этой строки очищаются
+        /// </summary>
+        public virtual void MoveCandidates(string from, string to)
+        {
+            string[][] source = GetCallAliases(from);
+            string[][] target = GetCallAliases(to);
+            if (source.Length == 0 || source.Length != target.Length || source.Concat(target).Any(f => !HasColumn(new DataCoordinates(f[0], f[1]))))
+            {
+                ClientLogger.Error(String.Format("Нет полей переноса [{0}] -> [{1}] в документе {2}.", from, to, m_schema.ObjectCode));
+                return;
+            }
+            bool sameRow = source[0][0].Equals(target[0][0], StringComparison.InvariantCultureIgnoreCase);
+            for (int row = 0; row < GetRowCount(source[0][0]); row++)
+            {
+                object[] values = source.Select(f => GetValue(new MultiRowCoord(f[0], f[1], row))).ToArray();
+                if (values.All(Misc.IsStringEmpty))
+                {
+                    continue;
+                }
+                int targetRow = sameRow ? row : GetRowCount(target[0][0]);
+                if (!sameRow)
+                {
+                    AddRow(new MultiRowCoord(target[0][0], "", targetRow));
+                }
+                for (int i = 0; i < source.Length; i++)
+                {
+                    SetValue(new MultiRowCoord(source[i][0], source[i][1], row), null);
+                }
+                for (int i = 0; i < target.Length; i++)
+                {
+                    SetValue(new MultiRowCoord(target[i][0], target[i][1], targetRow), values[i]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Заполнение документа режимом сервера (BDSV: DOC_ALL_MODE_EXEC): args - режим, затем пары: имя параметра и
+        /// поле документа ("номер_таблицы.ПОЛЕ") с его целым значением. Таблицы результата - в таблицы документа по
+        /// номерам (1, 2...): непустые значения - в поля с теми же именами (кроме линка), недостающие строки добавляются
+        /// </summary>
+        public virtual void bStringfDS(string[] args)
+        {
+            if (args == null || args.Length % 2 == 0)
+            {
+                ClientLogger.Error("Некорректные аргументы вызова модуля bStringfDS.");
+                MessageBox.Show("Некорректные аргументы вызова модуля.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            var parameters = new List<object[]>();
+            for (int i = 1; i < args.Length; i += 2)
+            {
+                string value = FieldNumber(args[i + 1]);
+                if (value == null)
+                {
+                    return;
+                }
+                parameters.Add(new object[] { args[i], value });
+            }
+            ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
+            if (CommonUtils.ShowErrMsg(sgr, "Ошибка заполнения документа. "))
+            {
+                return;
+            }
+            ServerQueryResult result = sgr.Service.BindDSSV(SmartClientSettings.ConnectionString, IsNewDocument ? "0" : m_link,
+                "'" + m_schema.ObjectCode.Replace("'", "''") + "'", "'" + args[0].Replace("'", "''") + "'", parameters.ToArray());
+            if (CommonUtils.ShowErrMsg(result, "Ошибка заполнения документа. "))
+            {
+                return;
+            }
+            DataSet data = Misc.UnPackData<DataSet>((byte[])result.D);
+            for (int t = 0; t < data.Tables.Count; t++)
+            {
+                string alias = m_schema.ResolveAlias((t + 1).ToString(CultureInfo.InvariantCulture));
+                DataTable table = data.Tables[t];
+                for (int row = 0; row < table.Rows.Count && Table(alias) != null; row++)
+                {
+                    if (row >= GetRowCount(alias))
+                    {
+                        AddRow(new MultiRowCoord(alias, "", row));
+                    }
+                    foreach (DataColumn column in table.Columns)
+                    {
+                        if (table.Rows[row][column] != DBNull.Value && !column.ColumnName.Equals(m_schema.CloseCode, StringComparison.InvariantCultureIgnoreCase))
+                        {
+                            SetValue(new MultiRowCoord(alias, column.ColumnName, row), table.Rows[row][column]);
+                        }
+                    }
+                }
             }
         }
 

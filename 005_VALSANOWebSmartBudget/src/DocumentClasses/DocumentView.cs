@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
+using Infragistics.Win.UltraWinTree;
 using VALSANO.Web.SmartBudget.Classes;
 using VALSANO.Web.SmartBudget.Controls;
 using VALSANO.Web.SmartBudget.Interfaces;
@@ -28,6 +29,9 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         public const string DATE_CLASS = "DATE_CLASS";
         public const string CHECK_CLASS = "CHECK_CLASS";
         public const string DICT_CLASS = "DICT_CLASS";
+        // issue 12: выпадающий список (пункты - из справочника поля) и дерево (узлы - строки значения поля)
+        public const string COMBO_CLASS = "COMBO_CLASS";
+        public const string TREE_CLASS = "TREE_CLASS";
 
         private const int LABEL_WIDTH = 150;
         private const int ROW_HEIGHT = 26;
@@ -115,8 +119,21 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                     check.CheckedChanged += (sender, e) => Commit(check);
                     editor = check;
                     break;
+                case COMBO_CLASS:
+                    var combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+                    combo.Items.AddRange(ComboItems(cd));
+                    combo.SelectedIndexChanged += (sender, e) => Commit(combo);
+                    editor = combo;
+                    break;
+                case TREE_CLASS:
+                    var tree = new UltraTree { Height = GetSize(cd, "height", 80), HideSelection = false };
+                    tree.Override.AllowPaste = DefaultableBoolean.True;
+                    tree.Leave += (sender, e) => Commit(tree);
+                    tree.AfterLabelEdit += (sender, e) => tree.BeginInvoke(new MethodInvoker(() => Commit(tree)));
+                    editor = tree;
+                    break;
                 default:
-                    var text = new TextBox { ReadOnly = cd.ClassName == DICT_CLASS, TextAlign = cd.ClassName == NUMBER_CLASS ? HorizontalAlignment.Right : HorizontalAlignment.Left };
+                    var text = new TextBox { ReadOnly = cd.ClassName == DICT_CLASS || cd.Attributes["readonly"] == "true", TextAlign = cd.ClassName == NUMBER_CLASS ? HorizontalAlignment.Right : HorizontalAlignment.Left };
                     text.TextChanged += (sender, e) => Commit(text);
                     // введенное, но не принятое документом, заменяется его значением
                     text.Leave += (sender, e) => ShowValue(text, Model.GetValue(Coord(text)));
@@ -132,10 +149,11 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             {
                 var button = new Button { Text = "...", Location = new Point(editor.Right + 2, top), Size = new Size(28, 22) };
                 button.Click += (sender, e) => OnCallDictionary(Coord(editor), Model.GetValue(Coord(editor)));
+                editor.EnabledChanged += (sender, e) => button.Enabled = editor.Enabled;
                 m_panel.Controls.Add(button);
             }
             m_fields.SetValue(alias, cd.FieldData, editor);
-            return top + ROW_HEIGHT;
+            return Math.Max(top + ROW_HEIGHT, editor.Bottom + 4);
         }
 
         private int AddGrid(ColumnDescription cd, string alias, int top)
@@ -199,7 +217,9 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             var date = editor as DateTimePicker;
             var check = editor as CheckBox;
             string text = editor.Text.Trim();
-            value = date != null ? (date.Checked ? (object)date.Value.Date : null) : check != null ? (object)(check.Checked ? 1 : 0) : text.Length == 0 ? null : editor.Text;
+            var tree = editor as UltraTree;
+            text = tree != null ? TreeText(tree.Nodes, 0).TrimEnd('\n') : text;
+            value = date != null ? (date.Checked ? (object)date.Value.Date : null) : check != null ? (object)(check.Checked ? 1 : 0) : text.Length == 0 ? null : tree != null ? text : editor.Text;
             if (value == null || ((ColumnDescription)editor.Tag).ClassName != NUMBER_CLASS)
             {
                 return true;
@@ -252,6 +272,14 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 else if (check != null)
                 {
                     check.Checked = !Misc.IsStringEmpty(value) && value.ToString() != "0" && !value.ToString().Equals("false", StringComparison.InvariantCultureIgnoreCase);
+                }
+                else if (editor is ComboBox)
+                {
+                    ((ComboBox)editor).SelectedIndex = ((ComboBox)editor).FindStringExact(Convert.ToString(value));
+                }
+                else if (editor is UltraTree)
+                {
+                    FillTree((UltraTree)editor, Convert.ToString(value));
                 }
                 else
                 {
@@ -335,11 +363,89 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 grid.ActiveRow == null ? Model.GetRowCount(alias) : grid.ActiveRow.ListIndex);
         }
 
-        /// <summary>Сообщение документа (Document.SendMessage); true - обработано</summary>
+        // issue 12: сообщения документа, доступность полей ввода, выпадающие списки и деревья
+        /// <summary>
+        /// Сообщение документа (Document.SendMessage): AliasReadOnly - поле ввода только для чтения (или нет),
+        /// AliasComboEmptyRow - у выпадающего списка пустой пункт первым (или его нет); true - обработано
+        /// </summary>
         public virtual bool OnSubMessage(GUISubMessage message, GUISubMessageArg arg)
         {
+            Control editor = FindControl(arg.Alias);
+            var combo = editor as ComboBox;
+            if (message == GUISubMessage.AliasReadOnly && editor != null)
+            {
+                if (editor is TextBox)
+                {
+                    ((TextBox)editor).ReadOnly = arg.Value;
+                }
+                else
+                {
+                    editor.Enabled = !arg.Value;
+                }
+                return true;
+            }
+            if (message == GUISubMessage.AliasComboEmptyRow && combo != null)
+            {
+                bool hasEmpty = combo.Items.Count > 0 && "".Equals(combo.Items[0]);
+                if (arg.Value && !hasEmpty)
+                {
+                    combo.Items.Insert(0, "");
+                }
+                else if (!arg.Value && hasEmpty)
+                {
+                    combo.Items.RemoveAt(0);
+                }
+                return true;
+            }
             ClientLogger.Debug(String.Format("Сообщение {0} [{1}, {2}] представлением документа не обработано.", message, arg.Alias, arg.Value));
             return false;
+        }
+
+        /// <summary>Поле ввода алиаса (как в OnSubMessage) доступно или нет; false - нет такого поля</summary>
+        public bool SetEnabled(string alias, bool enabled)
+        {
+            Control editor = FindControl(alias);
+            if (editor != null)
+            {
+                editor.Enabled = enabled;
+            }
+            return editor != null;
+        }
+
+        /// <summary>Поле ввода по алиасу "номер_таблицы.ПОЛЕ" или по коду поля формы (OBJ_CODE); null - нет такого</summary>
+        private Control FindControl(string alias)
+        {
+            string[] coord = Model.GetCallAliases(alias).FirstOrDefault();
+            var editor = coord == null ? null : m_fields.GetValue(coord[0], coord[1]) as Control;
+            return editor ?? m_panel.Controls.Cast<Control>().FirstOrDefault(c => !(c is UltraGrid) && c.Tag is ColumnDescription
+                && alias.Equals(((ColumnDescription)c.Tag).ObjCode, StringComparison.InvariantCultureIgnoreCase));
+        }
+
+        /// <summary>Пункты выпадающего списка: значения первого из полей dictfields (или note) строк справочника поля</summary>
+        private static object[] ComboItems(ColumnDescription cd)
+        {
+            string field = (cd.Attributes["dictfields"] ?? "note").Split(',')[0].Trim();
+            Dictionary dictionary = Dictionary.PrepareDictionary(cd.Attributes["dictionary"], new[] { field });
+            return !Misc.IsStringEmpty(cd.Attributes["dictionary"]) && dictionary.GetDictionaryWithProgress() ? dictionary.GetColumn(field) : new object[0];
+        }
+
+        /// <summary>Узлы дерева - строки текста; отступ в два пробела - уровень вложенности</summary>
+        private static void FillTree(UltraTree tree, string text)
+        {
+            tree.Nodes.Clear();
+            var levels = new List<NodesCollection> { tree.Nodes };
+            foreach (string line in text.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Trim().Length > 0))
+            {
+                int level = Math.Min((line.Length - line.TrimStart(' ').Length) / 2, levels.Count - 1);
+                levels.RemoveRange(level + 1, levels.Count - level - 1);
+                levels.Add(levels[level].Add(line.Trim(), line.Trim()).Nodes);
+            }
+            tree.ExpandAll();
+        }
+
+        private static string TreeText(NodesCollection nodes, int level)
+        {
+            return String.Concat(nodes.Select(n => new string(' ', 2 * level) + n.Text + "\n" + TreeText(n.Nodes, level + 1)));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
 using KSCommon.Services;
@@ -94,7 +95,10 @@ namespace VALSANO.Web.SmartBudget.Forms
             }
         }
 
-        /// <summary>Кнопка панели вызывает свой плагин (строка вызова - в Tag); код команды - как нажатая кнопка</summary>
+        /// <summary>
+        /// Кнопка панели вызывает свой плагин (строка вызова - в Tag); код команды - как нажатая кнопка. Таблица, которую
+        /// вернул плагин, заменяет строки таблицы активного грида
+        /// </summary>
         private void toolbarsManager_ToolClick(object sender, ToolClickEventArgs e)
         {
             ToolBase tool = toolbarsManager.Tools[e.Tool.Key];
@@ -105,7 +109,13 @@ namespace VALSANO.Web.SmartBudget.Forms
             }
             var props = tool.Tag as ToolProps;
             m_document.View.EndEdit();
-            Utils.ExecutePlugin(tool.Tag.ToString(), props != null && !Misc.IsStringEmpty(props.ToolCode) ? props.ToolCode : e.Tool.Key, ArgResolver);
+            object result = Utils.ExecutePlugin(tool.Tag.ToString(), props != null && !Misc.IsStringEmpty(props.ToolCode) ? props.ToolCode : e.Tool.Key, ArgResolver);
+            // issue 12: таблица, которую вернул плагин (InitRaspExtendEdit, RaspExtendEdit), - в таблицу активного грида
+            IDataCoordinates grid = m_document.View.GetActiveGridCoord();
+            if (result is DataTable && grid != null && result != m_document.GetTable(grid.Alias, false))
+            {
+                m_document.SmartReplace(grid.Alias, (DataTable)result);
+            }
             UpdateText();
         }
 

@@ -19,9 +19,9 @@ select @Link, obj_id('ATTR_' || upper(field)), value from sys_table
 where rid = @RID and row_num = 0 and calias = (select calias from obj_aliases where object = @ObjCode and orders = 1)
   and obj_id('ATTR_' || upper(field)) is not null and value is not null;
 delete from rem2 where link_up = @Link and exists (select 1 from obj_aliases where object = @ObjCode and orders = 2);
-insert into rem2 (link_up, orders, kbk, summa, note)
+insert into rem2 (link_up, orders, kbk, summa, note, account2, corr2)
 select @Link, row_num, max(case when field = 'kbk' then value end), cast(max(case when field = 'summa' then value end) as real),
-       max(case when field = 'note' then value end)
+       max(case when field = 'note' then value end), max(case when field = 'account2' then value end), max(case when field = 'corr2' then value end)
 from sys_table
 where rid = @RID and calias = (select calias from obj_aliases where object = @ObjCode and orders = 2)
 group by row_num;

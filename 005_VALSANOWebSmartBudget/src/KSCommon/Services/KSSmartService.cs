@@ -532,5 +532,20 @@ namespace KSCommon.Services
         {
             return (ServerQueryResult)Invoke("ExecuteServiceMode", new object[] { cS, d, m, l })[0];
         }
+
+        // issue 12: плагины формы документа (реквизиты печатной формы, заполнение документа режимом сервера)
+        [SoapDocumentMethod(NS + "StAdAt", RequestElementName = "StAdAt", RequestNamespace = NS, ResponseElementName = "StAdAtResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("StAdAtResult")]
+        public ServerQueryResult SetAddAttr(string cS, string crLn)
+        {
+            return (ServerQueryResult)Invoke("SetAddAttr", new object[] { cS, crLn })[0];
+        }
+
+        [SoapDocumentMethod(NS + "BDSV", RequestElementName = "BDSV", RequestNamespace = NS, ResponseElementName = "BDSVResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("BDSVResult")]
+        public ServerQueryResult BindDSSV(string cS, string l, string oC, string cM, [XmlArrayItemAttribute("ArrayOfAnyType")] [XmlArrayItemAttribute(NestingLevel=1)] object[][] cP)
+        {
+            return (ServerQueryResult)Invoke("BindDSSV", new object[] { cS, l, oC, cM, cP })[0];
+        }
     }
 }
