@@ -577,13 +577,13 @@ update obj_fields set attributes = '<Attr><Ctrl><prop name="dictionary">DICTIONA
 where object = 'DOCUMENTS_0401060' and kind = 'edit' and field_data = 'corr';
 
 insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes) values
-    ('DOCUMENTS_0401060', 'edit', 6, 'BO_NUMBER', 'bo_number', 'Бюджетное обязательство', 'pp', 'DICT_CLASS', '<Attr><Ctrl><prop name="dictionary">DOCUMENTS_7700022</prop><prop name="dictfields">number,link</prop><prop name="columnsfields">1.bo_number,1.link_bo</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 6, 'BO_NUMBER', 'bo_number', 'Обязательство (БО)', 'pp', 'DICT_CLASS', '<Attr><Ctrl><prop name="dictionary">DOCUMENTS_7700022</prop><prop name="dictfields">number,link</prop><prop name="columnsfields">1.bo_number,1.link_bo</prop></Ctrl></Attr>'),
     ('DOCUMENTS_0401060', 'edit', 7, 'PURPOSE', 'purpose', 'Прочие счета', 'pp', 'CHECK_CLASS', null),
     ('DOCUMENTS_0401060', 'edit', 8, 'DICT', 'dict', 'Счет не из справочника', 'pp', 'CHECK_CLASS', null),
     ('DOCUMENTS_0401060', 'edit', 9, 'CCORR', 'ccorr', 'Счет получателя', 'pp', 'TEXT_CLASS', '<Attr><Ctrl><prop name="readonly">true</prop></Ctrl></Attr>'),
     ('DOCUMENTS_0401060', 'edit', 10, 'CORR_N', 'corr_n', 'Наименование счета', 'pp', 'TEXT_CLASS', '<Attr><Ctrl><prop name="readonly">true</prop></Ctrl></Attr>'),
     ('DOCUMENTS_0401060', 'edit', 11, 'DICT_ACCOUNT_PAGE_CASH', 'account_page_cash', 'Лицевой счет кассы', 'pp', 'COMBO_CLASS', '<Attr><Ctrl><prop name="dictionary">DICTIONARY_ACCOUNT</prop><prop name="dictfields">note</prop></Ctrl></Attr>'),
-    ('DOCUMENTS_0401060', 'edit', 12, 'BOSS', 'boss', 'Руководитель получателя', 'pp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 12, 'BOSS', 'boss', 'Руководитель', 'pp', 'TEXT_CLASS', null),
     ('DOCUMENTS_0401060', 'edit', 13, 'BUH_FIO', 'buh_fio', 'Главный бухгалтер', 'pp', 'TEXT_CLASS', null),
     ('DOCUMENTS_0401060', 'edit', 14, 'BASIS', 'basis', 'Основания', 'pp', 'TREE_CLASS', '<Attr><Ctrl><prop name="height">70</prop></Ctrl></Attr>'),
     ('DOCUMENTS_0401060', 'edit', 30, 'ACCOUNT2', 'account2', 'Счет', 'pp_rows', 'TEXT_CLASS', null),

@@ -8,7 +8,9 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinStatusBar;
+using VALSANO.Web.SmartBudget.DocumentClasses;
 using VALSANO.Web.SmartBudget.Forms;
 using VALSANO.Web.SmartBudget.KSCommon;
 using Xunit;
@@ -164,6 +166,30 @@ namespace VALSANO.Web.SmartBudget.Tests
         public static IEnumerable<Control> Descendants(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        // issue 12: формы документов - и в тестах их плагинов
+        /// <summary>Форма документа с номером number, открытая двойным щелчком в списке платежных поручений</summary>
+        public static FormDocument Open(FormMain main, string number)
+        {
+            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
+            UltraGrid grid = Descendants(list).OfType<UltraGrid>().Single();
+            UltraGridRow row = grid.Rows.Single(r => r.Cells["number"].Text == number);
+            grid.ActiveRow = row;
+            typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
+            return main.MdiChildren.OfType<FormDocument>().Single();
+        }
+
+        /// <summary>Поле ввода формы для поля документа</summary>
+        public static Control Field(Form form, string field)
+        {
+            return Descendants(form).Single(c => !(c is UltraGrid) && c.Tag is ColumnDescription && ((ColumnDescription)c.Tag).FieldData == field);
+        }
+
+        public static Document Doc(FormDocument form)
+        {
+            return (Document)typeof(FormDocument).GetField("m_document", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
 
         // issue 16: модальные окна обмена (выбор файла, прием, выгрузка)

@@ -190,7 +190,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             FormDocument form = Open(main, "11-1");
             var chosen = new List<string>();
-            Button corrButton = Descendants(form).OfType<Button>().Single(b => b.Text == "...");
+            Button corrButton = Descendants(form).OfType<Button>().Single(b => b.Text == "..." && b.Top == Field(form, "corr").Top);
             Choose("МУП \"Водоканал\"", chosen);
             corrButton.PerformClick();
             Assert.Equal("МУП \"Водоканал\"", Field(form, "corr").Text);
@@ -212,24 +212,6 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal(0, rows.Rows.Count);
         }
 
-        /// <summary>Форма документа с номером number, открытая двойным щелчком в списке платежных поручений</summary>
-        private static FormDocument Open(FormMain main, string number)
-        {
-            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
-            UltraGrid grid = Descendants(list).OfType<UltraGrid>().Single();
-            UltraGridRow row = grid.Rows.Single(r => r.Cells["number"].Text == number);
-            grid.ActiveRow = row;
-            typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
-            return main.MdiChildren.OfType<FormDocument>().Single();
-        }
-
-        /// <summary>Поле ввода формы для поля документа</summary>
-        private static Control Field(Form form, string field)
-        {
-            return Descendants(form).Single(c => !(c is UltraGrid) && c.Tag is ColumnDescription && ((ColumnDescription)c.Tag).FieldData == field);
-        }
-
         /// <summary>Номер, сегодняшняя дата и сумма нового документа</summary>
         private static void Fill(Form form, string number, string summa)
         {
@@ -238,11 +220,6 @@ namespace VALSANO.Web.SmartBudget.Tests
             date.Checked = true;
             date.Value = DateTime.Today;
             Field(form, "summa").Text = summa;
-        }
-
-        private static Document Doc(FormDocument form)
-        {
-            return (Document)typeof(FormDocument).GetField("m_document", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
 
         /// <summary>Документ link той же схемы, загруженный с сервера</summary>

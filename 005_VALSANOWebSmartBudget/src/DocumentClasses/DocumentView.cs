@@ -216,9 +216,8 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         {
             var date = editor as DateTimePicker;
             var check = editor as CheckBox;
-            string text = editor.Text.Trim();
             var tree = editor as UltraTree;
-            text = tree != null ? TreeText(tree.Nodes, 0).TrimEnd('\n') : text;
+            string text = tree != null ? TreeText(tree.Nodes, 0).TrimEnd('\n') : editor.Text.Trim();
             value = date != null ? (date.Checked ? (object)date.Value.Date : null) : check != null ? (object)(check.Checked ? 1 : 0) : text.Length == 0 ? null : tree != null ? text : editor.Text;
             if (value == null || ((ColumnDescription)editor.Tag).ClassName != NUMBER_CLASS)
             {

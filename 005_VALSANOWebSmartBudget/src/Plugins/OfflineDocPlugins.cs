@@ -580,7 +580,7 @@ namespace VALSANO.Web.SmartBudget.Plugins
 
         protected static object Exec(Document doc, IDataCoordinates gridCoord, object[] args, IDataCoordinates curCoord)
         {
-            if (args == null || args.Length == 0)
+            if (args == null || args.Length < 2)
             {
                 ClientLogger.Error("Некорректное число аргументов вызова LoadSum.");
                 return null;
