@@ -382,3 +382,8 @@ create table rbs_accounts (
     code text not null,
     name text
 );
+
+-- issue 12: the document form's plug-ins (C3): the rows of a document keep their account and correspondent's account
+-- (the keys by which RaspExtendEdit groups them)
+alter table rem2 add column account2 text;
+alter table rem2 add column corr2 text;

@@ -190,7 +190,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             FormDocument form = Open(main, "11-1");
             var chosen = new List<string>();
-            Button corrButton = Descendants(form).OfType<Button>().Single(b => b.Text == "...");
+            Button corrButton = Descendants(form).OfType<Button>().Single(b => b.Text == "..." && b.Top == Field(form, "corr").Top);
             Choose("МУП \"Водоканал\"", chosen);
             corrButton.PerformClick();
             Assert.Equal("МУП \"Водоканал\"", Field(form, "corr").Text);
