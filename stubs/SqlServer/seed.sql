@@ -552,3 +552,84 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (14008, 'DOCUMENTS_0401060', 'BUTTON_SERVICE', 'DOCUMENTS_0401060', 23, 'Сервис', null, null, 0),
     (14009, 'DOCUMENTS_0401060', 'BUTTON_AUTHORIZE', 'BUTTON_SERVICE', 1, 'Авторизовать', 'SmartBudget.ServiceModule(''Авторизовать отмеченные документы?'')', 'AUTHORIZE', 2),
     (14010, 'DOCUMENTS_0401060', 'BUTTON_DEAUTHORIZE', 'BUTTON_SERVICE', 2, 'Снять авторизацию', 'SmartBudget.ServiceModule(''Снять авторизацию с отмеченных документов?'')', 'DEAUTHORIZE', 2);
+
+-- issue 13: copy, move and delete documents (job C4): payment orders of their own (13-1, 13-2, 13-3, 13-4 with a row), a
+-- budget obligation (БО-13), the drafts of payment orders (DOCUMENTS_T0401002: a list of their own in the navigator,
+-- one draft on the server), the dictionary of the correspondents' accounts that copying a BO into a payment order's
+-- draft reads, the image of payment orders (DOCUMENTS_X401002_SHOW: a grid of the checked ones), the attributes
+-- LINK_BO (the BO a draft was made from) and DS (where a document's primary image went), and the lists' tools
+insert into s_objects (link, code, name) values
+    (13000, 'DOCUMENTS_T0401002', 'Черновики платёжных поручений'),
+    (13001, 'DICTIONARY_ACCOUNT_CORR_OFK', 'Счета корреспондентов в ОФК'),
+    (13002, 'DOCUMENTS_X401002_SHOW', 'Образ платёжных поручений'),
+    (13003, 'ATTR_LINK_BO', 'Бюджетное обязательство'),
+    (13004, 'ATTR_DS', 'Образ в ДС');
+
+insert into navigator (link, link_up, orders, name, code, image) values
+    (13000, 1, 3, 'Черновики платёжных поручений', 'DOCUMENTS_T0401002', 'document');
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (13001, null, 2, '13-1', '2026-12-15 00:00:00.000', 1310, 'Оплата по счету 13-1'),
+    (13002, null, 2, '13-2', '2026-12-15 00:00:00.000', 260, 'Оплата по счету 13-2'),
+    (13003, null, 2, '13-3', '2026-12-15 00:00:00.000', 390, 'Оплата по счету 13-3'),
+    (13004, null, 2, '13-4', '2026-12-15 00:00:00.000', 1300, 'Оплата по счету 13-4'),
+    (13201, null, 3, 'БО-13', '2026-12-14 00:00:00.000', 13000, 'Договор поставки 13'),
+    (13301, null, 13000, 'Ч-13', '2026-12-15 00:00:00.000', 130, 'Черновик оплаты 13');
+
+insert into rem1_app (link_up, object, value) values
+    (13001, 60, 'ООО "Ромашка"'),
+    (13002, 60, 'ИП Иванов'),
+    (13003, 60, 'ПАО "Связь"'),
+    (13004, 60, 'ООО "Ромашка"'),
+    (13201, 61, '01.04.0003'),
+    (13301, 60, 'ООО "Ромашка"');
+
+insert into rem2 (link, link_up, orders, kbk, summa, note) values
+    (13041, 13004, 0, '01.02.0001', 1300, 'Поставка по счету 13-4');
+
+insert into obj_aliases (object, calias, orders) values
+    ('DOCUMENTS_T0401002', 'tpp', 1),
+    ('DOCUMENTS_T0401002', 'tpp_rows', 2),
+    ('DOCUMENTS_X401002_SHOW', 'img', 3);
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes) values
+    ('DOCUMENTS_7700022', 'view', 6, 'DS', 'ds', 'Образ в ДС', 'bo', null, null),
+    ('DOCUMENTS_T0401002', 'view', 1, 'NUMBER', 'number', 'Номер', 'tpp', null, null),
+    ('DOCUMENTS_T0401002', 'view', 2, 'DATE', 'date', 'Дата', 'tpp', null, null),
+    ('DOCUMENTS_T0401002', 'view', 3, 'SUMMA', 'summa', 'Сумма', 'tpp', null, null),
+    ('DOCUMENTS_T0401002', 'view', 4, 'CORR', 'corr', 'Получатель', 'tpp', null, null),
+    ('DOCUMENTS_T0401002', 'view', 5, 'LINK_BO', 'link_bo', 'Линк БО', 'tpp', null, null),
+    ('DOCUMENTS_T0401002', 'edit', 1, 'NUMBER', 'number', 'Номер', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 2, 'DATE', 'date', 'Дата', 'tpp', 'DATE_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 3, 'SUMMA', 'summa', 'Сумма', 'tpp', 'NUMBER_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 4, 'CORR', 'corr', 'Получатель', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 5, 'NOTE', 'note', 'Назначение платежа', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_X401002_SHOW', 'edit', 1, 'GRID_IMG', '', 'Платёжные поручения', 'img', 'GRID_CLASS', '<Attr><Ctrl><prop name="height">200</prop><prop name="extendtoright">true</prop><prop name="extendtobottom">true</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_X401002_SHOW', 'edit', 2, 'NUMBER', 'number', 'Номер', 'img', 'TEXT_CLASS', null),
+    ('DOCUMENTS_X401002_SHOW', 'edit', 3, 'DATE', 'date', 'Дата', 'img', 'DATE_CLASS', null),
+    ('DOCUMENTS_X401002_SHOW', 'edit', 4, 'SUMMA', 'summa', 'Сумма', 'img', 'NUMBER_CLASS', null),
+    ('DOCUMENTS_X401002_SHOW', 'edit', 5, 'CORR', 'corr', 'Получатель', 'img', 'TEXT_CLASS', null),
+    ('DOCUMENTS_X401002_SHOW', 'edit', 6, 'NOTE', 'note', 'Назначение платежа', 'img', 'TEXT_CLASS', null);
+
+-- MoveDS: the mode is the call's argument ('м' - move, 'к' - copy)
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
+    (13001, 'DOCUMENTS_0401060', 'BUTTON_COPY', 'DOCUMENTS_0401060', 30, 'Копировать', 'SmartBudget.CopyRoLinked', null, 2),
+    (13002, 'DOCUMENTS_0401060', 'BUTTON_COPY_DRAFT', 'DOCUMENTS_0401060', 31, 'В черновики', null, null, 0),
+    (13003, 'DOCUMENTS_0401060', 'BUTTON_COPY_DRAFT_ALL', 'BUTTON_COPY_DRAFT', 1, 'Отмеченные без фактов', 'SmartBudget.CopyToDraft', null, 2),
+    (13004, 'DOCUMENTS_0401060', 'BUTTON_COPY_DRAFT_ONE', 'BUTTON_COPY_DRAFT', 2, 'Текущий документ', 'SmartBudget.CopyRoLinkedToDraft', null, 2),
+    (13005, 'DOCUMENTS_0401060', 'BUTTON_COPY_DRAFT_LINKS', 'BUTTON_COPY_DRAFT', 3, 'Текущий со связями', 'SmartBudget.CopyLinkedToDraft', null, 2),
+    (13006, 'DOCUMENTS_0401060', 'BUTTON_DELETE', 'DOCUMENTS_0401060', 32, 'Удалить', 'SmartBudget.DeleteDocuments', null, 2),
+    (13007, 'DOCUMENTS_0401060', 'BUTTON_INITIAL_FORM', 'DOCUMENTS_0401060', 33, 'Образ документов', 'SmartBudget.EditInitialForm', null, 1),
+    (13008, 'DOCUMENTS_0401060', 'BUTTON_SAVE_OTHER', 'DOCUMENTS_0401060', 34, 'Сохранить на сервер', 'SmartBudget.SaveOtherToServer', null, 2),
+    (13010, 'DOCUMENTS_7700022', 'BUTTON_BO_TO_PP', 'DOCUMENTS_7700022', 30, 'БО в черновик ПП', 'SmartBudget.CopyBoToPp', null, 2),
+    (13011, 'DOCUMENTS_7700022', 'BUTTON_DS', 'DOCUMENTS_7700022', 31, 'Образ в ДС', null, null, 0),
+    (13012, 'DOCUMENTS_7700022', 'BUTTON_DS_MOVE', 'BUTTON_DS', 1, 'Переместить', 'SmartBudget.MoveDS(''м'')', null, 2),
+    (13013, 'DOCUMENTS_7700022', 'BUTTON_DS_COPY', 'BUTTON_DS', 2, 'Копировать', 'SmartBudget.MoveDS(''к'')', null, 2),
+    (13014, 'DOCUMENTS_7700022', 'BUTTON_DELETE', 'DOCUMENTS_7700022', 32, 'Удалить', 'SmartBudget.DeleteDocuments', null, 2),
+    (13020, 'DOCUMENTS_T0401002', 'DOCUMENTS_T0401002', null, 0, 'Черновики платёжных поручений', null, null, 0),
+    (13021, 'DOCUMENTS_T0401002', 'BUTTON_REFRESH', 'DOCUMENTS_T0401002', 1, 'Обновить', 'SmartBudget.RefreshDocumentList', null, 1),
+    (13022, 'DOCUMENTS_T0401002', 'BUTTON_COPY_DRAFT_ONE', 'DOCUMENTS_T0401002', 2, 'Копировать в черновики', 'SmartBudget.CopyRoLinkedToDraft', null, 2),
+    (13026, 'DOCUMENTS_T0401002', 'BUTTON_COPY_DRAFT_LINKS', 'DOCUMENTS_T0401002', 2, 'Копировать со связями', 'SmartBudget.CopyLinkedToDraft', null, 2),
+    (13023, 'DOCUMENTS_T0401002', 'BUTTON_DELETE', 'DOCUMENTS_T0401002', 3, 'Удалить', 'SmartBudget.DeleteDocuments', null, 2),
+    (13024, 'DOCUMENTS_T0401002', 'BUTTON_DEL_LOCAL', 'DOCUMENTS_T0401002', 4, 'Удалить локальные', 'SmartBudget.DeleteLocalDocuments', null, 2),
+    (13025, 'DOCUMENTS_T0401002', 'BUTTON_SAVE_OTHER', 'DOCUMENTS_T0401002', 5, 'Сохранить на сервер', 'SmartBudget.SaveOtherToServer', null, 2);

@@ -8,7 +8,9 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinStatusBar;
+using VALSANO.Web.SmartBudget.DocumentClasses;
 using VALSANO.Web.SmartBudget.Forms;
 using VALSANO.Web.SmartBudget.KSCommon;
 using Xunit;
@@ -257,6 +259,67 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             FieldInfo owner = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance);
             return owner == null ? null : owner.GetValue(form) as CommonDialog;
+        }
+
+        // issue 14 (перенесено issue 13: нужно и его тестам): список формы, строка документа, перезагрузка списка, ответы
+        // на окна
+        /// <summary>Список документов формы</summary>
+        public static DocumentList List(FormDocList form)
+        {
+            return (DocumentList)typeof(FormDocList).GetField("m_docList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        /// <summary>Строка документа с номером number в гриде списка</summary>
+        public static UltraGridRow Row(FormDocList form, string number)
+        {
+            return Descendants(form).OfType<UltraGrid>().Single().Rows.Single(r => r.Cells["number"].Text == number);
+        }
+
+        /// <summary>Действие, после которого список загружается заново; ждем конца загрузки</summary>
+        public static void Reloaded(FormDocList form, Action act)
+        {
+            bool done = false;
+            EventHandler handler = (s, e) => done = true;
+            List(form).AfterRefresh += handler;
+            act();
+            WaitFor(() => done);
+            List(form).AfterRefresh -= handler;
+        }
+
+        /// <summary>
+        /// Окна поверх главной формы: их заголовки, текст сообщения и тексты элементов пишутся в dialogs; окно, которое
+        /// не взял на себя handle, отвечается кнопкой "Yes" или закрывается
+        /// </summary>
+        public static System.Windows.Forms.Timer Answer(FormMain main, List<string> dialogs, Func<Form, bool> handle)
+        {
+            var seen = new HashSet<Form>();
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != main && f.MdiParent == null && f.Visible && seen.Add(f)).ToList())
+                {
+                    FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    dialogs.Add(dialog.Text + ": " + (message == null ? "" : message.GetValue(dialog) + " ") + string.Join(" ", Descendants(dialog).Select(c => c.Text)));
+                    if (handle(dialog))
+                    {
+                        continue;
+                    }
+                    Button yes = Descendants(dialog).OfType<Button>().FirstOrDefault(b => b.Text == "Yes");
+                    dialog.BeginInvoke(new Action(() =>
+                    {
+                        if (yes != null)
+                        {
+                            yes.PerformClick();
+                        }
+                        else
+                        {
+                            dialog.Close();
+                        }
+                    }));
+                }
+            };
+            timer.Start();
+            return timer;
         }
     }
 }

@@ -201,27 +201,6 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.All(dialogs.Skip(3), d => Assert.StartsWith("Внимание: Предварительно сохраните локальные документы на сервер.", d));
         }
 
-        private static DocumentList List(FormDocList form)
-        {
-            return (DocumentList)typeof(FormDocList).GetField("m_docList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
-        /// <summary>Действие, после которого список загружается заново; ждем конца загрузки</summary>
-        private static void Reloaded(FormDocList form, Action act)
-        {
-            bool done = false;
-            EventHandler handler = (s, e) => done = true;
-            List(form).AfterRefresh += handler;
-            act();
-            WaitFor(() => done);
-            List(form).AfterRefresh -= handler;
-        }
-
-        private static UltraGridRow Row(FormDocList form, string number)
-        {
-            return Descendants(form).OfType<UltraGrid>().Single().Rows.Single(r => r.Cells["number"].Text == number);
-        }
-
         /// <summary>Отмечает строки документов с номерами numbers</summary>
         private static void Mark(FormDocList form, params string[] numbers)
         {
@@ -229,42 +208,6 @@ namespace VALSANO.Web.SmartBudget.Tests
             {
                 Row(form, number).Cells["checked"].Value = true;
             }
-        }
-
-        /// <summary>
-        /// Окна поверх главной формы: их заголовки, текст сообщения и тексты элементов пишутся в dialogs; окно, которое
-        /// не взял на себя handle, отвечается кнопкой "Yes" или закрывается
-        /// </summary>
-        private static System.Windows.Forms.Timer Answer(FormMain main, List<string> dialogs, Func<Form, bool> handle)
-        {
-            var seen = new HashSet<Form>();
-            var timer = new System.Windows.Forms.Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != main && f.MdiParent == null && f.Visible && seen.Add(f)).ToList())
-                {
-                    FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    dialogs.Add(dialog.Text + ": " + (message == null ? "" : message.GetValue(dialog) + " ") + string.Join(" ", Descendants(dialog).Select(c => c.Text)));
-                    if (handle(dialog))
-                    {
-                        continue;
-                    }
-                    Button yes = Descendants(dialog).OfType<Button>().FirstOrDefault(b => b.Text == "Yes");
-                    dialog.BeginInvoke(new Action(() =>
-                    {
-                        if (yes != null)
-                        {
-                            yes.PerformClick();
-                        }
-                        else
-                        {
-                            dialog.Close();
-                        }
-                    }));
-                }
-            };
-            timer.Start();
-            return timer;
         }
     }
 }

@@ -51,9 +51,9 @@ namespace VALSANO.Web.SmartBudget.Plugins
             // -----------------------
             // Проверка загрузки схемы документа
 
-            if (!docViewSchema.LoadResult.Success)
+            if (!docViewSchema.LoadResult.S)
             {
-                ClientLogger.Error(string.Format("Ошибка загрузки схемы образа документа. {0}", docViewSchema.LoadResult.Message));
+                ClientLogger.Error(string.Format("Ошибка загрузки схемы образа документа. {0}", docViewSchema.LoadResult.L));
                 return null;
             }
             mgr = null;

@@ -8,11 +8,13 @@ select r.link, r.link_up, r.number, r.date, r.summa, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_FILE_NAME')) as filename,
-       null as code, null as name
+       null as code, null as name,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_LINK_BO')) as link_bo,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_DS')) as ds
 from rem1 r
 where r.object = obj_id(@cObjCode)
   and (@rid is null or r.link in (select link from sys_link where rid = @rid) or r.link_up in (select link from sys_link where rid = @rid))
 -- a dictionary's entries (refer_items: its code and name, also as number and note)
 union all
-select i.link, null, i.code, null, null, i.name, null, null, null, null, i.code, i.name from refer_items i where i.list = @cObjCode
+select i.link, null, i.code, null, null, i.name, null, null, null, null, i.code, i.name, null, null from refer_items i where i.list = @cObjCode
 order by link;
