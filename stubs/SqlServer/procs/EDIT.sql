@@ -1,7 +1,8 @@
 -- A stand-in for SQL Server with the budget database, which can't be had here.
 -- EDIT: the tables of a document: its header with its attributes (baccount, bcorr: the ids of its BK account and
 -- correspondent; the attributes the form's plug-ins fill), then its rows (rem2; rest: the sums LoadSum loads, not
--- kept); @Link = -1: the empty tables.
+-- kept); @Link = -1: the empty tables. The image of payment orders (DOCUMENTS_X401002_SHOW): a third table, the
+-- payment orders whose links the caller put in #TMP_LOOK_PLAT (REF2), one row each.
 -- params: @Link int, @ObjCode varchar
 -- when @ObjCode not like 'DOCUMENTS_PRIMARY%'
 select r.link, r.number, r.date, r.summa, r.note,
@@ -31,3 +32,9 @@ select r.link, r.link_up, r.date, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('URL_PRIMARY_IMAGE')) as path
 from rem1 r
 where r.link = @Link and r.object = obj_id(@ObjCode);
+-- when upper(@ObjCode) = 'DOCUMENTS_X401002_SHOW' and @Link <> -1
+select r.link, r.number, r.date, r.summa, r.note,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr
+from rem1 r
+where r.link in (select REF2 from "#TMP_LOOK_PLAT")
+order by r.link;
