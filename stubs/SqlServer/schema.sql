@@ -387,3 +387,35 @@ create table rbs_accounts (
 -- (the keys by which RaspExtendEdit groups them)
 alter table rem2 add column account2 text;
 alter table rem2 add column corr2 text;
+
+-- issue 13: CopyBoToPp (a budget obligation into a payment order's draft): the rows of a document keep the BO's number
+-- and the parts of their BK code with their ids (c...); the accounts of correspondents in the treasury (the dictionary
+-- DICTIONARY_ACCOUNT_CORR_OFK: an account CACCOUNT of the correspondent CORR, with its treasury account and bank details)
+alter table rem2 add column num_bo text;
+alter table rem2 add column dep text;
+alter table rem2 add column div text;
+alter table rem2 add column tgt text;
+alter table rem2 add column exp text;
+alter table rem2 add column item text;
+alter table rem2 add column add_bk text;
+alter table rem2 add column lcl text;
+alter table rem2 add column cdep integer;
+alter table rem2 add column cdiv integer;
+alter table rem2 add column ctgt integer;
+alter table rem2 add column cexp integer;
+alter table rem2 add column citem integer;
+alter table rem2 add column cadd_bk integer;
+alter table rem2 add column clcl integer;
+
+create table account_corr_ofk (
+    link integer primary key,
+    CACCOUNT integer not null,
+    CORR integer not null,
+    caccext text,
+    cbank text,
+    bank_name text,
+    ks text,
+    ccorr text,
+    cppu text,
+    CSUMKIND text
+);

@@ -838,3 +838,90 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (13023, 'DOCUMENTS_T0401002', 'BUTTON_DELETE', 'DOCUMENTS_T0401002', 3, 'Удалить', 'SmartBudget.DeleteDocuments', null, 2),
     (13024, 'DOCUMENTS_T0401002', 'BUTTON_DEL_LOCAL', 'DOCUMENTS_T0401002', 4, 'Удалить локальные', 'SmartBudget.DeleteLocalDocuments', null, 2),
     (13025, 'DOCUMENTS_T0401002', 'BUTTON_SAVE_OTHER', 'DOCUMENTS_T0401002', 5, 'Сохранить на сервер', 'SmartBudget.SaveOtherToServer', null, 2);
+
+-- issue 13: CopyBoToPp: the accounts of the payer and the recipient and the recipient's bank details are attributes of
+-- budget obligations and payment orders' drafts, which show them in their forms with their rows (the BO's number and the
+-- parts of the BK code); the budget obligation БО-13-2 with two rows; the accounts of correspondents in the treasury
+-- (one entry of the BO's recipient and two near ones)
+insert into s_objects (link, code, name) values
+    (13500, 'ATTR_CACCOUNT1', 'Линк счета плательщика'),
+    (13501, 'ATTR_ACCOUNT1', 'Счет плательщика'),
+    (13502, 'ATTR_CORR1', 'Линк плательщика'),
+    (13503, 'ATTR_CORR1_N', 'Плательщик'),
+    (13504, 'ATTR_CACCOUNT2', 'Линк счета получателя'),
+    (13505, 'ATTR_ACCOUNT2', 'Счет получателя'),
+    (13506, 'ATTR_CCORR2', 'ИНН получателя'),
+    (13507, 'ATTR_CORR2', 'Линк получателя'),
+    (13508, 'ATTR_CORR2_N', 'Получатель'),
+    (13509, 'ATTR_XCACCOUNT2', 'Казначейский счет получателя'),
+    (13510, 'ATTR_BIC2', 'БИК банка получателя'),
+    (13511, 'ATTR_BANK_N2', 'Банк получателя'),
+    (13512, 'ATTR_KS2', 'Корр. счет банка получателя'),
+    (13513, 'ATTR_CPP2', 'КПП получателя'),
+    (13514, 'ATTR_CSUMKIND2', 'Вид суммы');
+
+insert into obj_aliases (object, calias, orders) values
+    ('DOCUMENTS_7700022', 'bo_rows', 2);
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes) values
+    ('DOCUMENTS_7700022', 'edit', 6, 'ACCOUNT1', 'account1', 'Счет плательщика', 'bo', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 7, 'CORR1_N', 'corr1_n', 'Плательщик', 'bo', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 8, 'ACCOUNT2', 'account2', 'Счет получателя', 'bo', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 9, 'CORR2_N', 'corr2_n', 'Наименование получателя', 'bo', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 10, 'CCORR2', 'ccorr2', 'ИНН получателя', 'bo', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 11, 'GRID_ROWS', '', 'Расшифровка', 'bo_rows', 'GRID_CLASS', '<Attr><Ctrl><prop name="height">100</prop><prop name="extendtoright">true</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_T0401002', 'edit', 6, 'LINK_BO', 'link_bo', 'Линк БО', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 7, 'ACCOUNT1', 'account1', 'Счет плательщика', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 8, 'CORR1_N', 'corr1_n', 'Плательщик', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 9, 'ACCOUNT2', 'account2', 'Счет получателя', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 10, 'CORR2_N', 'corr2_n', 'Наименование получателя', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 11, 'CCORR2', 'ccorr2', 'ИНН получателя', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 12, 'CPP2', 'cpp2', 'КПП получателя', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 13, 'XCACCOUNT2', 'xcaccount2', 'Казначейский счет', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 14, 'BIC2', 'bic2', 'БИК', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 15, 'BANK_N2', 'bank_n2', 'Банк получателя', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 16, 'KS2', 'ks2', 'Корр. счет банка', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 17, 'CSUMKIND2', 'csumkind2', 'Вид суммы', 'tpp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 18, 'GRID_ROWS', '', 'Расшифровка', 'tpp_rows', 'GRID_CLASS', '<Attr><Ctrl><prop name="height">100</prop><prop name="extendtoright">true</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_7700022', 'edit', 30, 'NUM_BO', 'num_bo', 'Номер БО', 'bo_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 31, 'DEP', 'dep', 'Глава', 'bo_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 32, 'DIV', 'div', 'Раздел', 'bo_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 33, 'TGT', 'tgt', 'Целевая статья', 'bo_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 34, 'EXP', 'exp', 'Вид расходов', 'bo_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 35, 'ITEM', 'item', 'КОСГУ', 'bo_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 36, 'ADD_BK', 'add_bk', 'Доп. код', 'bo_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 37, 'LCL', 'lcl', 'Местный код', 'bo_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 30, 'NUM_BO', 'num_bo', 'Номер БО', 'tpp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 31, 'DEP', 'dep', 'Глава', 'tpp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 32, 'DIV', 'div', 'Раздел', 'tpp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 33, 'TGT', 'tgt', 'Целевая статья', 'tpp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 34, 'EXP', 'exp', 'Вид расходов', 'tpp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 35, 'ITEM', 'item', 'КОСГУ', 'tpp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 36, 'ADD_BK', 'add_bk', 'Доп. код', 'tpp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_T0401002', 'edit', 37, 'LCL', 'lcl', 'Местный код', 'tpp_rows', 'TEXT_CLASS', null);
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (13520, null, 3, 'БО-13-2', '2026-12-14 00:00:00.000', 4200, 'Договор поставки 13-2');
+
+insert into rem1_app (link_up, object, value) values
+    (13520, 61, '01.02.0001'),
+    (13520, 21001, '21001'),
+    (13520, 21002, '1'),
+    (13520, 13500, '12001'),
+    (13520, 13501, '03201001'),
+    (13520, 13502, '13530'),
+    (13520, 13503, 'Управление образования'),
+    (13520, 13504, '13531'),
+    (13520, 13505, '03234643000000017300'),
+    (13520, 13506, '7705123456'),
+    (13520, 13507, '1'),
+    (13520, 13508, 'ООО "Ромашка"');
+
+insert into rem2 (link, link_up, orders, kbk, summa, note, num_bo, dep, div, tgt, exp, item, add_bk, lcl, cdep, cdiv, ctgt, cexp, citem, cadd_bk, clcl) values
+    (13521, 13520, 0, '01.02.0001', 3000, 'Поставка оборудования', 'БО-13-2', '075', '0702', '0220100590', '611', '310', '000', '13', 13541, 13542, 13543, 13544, 13545, 13546, 13547),
+    (13522, 13520, 1, '01.02.0001', 1200, 'Монтаж оборудования', 'БО-13-2', '075', '0702', '0220100590', '611', '226', '000', '13', 13541, 13542, 13543, 13544, 13548, 13546, 13547);
+
+insert into account_corr_ofk (link, CACCOUNT, CORR, caccext, cbank, bank_name, ks, ccorr, cppu, CSUMKIND) values
+    (13550, 13531, 1, '03100643000000017300', '004525988', 'ГУ Банка России по ЦФО//УФК по г. Москве', '40102810545370000003', '7705123456', '770501001', '1'),
+    (13551, 13531, 2, '03100643000000017301', '004525988', 'ГУ Банка России по ЦФО//УФК по г. Москве', '40102810545370000003', '7705000002', '770501002', '2'),
+    (13552, 13532, 1, '03100643000000017302', '044525000', 'ГУ Банка России по ЦФО', '40102810545370000004', '7705123456', '770501001', '3');

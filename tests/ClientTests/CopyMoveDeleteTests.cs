@@ -15,8 +15,8 @@ namespace VALSANO.Web.SmartBudget.Tests
 {
     /// <summary>
     /// Копирование, перемещение и удаление документов списков (issue 13): платёжные поручения 13-1 - 13-4 (линки
-    /// 13001-13004), бюджетное обязательство БО-13 (13201), черновик платёжного поручения Ч-13 (13301) и документы,
-    /// сделанные тестами
+    /// 13001-13004), бюджетные обязательства БО-13 (13201) и БО-13-2 (13520), черновик платёжного поручения Ч-13 (13301)
+    /// и документы, сделанные тестами
     /// </summary>
     [Collection(ServedServiceCollection.NAME)]
     public class CopyMoveDeleteTests
@@ -117,17 +117,33 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.All(rows, r => Assert.Equal("False", r.Cells["checked"].Text));
         }
 
-        /// <summary>Отмеченное БО-13 "БО в черновик ПП" (CopyBoToPp): в черновиках платёжных поручений - локальный черновик
-        /// со ссылкой на БО</summary>
+        /// <summary>
+        /// Отмеченное БО-13-2 "БО в черновик ПП" (CopyBoToPp): в черновиках платёжных поручений - локальный черновик со
+        /// ссылкой на БО, его счетами, получателем и строками (номер БО, коды БК), с реквизитами банка получателя из той
+        /// единственной строки справочника счетов корреспондентов в ОФК, где и счет, и получатель - его
+        /// </summary>
         private static void ObligationToDraft(FormMain main)
         {
             FormDocList obligations = OpenFromNavigator(main, OBLIGATIONS);
-            Row(obligations, "БО-13").Cells["checked"].Value = true;
+            Row(obligations, "БО-13-2").Cells["checked"].Value = true;
             Tool(obligations, "БО в черновик ПП").PerformClick();
             WaitFor(() => Drafts("DOCUMENTS_T0401002").Length == 1);
             FormDocList drafts = OpenFromNavigator(main, DRAFTS);
-            UltraGridRow draft = Grid(drafts).Rows.Single(r => r.Cells["link_bo"].Text == "13201");
-            Assert.StartsWith("-", List(drafts).GetRowLink(draft.ListIndex));
+            UltraGridRow row = Grid(drafts).Rows.Single(r => r.Cells["link_bo"].Text == "13520");
+            string link = List(drafts).GetRowLink(row.ListIndex);
+            Assert.StartsWith("-", link);
+            var draft = new Document(List(drafts).Schema, link, List(drafts));
+            Assert.True(draft.LoadValues());
+            Func<int, string, string[]> values = (i, fields) => draft.GetCallAliases(fields).Select(a => draft.GetText(new MultiRowCoord(a[0], a[1], i))).ToArray();
+            Assert.Equal(new[]
+            {
+                "03201001", "Управление образования", "21001", "1", "03234643000000017300", "1", "ООО \"Ромашка\"", "7705123456",
+                "03100643000000017300", "004525988", "ГУ Банка России по ЦФО//УФК по г. Москве", "40102810545370000003", "770501001", "1"
+            }, values(0, "ACCOUNT1, CORR1_N, BACCOUNT, BCORR, ACCOUNT2, CORR2, CORR2_N, CCORR2, XCACCOUNT2, BIC2, BANK_N2, KS2, CPP2, CSUMKIND2"));
+            Assert.Equal(2, draft.GetRowCount(draft.Schema.ResolveAlias("2")));
+            const string BK = "2.NUM_BO, 2.dep, 2.div, 2.tgt, 2.exp, 2.item, 2.add_bk, 2.lcl, 2.citem";
+            Assert.Equal(new[] { "БО-13-2", "075", "0702", "0220100590", "611", "310", "000", "13", "13545" }, values(0, BK));
+            Assert.Equal(new[] { "БО-13-2", "075", "0702", "0220100590", "611", "226", "000", "13", "13548" }, values(1, BK));
         }
 
         /// <summary>"Образ в ДС - Переместить" у отмеченного БО-13 (MoveDS('м')): список заново, ДС документа изменен</summary>

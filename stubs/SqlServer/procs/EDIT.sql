@@ -4,7 +4,7 @@
 -- kept); @Link = -1: the empty tables. The image of payment orders (DOCUMENTS_X401002_SHOW): a third table, the
 -- payment orders whose links the caller put in #TMP_LOOK_PLAT (REF2), one row each.
 -- params: @Link int, @ObjCode varchar
--- when @ObjCode not like 'DOCUMENTS_PRIMARY%'
+-- when @ObjCode not like 'DOCUMENTS_PRIMARY%' and upper(@ObjCode) not in ('DOCUMENTS_7700022', 'DOCUMENTS_T0401002')
 select r.link, r.number, r.date, r.summa, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk,
@@ -38,3 +38,25 @@ select r.link, r.number, r.date, r.summa, r.note,
 from rem1 r
 where r.link in (select REF2 from "#TMP_LOOK_PLAT")
 order by r.link;
+-- issue 13: a budget obligation and a payment order's draft (CopyBoToPp copies the one into the other): the header with
+-- the accounts of the payer (1) and the recipient (2), the recipient's bank details (from DICTIONARY_ACCOUNT_CORR_OFK),
+-- kept as attributes ATTR_<FIELD>; the rows with the BO's number and the parts of the BK code
+-- when upper(@ObjCode) in ('DOCUMENTS_7700022', 'DOCUMENTS_T0401002')
+select r.link, r.number, r.date, r.summa, r.note,
+       max(case o.code when 'ATTR_CORR' then a.value end) as corr, max(case o.code when 'ATTR_KBK' then a.value end) as kbk,
+       max(case o.code when 'ATTR_BACCOUNT' then a.value end) as baccount, max(case o.code when 'ATTR_BCORR' then a.value end) as bcorr,
+       max(case o.code when 'ATTR_LINK_BO' then a.value end) as link_bo,
+       max(case o.code when 'ATTR_CACCOUNT1' then a.value end) as caccount1, max(case o.code when 'ATTR_ACCOUNT1' then a.value end) as account1,
+       max(case o.code when 'ATTR_CORR1' then a.value end) as corr1, max(case o.code when 'ATTR_CORR1_N' then a.value end) as corr1_n,
+       max(case o.code when 'ATTR_CACCOUNT2' then a.value end) as caccount2, max(case o.code when 'ATTR_ACCOUNT2' then a.value end) as account2,
+       max(case o.code when 'ATTR_CCORR2' then a.value end) as ccorr2, max(case o.code when 'ATTR_CORR2' then a.value end) as corr2,
+       max(case o.code when 'ATTR_CORR2_N' then a.value end) as corr2_n,
+       max(case o.code when 'ATTR_XCACCOUNT2' then a.value end) as xcaccount2, max(case o.code when 'ATTR_BIC2' then a.value end) as bic2,
+       max(case o.code when 'ATTR_BANK_N2' then a.value end) as bank_n2, max(case o.code when 'ATTR_KS2' then a.value end) as ks2,
+       max(case o.code when 'ATTR_CPP2' then a.value end) as cpp2, max(case o.code when 'ATTR_CSUMKIND2' then a.value end) as csumkind2
+from rem1 r left join rem1_app a on a.link_up = r.link left join s_objects o on o.link = a.object
+where r.link = @Link and r.object = obj_id(@ObjCode)
+group by r.link;
+select r2.link, r2.kbk, r2.summa, r2.note, r2.num_bo, r2.dep, r2.div, r2.tgt, r2.exp, r2.item, r2.add_bk, r2.lcl,
+       r2.cdep, r2.cdiv, r2.ctgt, r2.cexp, r2.citem, r2.cadd_bk, r2.clcl
+from rem2 r2 where r2.link_up = @Link order by r2.orders, r2.link;

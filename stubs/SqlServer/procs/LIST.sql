@@ -3,7 +3,7 @@
 -- parent) was handed in sys_link under that request id. An unknown object is an error.
 -- params: @cObjCode varchar, @rid varchar = NULL, @cFields varchar = NULL, @cFrom varchar = NULL, @PRID varchar = NULL, @cDocCode varchar = NULL
 select raiserror('Объект ' || @cObjCode || ' не найден.') as "@cObjCode" where obj_id(@cObjCode) is null;
--- when upper(@cObjCode) <> 'DICTIONARY_OPER_PROV'
+-- when upper(@cObjCode) not in ('DICTIONARY_OPER_PROV', 'DICTIONARY_ACCOUNT_CORR_OFK')
 select r.link, r.link_up, r.number, r.date, r.summa, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('URL_PRIMARY_IMAGE')) as path,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
@@ -23,3 +23,6 @@ order by link;
 -- issue 14: the operations with their postings (oper_prov)
 -- when upper(@cObjCode) = 'DICTIONARY_OPER_PROV'
 select link, oper, oper_sname, oper_sn, cdebit, ccredit from oper_prov order by oper, oper_sn;
+-- issue 13: the accounts of correspondents in the treasury with their bank details (account_corr_ofk)
+-- when upper(@cObjCode) = 'DICTIONARY_ACCOUNT_CORR_OFK'
+select link, CACCOUNT, CORR, caccext, cbank, bank_name, ks, ccorr, cppu, CSUMKIND from account_corr_ofk order by link;
