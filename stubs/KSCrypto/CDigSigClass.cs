@@ -1,14 +1,17 @@
 // Stand-in for the crypto component KSCrypto (COM, CDigSigClass), which can't be had here: signing and checking of
-// offline files with a certificate from the user's certificate store (CurrentUser\My) through SignedCms. The signed
-// file path + ".p7s" holds the PKCS#7 signature with the file's content inside it (the caller deletes the source file
-// after signing, and signs the .p7s again for the next level); checking it writes the content back beside it without
-// ".p7s". Revocation lists can't be had here: the signer's certificate is checked for its validity period only.
-// Errors are thrown as COMException, their text kept for GetLastError, as the component does.
+// offline files with a certificate of the user's store (CurrentUser\My) that has its private key (Certificates.cs,
+// shared with XCrypt10), through SignedCms. The signed file path + ".p7s" holds the PKCS#7 signature with the file's
+// content inside it: the caller deletes the source file after signing and signs the .p7s again for the next level, so
+// a detached signature would lose what it signs. Checking a .p7s takes its signature off: the content is written back
+// beside it without ".p7s" and the .p7s is deleted (the caller checks a copy when the file must stay). Revocation
+// lists can't be had here: the signer's certificate is checked for its validity period only. Errors are thrown as
+// COMException, their text kept for GetLastError, as the component does.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
+using CryptoStandIns;
 
 namespace KSCrypto
 {
@@ -30,14 +33,7 @@ namespace KSCrypto
         /// </summary>
         public void SignFile(string path, string cert)
         {
-            X509Certificate2 certificate = Find(cert);
-            if (!certificate.HasPrivateKey)
-            {
-                throw Error(String.Format("Нет закрытого ключа сертификата {0}.", certificate.Subject));
-            }
-            var cms = new SignedCms(new ContentInfo(File.ReadAllBytes(path)), false);
-            cms.ComputeSignature(new CmsSigner(certificate));
-            File.WriteAllBytes(path + EXTENSION, cms.Encode());
+            File.WriteAllBytes(path + EXTENSION, Certificates.Sign(File.ReadAllBytes(path), Find(cert), false));
         }
 
         /// <summary>
@@ -53,7 +49,7 @@ namespace KSCrypto
             }
             catch (System.Security.Cryptography.CryptographicException ex)
             {
-                throw Error(String.Format("Подпись файла {0} неверна. {1}", Path.GetFileName(file), ex.Message));
+                throw Error(String.Format("Подпись неверна. {0}", ex.Message));
             }
             foreach (SignerInfo signer in cms.SignerInfos)
             {
@@ -74,24 +70,12 @@ namespace KSCrypto
 
         private X509Certificate2 Find(string certId)
         {
-            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-            store.Open(OpenFlags.ReadOnly);
-            try
+            X509Certificate2 certificate = String.IsNullOrEmpty(certId) ? null : Certificates.Find(certId, "");
+            if (certificate == null)
             {
-                foreach (X509Certificate2 certificate in store.Certificates)
-                {
-                    if (!String.IsNullOrEmpty(certId) && (certificate.Thumbprint.Equals(certId, StringComparison.OrdinalIgnoreCase)
-                        || certificate.Subject.IndexOf(certId, StringComparison.OrdinalIgnoreCase) >= 0))
-                    {
-                        return certificate;
-                    }
-                }
+                throw Error(String.Format("Сертификат {0} с закрытым ключом не найден в хранилище пользователя.", certId));
             }
-            finally
-            {
-                store.Close();
-            }
-            throw Error(String.Format("Сертификат {0} не найден в хранилище пользователя.", certId));
+            return certificate;
         }
 
         private COMException Error(string message)

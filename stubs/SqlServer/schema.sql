@@ -344,3 +344,18 @@ create table doc_analitic (
     run integer not null default 0,
     primary key (link_up, sign)
 );
+
+-- issue 15: offline signing: the entries of a status object (s_note, as SYS_STAT_EODDOCSTATUS: code, name) and the
+-- statuses a document got (rem1_sign: the last one is its status)
+create table s_note (
+    link integer primary key,
+    object integer not null,
+    code text collate nocase,
+    name text
+);
+
+create table rem1_sign (
+    link integer primary key,
+    link_up integer not null,
+    stat integer
+);

@@ -552,3 +552,72 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (14008, 'DOCUMENTS_0401060', 'BUTTON_SERVICE', 'DOCUMENTS_0401060', 23, 'Сервис', null, null, 0),
     (14009, 'DOCUMENTS_0401060', 'BUTTON_AUTHORIZE', 'BUTTON_SERVICE', 1, 'Авторизовать', 'SmartBudget.ServiceModule(''Авторизовать отмеченные документы?'')', 'AUTHORIZE', 2),
     (14010, 'DOCUMENTS_0401060', 'BUTTON_DEAUTHORIZE', 'BUTTON_SERVICE', 2, 'Снять авторизацию', 'SmartBudget.ServiceModule(''Снять авторизацию с отмеченных документов?'')', 'DEAUTHORIZE', 2);
+
+-- issue 15: offline signing (SignOfflineDoc...): the list of offline documents, files of the exchange to sign, whose
+-- file (REFERENCE_OUT_FILE_NAME) the try makes, their signatures (DIGITAL_SIGNATURE: orders - how many, value - the
+-- certificates) and status (rem1_sign: SYS_STAT_EODDOCSTATUS); they need two signatures (SQUERY_UNION_EDS_REQ_LEVEL);
+-- the user signer signs with the key "Test Signer" (NASTR_EDS_KEYID) at level 1 (NASTR_ECP_LEVELS); revocation lists
+-- are not checked; 15102 (signed once) and 15103 (signed twice) are the tests' refusals
+insert into s_users (uid, name, password, full_name) values
+    (15100, 'signer', 'signer', 'Подписывающий файлы');
+
+insert into s_objects (link, code, name) values
+    (15100, 'DOCUMENTS_EDS_OFFLINE', 'Автономные документы'),
+    (15101, 'DIGITAL_SIGNATURE', 'Электронная цифровая подпись'),
+    (15102, 'REFERENCE_OUT_FILE_NAME', 'Файл выгрузки'),
+    (15103, 'ATTR_DATE_EXEC', 'Дата выгрузки'),
+    (15104, 'SYS_STAT_EODDOCSTATUS', 'Статус документа ЭоД');
+
+insert into settings (object, property, users, value) values
+    ('DOCUMENTS_EDS_OFFLINE', 'SQUERY_UNION_EDS_REQ_LEVEL', 0, '2'),
+    ('NASTR_EDS_KEYID', 'CHAR_VALUE', 15100, 'Test Signer'),
+    ('NASTR_EDS_CHK_REVOCATION_LIST', 'CASE_VALUE', 0, '0#Не проверять');
+
+insert into doc_setting_refers (object, property, users, link) values
+    ('NASTR_ECP_LEVELS', 'LEVEL1_USERS', 0, 15100);
+
+insert into s_note (link, object, code, name) values
+    (15100, 15104, 'ready_for_sending', 'Готов к отправке');
+
+insert into navigator (link, link_up, orders, name, code, image) values
+    (15100, 1, 3, 'Автономные документы', 'DOCUMENTS_EDS_OFFLINE', 'document');
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (15101, null, 15100, 'АД-1', '2026-12-14 00:00:00.000', null, 'Сведения о поступлениях за ноябрь'),
+    (15102, null, 15100, 'АД-2', '2026-12-14 00:00:00.000', null, 'Реестр расходов за ноябрь'),
+    (15103, null, 15100, 'АД-3', '2026-12-14 00:00:00.000', null, 'Отчет об исполнении бюджета');
+
+insert into rem1_app (link_up, object, value, orders) values
+    (15101, 60, 'МУ "Центр образования"', 0),
+    (15101, 15103, '15.12.2026', 0),
+    (15101, 15102, '/tmp/smartbudget-offline/15101.xml', 0),
+    (15101, 15101, '', 0),
+    (15102, 60, 'МУ "Центр образования"', 0),
+    (15102, 15103, '15.12.2026', 0),
+    (15102, 15102, '/tmp/smartbudget-offline/15102.xml.p7s', 0),
+    (15102, 15101, 'Test Signer', 1),
+    (15103, 60, 'МУ "Библиотека"', 0),
+    (15103, 15103, '15.12.2026', 0),
+    (15103, 15102, '/tmp/smartbudget-offline/15103.xml.p7s.p7s', 0),
+    (15103, 15101, 'Test Signer,Test Signer', 2);
+
+insert into obj_aliases (object, calias, orders) values
+    ('DOCUMENTS_EDS_OFFLINE', 'ad', 1);
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name) values
+    ('DOCUMENTS_EDS_OFFLINE', 'view', 1, 'NUMBER', 'number', 'Номер', 'ad', null),
+    ('DOCUMENTS_EDS_OFFLINE', 'view', 2, 'DATE', 'date', 'Дата', 'ad', null),
+    ('DOCUMENTS_EDS_OFFLINE', 'view', 3, 'DOC_NAME', 'doc_name', 'Наименование', 'ad', null),
+    ('DOCUMENTS_EDS_OFFLINE', 'view', 4, 'NAME_BP', 'name_bp', 'Бюджетополучатель', 'ad', null),
+    ('DOCUMENTS_EDS_OFFLINE', 'view', 5, 'SIG_COUNT', 'sig_count', 'Подписей', 'ad', null),
+    ('DOCUMENTS_EDS_OFFLINE', 'view', 6, 'STATUS', 'status', 'Статус', 'ad', null),
+    ('DOCUMENTS_EDS_OFFLINE', 'view', 7, 'FILE_NAME', 'file_name', 'Файл', 'ad', null);
+
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
+    (15100, 'DOCUMENTS_EDS_OFFLINE', 'DOCUMENTS_EDS_OFFLINE', null, 0, 'Автономные документы', null, null, 0),
+    (15101, 'DOCUMENTS_EDS_OFFLINE', 'BUTTON_REFRESH', 'DOCUMENTS_EDS_OFFLINE', 1, 'Обновить', 'SmartBudget.RefreshDocumentList', null, 1),
+    (15102, 'DOCUMENTS_EDS_OFFLINE', 'BUTTON_VIEW', 'DOCUMENTS_EDS_OFFLINE', 2, 'Просмотр', 'SmartBudget.ViewOfflineDoc', null, 1),
+    (15103, 'DOCUMENTS_EDS_OFFLINE', 'BUTTON_SIGN', 'DOCUMENTS_EDS_OFFLINE', 3, 'Подписать', 'SmartBudget.SignOfflineDoc', null, 2),
+    (15104, 'DOCUMENTS_EDS_OFFLINE', 'BUTTON_CHECK_SIGN', 'DOCUMENTS_EDS_OFFLINE', 4, 'Проверить ЭЦП', 'SmartBudget.CheckOfflineDocSign', null, 1),
+    (15105, 'DOCUMENTS_EDS_OFFLINE', 'BUTTON_UNSIGN', 'DOCUMENTS_EDS_OFFLINE', 5, 'Снять ЭЦП', 'SmartBudget.UnsignOfflineDoc', null, 2),
+    (15106, 'DOCUMENTS_EDS_OFFLINE', 'BUTTON_LAST_PROTOCOL', 'DOCUMENTS_EDS_OFFLINE', 6, 'Последний протокол', 'SmartBudget.LastOfflineDocSign', null, 1);

@@ -1,16 +1,15 @@
 // Stand-in for the crypto component XCrypt10 (the COM library XCRYPT10Lib of XCrypt10.ocx), which can't be had
 // here, with the members the client calls. A signature is a detached PKCS#7 (CMS) signature, base64, made with
 // System.Security.Cryptography.Pkcs.SignedCms by a certificate of the user's store (CurrentUser\My) that has its
-// private key: the text is signed as UTF-8, a file (CalcURL) as its bytes. A certificate is named by its thumbprint
-// (or a part of its subject); the filter "OID=<oid>" keeps the certificates with that enhanced key usage. The
-// provider type chooses nothing here (the digest is SHA-256). The native exports of XCrypt10.ocx are not stood in.
+// private key (Certificates.cs, shared with KSCrypto): the text is signed as UTF-8, a file (CalcURL) as its bytes. A
+// certificate is named by its thumbprint (or a part of its subject); the filter "OID=<oid>" keeps the certificates
+// with that enhanced key usage. The provider type chooses nothing here (the digest is SHA-256). The native exports
+// of XCrypt10.ocx are not stood in.
 using System;
 using System.IO;
-using System.Linq;
-using System.Security.Cryptography;
-using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using CryptoStandIns;
 
 namespace XCRYPT10Lib
 {
@@ -33,7 +32,8 @@ namespace XCRYPT10Lib
         /// <summary>Отпечаток первого сертификата с закрытым ключом, подходящего под фильтр и имя; "" - такого нет</summary>
         public string SelectCertificate(string signer)
         {
-            X509Certificate2 cert = FindCertificate(signer, m_filter);
+            string oid = m_filter.StartsWith(OID_FILTER, StringComparison.OrdinalIgnoreCase) ? m_filter.Substring(OID_FILTER.Length).Trim() : "";
+            X509Certificate2 cert = Certificates.Find(signer, oid);
             return cert == null ? "" : cert.Thumbprint;
         }
 
@@ -51,32 +51,8 @@ namespace XCRYPT10Lib
 
         private static string Sign(byte[] content, string signer)
         {
-            X509Certificate2 cert = string.IsNullOrEmpty(signer) ? null : FindCertificate(signer, "");
-            if (cert == null)
-            {
-                return "";
-            }
-            var cms = new SignedCms(new ContentInfo(content), true);
-            cms.ComputeSignature(new CmsSigner(cert) { DigestAlgorithm = new Oid("2.16.840.1.101.3.4.2.1") });
-            return Convert.ToBase64String(cms.Encode());
-        }
-
-        private static X509Certificate2 FindCertificate(string signer, string filter)
-        {
-            string oid = filter.StartsWith(OID_FILTER, StringComparison.OrdinalIgnoreCase) ? filter.Substring(OID_FILTER.Length).Trim() : "";
-            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-            store.Open(OpenFlags.ReadOnly);
-            try
-            {
-                return store.Certificates.Cast<X509Certificate2>().FirstOrDefault(c => c.HasPrivateKey
-                    && (string.IsNullOrEmpty(signer) || c.Thumbprint.Equals(signer.Replace(" ", ""), StringComparison.OrdinalIgnoreCase)
-                        || c.Subject.IndexOf(signer, StringComparison.OrdinalIgnoreCase) >= 0)
-                    && (oid.Length == 0 || c.Extensions.OfType<X509EnhancedKeyUsageExtension>().Any(e => e.EnhancedKeyUsages.Cast<Oid>().Any(o => o.Value == oid))));
-            }
-            finally
-            {
-                store.Close();
-            }
+            X509Certificate2 cert = string.IsNullOrEmpty(signer) ? null : Certificates.Find(signer, "");
+            return cert == null ? "" : Convert.ToBase64String(Certificates.Sign(content, cert, true));
         }
     }
 }

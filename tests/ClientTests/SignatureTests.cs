@@ -28,6 +28,9 @@ namespace VALSANO.Web.SmartBudget.Tests
     {
         private const string SIGNED = "select link_up, signature from doc_signs where link_up in (15001, 15002) order by link_up";
 
+        /// <summary>Файл автономного документа АД-1 (15101), как в seed.sql</summary>
+        private const string OFFLINE = "/tmp/smartbudget-offline/15101.xml";
+
         private readonly ServedServiceFixture m_server;
 
         public SignatureTests(ServedServiceFixture server)
@@ -47,6 +50,18 @@ namespace VALSANO.Web.SmartBudget.Tests
             ClientProcess.Run(m_server, GetType(), nameof(Refusals));
         }
 
+        [Fact]
+        public void OfflineFileIsSignedCheckedAndUnsigned()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(OfflineSignCheckUnsign));
+        }
+
+        [Fact]
+        public void OfflineSigningIsRefused()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(OfflineRefusals));
+        }
+
         /// <summary>
         /// Подписать: протокол установки, подписи сохранены на сервере и проверяются по подписанному тексту
         /// документа; Удалить ЭЦП: протокол удаления, подписей нет
@@ -54,7 +69,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static void SignAndDelete(FormMain main)
         {
             string thumbprint = InstallCertificate();
-            FormDocList list = OpenWithChecked(main, "15-1", "15-2");
+            FormDocList list = OpenWithChecked(main, "Платёжные поручения", "15-1", "15-2");
             FormCrypto crypto = null;
             var reports = new List<string>();
             DataTable texts = null, signed = null, unsigned = null;
@@ -88,12 +103,12 @@ namespace VALSANO.Web.SmartBudget.Tests
         /// </summary>
         private static void Refusals(FormMain main)
         {
-            FormDocList list = OpenWithChecked(main);
+            FormDocList list = OpenWithChecked(main, "Платёжные поручения");
             var messages = new List<string>();
             Modal(() => Tool(list, "ЭЦП").PerformClick(), () => Close(messages, "Внимание"));
             Assert.Equal("Отметьте документы для подписания.", messages[0]);
 
-            list = OpenWithChecked(main, "15-1");
+            list = OpenWithChecked(main, "Платёжные поручения", "15-1");
             FormCrypto crypto = null;
             Modal(() => Tool(list, "ЭЦП").PerformClick(),
                 () => (crypto = Application.OpenForms.OfType<FormCrypto>().SingleOrDefault()) != null && Signers(crypto).Length == 1
@@ -120,6 +135,94 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal(3, messages.Count);
         }
 
+        /// <summary>
+        /// Автономный документ АД-1 (файл OFFLINE), пользователь signer: "Просмотр" отдает файл программе рабочего стола
+        /// (xdg-open здесь - сценарий, записывающий свой аргумент); "Подписать" - протокол, рядом .p7s с содержимым файла,
+        /// сам файл удален, в списке одна подпись и статус; "Проверить ЭЦП" - подпись верна, а после изменения файла
+        /// неверна; "Снять ЭЦП" возвращает файл; "Последний протокол" показывает протокол снятия
+        /// </summary>
+        private static void OfflineSignCheckUnsign(FormMain main)
+        {
+            string thumbprint = InstallCertificate();
+            byte[] content = Encoding.UTF8.GetBytes("<Сведения период=\"11.2026\"><Сумма>125000.00</Сумма></Сведения>");
+            Directory.CreateDirectory(Path.GetDirectoryName(OFFLINE));
+            File.Delete(OFFLINE + ".p7s");
+            File.WriteAllBytes(OFFLINE, content);
+            string bin = Path.Combine(Path.GetTempPath(), "bin"), opened = Path.Combine(bin, "opened");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"$(dirname \"$0\")/opened\"\n");
+            RunTool("chmod", "+x \"" + Path.Combine(bin, "xdg-open") + "\"");
+            Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            SmartClientSettings.UserName = SmartClientSettings.Password = "signer";
+            FormDocList list = OpenWithChecked(main, "Автономные документы", "АД-1");
+            Tool(list, "Просмотр").PerformClick();
+            WaitFor(() => File.Exists(opened) && File.ReadAllText(opened).Trim().Length > 0);
+            Assert.Equal(OFFLINE, File.ReadAllText(opened).Trim());
+
+            var reports = new List<string>();
+            Modal(() => Tool(list, "Подписать").PerformClick(), () => Close(reports, "Протокол подписывания"));
+            Assert.Contains("Наложена ЭЦП, сертификат 'Test Signer'. Установлен признак готовности к отправке.", reports[0]);
+            Assert.False(File.Exists(OFFLINE));
+            byte[] signed = File.ReadAllBytes(OFFLINE + ".p7s");
+            var cms = new SignedCms();
+            cms.Decode(signed);
+            cms.CheckSignature(true);
+            Assert.Equal(content, cms.ContentInfo.Content);
+            Assert.Equal(thumbprint, cms.SignerInfos[0].Certificate.Thumbprint);
+
+            Tool(list, "Обновить").PerformClick();
+            UltraGridRow row = null;
+            WaitFor(() => (row = Descendants(list).OfType<UltraGrid>().Single().Rows.SingleOrDefault(r => r.Cells["number"].Text == "АД-1")) != null
+                          && row.Cells["sig_count"].Text == "1");
+            Assert.Equal(new[] { "Готов к отправке", OFFLINE + ".p7s" }, new[] { row.Cells["status"].Text, row.Cells["file_name"].Text });
+            row.Cells["checked"].Value = true;
+            Modal(() => Tool(list, "Проверить ЭЦП").PerformClick(), () => Close(reports, "Результат проверки"));
+            Assert.Contains("Все наложенные подписи верны.", reports[1]);
+
+            byte[] changed = (byte[])signed.Clone();
+            changed[Encoding.GetEncoding(28591).GetString(signed).IndexOf("125000", StringComparison.Ordinal)] = (byte)'9';
+            File.WriteAllBytes(OFFLINE + ".p7s", changed);
+            Modal(() => Tool(list, "Проверить ЭЦП").PerformClick(), () => Close(reports, "Результат проверки"));
+            Assert.Contains("При проверке подписи уровня 1 произошла ошибка. Подпись неверна.", reports[2]);
+
+            File.WriteAllBytes(OFFLINE + ".p7s", signed);
+            Modal(() => Tool(list, "Снять ЭЦП").PerformClick(), () => Close(reports, "Результат снятия подписи"));
+            Assert.Contains("ЭЦП  уровня 1 снята.", reports[3]);
+            Assert.Equal(content, File.ReadAllBytes(OFFLINE));
+            Assert.False(File.Exists(OFFLINE + ".p7s"));
+            Modal(() => Tool(list, "Последний протокол").PerformClick(), () => Close(reports, "Протокол"));
+            Assert.Equal(reports[3], reports[4]);
+            File.Delete(OFFLINE);
+        }
+
+        /// <summary>
+        /// Автономные документы: ничего не отмечено и нет текущей строки - ничего не происходит; у пользователя budget
+        /// не задан сертификат; у signer его нет в хранилище; с сертификатом - протокол: АД-2 (одна подпись) требует
+        /// второго уровня, которого у signer нет, АД-3 уже подписан двумя подписями
+        /// </summary>
+        private static void OfflineRefusals(FormMain main)
+        {
+            string[] files = { "/tmp/smartbudget-offline/15102.xml.p7s", "/tmp/smartbudget-offline/15103.xml.p7s.p7s" };
+            Directory.CreateDirectory(Path.GetDirectoryName(files[0]));
+            Array.ForEach(files, f => File.WriteAllText(f, "-"));
+            FormDocList list = OpenWithChecked(main, "Автономные документы");
+            Descendants(list).OfType<UltraGrid>().Single().ActiveRow = null;
+            Tool(list, "Подписать").PerformClick();
+
+            list = OpenWithChecked(main, "Автономные документы", "АД-2", "АД-3");
+            var messages = new List<string>();
+            Modal(() => Tool(list, "Подписать").PerformClick(), () => Close(messages, "Ошибка"));
+            SmartClientSettings.UserName = SmartClientSettings.Password = "signer";
+            Modal(() => Tool(list, "Подписать").PerformClick(), () => Close(messages, "Ошибка"));
+            InstallCertificate();
+            Modal(() => Tool(list, "Подписать").PerformClick(), () => Close(messages, "Протокол подписывания"));
+            Array.ForEach(files, File.Delete);
+
+            Assert.Equal(new[] { "Не задан сертификат для подписывания.", "Ошибка получения сертификата." }, messages.Take(2).Select(m => m.Trim()));
+            Assert.Contains("Пользователь не имеет 2 уровня подписи.", messages[2]);
+            Assert.Contains("Документ уже подписан необходимым количеством подписей.", messages[2]);
+        }
+
         /// <summary>Сертификат с закрытым ключом в хранилище пользователя, как в README; его отпечаток</summary>
         private static string InstallCertificate()
         {
@@ -140,10 +243,10 @@ namespace VALSANO.Web.SmartBudget.Tests
             }
         }
 
-        /// <summary>Список платёжных поручений с отметками у документов с номерами numbers</summary>
-        private static FormDocList OpenWithChecked(FormMain main, params string[] numbers)
+        /// <summary>Список узла навигатора node с отметками у документов с номерами numbers</summary>
+        private static FormDocList OpenWithChecked(FormMain main, string node, params string[] numbers)
         {
-            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
+            FormDocList list = OpenFromNavigator(main, node);
             foreach (UltraGridRow row in Descendants(list).OfType<UltraGrid>().Single().Rows.Where(r => numbers.Contains(r.Cells["number"].Text)))
             {
                 row.Cells["checked"].Value = true;

@@ -202,7 +202,11 @@ namespace VALSANO.Web.SmartBudget.KSBase
         {
             try
             {
-                System.Diagnostics.Process.Start(path);
+                // issue 15: Mono не открывает документ по пути (Access denied): его открывает программа рабочего стола
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    System.Diagnostics.Process.Start("xdg-open", String.Format("\"{0}\"", path));
+                else
+                    System.Diagnostics.Process.Start(path);
             }
             catch (Exception ex)
             {

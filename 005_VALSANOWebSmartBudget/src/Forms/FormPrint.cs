@@ -12,9 +12,11 @@ namespace VALSANO.Web.SmartBudget.Forms
     {
         public FormPrint(string html)
         {
+            // issue 15: стили протокола - не текст
+            html = Regex.Replace(html ?? "", @"<style.*?</style>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             string text = Regex.Replace(html ?? "", @"<br\s*/?>|</p>|</tr>|</h\d>", "\r\n", RegexOptions.IgnoreCase);
-            // ячейки таблицы протокола - через табуляцию
-            text = Regex.Replace(text, @"</t[dh]>", "\t", RegexOptions.IgnoreCase);
+            // ячейки таблицы протокола - через табуляцию (и незакрытые заголовки колонок)
+            text = Regex.Replace(text, @"</t[dh]>|<th\b[^>]*>(?![^<]*</th>)", "\t", RegexOptions.IgnoreCase);
             text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", ""));
             Controls.Add(new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, Text = text.Trim() });
             Text = "Отчет";

@@ -3,6 +3,7 @@
 -- parent) was handed in sys_link under that request id. An unknown object is an error.
 -- params: @cObjCode varchar, @rid varchar = NULL, @cFields varchar = NULL, @cFrom varchar = NULL, @PRID varchar = NULL, @cDocCode varchar = NULL
 select raiserror('Объект ' || @cObjCode || ' не найден.') as "@cObjCode" where obj_id(@cObjCode) is null;
+-- when upper(@cObjCode) <> 'DOCUMENTS_EDS_OFFLINE'
 select r.link, r.link_up, r.number, r.date, r.summa, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('URL_PRIMARY_IMAGE')) as path,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
@@ -16,3 +17,16 @@ where r.object = obj_id(@cObjCode)
 union all
 select i.link, null, i.code, null, null, i.name, null, null, null, null, i.code, i.name from refer_items i where i.list = @cObjCode
 order by link;
+-- issue 15: the offline documents: their file (REFERENCE_OUT_FILE_NAME), signatures (DIGITAL_SIGNATURE: orders - how
+-- many, value - the certificates), last status (rem1_sign) and the object whose SQUERY_UNION_EDS_REQ_LEVEL they need
+-- when upper(@cObjCode) = 'DOCUMENTS_EDS_OFFLINE'
+select r.link, r.number, r.date, r.note as doc_name, r.object as squery_object,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as name_bp,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_DATE_EXEC')) as date_exec,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('REFERENCE_OUT_FILE_NAME')) as file_name,
+       (select a.orders from rem1_app a where a.link_up = r.link and a.object = obj_id('DIGITAL_SIGNATURE')) as sig_count,
+       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('DIGITAL_SIGNATURE')) as sig_names,
+       (select n.name from rem1_sign s join s_note n on n.link = s.stat where s.link_up = r.link order by s.link desc limit 1) as status
+from rem1 r
+where r.object = obj_id(@cObjCode) and (@rid is null or r.link in (select link from sys_link where rid = @rid))
+order by r.link;
