@@ -344,3 +344,32 @@ create table doc_analitic (
     run integer not null default 0,
     primary key (link_up, sign)
 );
+
+-- issue 18: account state (C9): the accounts a state is evaluated for, handed under a request id (account, budget
+-- account, correspondent), and the movements of personal accounts (refer_items of DICTIONARY_PERSONAL_ACCOUNT) by the
+-- parts of their budget classification codes (dep, div, tgt, exp, item, add_bk, lcl): incoming and outgoing sums, the
+-- document of a movement and the budget obligation (rem1 of DOCUMENTS_7700022) a payment executes
+create table sys_control_corr_acc (
+    rid text not null collate nocase,
+    account integer,
+    baccount integer,
+    corr integer
+);
+
+create table acc_moves (
+    link integer primary key,
+    account integer not null,
+    date text not null,
+    dep integer,
+    div integer,
+    tgt integer,
+    exp integer,
+    item integer,
+    add_bk integer,
+    lcl integer,
+    income real not null default 0,
+    outgo real not null default 0,
+    doc integer,
+    bo integer,
+    note text
+);

@@ -552,3 +552,73 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (14008, 'DOCUMENTS_0401060', 'BUTTON_SERVICE', 'DOCUMENTS_0401060', 23, 'Сервис', null, null, 0),
     (14009, 'DOCUMENTS_0401060', 'BUTTON_AUTHORIZE', 'BUTTON_SERVICE', 1, 'Авторизовать', 'SmartBudget.ServiceModule(''Авторизовать отмеченные документы?'')', 'AUTHORIZE', 2),
     (14010, 'DOCUMENTS_0401060', 'BUTTON_DEAUTHORIZE', 'BUTTON_SERVICE', 2, 'Снять авторизацию', 'SmartBudget.ServiceModule(''Снять авторизацию с отмеченных документов?'')', 'DEAUTHORIZE', 2);
+
+-- issue 18: account state (C9). The state of a personal account (DOCUMENTS_ACCSTATE: its account, date and button
+-- "Рассчитать", one table ls as the header 0 and the rows 1) and the execution of budget obligations (DOCUMENTS_EXEC_BO,
+-- its setting: object_var DOCUMENTS_EXEC_BO); the dictionary of personal accounts; two payment orders of account
+-- 03201001 (ATTR_ACCOUNT) that execute the obligations БО-1 and БО-2; the movements of the accounts by budget codes
+-- (the year 2025 gives the opening balances); the toolbars of the lists and of the state windows; the RBS account of a
+-- personal account (getRBSaccount), the recipient of БО-1 (SELECT_DOC_7700281_CHANGES) and the settings DVC and NCPB read
+insert into s_objects (link, code, name) values
+    (18000, 'ATTR_ACCOUNT', 'Лицевой счет документа'),
+    (18001, 'DOCUMENTS_ACCSTATE', 'Состояние лицевого счета'),
+    (18002, 'DOCUMENTS_EXEC_BO', 'Исполнение бюджетных обязательств'),
+    (18003, 'DICTIONARY_PERSONAL_ACCOUNT', 'Лицевые счета'),
+    (18004, 'REFERENCE_INN_POST', 'ИНН поставщика'),
+    (18005, 'REFERENCE_ACCOUNT_POST', 'Счет поставщика'),
+    (18006, 'REFERENCE_NAME_POST', 'Наименование поставщика');
+
+insert into object_var (link, object, name, code, orders, users, link_self, link_state) values
+    (18001, 18001, 'Исполнение бюджетных обязательств', 'DOCUMENTS_EXEC_BO', 1, null, null, null);
+
+insert into obj_aliases (object, calias, orders) values
+    ('DOCUMENTS_ACCSTATE', 'ls', 0),
+    ('DOCUMENTS_ACCSTATE', 'ls', 1),
+    ('DOCUMENTS_EXEC_BO', 'ls', 0),
+    ('DOCUMENTS_EXEC_BO', 'ls', 1);
+
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes) values
+    ('DOCUMENTS_ACCSTATE', 'edit', 1, 'CACCOUNT', 'caccount', 'Лицевой счет', 'ls', 'DICT_CLASS', '<Attr><Ctrl><prop name="dictionary">DICTIONARY_PERSONAL_ACCOUNT</prop><prop name="dictfields">number,link</prop><prop name="columnsfields">1.caccount,1.account</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_ACCSTATE', 'edit', 2, 'DATE', 'date', 'Дата', 'ls', 'DATE_CLASS', null),
+    ('DOCUMENTS_ACCSTATE', 'edit', 3, 'BUTTON_EVALUATE', '', 'Рассчитать', 'ls', 'BUTTON_CLASS', null),
+    ('DOCUMENTS_EXEC_BO', 'edit', 1, 'DATE', 'date', 'Дата', 'ls', 'DATE_CLASS', null),
+    ('DOCUMENTS_EXEC_BO', 'edit', 2, 'BUTTON_EVALUATE', '', 'Рассчитать', 'ls', 'BUTTON_CLASS', null),
+    ('DICTIONARY_PERSONAL_ACCOUNT', 'view', 1, 'NUMBER', 'number', 'Номер счета', null, null, null),
+    ('DICTIONARY_PERSONAL_ACCOUNT', 'view', 2, 'NOTE', 'note', 'Наименование', null, null, null);
+
+insert into rem1 (link, link_up, object, number, date, summa, note) values
+    (18001, null, 2, '18-1', '2026-12-08 00:00:00.000', 25000, 'Оплата оборудования по БО-1'),
+    (18002, null, 2, '18-2', '2026-12-12 00:00:00.000', 7000, 'Оплата услуг связи по БО-2');
+
+insert into rem1_app (link_up, object, value) values
+    (18001, 60, 'ООО "Ромашка"'),
+    (18001, 18000, '20001'),
+    (18002, 60, 'ПАО "Связь"'),
+    (18002, 18000, '20001'),
+    (201, 18004, '7701234567'),
+    (201, 18005, '40702810100000000001'),
+    (201, 18006, 'ООО "Ромашка"');
+
+insert into acc_moves (link, account, date, dep, div, tgt, exp, item, add_bk, lcl, income, outgo, doc, bo, note) values
+    (18001, 20001, '2025-12-25', 1, 2, 1, 244, 310, null, null, 100000, 0, null, null, 'Остаток ассигнований 2025 года'),
+    (18002, 20001, '2025-12-25', 1, 3, 2, 244, 221, null, null, 20000, 0, null, null, 'Остаток ассигнований 2025 года'),
+    (18003, 20001, '2026-03-02', 1, 2, 1, 244, 310, null, null, 50000, 0, null, null, 'Поступление ассигнований'),
+    (18004, 20001, '2026-12-08', 1, 2, 1, 244, 310, null, null, 0, 25000, 18001, 201, 'Оплата оборудования по БО-1'),
+    (18005, 20001, '2026-12-12', 1, 3, 2, 244, 221, null, null, 0, 7000, 18002, 202, 'Оплата услуг связи по БО-2'),
+    (18006, 20002, '2026-02-02', 1, 2, 1, 244, 310, null, null, 15000, 0, null, null, 'Средства во временном распоряжении');
+
+insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access, in_form) values
+    (18001, 'DOCUMENTS_0401060', 'BUTTON_ACC_STATE', 'DOCUMENTS_0401060', 24, 'Состояние ЛС', 'SmartBudget.AccStateShow', null, 1, 0),
+    (18002, 'DOCUMENTS_7700022', 'BUTTON_EXEC_BO', 'DOCUMENTS_7700022', 20, 'Исполнение БО', 'SmartBudget.BOExecShow', null, 1, 0),
+    (18003, 'DOCUMENTS_ACCSTATE', 'DOCUMENT_ACCSTATE', null, 0, 'Состояние лицевого счета', null, null, 0, 1),
+    (18004, 'DOCUMENTS_ACCSTATE', 'BUTTON_STATE_EXCEL', 'DOCUMENT_ACCSTATE', 1, 'Отмеченные в Excel', 'SmartBudget.ExportAccStateExcel', null, 1, 1),
+    (18005, 'DOCUMENTS_EXEC_BO', 'DOCUMENT_EXEC_BO', null, 0, 'Исполнение бюджетных обязательств', null, null, 0, 1),
+    (18006, 'DOCUMENTS_EXEC_BO', 'BUTTON_EXEC_BO_PRINT', 'DOCUMENT_EXEC_BO', 1, 'Печать отмеченных', 'SmartBudget.PrintList', null, 1, 1);
+
+insert into refer_items (list, link, code, name) values
+    ('RBS_ACCOUNT', 20001, '03101001', 'Лицевой счет главного распорядителя');
+
+insert into settings (object, property, users, value) values
+    ('COLUMN_EXP_ORDER_DATE_MAX', 'AUTO_FILL', 0, '1'),
+    ('COLUMN_EXP_ORDER_DATE_MAX', 'DAYS_QUANTITY', 0, '10'),
+    ('NASTR_CHECK_POST_BO', 'CASE_VALUE', 0, '0#Нет');

@@ -9,8 +9,8 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
     /// </summary>
     public class DocumentController
     {
-        private Document m_document;
-        private DocumentView m_view;
+        protected Document m_document;
+        protected DocumentView m_view;
 
         internal void AssignDocument(Document document, DocumentView view)
         {

@@ -28,6 +28,9 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         public const string DATE_CLASS = "DATE_CLASS";
         public const string CHECK_CLASS = "CHECK_CLASS";
         public const string DICT_CLASS = "DICT_CLASS";
+        // issue 18: account state (C9)
+        /// <summary>Кнопка действия над документом (ControlButton)</summary>
+        public const string BUTTON_CLASS = "BUTTON_CLASS";
 
         private const int LABEL_WIDTH = 150;
         private const int ROW_HEIGHT = 26;
@@ -76,6 +79,11 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 if (cd.ClassName == GRID_CLASS)
                 {
                     top = AddGrid(cd, alias, top);
+                }
+                else if (cd.ClassName == BUTTON_CLASS)
+                {
+                    m_panel.Controls.Add(new ControlButton { Text = cd.Title, Location = new Point(LABEL_WIDTH, top), Width = GetSize(cd, "width", 120) });
+                    top += ROW_HEIGHT;
                 }
                 else if (!gridAliases.Contains(alias))
                 {

@@ -50,7 +50,7 @@ namespace VALSANO.Web.SmartBudget.Forms
         }
 
         /// <summary>Заголовок: название объекта и линк документа</summary>
-        private void UpdateText()
+        protected void UpdateText()
         {
             Text = String.Format("{0} [{1}]", m_document.Schema.ObjectName, m_document.IsNewDocument ? "новый" : m_document.Link);
         }
@@ -115,7 +115,7 @@ namespace VALSANO.Web.SmartBudget.Forms
         /// элемент, VIEW_TABLE / SRC_TABLE - таблица активного грида (значения документа / загруженные),
         /// NASTR_SINGLE_ORDER - настройка пользователя
         /// </summary>
-        private object ArgResolver(string arg, string pressedToolCode, string[] args)
+        protected virtual object ArgResolver(string arg, string pressedToolCode, string[] args)
         {
             switch (arg)
             {

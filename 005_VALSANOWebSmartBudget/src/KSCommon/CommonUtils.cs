@@ -1,8 +1,11 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
+using Infragistics.Excel;
+using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinStatusBar;
 using KSCommon.Services;
 using VALSANO.Web.SmartBudget.DocumentClasses;
@@ -147,6 +150,55 @@ namespace VALSANO.Web.SmartBudget.KSCommon
             {
                 form.ShowDialog();
             }
+        }
+
+        // issue 18: account state (C9)
+        /// <summary>Элементы управления типа T в controls и во вложенных в них</summary>
+        public static T[] GetControls<T>(Control.ControlCollection controls) where T : Control
+        {
+            return controls.OfType<T>().Concat(controls.Cast<Control>().SelectMany(c => GetControls<T>(c.Controls))).ToArray();
+        }
+
+        /// <summary>Дата из текста (в формате клиента); false - текст не дата</summary>
+        public static bool TryParseDate(string text, out DateTime date)
+        {
+            return DateTime.TryParse(text, out date);
+        }
+
+        /// <summary>
+        /// Отмеченные строки грида (колонка checkedKey) - в Excel: заголовок и дата из data, видимые колонки (кроме
+        /// отметки) с их заголовками; книга code_время.xls во временной папке открывается в Excel. Имя файла книги;
+        /// null - не отмечено ни одной строки
+        /// </summary>
+        public static object ExportExcel(UltraGrid grid, string code, string checkedKey, global::KSCommon.ExcelPrintParams data)
+        {
+            UltraGridRow[] rows = grid.Rows.Where(r => r.Cells.IndexOf(checkedKey) >= 0 && true.Equals(r.Cells[checkedKey].Value)).ToArray();
+            if (rows.Length == 0)
+            {
+                MessageBox.Show("Отметьте строки для вывода в Excel.", "Внимание", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                return null;
+            }
+            var workbook = new Workbook();
+            Worksheet sheet = workbook.Worksheets.Add("Лист");
+            sheet.Rows[0].Cells[0].Value = data.title;
+            sheet.Rows[0].Cells[0].CellFormat.Font.Bold = ExcelDefaultableBoolean.True;
+            sheet.Rows[1].Cells[0].Value = Misc.IsStringEmpty(data.dateStr) ? "" : "на " + data.dateStr;
+            int c = 0;
+            foreach (UltraGridColumn column in grid.DisplayLayout.Bands[0].Columns.Where(col => !col.Hidden && !col.Key.Equals(checkedKey, StringComparison.InvariantCultureIgnoreCase)))
+            {
+                sheet.Rows[3].Cells[c].Value = column.Header.Caption;
+                sheet.Rows[3].Cells[c].CellFormat.Font.Bold = ExcelDefaultableBoolean.True;
+                sheet.Columns[c].Width = Math.Max(column.Header.Caption.Length, 12) * 256;
+                for (int r = 0; r < rows.Length; r++)
+                {
+                    sheet.Rows[r + 4].Cells[c].Value = rows[r].Cells[column].Value;
+                }
+                c++;
+            }
+            string fileName = Path.Combine(Path.GetTempPath(), String.Format("{0}_{1:yyyyMMdd_HHmmss}.xls", code, DateTime.Now));
+            BIFF8Writer.WriteWorkbookToFile(workbook, fileName);
+            ExcelWrapper.OpenFile(fileName);
+            return fileName;
         }
     }
 }

@@ -6,7 +6,6 @@ using VALSANO.Web.SmartBudget.KSCommon;
 using VALSANO.Web.SmartBudget.KSBase;
 using VALSANO.Web.SmartBudget.KSBase.Properties;
 using VALSANO.Web.SmartBudget.Interfaces;
-using VALSANO.Web.SmartBudget.DataCoordinates;
 using VALSANO.Web.SmartBudget.DocumentClasses; 
 using VALSANO.Web.SmartBudget.Forms;
 using VALSANO.Web.SmartBudget.Plans;

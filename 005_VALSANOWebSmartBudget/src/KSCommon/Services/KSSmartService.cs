@@ -532,5 +532,13 @@ namespace KSCommon.Services
         {
             return (ServerQueryResult)Invoke("ExecuteServiceMode", new object[] { cS, d, m, l })[0];
         }
+
+        // issue 18: account state (движение по счету)
+        [SoapDocumentMethod(NS + "GSM", RequestElementName = "GSM", RequestNamespace = NS, ResponseElementName = "GSMResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElementAttribute("GSMResult")]
+        public ServerQueryResult GetSumMoving(string cS, string l, string[] bk, [XmlArrayItemAttribute("ArrayOfString")] [XmlArrayItemAttribute(NestingLevel=1)] string[][] d, string dS)
+        {
+            return (ServerQueryResult)Invoke("GetSumMoving", new object[] { cS, l, bk, d, dS })[0];
+        }
     }
 }
