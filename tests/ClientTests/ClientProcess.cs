@@ -8,6 +8,7 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Infragistics.Win.UltraWinStatusBar;
 using VALSANO.Web.SmartBudget.Forms;
 using VALSANO.Web.SmartBudget.KSCommon;
@@ -257,6 +258,14 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             FieldInfo owner = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance);
             return owner == null ? null : owner.GetValue(form) as CommonDialog;
+        }
+
+        // issue 17, 18: книги Excel (печать реестра, вывод отмеченных строк)
+        /// <summary>Тексты ячеек строк книги</summary>
+        public static string[][] Rows(string book)
+        {
+            XNamespace ss = "urn:schemas-microsoft-com:office:spreadsheet";
+            return XDocument.Load(book).Descendants(ss + "Row").Select(r => r.Elements(ss + "Cell").Select(c => c.Value).ToArray()).ToArray();
         }
     }
 }

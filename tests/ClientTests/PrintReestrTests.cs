@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using Allabex.Repmaker;
 using Infragistics.Win.UltraWinGrid;
 using VALSANO.Web.SmartBudget.DocumentClasses;
@@ -71,13 +70,6 @@ namespace VALSANO.Web.SmartBudget.Tests
             string[] before = Directory.GetFiles(Path.GetTempPath(), template + "_*.xls");
             Descendants(print).OfType<Button>().Single(b => b.Text == "Сформировать").PerformClick();
             return Directory.GetFiles(Path.GetTempPath(), template + "_*.xls").Except(before).OrderBy(f => f).ToArray();
-        }
-
-        /// <summary>Тексты ячеек строк книги</summary>
-        private static string[][] Rows(string book)
-        {
-            XNamespace ss = "urn:schemas-microsoft-com:office:spreadsheet";
-            return XDocument.Load(book).Descendants(ss + "Row").Select(r => r.Elements(ss + "Cell").Select(c => c.Value).ToArray()).ToArray();
         }
 
         private static void PaymentOrdersReestr(FormMain main)

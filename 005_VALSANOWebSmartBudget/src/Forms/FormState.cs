@@ -39,7 +39,7 @@ namespace VALSANO.Web.SmartBudget.Forms
             container.Height = 110;
             Controls.Add(m_grid);
             m_grid.BringToFront();
-            ClientSize = new Size(900, 500);
+            ClientSize = new Size(1150, 500);
             m_grid.DoubleClickRow += grid_DoubleClickRow;
             document.BeforeButtonAction += (sender, e) => document.View.EndEdit();
             document.ButtonAction += (sender, e) => Evaluate();
