@@ -29,9 +29,12 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         public const string DATE_CLASS = "DATE_CLASS";
         public const string CHECK_CLASS = "CHECK_CLASS";
         public const string DICT_CLASS = "DICT_CLASS";
-        // issue 12: выпадающий список (пункты - из справочника поля) и дерево (узлы - строки значения поля)
+        /// <summary>Выпадающий список (пункты - из справочника поля)</summary>
         public const string COMBO_CLASS = "COMBO_CLASS";
+        /// <summary>Дерево (узлы - строки значения поля)</summary>
         public const string TREE_CLASS = "TREE_CLASS";
+        /// <summary>Кнопка действия над документом (ControlButton)</summary>
+        public const string BUTTON_CLASS = "BUTTON_CLASS";
 
         private const int LABEL_WIDTH = 150;
         private const int ROW_HEIGHT = 26;
@@ -80,6 +83,11 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 if (cd.ClassName == GRID_CLASS)
                 {
                     top = AddGrid(cd, alias, top);
+                }
+                else if (cd.ClassName == BUTTON_CLASS)
+                {
+                    m_panel.Controls.Add(new ControlButton { Text = cd.Title, Location = new Point(LABEL_WIDTH, top), Width = GetSize(cd, "width", 120) });
+                    top += ROW_HEIGHT;
                 }
                 else if (!gridAliases.Contains(alias))
                 {

@@ -4,7 +4,7 @@
 -- kept); @Link = -1: the empty tables. The image of payment orders (DOCUMENTS_X401002_SHOW): a third table, the
 -- payment orders whose links the caller put in #TMP_LOOK_PLAT (REF2), one row each.
 -- params: @Link int, @ObjCode varchar
--- when @ObjCode not like 'DOCUMENTS_PRIMARY%' and upper(@ObjCode) not in ('DOCUMENTS_7700022', 'DOCUMENTS_T0401002')
+-- when @ObjCode not like 'DOCUMENTS_PRIMARY%' and upper(@ObjCode) not in ('DOCUMENTS_7700022', 'DOCUMENTS_T0401002', 'DOCUMENTS_ACCSTATE', 'DOCUMENTS_EXEC_BO')
 select r.link, r.number, r.date, r.summa, r.note,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
        (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk,
@@ -38,7 +38,7 @@ select r.link, r.number, r.date, r.summa, r.note,
 from rem1 r
 where r.link in (select REF2 from "#TMP_LOOK_PLAT")
 order by r.link;
--- issue 13: a budget obligation and a payment order's draft (CopyBoToPp copies the one into the other): the header with
+-- a budget obligation and a payment order's draft (CopyBoToPp copies the one into the other): the header with
 -- the accounts of the payer (1) and the recipient (2), the recipient's bank details (from DICTIONARY_ACCOUNT_CORR_OFK),
 -- kept as attributes ATTR_<FIELD>; the rows with the BO's number and the parts of the BK code
 -- when upper(@ObjCode) in ('DOCUMENTS_7700022', 'DOCUMENTS_T0401002')
@@ -60,3 +60,13 @@ group by r.link;
 select r2.link, r2.kbk, r2.summa, r2.note, r2.num_bo, r2.dep, r2.div, r2.tgt, r2.exp, r2.item, r2.add_bk, r2.lcl,
        r2.cdep, r2.cdiv, r2.ctgt, r2.cexp, r2.citem, r2.cadd_bk, r2.clcl
 from rem2 r2 where r2.link_up = @Link order by r2.orders, r2.link;
+-- the state of the account of the document @Link (its attribute ATTR_ACCOUNT) on its date
+-- when @ObjCode = 'DOCUMENTS_ACCSTATE'
+select i.code as caccount, i.link as account, null as baccount, null as corr, r.date
+from rem1 r
+left join rem1_app a on a.link_up = r.link and a.object = obj_id('ATTR_ACCOUNT')
+left join refer_items i on i.list = 'DICTIONARY_PERSONAL_ACCOUNT' and i.link = a.value
+where r.link = @Link;
+-- the execution of budget obligations today
+-- when @ObjCode = 'DOCUMENTS_EXEC_BO'
+select null as caccount, null as account, null as baccount, null as corr, substr(getdate(), 1, 10) || ' 00:00:00.000' as date;
