@@ -13,6 +13,6 @@ namespace VALSANO.Web.SmartBudget.Structure { }
 namespace VALSANO.Web.SmartBudget.Scripts { }
 namespace VALSANO.Web.SmartBudget.KSCommon.Properties { }
 namespace VALSANO.Web.SmartBudget.KSCommon.ExcelPrint { }
-// issue 16: electronic exchange (FormEDE)
+// электронный обмен (FormEDE)
 namespace VALSANO.Web.SmartBudget.Settings { }
 namespace Allabex.CellConvert { }

@@ -109,12 +109,12 @@ namespace SqlServerStub
             c.CreateFunction("get_val", (object[] a) => Scalar(c,
                 "select value from settings where object = $1 and property = $2 and users in (0, $3) order by users desc limit 1",
                 Arg(a, 0), Arg(a, 1), Convert.ToInt64(Arg(a, 2) ?? 0L) == 0 ? Scalar(c, "select uid from s_users where name = $1", login) : Arg(a, 2)));
-            // issue 16: a setting's case (choice) value, kept as get_val's
+            // a setting's case (choice) value, kept as get_val's
             c.CreateFunction("get_val_case", (object[] a) => Scalar(c, "select get_val($1, $2, $3)", Arg(a, 0), Arg(a, 1), Arg(a, 2)));
             c.CreateFunction("obj_id", query("select link from s_objects where code = $1"));
             c.CreateFunction("PROP_ID", query("select link from s_objects where code = $1"));
             c.CreateFunction("obj_code", query("select code from s_objects where link = $1"));
-            // issue 19: the name of an object (the dictionary of the automaton's functions)
+            // the name of an object (the dictionary of the automaton's functions)
             c.CreateFunction("OBJ_NAME", query("select name from s_objects where link = $1"));
             c.CreateFunction("user_id", (object[] a) => Scalar(c, "select uid from s_users where name = $1", Arg(a, 0) ?? login));
             c.CreateFunction("suser_sname", (object[] a) => login);
@@ -124,9 +124,9 @@ namespace SqlServerStub
             c.CreateFunction("upper", (object[] a) => Arg(a, 0) == null ? null : Convert.ToString(a[0], CultureInfo.InvariantCulture).ToUpperInvariant());
             c.CreateFunction("lower", (object[] a) => Arg(a, 0) == null ? null : Convert.ToString(a[0], CultureInfo.InvariantCulture).ToLowerInvariant());
             c.CreateFunction("len", (object[] a) => Arg(a, 0) == null ? null : (object)(long)Convert.ToString(a[0], CultureInfo.InvariantCulture).TrimEnd().Length);
-            // issue 22: left(s, n), the first n characters of s
+            // left(s, n), the first n characters of s
             c.CreateFunction("left", (object[] a) => Arg(a, 0) == null ? null : Convert.ToString(a[0], CultureInfo.InvariantCulture) is string s && s.Length > Convert.ToInt32(a[1]) ? s.Substring(0, Convert.ToInt32(a[1])) : a[0]);
-            // issue 14: the code of an object's class (a document type's: which analytic signs procedures serve it)
+            // the code of an object's class (a document type's: which analytic signs procedures serve it)
             c.CreateFunction("obj_class_code", query("select class from obj_classes where object = obj_id($1)"));
             // raiserror(message): ends the statement with an error (SQL Server's RAISERROR), message as given
             c.CreateFunction<object>("raiserror", (object[] a) => throw new SqlError(50000, Convert.ToString(Arg(a, 0), CultureInfo.InvariantCulture)));

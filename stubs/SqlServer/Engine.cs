@@ -729,7 +729,7 @@ namespace SqlServerStub
                 AddBefore(s.FirstTokenIndex, "create " + (name.StartsWith("#") ? "temp " : "") + "table \"" + name + "\" as ");
             }
 
-            // issue 20: table-valued functions
+            // table-valued functions
             /// <summary>A table-valued function in FROM, name(args): the select of procs/name.sql as a subquery, each of
             /// its parameters replaced by the text of its argument.</summary>
             public override void Visit(SchemaObjectFunctionTableReference f)
@@ -853,7 +853,7 @@ namespace SqlServerStub
                 {
                     sb.Append(t.Text);
                 }
-                // issue 17: T-SQL reads "1or" as 1 or; SQLite needs the space
+                // T-SQL reads "1or" as 1 or; SQLite needs the space
                 if ((t.TokenType == TSqlTokenType.Integer || t.TokenType == TSqlTokenType.Numeric) && i < f.LastTokenIndex && char.IsLetter(m_tokens[i + 1].Text[0]))
                 {
                     sb.Append(' ');

@@ -38,7 +38,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             info.RedirectStandardOutput = true;
             info.EnvironmentVariables["XDG_DATA_HOME"] = home;
             info.EnvironmentVariables["TMPDIR"] = home;
-            // issue 15: свое хранилище сертификатов Mono (~/.config/.mono)
+            // свое хранилище сертификатов Mono (~/.config/.mono)
             info.EnvironmentVariables["XDG_CONFIG_HOME"] = home;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             try
@@ -169,7 +169,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
         }
 
-        // issue 12: формы документов - и в тестах их плагинов
+        // формы документов - и в тестах их плагинов
         /// <summary>Форма документа с номером number, открытая двойным щелчком в списке платежных поручений</summary>
         public static FormDocument Open(FormMain main, string number)
         {
@@ -193,7 +193,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             return (Document)typeof(FormDocument).GetField("m_document", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
 
-        // issue 16: модальные окна обмена (выбор файла, прием, выгрузка)
+        // модальные окна обмена (выбор файла, прием, выгрузка)
         /// <summary>
         /// Модальное окно, которое откроет обработчик (сценарий ждет, пока его не закроют): когда откроется видимое окно,
         /// для которого match - true, с ним выполняется action. Возвращает проверку, которую сценарий вызывает после:
@@ -286,7 +286,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             return owner == null ? null : owner.GetValue(form) as CommonDialog;
         }
 
-        // issue 14 (перенесено issue 13: нужно и его тестам): список формы, строка документа, перезагрузка списка, ответы
+        // список формы, строка документа, перезагрузка списка, ответы
         // на окна
         /// <summary>Список документов формы</summary>
         public static DocumentList List(FormDocList form)
@@ -323,8 +323,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             {
                 foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != main && f.MdiParent == null && f.Visible && seen.Add(f)).ToList())
                 {
-                    FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    dialogs.Add(dialog.Text + ": " + (message == null ? "" : message.GetValue(dialog) + " ") + string.Join(" ", Descendants(dialog).Select(c => c.Text)));
+                    dialogs.Add(DialogText(dialog));
                     if (handle(dialog))
                     {
                         continue;
@@ -347,7 +346,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             return timer;
         }
 
-        // issue 17, 18: книги Excel (печать реестра, вывод отмеченных строк)
+        // книги Excel (печать реестра, вывод отмеченных строк)
         /// <summary>Тексты ячеек строк книги</summary>
         public static string[][] Rows(string book)
         {

@@ -107,7 +107,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             string link = null;
             string empty = null;
             string shown = null;
-            OnShown(f => f is FormDocument, f =>
+            WhenShown(f => f is FormDocument, f =>
             {
                 empty = Field(f, "number").Text + Field(f, "summa").Text;
                 Fill(f, number, "700");
@@ -137,7 +137,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             var dialogs = new List<string>();
             Timer timer = WatchDialogs(main, dialogs, f => f is FormDocument);
             var links = new List<string>();
-            OnShown(f => f is FormDocument, f =>
+            WhenShown(f => f is FormDocument, f =>
             {
                 Fill(f, "", "0");
                 Tool(f, "Сохранить").PerformClick();
@@ -235,29 +235,13 @@ namespace VALSANO.Web.SmartBudget.Tests
         /// <summary>В окне выбора справочника, когда оно откроется, выбирается строка с текстом text</summary>
         private static void Choose(string text, List<string> captions)
         {
-            OnShown(f => Descendants(f).OfType<Button>().Any(b => b.Text == "Выбрать"), f =>
+            WhenShown(f => Descendants(f).OfType<Button>().Any(b => b.Text == "Выбрать"), f =>
             {
                 captions.Add(f.Text);
                 DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
                 grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => text.Equals(r.Cells["note"].Value)).Cells["note"];
                 Descendants(f).OfType<Button>().Single(b => b.Text == "Выбрать").PerformClick();
             });
-        }
-
-        /// <summary>Действие act в окне, когда откроется окно match (один раз): модальное окно не дает сценарию идти дальше</summary>
-        private static void OnShown(Func<Form, bool> match, Action<Form> act)
-        {
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
-                if (form != null)
-                {
-                    timer.Stop();
-                    act(form);
-                }
-            };
-            timer.Start();
         }
     }
 }

@@ -119,7 +119,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 }),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 2, f => Tool(f, "Добавить элемент условия").PerformClick()),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[1].HasNodes, f => Tool(f, "Контроль автомата").PerformClick()),
-                () => Ready<Form>(IsMessage, f => { messages.Add(Message(f)); f.Close(); s_closed.Add(f); }),
+                () => Ready<Form>(IsMessage, f => { messages.Add(DialogText(f)); f.Close(); s_closed.Add(f); }),
                 () => Ready<FormDocumentSettingsOper>(f => true, f =>
                 {
                     ComboBox field = Combo(f, "fieldBox");
@@ -130,7 +130,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                     Tool(f, "Добавить элемент условия").PerformClick();
                 }),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[1].Nodes[0].Text == "НЕ", f => Tool(f, "Сохранить").PerformClick()),
-                () => Ready<Form>(IsMessage, f => { messages.Add(Message(f)); f.Close(); s_closed.Add(f); }),
+                () => Ready<Form>(IsMessage, f => { messages.Add(DialogText(f)); f.Close(); s_closed.Add(f); }),
                 () => Ready<FormDocumentSettingsOper>(f => true, f => f.Close()),
                 () => Ready<FormDocumentSettings>(f => Values(f)[1].Contains("102 Перечисление налога"), f => f.Close()));
             Assert.False(deleteEnabled);
@@ -221,11 +221,6 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static bool IsMessage(Form form)
         {
             return form.GetType().Name == "MessageBoxForm";
-        }
-
-        private static string Message(Form form)
-        {
-            return form.Text + ": " + string.Join(" ", Descendants(form).Select(c => c.Text)) + " " + form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(form);
         }
 
         private static DataGridView Grid(Form form)

@@ -17,7 +17,7 @@ using static VALSANO.Web.SmartBudget.Tests.ClientProcess;
 namespace VALSANO.Web.SmartBudget.Tests
 {
     /// <summary>
-    /// Отметки и режимы списка платёжных поручений (issue 14): аналитические признаки, браковка, сервисные режимы - на
+    /// Отметки и режимы списка платёжных поручений: аналитические признаки, браковка, сервисные режимы - на
     /// своих засеянных документах 141-144 (линки 14001-14004)
     /// </summary>
     [Collection(ServedServiceCollection.NAME)]

@@ -10,7 +10,7 @@ using static VALSANO.Web.SmartBudget.Tests.ClientProcess;
 namespace VALSANO.Web.SmartBudget.Tests
 {
     /// <summary>
-    /// Операция строки платёжного поручения (issue 14): дерево операции, изменение и сброс операции в активной строке и
+    /// Операция строки платёжного поручения: дерево операции, изменение и сброс операции в активной строке и
     /// во всех строках - кнопками формы документа на своих засеянных документах 14-1 (только смотрится) и 14-2
     /// </summary>
     [Collection(ServedServiceCollection.NAME)]

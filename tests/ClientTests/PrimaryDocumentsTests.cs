@@ -198,7 +198,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             return dialogs;
         }
 
-        // issue 20: AddMultiPrimary
+        // AddMultiPrimary
         /// <summary>
         /// "Добавить файлы" в списке прикрепленных к 20-2 (AddMultiPrimary): два файла с примечанием - два локальных
         /// документа; каждый, открытый и сохраненный ("Сохранить", AddDocSave), передается на сервис (больший части - по

@@ -139,7 +139,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             {
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
                 {
-                    messages.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                    messages.Add(MessageText(box));
                     box.Close();
                 }
             };

@@ -202,7 +202,7 @@ namespace VALSANO.Web.SmartBudget.KSBase
         {
             try
             {
-                // issue 15: Mono не открывает документ по пути (Access denied): его открывает программа рабочего стола
+                // Mono не открывает документ по пути (Access denied): его открывает программа рабочего стола
                 if (Environment.OSVersion.Platform == PlatformID.Unix)
                     System.Diagnostics.Process.Start("xdg-open", String.Format("\"{0}\"", path));
                 else

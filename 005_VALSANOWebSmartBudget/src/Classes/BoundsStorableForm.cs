@@ -14,8 +14,8 @@ namespace VALSANO.Web.SmartBudget.Classes
     public class BoundsStorableForm : Form
     {
         /// <summary>
-        /// issue 19: a dialog shown with ShowDialog and never disposed is not torn down by its finalizer: under Mono
-        /// Form.Dispose lays out the owner form from the finalizer thread, which fails in GDI+ and ends the program
+        /// Окно, показанное ShowDialog и не освобожденное, не разбирается финализатором: в Mono Form.Dispose из
+        /// потока финализатора раскладывает окно-владельца, что падает в GDI+ и завершает программу
         /// </summary>
         protected override void Dispose(bool disposing)
         {

@@ -180,7 +180,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             }
         }
 
-        // issue 12: пункты выпадающего списка формы документа
+        // пункты выпадающего списка формы документа
         /// <summary>Значения поля field всех строк справочника (загруженного); нет поля - пусто</summary>
         public object[] GetColumn(string field)
         {
@@ -223,7 +223,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return m_data;
         }
 
-        // issue 21: справочники полей формы (MacroProcessor)
+        // справочники полей формы (MacroProcessor)
         /// <summary>Поля документа через запятую для значений (CallParams.ColumnsFields)</summary>
         public string GetColumnsFields()
         {

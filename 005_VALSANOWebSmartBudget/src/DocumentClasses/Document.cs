@@ -31,7 +31,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// <summary>Список документов, из которого открыт документ</summary>
         protected IDocumentList m_docList;
         private readonly IDocumentSchema m_schema;
-        // issue 21: справочники полей формы (BudgetModeDocument)
+        // справочники полей формы (BudgetModeDocument)
         /// <summary>Справочники полей формы документа</summary>
         protected readonly MacroProcessor m_macroProcessor;
 
@@ -104,7 +104,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             if (main != null && main.Rows.Count == 0)
             {
                 main.Rows.Add(main.NewRow());
-                // issue 20: новый первичный документ прикрепляется к документу своего списка
+                // новый первичный документ прикрепляется к документу своего списка
                 var list = m_docList as DocumentList;
                 if (m_schema is PrimaryDocumentSchema && list != null && main.Columns.Contains("link_up"))
                 {
@@ -540,7 +540,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return m_link;
         }
 
-        // issue 20: файл первичного документа
+        // файл первичного документа
         /// <summary>
         /// Файл нового первичного документа (поле filename) - в хранилище сервиса; путь к нему - в поле path; false -
         /// файл не передан (сообщение показано)
@@ -647,7 +647,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             }
         }
 
-        // issue 12: плагины формы документа: реквизиты печатной формы, перенос кандидатов, заполнение режимом сервера
+        // плагины формы документа: реквизиты печатной формы, перенос кандидатов, заполнение режимом сервера
         /// <summary>
         /// Доп. атрибуты печатной формы (StAdAt: руководитель, главный бухгалтер, исполнитель) корреспондента, линк
         /// которого - в поле key ("номер_таблицы.ПОЛЕ"), - в поля fields (через запятую) с именами атрибутов (BOSS,

@@ -151,7 +151,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return m_model;
         }
 
-        // issue 16: electronic exchange
+        // электронный обмен
         /// <summary>Схемы таблиц документа (GSh: пустые таблицы EDIT по алиасам); null - схема не загружена</summary>
         public TableSchemaCollection TableSchemas
         {

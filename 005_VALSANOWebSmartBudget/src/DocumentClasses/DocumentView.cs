@@ -370,7 +370,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 grid.ActiveRow == null ? Model.GetRowCount(alias) : grid.ActiveRow.ListIndex);
         }
 
-        // issue 12: сообщения документа, доступность полей ввода, выпадающие списки и деревья
+        // сообщения документа, доступность полей ввода, выпадающие списки и деревья
         /// <summary>
         /// Сообщение документа (Document.SendMessage): AliasReadOnly - поле ввода только для чтения (или нет),
         /// AliasComboEmptyRow - у выпадающего списка пустой пункт первым (или его нет); true - обработано

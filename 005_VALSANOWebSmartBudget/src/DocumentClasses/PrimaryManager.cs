@@ -54,7 +54,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return res;
         }
 
-        // issue 20: передача файла первичного документа на сервис
+        // передача файла первичного документа на сервис
         /// <summary>Размер части файла, передаваемой за один вызов APDBP</summary>
         private const int PART_SIZE = 512 * 1024;
 

@@ -110,7 +110,7 @@ namespace VALSANO.Web.SmartBudget.Forms
             var props = tool.Tag as ToolProps;
             m_document.View.EndEdit();
             object result = Utils.ExecutePlugin(tool.Tag.ToString(), props != null && !Misc.IsStringEmpty(props.ToolCode) ? props.ToolCode : e.Tool.Key, ArgResolver);
-            // issue 12: таблица, которую вернул плагин (InitRaspExtendEdit, RaspExtendEdit), - в таблицу активного грида
+            // таблица, которую вернул плагин (InitRaspExtendEdit, RaspExtendEdit), - в таблицу активного грида
             IDataCoordinates grid = m_document.View.GetActiveGridCoord();
             if (result is DataTable && grid != null && result != m_document.GetTable(grid.Alias, false))
             {

@@ -12,7 +12,7 @@ namespace VALSANO.Web.SmartBudget.Forms
     {
         public FormPrint(string html)
         {
-            // issue 15: стили протокола - не текст
+            // стили протокола - не текст
             html = Regex.Replace(html ?? "", @"<style.*?</style>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             string text = Regex.Replace(html ?? "", @"<br\s*/?>|</p>|</tr>|</h\d>", "\r\n", RegexOptions.IgnoreCase);
             // ячейки таблицы протокола - через табуляцию (и незакрытые заголовки колонок)

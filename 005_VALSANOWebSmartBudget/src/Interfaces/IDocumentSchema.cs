@@ -35,7 +35,7 @@ namespace VALSANO.Web.SmartBudget.Interfaces
         /// <summary>Алиас таблицы по ее номеру; если не найден - сам номер</summary>
         string ResolveAlias(string num);
 
-        // issue 16: electronic exchange
+        // электронный обмен
         /// <summary>Схемы таблиц документа (для временных таблиц электронного приема)</summary>
         TableSchemaCollection TableSchemas { get; }
     }

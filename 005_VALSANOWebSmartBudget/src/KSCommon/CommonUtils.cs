@@ -55,7 +55,7 @@ namespace VALSANO.Web.SmartBudget.KSCommon
             return links.Any(link => new Document(schema, link, null).IsCached);
         }
 
-        // issue 15: electronic signatures
+        // электронная подпись
         /// <summary>
         /// Можно ли менять документ на сервере (например, подписывать): нельзя, если он не сохранен на сервер
         /// (отрицательный линк) или есть его локальная копия; msg - причина
@@ -152,7 +152,7 @@ namespace VALSANO.Web.SmartBudget.KSCommon
             }
         }
 
-        // issue 18: account state (C9)
+        // состояние лицевого счета
         /// <summary>Элементы управления типа T в controls и во вложенных в них</summary>
         public static T[] GetControls<T>(Control.ControlCollection controls) where T : Control
         {

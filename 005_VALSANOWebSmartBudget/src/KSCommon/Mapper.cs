@@ -31,7 +31,7 @@ namespace VALSANO.Web.SmartBudget.KSCommon
             get { return Path.Combine(LocalPath, "Cache"); }
         }
 
-        // issue 16: electronic exchange
+        // электронный обмен
         /// <summary>Протоколы (электронного приема); папка создается, если ее нет</summary>
         public static string ProtocolsPath
         {

@@ -402,7 +402,7 @@ namespace KSCommon.Services
             return (ServerQueryResult)Invoke("AutoSetDocsAnaliticSigns", new object[] { cS, lns, mU })[0];
         }
 
-        // issue 17: печать реестра и отчеты (FormPrint)
+        // печать реестра и отчеты (FormPrint)
         [SoapDocumentMethod(NS + "GDTp", RequestElementName = "GDTp", RequestNamespace = NS, ResponseElementName = "GDTpResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElementAttribute("GDTpResult")]
         public ServerQueryResult GetDocType(string dC, string cS)
@@ -473,7 +473,7 @@ namespace KSCommon.Services
             return (byte[])Invoke("GetHash", new object[] { f })[0];
         }
 
-        // issue 11: the document form (GANN - its settings) and the offline signing it brings into the build (CRvLs)
+        // форма документа (GANN - ее настройки) и автономная подпись (CRvLs)
         [SoapDocumentMethod(NS + "GANN", RequestElementName = "GANN", RequestNamespace = NS, ResponseElementName = "GANNResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElementAttribute("GANNResult")]
         public ServerQueryResult GetAutoNumNastr(string cS, string cO, string cP)
@@ -488,7 +488,7 @@ namespace KSCommon.Services
             return (ServerQueryResult)Invoke("CheckRevocationList", new object[] { cS })[0];
         }
 
-        // issue 16: electronic exchange (EOD file)
+        // электронный обмен (файл ЭоД)
         [SoapDocumentMethod(NS + "GEdFlTx", RequestElementName = "GEdFlTx", RequestNamespace = NS, ResponseElementName = "GEdFlTxResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElementAttribute("GEdFlTxResult")]
         public ServerQueryResult GetEdeFileText(string cS, string dC, string sLns)
@@ -525,7 +525,7 @@ namespace KSCommon.Services
             return (ServerQueryResult)Invoke("ResetPropValueAll", new object[] { cS, ps })[0];
         }
 
-        // issue 14: сервисные режимы
+        // сервисные режимы
         [SoapDocumentMethod(NS + "ESM", RequestElementName = "ESM", RequestNamespace = NS, ResponseElementName = "ESMResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElementAttribute("ESMResult")]
         public ServerQueryResult ExecuteServiceMode(string cS, string d, string m, string[] l)
@@ -533,7 +533,7 @@ namespace KSCommon.Services
             return (ServerQueryResult)Invoke("ExecuteServiceMode", new object[] { cS, d, m, l })[0];
         }
 
-        // issue 21: бюджетная классификация документа (FormBC)
+        // бюджетная классификация документа (FormBC)
         [SoapDocumentMethod(NS + "GBKFs", RequestElementName = "GBKFs", RequestNamespace = NS, ResponseElementName = "GBKFsResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElementAttribute("GBKFsResult")]
         public ServerQueryResult GetBKFields(string cS)
@@ -548,7 +548,7 @@ namespace KSCommon.Services
             return (ServerQueryResult)Invoke("GetRBSAccount", new object[] { cS, nC, nA, oC })[0];
         }
 
-        // issue 20: передача файлов первичных документов
+        // передача файлов первичных документов
         [SoapDocumentMethod(NS + "CAPBP", RequestElementName = "CAPBP", RequestNamespace = NS, ResponseElementName = "CAPBPResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElementAttribute("CAPBPResult")]
         public ServerQueryResult CanAddPrimaryByPart()
@@ -570,7 +570,7 @@ namespace KSCommon.Services
             return (ServerQueryResult)Invoke("AddPrimaryDocumentByPart", new object[] { cS, bts, fN, f, l, hash })[0];
         }
 
-        // issue 12: плагины формы документа (реквизиты печатной формы, заполнение документа режимом сервера)
+        // плагины формы документа (реквизиты печатной формы, заполнение документа режимом сервера)
         [SoapDocumentMethod(NS + "StAdAt", RequestElementName = "StAdAt", RequestNamespace = NS, ResponseElementName = "StAdAtResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElementAttribute("StAdAtResult")]
         public ServerQueryResult SetAddAttr(string cS, string crLn)
@@ -585,7 +585,7 @@ namespace KSCommon.Services
             return (ServerQueryResult)Invoke("BindDSSV", new object[] { cS, l, oC, cM, cP })[0];
         }
 
-        // issue 18: account state (движение по счету)
+        // состояние лицевого счета (движение по счету)
         [SoapDocumentMethod(NS + "GSM", RequestElementName = "GSM", RequestNamespace = NS, ResponseElementName = "GSMResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElementAttribute("GSMResult")]
         public ServerQueryResult GetSumMoving(string cS, string l, string[] bk, [XmlArrayItemAttribute("ArrayOfString")] [XmlArrayItemAttribute(NestingLevel=1)] string[][] d, string dS)
