@@ -10,7 +10,7 @@ namespace VALSANO.Web.SmartBudget.Tests
 {
     /// <summary>
     /// Веб-методы без вызовов в клиенте (issue 22) через SOAP на демонстрационных данных заглушки SQL Server:
-    /// окружение пользователя, журнал, рабочая дата, режимы документов, флаги, настройки и форматы
+    /// окружение пользователя, журнал, рабочая дата, режимы документов, флаги и имя объекта, настройки и форматы, отчеты нового вида, роспись и лимиты
     /// </summary>
     public partial class ServedServiceTests
     {
@@ -109,6 +109,8 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal("false", Value(unknown, "S"));
             Assert.Contains("Документ 201 не найден", Value(unknown, "L"));
 
+            Assert.Equal("Платёжные поручения", Data<string>(Call("GObNm", "cd", PP)));
+            Assert.Equal("", Data<string>(Call("GObNm", "cd", "NO_SUCH_OBJECT")));
             Assert.Equal("FILL_FROM_BO", Value(Call("GIM", "oC", PP), "D"));
             DataRow search = Data<DataSet>(Call("GSS", "cSO", "SEARCH_CORR", "cOC", PP)).Tables[0].Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "DICTIONARY_CORR", "SELECT_DICT_CORR" }, new[] { search["DICT"], search["METHOD"] });
@@ -117,6 +119,31 @@ namespace VALSANO.Web.SmartBudget.Tests
             DataRow heads = Data<DataTable>(Call("StAdAt", "crLn", "1")).Rows[0];
             Assert.Equal(new object[] { "Петров Пётр Петрович", "Генеральный директор", "Смирнова Анна Ивановна", "Кузнецова Мария Сергеевна", "Экономист" },
                 new[] { heads["BOSS"], heads["BOSS_DOL"], heads["BUH_FIO"], heads["ISP_FIO"], heads["ISP_DOL"] });
+        }
+
+        /// <summary>Отчет нового вида по коду: настройки отчета шлюза 17001 и вариант, запомненный за пользователем</summary>
+        [Fact]
+        public void NewReportSettingsByCodeKeepTheChosenVariant()
+        {
+            DataSet settings = Data<DataSet>(Call("GNRpSs", "gL", "17001", "vt", "17022", "ur", "budget", "rpC", "REP_PP_CHECKED"));
+            Assert.Equal(new[] { "Получатель", "Дата" }, settings.Tables["GroupTable"].Rows.Cast<DataRow>().Select(r => (string)r["name"]));
+            Assert.Equal("17022", Value(Call("GNRpV", "ln", "17010", "vt", "17020", "ur", "budget"), "D"));
+            XmlElement unknown = Call("GNRpSs", "gL", "17001", "vt", "", "ur", "budget", "rpC", "NO_SUCH_REPORT");
+            Assert.Equal("false", Value(unknown, "S"));
+            Assert.Equal("Отчет не найден", Value(unknown, "U"));
+        }
+
+        /// <summary>Роспись (БР) и лимиты (ЛБО) по кодам бюджетной классификации строк на дату</summary>
+        [Fact]
+        public void BudgetScheduleAndLimitsOfCodesToDate()
+        {
+            string[][] codes = { new[] { "01", "02", "0001" }, new[] { "01", "03", "0002" } };
+            DataTable table = Data<DataSet>(Call("GBrLboTb", "dLn", "201", "dC", PP, "fds", new[] { "RZ", "CS", "VR" }, "vls", codes, "dSt", "2026-03-01", "pd", "")).Tables[0];
+            Assert.Equal(new[] { "01.02.0001|100000|80000", "01.03.0002|5000|5000" },
+                table.Rows.Cast<DataRow>().Select(r => string.Format("{0}|{1}|{2}", r["kbk"], r["br"], r["lbo"])));
+            XmlElement wrong = Call("GBrLboTb", "dLn", "БО-1", "dC", PP, "fds", new[] { "RZ" }, "vls", codes, "dSt", "", "pd", "");
+            Assert.Equal("false", Value(wrong, "S"));
+            Assert.Equal("Ошибка получения таблицы БР/ЛБО", Value(wrong, "U"));
         }
 
         [Fact]

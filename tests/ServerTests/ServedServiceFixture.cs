@@ -87,6 +87,19 @@ namespace VALSANO.Web.SmartBudget.Tests
                             writer.WriteElementString("string", NS, item);
                         }
                     }
+                    else if (value is string[][])
+                    {
+                        // string[][] (issue 22): строки ArrayOfString
+                        foreach (string[] row in (string[][])value)
+                        {
+                            writer.WriteStartElement("ArrayOfString", NS);
+                            foreach (string item in row)
+                            {
+                                writer.WriteElementString("string", NS, item);
+                            }
+                            writer.WriteEndElement();
+                        }
+                    }
                     else if (value is object[][])
                     {
                         // object[][] (issue 22): строки ArrayOfAnyType из строковых значений anyType
