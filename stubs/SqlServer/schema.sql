@@ -215,7 +215,7 @@ create table doc_menu (
     tool_code text
 );
 
--- document lists (issue 8): the fields of a document type (exec GET_OBJECT_FIELDS; kind: view - a column of its
+-- document lists: the fields of a document type (exec GET_OBJECT_FIELDS; kind: view - a column of its
 -- list, edit - a field of its form; calias: the table the field is in), the aliases of a document's tables by their
 -- number (exec EDIT_ALIASES), and the rights a toolbar tool needs (doc_menu.access: 1 - view, 2 - edit; 0 - none)
 create table obj_fields (
@@ -237,7 +237,7 @@ create table obj_aliases (
 
 alter table doc_menu add column access integer not null default 0;
 
--- issue 22: the server's remaining web methods
+-- the server's remaining web methods
 -- values handed to a procedure under a request id (RID): a name (code) with a number (int) or a text (varchar)
 create table sys_values (
     rid text not null collate nocase,
@@ -254,17 +254,17 @@ create table s_corr_app (
     value text
 );
 
--- issue 20: administration: the users' administrator rights (exec admin_users_groups; adm_arm 4 - complex administrator)
+-- administration: the users' administrator rights (exec admin_users_groups; adm_arm 4 - complex administrator)
 create table user_rights (
     uid integer primary key,
     adm_sys integer not null default 0,
     adm_arm integer not null default 0
 );
 
--- issue 17: printing. The name of a print call (gate), shown as the report's name
+-- printing. The name of a print call (gate), shown as the report's name
 alter table gate add column name text;
 
--- issue 11: the document form (job C3): the rows of a document (rem2: its second table), the values a save hands to
+-- the document form (job C3): the rows of a document (rem2: its second table), the values a save hands to
 -- SAVE, SAVE_DOC and CHECK under a request id (sys_table: table alias, row, field, value), the tools of a document's
 -- form (doc_menu.in_form = 1, GET_DOC_MENU @nVisible2 = 1) and the attributes of a form's fields (obj_fields.attributes:
 -- <Attr><Ctrl><prop name="...">value</prop></Ctrl></Attr>)
@@ -288,7 +288,7 @@ create table sys_table (
 alter table doc_menu add column in_form integer not null default 0;
 alter table obj_fields add column attributes text;
 
--- issue 15: electronic signatures (online): the signatures of documents, one per document and user (a detached
+-- electronic signatures (online): the signatures of documents, one per document and user (a detached
 -- PKCS#7 signature, base64, of the document's text from SIGNGETTEXT)
 create table doc_signs (
     link integer primary key,
@@ -298,7 +298,7 @@ create table doc_signs (
     signature text not null
 );
 
--- issue 16: electronic exchange
+-- electronic exchange
 -- formats of the exchange files of an object (EDE import: SIMPLEEOD; EOD file: web_eod_form_text): text lines
 -- "TAG=value"; the tag whose field is null starts a document, the others give its fields (number, date as dd.mm.yyyy,
 -- summa, corr, note), in the order of orders
@@ -321,14 +321,14 @@ create table fo2fns (
     summa real not null default 0
 );
 
--- issue 19: document settings (C10): the classes of objects (OBJ_CLASS_ID_M(class), procs/OBJ_CLASS_ID_M.sql, gives
+-- document settings (C10): the classes of objects (OBJ_CLASS_ID_M(class), procs/OBJ_CLASS_ID_M.sql, gives
 -- the objects of a class, as the dictionary of the automaton's functions (AUTO_OPERATOR_CLASS) asks)
 create table obj_classes (
     class text not null collate nocase,
     object integer not null
 );
 
--- issue 14: marks and modes (C5): the analytic signs of a document type (mask: the LIKE pattern on a document's note
+-- marks and modes (C5): the analytic signs of a document type (mask: the LIKE pattern on a document's note
 -- by which the automaton AUTOMAT_ANALITIC sets the sign) and the signs of documents (run: 0 - set by a user, n - by
 -- the n-th automatic run); the classes of objects (obj_classes above) are read by obj_class_code()
 create table analitic_signs (
@@ -345,7 +345,7 @@ create table doc_analitic (
     primary key (link_up, sign)
 );
 
--- issue 14: the operation tree (C5): operations with their postings, the entries of the dictionary DICTIONARY_OPER_PROV
+-- the operation tree (C5): operations with their postings, the entries of the dictionary DICTIONARY_OPER_PROV
 -- (LIST; oper_sn: the posting's number in its operation; SELECT_OPER_RELATION: the operations a posting's credit
 -- account leads to), and the operation of a document's row (rem2)
 create table oper_prov (
@@ -363,7 +363,7 @@ alter table rem2 add column cdebit text;
 alter table rem2 add column ccredit text;
 alter table rem2 add column oper_sn integer;
 
--- issue 21: the extra forms of a document's plug-ins: the key field of a form's field (obj_fields.field_key: the id of
+-- the extra forms of a document's plug-ins: the key field of a form's field (obj_fields.field_key: the id of
 -- the value chosen from its dictionary), the budget classification's schema (get_bk_fields: the fields of a document's
 -- BK rows on the tabs 1-3 of the BK window) and the RBS accounts of budget accounts and correspondents (getRBSaccount)
 alter table obj_fields add column field_key text;
@@ -383,12 +383,12 @@ create table rbs_accounts (
     name text
 );
 
--- issue 12: the document form's plug-ins (C3): the rows of a document keep their account and correspondent's account
+-- the document form's plug-ins (C3): the rows of a document keep their account and correspondent's account
 -- (the keys by which RaspExtendEdit groups them)
 alter table rem2 add column account2 text;
 alter table rem2 add column corr2 text;
 
--- issue 13: CopyBoToPp (a budget obligation into a payment order's draft): the rows of a document keep the BO's number
+-- CopyBoToPp (a budget obligation into a payment order's draft): the rows of a document keep the BO's number
 -- and the parts of their BK code with their ids (c...); the accounts of correspondents in the treasury (the dictionary
 -- DICTIONARY_ACCOUNT_CORR_OFK: an account CACCOUNT of the correspondent CORR, with its treasury account and bank details)
 alter table rem2 add column num_bo text;
@@ -420,7 +420,7 @@ create table account_corr_ofk (
     CSUMKIND text
 );
 
--- issue 15: offline signing: the entries of a status object (s_note, as SYS_STAT_EODDOCSTATUS: code, name) and the
+-- offline signing: the entries of a status object (s_note, as SYS_STAT_EODDOCSTATUS: code, name) and the
 -- statuses a document got (rem1_sign: the last one is its status)
 create table s_note (
     link integer primary key,
@@ -435,7 +435,7 @@ create table rem1_sign (
     stat integer
 );
 
--- issue 18: account state (C9): the accounts a state is evaluated for, handed under a request id (account, budget
+-- account state (C9): the accounts a state is evaluated for, handed under a request id (account, budget
 -- account, correspondent), and the movements of personal accounts (refer_items of DICTIONARY_PERSONAL_ACCOUNT) by the
 -- parts of their budget classification codes (dep, div, tgt, exp, item, add_bk, lcl): incoming and outgoing sums, the
 -- document of a movement and the budget obligation (rem1 of DOCUMENTS_7700022) a payment executes

@@ -129,7 +129,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (5, 'MAIN_MENU', 'MENU_POP_HELP', 'MAIN_MENU', 2, 'Справка', null, null),
     (6, 'MAIN_MENU', 'MENU_BAR_INFO', 'MENU_POP_HELP', 1, 'О программе', 'SmartBudget.Info', null);
 
--- document lists (issue 8): payment orders (DOCUMENTS_0401060) and budget obligations (DOCUMENTS_7700022) with the
+-- document lists: payment orders (DOCUMENTS_0401060) and budget obligations (DOCUMENTS_7700022) with the
 -- fields of their lists and forms, a few documents of each, and their toolbars
 insert into s_objects (link, code, name) values
     (60, 'ATTR_CORR', 'Получатель'),
@@ -197,7 +197,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (125, 'DOCUMENTS_7700022', 'BUTTON_EXPORT', 'DOCUMENTS_7700022', 4, 'Список в Excel', 'SmartBudget.ExportListToExcell', null, 1),
     (126, 'DOCUMENTS_7700022', 'BUTTON_PRINT_LINES', 'DOCUMENTS_7700022', 5, 'Отмеченные в Excel', 'SmartBudget.PrintLines', null, 1);
 
--- issue 22: the server's remaining web methods
+-- the server's remaining web methods
 -- two payment orders of this job's tests; 22002 may not be changed (its ATTR_EDIT_LOCK reason, DOC_EDIT_FLAGS)
 insert into s_objects (link, code, name) values
     (22000, 'ATTR_EDIT_LOCK', 'Причина запрета изменения'),
@@ -246,7 +246,7 @@ insert into settings (object, property, users, value) values
 insert into doc_formats (object, property, users, caption, format, value) values
     ('DOCUMENTS_0401060', 'SUMMA', 0, 'Сумма', '# ##0.00', '1 500.50');
 
--- issue 20: attached (primary) documents, scanner input, administration, personal accounts
+-- attached (primary) documents, scanner input, administration, personal accounts
 -- a payment order for this job's tests and tries; attached documents (DOCUMENTS_PRIMARY, link_up: the document) keep
 -- the file's path in the storage (URL_PRIMARY_IMAGE) and its name on the client (ATTR_FILE_NAME)
 insert into s_objects (link, code, name) values
@@ -300,7 +300,7 @@ insert into refer_items (list, link, code, name) values
     ('DICTIONARY_PERSONAL_ACCOUNT', 20001, '03201001', 'Лицевой счет учреждения'),
     ('DICTIONARY_PERSONAL_ACCOUNT', 20002, '05201002', 'Лицевой счет для учета средств во временном распоряжении');
 
--- issue 17: printing (PrintReestr). Payment orders print through a report (PRINT_OBJECT_METHOD m_print_sq: gate 17001,
+-- printing (PrintReestr). Payment orders print through a report (PRINT_OBJECT_METHOD m_print_sq: gate 17001,
 -- report REP_PP_CHECKED: the documents of its selection "Документы", a date setting, a grouping, two saved variants
 -- of user 1); budget obligations print directly by their SQL_PRINT (reportData maps DOCUMENTS_7700022 to
 -- DOCUMENTS_0520713). Templates: NEW_REP/<name>.xml of the web root.
@@ -353,7 +353,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (17001, 'DOCUMENTS_0401060', 'BUTTON_PRINT_REESTR', 'DOCUMENTS_0401060', 7, 'Печать реестра', 'SmartBudget.PrintReestr', null, 1),
     (17002, 'DOCUMENTS_7700022', 'BUTTON_PRINT_REESTR', 'DOCUMENTS_7700022', 6, 'Печать реестра', 'SmartBudget.PrintReestr', null, 1);
 
--- issue 11: the document form (job C3): payment orders get a table of rows (alias pp_rows: КБК, сумма, назначение),
+-- the document form (job C3): payment orders get a table of rows (alias pp_rows: КБК, сумма, назначение),
 -- the recipient chosen from the dictionary of correspondents, required fields, the tools of their form (in_form = 1)
 -- and a list button "Создать"; the list columns of the dictionaries of correspondents and KBK codes (their entries:
 -- refer_items); two payment orders of this issue's tests
@@ -399,7 +399,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (11009, 'DOCUMENTS_0401060', 'BUTTON_EDIT_KBK', 'DOCUMENT_0401060', 7, 'Изменить КБК', 'SmartBudget.EditDocAlias(''2'',''DICTIONARY_KBK'',''number,note'',''2.kbk,2.note'','''',''Выбор КБК'')', null, 2, 1),
     (11010, 'DOCUMENTS_0401060', 'BUTTON_CLEAR_ROWS', 'DOCUMENT_0401060', 8, 'Очистить расшифровку', 'SmartBudget.DelDocAlias(''2'')', null, 2, 1);
 
--- issue 15: electronic signatures (online): signing in use (NASTR_USE_EDS), crypto settings (GCrSts: no certificate
+-- electronic signatures (online): signing in use (NASTR_USE_EDS), crypto settings (GCrSts: no certificate
 -- id - the user chooses one by the filter, the provider, the filter's OID - e-mail protection), a user who does not
 -- sign, two payment orders to sign, and the list's tool that opens their signatures
 insert into s_users (uid, name, password, full_name) values
@@ -423,7 +423,7 @@ insert into rem1_app (link_up, object, value) values
 insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, tool_code, access) values
     (15001, 'DOCUMENTS_0401060', 'BUTTON_CRYPTO', 'DOCUMENTS_0401060', 7, 'ЭЦП', 'SmartBudget.SignDocuments', null, 2);
 
--- issue 16: electronic exchange. The format of payment orders' exchange files (a document: ДОКУМЕНТ=..., then НОМЕР=,
+-- electronic exchange. The format of payment orders' exchange files (a document: ДОКУМЕНТ=..., then НОМЕР=,
 -- ДАТА=dd.mm.yyyy, СУММА=, ПОЛУЧАТЕЛЬ=, НАЗНАЧЕНИЕ=), their toolbar's import and EOD file buttons, the main menu's
 -- 28n export, the settings the exchange methods read (GRlSt, GPS), and the 28n dictionaries with revenue records
 insert into eod_formats (object, tag, field, orders) values
@@ -465,7 +465,7 @@ insert into fo2fns (date, baccount, ifns, ate, income, summa) values
     ('2026-11-20', 16012, 16031, 16022, 16002, 800.5),
     ('2026-12-05', 16011, 16032, 16021, 16003, 350);
 
--- issue 19: document settings (C10): the button "Настройки" (SmartBudget.Settings, which FormDocList turns into
+-- document settings (C10): the button "Настройки" (SmartBudget.Settings, which FormDocList turns into
 -- ShowDocumentSettings) and "Итоги" (CountTotal over the list's grid) on the lists; the dictionaries the settings
 -- choose from (operations, budget codes, the automaton's functions); budget obligations get settings of their own:
 -- a reference property (budget codes, per user) and an operation automaton with one operation
@@ -514,7 +514,7 @@ insert into auto_fields (automat, orders, name, code, type, vals) values
 insert into auto_items (link, automat, parent, kind, num, code, field, func, value) values
     (19001, 19001, null, 'OPERATION', 1, '101', null, null, null);
 
--- issue 14: marks and modes (C5): payment orders of their own (141: analytic signs, 143: break reason, 144: service
+-- marks and modes (C5): payment orders of their own (141: analytic signs, 143: break reason, 144: service
 -- modes), the class of payment orders, their analytic signs, the attributes a document's state (service modes) and
 -- break reason are kept in, and the list's tools
 insert into s_objects (link, code, name) values
@@ -553,7 +553,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (14009, 'DOCUMENTS_0401060', 'BUTTON_AUTHORIZE', 'BUTTON_SERVICE', 1, 'Авторизовать', 'SmartBudget.ServiceModule(''Авторизовать отмеченные документы?'')', 'AUTHORIZE', 2),
     (14010, 'DOCUMENTS_0401060', 'BUTTON_DEAUTHORIZE', 'BUTTON_SERVICE', 2, 'Снять авторизацию', 'SmartBudget.ServiceModule(''Снять авторизацию с отмеченных документов?'')', 'DEAUTHORIZE', 2);
 
--- issue 14: the operation tree (C5): the dictionary of operations with their postings (DICTIONARY_OPER_PROV: its list
+-- the operation tree (C5): the dictionary of operations with their postings (DICTIONARY_OPER_PROV: its list
 -- columns, its entries in oper_prov), the operations of payment orders' rows (grid columns), two payment orders of
 -- this job (14-1: a row with the operation 103 and one without; 14-2: two rows for changing), the form's tools
 insert into s_objects (link, code, name) values
@@ -598,7 +598,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (14104, 'DOCUMENTS_0401060', 'BUTTON_OPER_RESET', 'BUTTON_OPER', 4, 'Сбросить операцию', 'SmartBudget.OperationTreeReset', null, 2, 1),
     (14105, 'DOCUMENTS_0401060', 'BUTTON_OPER_RESET_ALL', 'BUTTON_OPER', 5, 'Сбросить операцию во всех строках', 'SmartBudget.OperationTreeResetAll', null, 2, 1);
 
--- issue 21: the extra forms of the payment order's plug-ins (job C12): bases (ViewBasis through the schema BASISES,
+-- the extra forms of the payment order's plug-ins (job C12): bases (ViewBasis through the schema BASISES,
 -- DocExttraAttrEdit: a row's КБК and purpose into the header), the budget mode (schema BUDGET_MODE: the BK account
 -- and the correspondent from their dictionaries, their ids kept in the document's attributes baccount and bcorr),
 -- additional entries, the budget classification (ShowBK: tabs 1 and 2, no new rows; the schema of its tabs, RBS
@@ -657,7 +657,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (21004, 'DOCUMENTS_0401060', 'BUTTON_ADD_ENTRIES', 'DOCUMENT_0401060', 24, 'Дополнительные записи', 'SmartBudget.AdditionalEntries', null, 2, 1),
     (21005, 'DOCUMENTS_0401060', 'BUTTON_BK', 'DOCUMENT_0401060', 25, 'Бюджетная классификация', 'SmartBudget.ShowBK(''3'',''0'')', null, 2, 1);
 
--- issue 20: AddMultiPrimary: files added to a document's attached list (a local attached document per file), the form
+-- AddMultiPrimary: files added to a document's attached list (a local attached document per file), the form
 -- of an attached document (its file, date, note) and its save, which sends the file to the storage (AdPD/APDBP);
 -- a payment order for this job's tests and tries
 insert into rem1 (link, link_up, object, number, date, summa, note) values
@@ -676,7 +676,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (20101, 'DOCUMENTS_PRIMARY', 'DOCUMENT_PRIMARY', null, 0, 'Первичный документ', null, null, 0, 1),
     (20102, 'DOCUMENTS_PRIMARY', 'BUTTON_SAVE', 'DOCUMENT_PRIMARY', 1, 'Сохранить', 'SmartBudget.AddDocSave', null, 2, 1);
 
--- issue 12: the document form's plug-ins (C3). The payment order's form gets the fields they fill (the recipient's link
+-- the document form's plug-ins (C3). The payment order's form gets the fields they fill (the recipient's link
 -- from the dictionary of correspondents, his print attributes, the budget obligation it is filled from, the "other
 -- accounts" fields, a personal account from a list, the bases as a tree; its rows: account, correspondent's account and
 -- the loaded sums), kept as attributes; its grid and its rows' fields come after them (orders + 20). Its toolbar gets
@@ -759,7 +759,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (12025, 'DOCUMENTS_0401060', 'BUTTON_BASIS_NEW', 'BUTTON_BASIS_TREE', 5, 'Добавить', 'SmartBudget.EditControl(''new'')', null, 2, 1),
     (12026, 'DOCUMENTS_0401060', 'BUTTON_BASIS_EDIT', 'BUTTON_BASIS_TREE', 6, 'Изменить', 'SmartBudget.EditControl(''edit'')', null, 2, 1);
 
--- issue 13: copy, move and delete documents (job C4): payment orders of their own (13-1, 13-2, 13-3, 13-4 with a row), a
+-- copy, move and delete documents (job C4): payment orders of their own (13-1, 13-2, 13-3, 13-4 with a row), a
 -- budget obligation (БО-13), the drafts of payment orders (DOCUMENTS_T0401002: a list of their own in the navigator,
 -- one draft on the server), the dictionary of the correspondents' accounts that copying a BO into a payment order's
 -- draft reads, the image of payment orders (DOCUMENTS_X401002_SHOW: a grid of the checked ones), the attributes
@@ -839,7 +839,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (13024, 'DOCUMENTS_T0401002', 'BUTTON_DEL_LOCAL', 'DOCUMENTS_T0401002', 4, 'Удалить локальные', 'SmartBudget.DeleteLocalDocuments', null, 2),
     (13025, 'DOCUMENTS_T0401002', 'BUTTON_SAVE_OTHER', 'DOCUMENTS_T0401002', 5, 'Сохранить на сервер', 'SmartBudget.SaveOtherToServer', null, 2);
 
--- issue 13: CopyBoToPp: the accounts of the payer and the recipient and the recipient's bank details are attributes of
+-- CopyBoToPp: the accounts of the payer and the recipient and the recipient's bank details are attributes of
 -- budget obligations and payment orders' drafts, which show them in their forms with their rows (the BO's number and the
 -- parts of the BK code); the budget obligation БО-13-2 with two rows; the accounts of correspondents in the treasury
 -- (one entry of the BO's recipient and two near ones)
@@ -926,7 +926,7 @@ insert into account_corr_ofk (link, CACCOUNT, CORR, caccext, cbank, bank_name, k
     (13551, 13531, 2, '03100643000000017301', '004525988', 'ГУ Банка России по ЦФО//УФК по г. Москве', '40102810545370000003', '7705000002', '770501002', '2'),
     (13552, 13532, 1, '03100643000000017302', '044525000', 'ГУ Банка России по ЦФО', '40102810545370000004', '7705123456', '770501001', '3');
 
--- issue 15: offline signing (SignOfflineDoc...): the list of offline documents, files of the exchange to sign, whose
+-- offline signing (SignOfflineDoc...): the list of offline documents, files of the exchange to sign, whose
 -- file (REFERENCE_OUT_FILE_NAME) the try makes, their signatures (DIGITAL_SIGNATURE: orders - how many, value - the
 -- certificates) and status (rem1_sign: SYS_STAT_EODDOCSTATUS); they need two signatures (SQUERY_UNION_EDS_REQ_LEVEL);
 -- the user signer signs with the key "Test Signer" (NASTR_EDS_KEYID) at level 1 (NASTR_ECP_LEVELS); revocation lists
@@ -995,7 +995,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
     (15105, 'DOCUMENTS_EDS_OFFLINE', 'BUTTON_UNSIGN', 'DOCUMENTS_EDS_OFFLINE', 5, 'Снять ЭЦП', 'SmartBudget.UnsignOfflineDoc', null, 2),
     (15106, 'DOCUMENTS_EDS_OFFLINE', 'BUTTON_LAST_PROTOCOL', 'DOCUMENTS_EDS_OFFLINE', 6, 'Последний протокол', 'SmartBudget.LastOfflineDocSign', null, 1);
 
--- issue 18: account state (C9). The state of a personal account (DOCUMENTS_ACCSTATE: its account, date and button
+-- account state (C9). The state of a personal account (DOCUMENTS_ACCSTATE: its account, date and button
 -- "Рассчитать", one table ls as the header 0 and the rows 1) and the execution of budget obligations (DOCUMENTS_EXEC_BO,
 -- its setting: object_var DOCUMENTS_EXEC_BO); the dictionary of personal accounts; two payment orders of account
 -- 03201001 (ATTR_ACCOUNT) that execute the obligations БО-1 and БО-2; the movements of the accounts by budget codes

@@ -5,7 +5,7 @@ using Xunit;
 namespace VALSANO.Web.SmartBudget.Tests
 {
     /// <summary>
-    /// Сохранение аналитических признаков (DocumentService) на засеянных признаках платёжных поручений (issue 14)
+    /// Сохранение аналитических признаков (DocumentService) на засеянных признаках платёжных поручений
     /// </summary>
     [Collection("SqlServer")]
     public class AnaliticSignsTests

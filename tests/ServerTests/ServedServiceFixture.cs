@@ -89,7 +89,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                     }
                     else if (value is string[][])
                     {
-                        // string[][] (issue 22): строки ArrayOfString
+                        // string[][]: строки ArrayOfString
                         foreach (string[] row in (string[][])value)
                         {
                             writer.WriteStartElement("ArrayOfString", NS);
@@ -102,7 +102,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                     }
                     else if (value is object[][])
                     {
-                        // object[][] (issue 22): строки ArrayOfAnyType из строковых значений anyType
+                        // object[][]: строки ArrayOfAnyType из строковых значений anyType
                         foreach (object[] row in (object[][])value)
                         {
                             writer.WriteStartElement("ArrayOfAnyType", NS);

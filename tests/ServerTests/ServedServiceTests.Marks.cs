@@ -6,7 +6,7 @@ using Xunit;
 namespace VALSANO.Web.SmartBudget.Tests
 {
     /// <summary>
-    /// Протоколы и отметки через SOAP (issue 14) на засеянных платёжных поручениях 141-144 (линки 14001-14004): реестр
+    /// Протоколы и отметки через SOAP на засеянных платёжных поручениях 141-144 (линки 14001-14004): реестр
     /// (CrRrRp), браковка (SBR), сервисный режим (ESM), дополнительная информация (GASd)
     /// </summary>
     public partial class ServedServiceTests

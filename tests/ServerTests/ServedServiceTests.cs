@@ -63,7 +63,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal("false", Value(m_server.Call("GPD", "cS", m_server.ConnectionString, "dcPh", path), "S"));
         }
 
-        // issue 20: personal accounts (GDfAcc, StDfAcc) and administration (SAD, MW, CCV)
+        // personal accounts (GDfAcc, StDfAcc) and administration (SAD, MW, CCV)
         private string[] DefaultAccount()
         {
             XmlElement result = m_server.Call("GDfAcc", "cS", m_server.ConnectionString);
@@ -101,7 +101,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal("0", Value(m_server.Call("CCV", "cS", m_server.ConnectionString, "vn", counter), "D"));
         }
 
-        // issue 16: электронный обмен (группа L)
+        // электронный обмен (группа L)
         /// <summary>
         /// Настройки обмена (GRlSt, GPS) из засеянных строк; отбор 28н без отмеченных элементов ("все элементы")
         /// сохраняется (S28S); файл ЭоД объекта без формата обмена - ошибка процедуры (GEdFlTx)

@@ -22,7 +22,7 @@ select @Link, row_num, max(case when field = 'kbk' then value end), cast(max(cas
 from sys_table
 where rid = @RID and calias = (select calias from obj_aliases where object = @ObjCode and orders = 2)
 group by row_num;
--- issue 14: the rows' operations
+-- the rows' operations
 update rem2 set (oper, oper_sname, cdebit, ccredit, oper_sn) = (
     select max(case when field = 'oper' then value end), max(case when field = 'oper_sname' then value end),
            max(case when field = 'cdebit' then value end), max(case when field = 'ccredit' then value end),
@@ -31,7 +31,7 @@ update rem2 set (oper, oper_sname, cdebit, ccredit, oper_sn) = (
     where rid = @RID and row_num = rem2.orders and calias = (select calias from obj_aliases where object = @ObjCode and orders = 2))
 where link_up = @Link;
 select '<p>Документ № ' || ifnull(number, '') || ' сохранен.</p>' as HTMLCODE, 0 as RESULT from rem1 where link = @Link;
--- issue 20: an attached (primary) document: the document it is attached to, its file's path in the storage and name
+-- an attached (primary) document: the document it is attached to, its file's path in the storage and name
 -- when @ObjCode like 'DOCUMENTS_PRIMARY%'
 update rem1 set link_up = (select cast(value as integer) from sys_table where rid = @RID and row_num = 0 and field = 'link_up'
     and calias = (select calias from obj_aliases where object = @ObjCode and orders = 1))

@@ -25,7 +25,7 @@ select @Link, row_num, max(case when field = 'kbk' then value end), cast(max(cas
 from sys_table
 where rid = @RID and calias = (select calias from obj_aliases where object = @ObjCode and orders = 2)
 group by row_num;
--- issue 14: the rows' operations
+-- the rows' operations
 update rem2 set (oper, oper_sname, cdebit, ccredit, oper_sn) = (
     select max(case when field = 'oper' then value end), max(case when field = 'oper_sname' then value end),
            max(case when field = 'cdebit' then value end), max(case when field = 'ccredit' then value end),
