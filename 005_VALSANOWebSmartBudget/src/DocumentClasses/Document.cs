@@ -144,22 +144,18 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         }
 
         /// <summary>
-        /// Загружает значения документа: из кэша, если он там есть, иначе с сервера; документ, попавший в кэш только
-        /// ради загрузки, из кэша удаляется
+        /// Загружает значения документа: из кэша, если он там есть, иначе с сервера; документ, которого не было в
+        /// кэше, в кэш не сохраняется
         /// </summary>
         private bool LoadFromStore()
         {
-            bool wasCached = IsCached;
             ObjectManager manager = ObjectManager.PrepareManager(this);
-            if (manager == null || manager.Load() == null)
+            if (manager == null)
             {
                 return false;
             }
-            if (!wasCached)
-            {
-                ObjectManager.DeleteFromCache(this);
-            }
-            return true;
+            manager.SkipCacheSave = !IsCached;
+            return manager.Load() != null;
         }
 
         /// <summary>Отображает документ в контейнере (форме документа)</summary>
@@ -519,10 +515,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 }
                 return null;
             }
-            if (IsCached)
-            {
-                ObjectManager.DeleteFromCache(this);
-            }
+            ObjectManager.DeleteFromCache(this);
             m_link = result.LN;
             m_loadedValues = null;
             LoadValues();
@@ -787,7 +780,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         /// <summary>
         /// Делает документ новой копией себя: загружает значения, линк - новый документ. Исходный документ,
-        /// попавший в кэш только ради копии, из кэша удаляется
+        /// которого не было в кэше, в кэш не сохраняется
         /// </summary>
         public bool MakeCopy(LinkCopyMode linkCopyMode)
         {

@@ -32,6 +32,9 @@ namespace VALSANO.Web.SmartBudget.KSBase
         /// <summary>Загружать с сервера, даже если объект есть в кэше</summary>
         public bool ForceDownload { get; set; }
 
+        /// <summary>Не сохранять в кэш объект, загруженный с сервера</summary>
+        public bool SkipCacheSave { get; set; }
+
         /// <summary>Загрузка завершена (LoadAsync)</summary>
         public event ObjectLoadedHandler Loaded;
 
@@ -59,7 +62,7 @@ namespace VALSANO.Web.SmartBudget.KSBase
             var cacheable = m_object as ICacheable;
             try
             {
-                if (cacheable != null && cacheable.IsCacheable && !ForceDownload && !cacheable.IsDownloadForced && IsCached(m_object))
+                if (cacheable != null && cacheable.IsCacheable && !ForceDownload && !cacheable.IsDownloadForced)
                 {
                     data = LoadCached(m_object);
                 }
@@ -74,7 +77,7 @@ namespace VALSANO.Web.SmartBudget.KSBase
                     {
                         result = m_object.GetFromWebService(sgr.Service);
                         data = result.S && result is ServerQueryResult ? ((ServerQueryResult)result).D : null;
-                        if (data != null && cacheable != null && cacheable.IsCacheable)
+                        if (data != null && cacheable != null && cacheable.IsCacheable && !SkipCacheSave)
                         {
                             SaveAsObjectCache(m_object, data);
                         }
@@ -82,7 +85,7 @@ namespace VALSANO.Web.SmartBudget.KSBase
                     else
                     {
                         result = sgr;
-                        if (cacheable != null && IsCached(m_object) && (data = LoadCached(m_object)) != null)
+                        if ((data = LoadCached(m_object)) != null)
                         {
                             result = ServiceWrapper.GetResultObject(data, true);
                         }
