@@ -489,18 +489,16 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 return null;
             }
             bool newSave = !IsServerLink(link);
-            if (newSave && m_schema is PrimaryDocumentSchema && !AddPrimaryFile())
+            bool primary = newSave && m_schema is PrimaryDocumentSchema;
+            ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
+            if (CommonUtils.ShowErrMsg(sgr, primary ? "Ошибка передачи файла первичного документа. " : "Ошибка сохранения документа. ")
+                || primary && !AddPrimaryFile(sgr.Service))
             {
                 return null;
             }
             string rid = Guid.NewGuid().ToString();
             string values = GetSaveSql(rid);
             byte[] data = Misc.SerializeAndCompress(new[] { String.Format("{0}select '{1}' as RID into #SAVE_RID", values, rid), values });
-            ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
-            if (CommonUtils.ShowErrMsg(sgr, "Ошибка сохранения документа. "))
-            {
-                return null;
-            }
             SaveDocumentResult result = sgr.Service.SaveDocument(SmartClientSettings.ConnectionString, newSave ? "0" : link, m_schema.ObjectCode, data, skipControl, newSave, rid);
             if (!result.S)
             {
@@ -538,10 +536,10 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// Файл нового первичного документа (поле filename) - в хранилище сервиса; путь к нему - в поле path; false -
         /// файл не передан (сообщение показано)
         /// </summary>
-        private bool AddPrimaryFile()
+        private bool AddPrimaryFile(KSSmartService service)
         {
             string alias = m_schema.ResolveAlias("1");
-            ServerResult result = PrimaryManager.AddPrimaryDocument(GetText(new DataCoordinates(alias, "filename")));
+            ServerResult result = PrimaryManager.AddPrimaryDocument(service, GetText(new DataCoordinates(alias, "filename")));
             if (CommonUtils.ShowErrMsg(result, "Ошибка передачи файла первичного документа. "))
             {
                 return false;

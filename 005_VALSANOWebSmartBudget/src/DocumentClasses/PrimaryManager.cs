@@ -62,17 +62,14 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// Передает файл первичного документа в хранилище сервиса: частями (APDBP), если сервис их принимает (CAPBP),
         /// иначе целиком (AdPD); сервис сверяет хэш файла. D результата - путь к файлу в хранилище
         /// </summary>
-        public static ServerResult AddPrimaryDocument(string fileName)
+        public static ServerResult AddPrimaryDocument(KSSmartService service, string fileName)
         {
-            ServerGetResult service = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
-            if (!service.S)
-                return service;
             try
             {
                 byte[] hash = Misc.GetHashFromFile(fileName);
-                ServerQueryResult byPart = service.Service.CanAddPrimaryByPart();
+                ServerQueryResult byPart = service.CanAddPrimaryByPart();
                 if (!byPart.S || !true.Equals(byPart.D))
-                    return service.Service.AddPrimaryDocument(SmartClientSettings.ConnectionString, File.ReadAllBytes(fileName), fileName, hash);
+                    return service.AddPrimaryDocument(SmartClientSettings.ConnectionString, File.ReadAllBytes(fileName), fileName, hash);
                 using (FileStream stream = File.OpenRead(fileName))
                 {
                     // первая часть создает на сервисе временный файл, его имя передается со следующими частями;
@@ -84,7 +81,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                         byte[] part = new byte[Math.Min(PART_SIZE, stream.Length - stream.Position)];
                         stream.Read(part, 0, part.Length);
                         bool last = stream.Position == stream.Length;
-                        ServerQueryResult res = service.Service.AddPrimaryDocumentByPart(SmartClientSettings.ConnectionString, part, partName, first, last, hash);
+                        ServerQueryResult res = service.AddPrimaryDocumentByPart(SmartClientSettings.ConnectionString, part, partName, first, last, hash);
                         if (!res.S || last)
                             return res;
                         partName = (string)res.D;
