@@ -299,13 +299,14 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// </summary>
         public virtual bool OnCallDictionary(IDataCoordinates coord, object value)
         {
-            ColumnDescription cd = GetControl(coord);
-            if (cd == null || Misc.IsStringEmpty(cd.Attributes["dictionary"]))
+            Dictionary dictionary = m_macroProcessor.GetDictionary(coord);
+            if (dictionary == null)
             {
                 return false;
             }
-            string[] values = ChooseFromDictionary(cd.Attributes["dictionary"], cd.Attributes["dictfields"], "", cd.Title);
-            return values != null && SetValues(cd.Attributes["columnsfields"], coord.GetRowNum(), values);
+            dictionary.Caption = GetControl(coord).Title;
+            dictionary.MarkerEnabled = false;
+            return dictionary.Show() && SetValues(dictionary.GetColumnsFields(), coord.GetRowNum(), dictionary.Values);
         }
 
         /// <summary>Поле формы с координатами coord; null - нет такого</summary>
