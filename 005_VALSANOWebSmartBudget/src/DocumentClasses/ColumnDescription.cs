@@ -69,7 +69,8 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             return attributes;
         }
 
-        private static string Get(DataRow row, string column)
+        /// <summary>Значение колонки строки как текст; нет колонки - пустое</summary>
+        internal static string Get(DataRow row, string column)
         {
             return row.Table.Columns.Contains(column) ? Convert.ToString(row[column]) : "";
         }

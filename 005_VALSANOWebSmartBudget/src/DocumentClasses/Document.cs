@@ -811,8 +811,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                     {
                         Copied(this, result);
                     }
-                },
-                null);
+                });
         }
 
         public virtual ServerResult GetFromWebService(KSSmartService service)
@@ -823,6 +822,12 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 ClientLogger.Error(String.Format("Ошибка получения документа [{0}, {1}] на сервисе. {2}", m_schema.ObjectCode, m_link, result.L));
                 return result;
             }
+            return StoreLoaded(result);
+        }
+
+        /// <summary>Значения документа из успешного результата (упакованный DataSet) - в загруженные и в D результата</summary>
+        protected ServerResult StoreLoaded(ServerQueryResult result)
+        {
             m_loadedValues = Misc.UnPackData<DataSet>((byte[])result.D);
             result.D = m_loadedValues;
             return result;

@@ -113,16 +113,16 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 return null;
             }
             DataRow properties = schemaObject.ObjectProperties.Tables[0].Rows[0];
-            ObjectName = Property(properties, "NAME");
-            ObjectLink = Property(properties, "LINK");
-            RemoveObjectMethodSQL = Property(properties, "REMOVE_METHOD");
-            ObjectInitEditMethod = Property(properties, "INIT_EDIT_METHOD");
-            if (!Misc.IsStringEmpty(Property(properties, "CLOSE_CODE")))
+            ObjectName = ColumnDescription.Get(properties, "NAME");
+            ObjectLink = ColumnDescription.Get(properties, "LINK");
+            RemoveObjectMethodSQL = ColumnDescription.Get(properties, "REMOVE_METHOD");
+            ObjectInitEditMethod = ColumnDescription.Get(properties, "INIT_EDIT_METHOD");
+            if (!Misc.IsStringEmpty(ColumnDescription.Get(properties, "CLOSE_CODE")))
             {
-                CloseCode = Property(properties, "CLOSE_CODE");
+                CloseCode = ColumnDescription.Get(properties, "CLOSE_CODE");
             }
             int access;
-            ObjectAccess = int.TryParse(Property(properties, "ACCESS"), out access) ? access : 0;
+            ObjectAccess = int.TryParse(ColumnDescription.Get(properties, "ACCESS"), out access) ? access : 0;
 
             m_listColumns.Clear();
             foreach (DataRow row in schemaObject.ObjectFields.Tables[0].Rows)
@@ -156,11 +156,6 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         public TableSchemaCollection TableSchemas
         {
             get { return m_model == null || m_model.SchemaTables == null ? null : new TableSchemaCollection(m_model.SchemaTables); }
-        }
-
-        private static string Property(DataRow row, string column)
-        {
-            return row.Table.Columns.Contains(column) ? Convert.ToString(row[column]) : "";
         }
 
         #region ICacheable

@@ -1,9 +1,7 @@
 using System;
-using System.Data;
 using KSCommon.Services;
 using VALSANO.Web.SmartBudget.KSBase;
 using VALSANO.Web.SmartBudget.KSCommon;
-using VALSANO.Web.SmartBudget.KSPrimary;
 
 namespace VALSANO.Web.SmartBudget.DocumentClasses
 {
@@ -29,9 +27,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 ClientLogger.Error(String.Format("Ошибка получения образа документов [{0}, {1}] на сервисе. {2}", Schema.ObjectCode, String.Join(",", m_links), result.L));
                 return result;
             }
-            m_loadedValues = Misc.UnPackData<DataSet>((byte[])result.D);
-            result.D = m_loadedValues;
-            return result;
+            return StoreLoaded(result);
         }
     }
 }

@@ -123,8 +123,7 @@ namespace VALSANO.Web.SmartBudget.KSBase
                     {
                         Loaded(m_object as ILoadResult, e.Error == null ? e.Result : null);
                     }
-                },
-                null);
+                });
         }
 
         /// <summary>
