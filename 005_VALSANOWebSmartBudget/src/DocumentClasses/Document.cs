@@ -191,12 +191,13 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         public override object GetValue(IDataCoordinates coord)
         {
+            DataTable table = Table(coord.Alias);
             int row = coord.GetRowNum();
-            if (!HasColumn(coord) || row >= Table(coord.Alias).Rows.Count)
+            if (table == null || !table.Columns.Contains(coord.Field) || row >= table.Rows.Count)
             {
                 return null;
             }
-            object value = Table(coord.Alias).Rows[row][coord.Field];
+            object value = table.Rows[row][coord.Field];
             return value == DBNull.Value ? null : value;
         }
 
@@ -208,15 +209,16 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         public override bool SetValue(IDataCoordinates coord, object value)
         {
+            DataTable table = Table(coord.Alias);
             int row = coord.GetRowNum();
-            if (!HasColumn(coord) || row >= Table(coord.Alias).Rows.Count)
+            if (table == null || !table.Columns.Contains(coord.Field) || row >= table.Rows.Count)
             {
                 ClientLogger.Error(String.Format("Нет поля {0} в документе {1}.", coord, m_link));
                 return false;
             }
             try
             {
-                Table(coord.Alias).Rows[row][coord.Field] = value ?? DBNull.Value;
+                table.Rows[row][coord.Field] = value ?? DBNull.Value;
             }
             catch (Exception ex)
             {
