@@ -144,22 +144,18 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         }
 
         /// <summary>
-        /// Загружает значения документа: из кэша, если он там есть, иначе с сервера; документ, попавший в кэш только
-        /// ради загрузки, из кэша удаляется
+        /// Загружает значения документа: из кэша, если он там есть, иначе с сервера; документ, которого не было в
+        /// кэше, в кэш не сохраняется
         /// </summary>
         private bool LoadFromStore()
         {
-            bool wasCached = IsCached;
             ObjectManager manager = ObjectManager.PrepareManager(this);
-            if (manager == null || manager.Load() == null)
+            if (manager == null)
             {
                 return false;
             }
-            if (!wasCached)
-            {
-                ObjectManager.DeleteFromCache(this);
-            }
-            return true;
+            manager.SkipCacheSave = !IsCached;
+            return manager.Load() != null;
         }
 
         /// <summary>Отображает документ в контейнере (форме документа)</summary>
@@ -195,12 +191,13 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         public override object GetValue(IDataCoordinates coord)
         {
+            DataTable table = Table(coord.Alias);
             int row = coord.GetRowNum();
-            if (!HasColumn(coord) || row >= Table(coord.Alias).Rows.Count)
+            if (table == null || !table.Columns.Contains(coord.Field) || row >= table.Rows.Count)
             {
                 return null;
             }
-            object value = Table(coord.Alias).Rows[row][coord.Field];
+            object value = table.Rows[row][coord.Field];
             return value == DBNull.Value ? null : value;
         }
 
@@ -212,15 +209,16 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         public override bool SetValue(IDataCoordinates coord, object value)
         {
+            DataTable table = Table(coord.Alias);
             int row = coord.GetRowNum();
-            if (!HasColumn(coord) || row >= Table(coord.Alias).Rows.Count)
+            if (table == null || !table.Columns.Contains(coord.Field) || row >= table.Rows.Count)
             {
                 ClientLogger.Error(String.Format("Нет поля {0} в документе {1}.", coord, m_link));
                 return false;
             }
             try
             {
-                Table(coord.Alias).Rows[row][coord.Field] = value ?? DBNull.Value;
+                table.Rows[row][coord.Field] = value ?? DBNull.Value;
             }
             catch (Exception ex)
             {
@@ -303,13 +301,14 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// </summary>
         public virtual bool OnCallDictionary(IDataCoordinates coord, object value)
         {
-            ColumnDescription cd = GetControl(coord);
-            if (cd == null || Misc.IsStringEmpty(cd.Attributes["dictionary"]))
+            Dictionary dictionary = m_macroProcessor.GetDictionary(coord);
+            if (dictionary == null)
             {
                 return false;
             }
-            string[] values = ChooseFromDictionary(cd.Attributes["dictionary"], cd.Attributes["dictfields"], "", cd.Title);
-            return values != null && SetValues(cd.Attributes["columnsfields"], coord.GetRowNum(), values);
+            dictionary.Caption = GetControl(coord).Title;
+            dictionary.MarkerEnabled = false;
+            return dictionary.Show() && SetValues(dictionary.GetColumnsFields(), coord.GetRowNum(), dictionary.Values);
         }
 
         /// <summary>Поле формы с координатами coord; null - нет такого</summary>
@@ -493,18 +492,16 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 return null;
             }
             bool newSave = !IsServerLink(link);
-            if (newSave && m_schema is PrimaryDocumentSchema && !AddPrimaryFile())
+            bool primary = newSave && m_schema is PrimaryDocumentSchema;
+            ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
+            if (CommonUtils.ShowErrMsg(sgr, primary ? "Ошибка передачи файла первичного документа. " : "Ошибка сохранения документа. ")
+                || primary && !AddPrimaryFile(sgr.Service))
             {
                 return null;
             }
             string rid = Guid.NewGuid().ToString();
             string values = GetSaveSql(rid);
             byte[] data = Misc.SerializeAndCompress(new[] { String.Format("{0}select '{1}' as RID into #SAVE_RID", values, rid), values });
-            ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
-            if (CommonUtils.ShowErrMsg(sgr, "Ошибка сохранения документа. "))
-            {
-                return null;
-            }
             SaveDocumentResult result = sgr.Service.SaveDocument(SmartClientSettings.ConnectionString, newSave ? "0" : link, m_schema.ObjectCode, data, skipControl, newSave, rid);
             if (!result.S)
             {
@@ -519,10 +516,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 }
                 return null;
             }
-            if (IsCached)
-            {
-                ObjectManager.DeleteFromCache(this);
-            }
+            ObjectManager.DeleteFromCache(this);
             m_link = result.LN;
             m_loadedValues = null;
             LoadValues();
@@ -545,10 +539,10 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         /// Файл нового первичного документа (поле filename) - в хранилище сервиса; путь к нему - в поле path; false -
         /// файл не передан (сообщение показано)
         /// </summary>
-        private bool AddPrimaryFile()
+        private bool AddPrimaryFile(KSSmartService service)
         {
             string alias = m_schema.ResolveAlias("1");
-            ServerResult result = PrimaryManager.AddPrimaryDocument(GetText(new DataCoordinates(alias, "filename")));
+            ServerResult result = PrimaryManager.AddPrimaryDocument(service, GetText(new DataCoordinates(alias, "filename")));
             if (CommonUtils.ShowErrMsg(result, "Ошибка передачи файла первичного документа. "))
             {
                 return false;
@@ -787,7 +781,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         /// <summary>
         /// Делает документ новой копией себя: загружает значения, линк - новый документ. Исходный документ,
-        /// попавший в кэш только ради копии, из кэша удаляется
+        /// которого не было в кэше, в кэш не сохраняется
         /// </summary>
         public bool MakeCopy(LinkCopyMode linkCopyMode)
         {
@@ -819,8 +813,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                     {
                         Copied(this, result);
                     }
-                },
-                null);
+                });
         }
 
         public virtual ServerResult GetFromWebService(KSSmartService service)
@@ -831,6 +824,12 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 ClientLogger.Error(String.Format("Ошибка получения документа [{0}, {1}] на сервисе. {2}", m_schema.ObjectCode, m_link, result.L));
                 return result;
             }
+            return StoreLoaded(result);
+        }
+
+        /// <summary>Значения документа из успешного результата (упакованный DataSet) - в загруженные и в D результата</summary>
+        protected ServerResult StoreLoaded(ServerQueryResult result)
+        {
             m_loadedValues = Misc.UnPackData<DataSet>((byte[])result.D);
             result.D = m_loadedValues;
             return result;
