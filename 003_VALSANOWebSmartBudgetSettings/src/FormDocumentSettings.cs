@@ -22,7 +22,7 @@ namespace VALSANO.Web.SmartBudget.Settings
         readonly List<DocPropertyBase> m_properties = new List<DocPropertyBase>();
         readonly ComboBox m_userBox = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(100, 8), Width = 300 };
         readonly DataGridView m_grid = new DataGridView();
-        readonly FlowLayoutPanel m_buttons = new FlowLayoutPanel();
+        readonly FlowLayoutPanel m_buttons = ButtonPanel.Create();
         readonly Button m_resetButton;
         readonly Button m_resetAllButton;
 
@@ -45,16 +45,13 @@ namespace VALSANO.Web.SmartBudget.Settings
             m_grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             m_grid.Columns.Add("name", "Настройка");
             m_grid.Columns.Add("value", "Значение");
-            m_buttons.Dock = DockStyle.Bottom;
-            m_buttons.FlowDirection = FlowDirection.RightToLeft;
-            m_buttons.Height = 34;
             Controls.Add(m_grid);
             Controls.Add(top);
             Controls.Add(m_buttons);
-            CancelButton = AddButton("Закрыть", (s, e) => Close());
-            m_resetAllButton = AddButton("Сбросить для всех", (s, e) => Reset(true));
-            m_resetButton = AddButton("Сбросить", (s, e) => Reset(false));
-            AddButton("Изменить", (s, e) => EditProperty());
+            CancelButton = m_buttons.AddButton("Закрыть", (s, e) => Close());
+            m_resetAllButton = m_buttons.AddButton("Сбросить для всех", (s, e) => Reset(true));
+            m_resetButton = m_buttons.AddButton("Сбросить", (s, e) => Reset(false));
+            m_buttons.AddButton("Изменить", (s, e) => EditProperty());
             m_grid.CellDoubleClick += (s, e) => EditProperty();
             m_grid.SelectionChanged += (s, e) => EnableButtons();
             m_userBox.SelectedIndexChanged += (s, e) =>
@@ -65,14 +62,6 @@ namespace VALSANO.Web.SmartBudget.Settings
             Load += FormDocumentSettings_Load;
             FormClosing += (s, e) => SaveBounds();
             LoadBounds();
-        }
-
-        Button AddButton(string text, EventHandler click)
-        {
-            var button = new Button { Text = text, AutoSize = true };
-            button.Click += click;
-            m_buttons.Controls.Add(button);
-            return button;
         }
 
         void FormDocumentSettings_Load(object sender, EventArgs e)

@@ -18,7 +18,7 @@ namespace VALSANO.Web.SmartBudget.Settings
         readonly DocPropertyRefer m_property;
         readonly UltraGrid m_grid = new UltraGrid();
         readonly DataTable m_table = new DataTable("refer");
-        readonly FlowLayoutPanel m_buttons = new FlowLayoutPanel();
+        readonly FlowLayoutPanel m_buttons = ButtonPanel.Create();
         bool m_changed;
         bool m_checking;
 
@@ -31,16 +31,13 @@ namespace VALSANO.Web.SmartBudget.Settings
             ClientSize = new Size(560, 380);
             m_grid.Dock = DockStyle.Fill;
             m_grid.AllowUserToAddRows = m_grid.AllowUserToDeleteRows = false;
-            m_buttons.Dock = DockStyle.Bottom;
-            m_buttons.FlowDirection = FlowDirection.RightToLeft;
-            m_buttons.Height = 34;
             Controls.Add(m_grid);
             Controls.Add(m_buttons);
-            CancelButton = AddButton("Выход", (s, e) => Close());
-            AddButton("Сохранить", (s, e) => { if (Save()) Close(); });
-            AddButton("Поиск", (s, e) => Search());
-            AddButton("Итоги", (s, e) => m_property.ShowTotalForm());
-            AddButton("Сортировка", (s, e) => { if (m_property.ShowSortForm()) m_property.SortGrid(); });
+            CancelButton = m_buttons.AddButton("Выход", (s, e) => Close());
+            m_buttons.AddButton("Сохранить", (s, e) => { if (Save()) Close(); });
+            m_buttons.AddButton("Поиск", (s, e) => Search());
+            m_buttons.AddButton("Итоги", (s, e) => m_property.ShowTotalForm());
+            m_buttons.AddButton("Сортировка", (s, e) => { if (m_property.ShowSortForm()) m_property.SortGrid(); });
             m_grid.CurrentCellDirtyStateChanged += (s, e) =>
             {
                 if (m_grid.IsCurrentCellDirty)
@@ -52,14 +49,6 @@ namespace VALSANO.Web.SmartBudget.Settings
             Load += FormDocumentSettingsRefer_Load;
             FormClosing += FormDocumentSettingsRefer_FormClosing;
             LoadBounds();
-        }
-
-        Button AddButton(string text, EventHandler click)
-        {
-            var button = new Button { Text = text, AutoSize = true };
-            button.Click += click;
-            m_buttons.Controls.Add(button);
-            return button;
         }
 
         void FormDocumentSettingsRefer_Load(object sender, EventArgs e)

@@ -30,7 +30,7 @@ namespace VALSANO.Web.SmartBudget.Settings
         static readonly string[] m_directionNames = { "", "По возрастанию", "По убыванию" };
         readonly ReferFormMode m_mode;
         readonly DataGridView m_grid = new DataGridView();
-        readonly FlowLayoutPanel m_buttons = new FlowLayoutPanel();
+        readonly FlowLayoutPanel m_buttons = ButtonPanel.Create();
         readonly CheckBox[] m_searchFlags = new CheckBox[3];
 
         public FormDocumentSettingsReferUtils(List<string[]> cols, List<string[]> data)
@@ -49,9 +49,6 @@ namespace VALSANO.Web.SmartBudget.Settings
             m_grid.AllowUserToAddRows = m_grid.AllowUserToDeleteRows = false;
             m_grid.RowHeadersVisible = false;
             m_grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-            m_buttons.Dock = DockStyle.Bottom;
-            m_buttons.FlowDirection = FlowDirection.RightToLeft;
-            m_buttons.Height = 34;
             Controls.Add(m_grid);
             Controls.Add(m_buttons);
             m_grid.Columns.Add("caption", "Колонка");
@@ -124,12 +121,8 @@ namespace VALSANO.Web.SmartBudget.Settings
 
         Button AddButton(string text, DialogResult result, Action action)
         {
-            var button = new Button { Text = text, DialogResult = result, AutoSize = true };
-            if (action != null)
-            {
-                button.Click += (s, e) => action();
-            }
-            m_buttons.Controls.Add(button);
+            Button button = m_buttons.AddButton(text, action == null ? null : new EventHandler((s, e) => action()));
+            button.DialogResult = result;
             return button;
         }
 

@@ -114,7 +114,7 @@ namespace VALSANO.Web.SmartBudget.Forms
             var okButton = new Button { Text = "ОК" };
             okButton.Click += (sender, e) => form.DialogResult = ok() ? DialogResult.OK : DialogResult.None;
             var cancelButton = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel };
-            var panel = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 34 };
+            FlowLayoutPanel panel = ButtonPanel.Create();
             panel.Controls.AddRange(new Control[] { cancelButton, okButton });
             panel.Controls.AddRange(buttons);
             form.Controls.Add(panel);
