@@ -62,8 +62,11 @@ namespace VALSANO.Web.SmartBudget.Forms
         /// <summary>Сохранен на сервере хотя бы один документ</summary>
         public bool HasSavedDocuments { get; private set; }
 
-        /// <summary>Список уже обновлен: его обновило сохранение документа</summary>
-        public bool ListUpdated { get; private set; }
+        /// <summary>Список уже обновлен: сохранение документа списка обновляет и список</summary>
+        public bool ListUpdated
+        {
+            get { return HasSavedDocuments; }
+        }
 
         /// <summary>
         /// Сохраняет на сервере с контролем каждый документ, у которого есть локальные значения; серверный без них
@@ -88,9 +91,7 @@ namespace VALSANO.Web.SmartBudget.Forms
                 {
                     object link = doc.AddDocSaveEx(null);
                     result = link == null ? "Не сохранен" : String.Format("Сохранен, линк {0}", link);
-                    // сохранение документа списка обновляет и список
                     HasSavedDocuments |= link != null;
-                    ListUpdated = HasSavedDocuments;
                 }
                 m_grid.Rows[i].Cells[RESULT_COLUMN].Value = result;
             }
