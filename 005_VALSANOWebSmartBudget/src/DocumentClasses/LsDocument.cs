@@ -179,14 +179,22 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
 
         public object ExportExcel(UltraGrid ultraGrid)
         {
+            return CommonUtils.ExportExcel(ultraGrid, Schema.ObjectCode, LsDocument.CHECKED_KEY, GetExcelPrintParams());
+        }
+
+        /// <summary>
+        /// Excel export parameters: the object name as the title and the document date.
+        /// </summary>
+        public ExcelPrintParams GetExcelPrintParams()
+        {
             ExcelPrintParams exportEx = new ExcelPrintParams() { title = this.Schema.ObjectName };
             object objDate = this.GetValue(new DataCoordinates(Schema.ResolveAlias("1"), "DATE"));
             // A non-date value is exported as its text.
             if (objDate is DateTime)
                 exportEx.dateStr = ((DateTime)objDate).ToShortDateString();
             else
-                exportEx.dateStr = objDate.ToString();
-            return CommonUtils.ExportExcel(ultraGrid, Schema.ObjectCode, LsDocument.CHECKED_KEY, exportEx);
+                exportEx.dateStr = Convert.ToString(objDate);
+            return exportEx;
         }
 
         private void InitGridSChema()

@@ -118,12 +118,7 @@ namespace VALSANO.Web.SmartBudget.Forms
                 case "DOC_SCHEMA":
                     return m_lsDocument.Schema;
                 case "EXPORT_DATA":
-                    object date = m_lsDocument.GetValue(new DataCoordinates(m_lsDocument.Schema.ResolveAlias("1"), "DATE"));
-                    return new global::KSCommon.ExcelPrintParams
-                    {
-                        title = m_lsDocument.Schema.ObjectName,
-                        dateStr = date is DateTime ? ((DateTime)date).ToShortDateString() : Convert.ToString(date)
-                    };
+                    return m_lsDocument.GetExcelPrintParams();
                 default:
                     return base.ArgResolver(arg, pressedToolCode, args);
             }
