@@ -222,9 +222,9 @@ namespace VALSANO.Web.SmartBudget.Forms
                             table.Rows[i]["checked"] = Convert.ChangeType(m_groups.GetItemChecked(i), table.Columns["checked"].DataType);
                             table.Rows[i]["link_up"] = m_groupLink;
                         }
-                        group = string.Join(",", KSZipHandler.Compress(ObjectSerializer.Serialize(table).ToArray()));
+                        group = string.Join(",", Misc.SerializeAndCompress(table));
                     }
-                    rcCompr = KSZipHandler.Compress(ObjectSerializer.Serialize(rc).ToArray());
+                    rcCompr = Misc.SerializeAndCompress(rc);
                     if (!m_service.SaveReportSettings(rcCompr, cs))
                     {
                         MessageBox.Show("Настройки отчета не сохранены.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
