@@ -76,11 +76,11 @@ namespace VALSANO.Web.SmartBudget.Forms
                     AddTab(m_tabs, rows[0]["tab_name"].ToString(), m_table, rows.Select(r => new KeyValuePair<string, string>(r["field"].ToString(), r["title"].ToString())));
                 }
             }
-            m_rbsAccount.Text = "Счет РБС: " + GetRbsAccount();
+            m_rbsAccount.Text = "Счет РБС: " + GetRbsAccount(sgr.Service);
         }
 
-        /// <summary>Счет РБС (GRA) для счета и корреспондента документа: номер и наименование</summary>
-        private string GetRbsAccount()
+        /// <summary>Счет РБС (GRA) для счета и корреспондента документа: номер и наименование; service - прокси веб-сервиса</summary>
+        private string GetRbsAccount(KSSmartService service)
         {
             string alias = m_document.Schema.ResolveAlias("1");
             string account = m_document.GetText(new DataCoordinates(alias, ACCOUNT_FIELD));
@@ -90,11 +90,10 @@ namespace VALSANO.Web.SmartBudget.Forms
             {
                 return "не указаны счет и корреспондент документа";
             }
-            ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
-            ServerQueryResult result = sgr.S ? sgr.Service.GetRBSAccount(SmartClientSettings.ConnectionString, corr, account, m_document.Schema.ObjectCode) : null;
-            if (result == null || !result.S)
+            ServerQueryResult result = service.GetRBSAccount(SmartClientSettings.ConnectionString, corr, account, m_document.Schema.ObjectCode);
+            if (!result.S)
             {
-                ClientLogger.Error(String.Format("Ошибка получения счета РБС [{0}, {1}]. {2}", account, corr, result == null ? sgr.L : result.L));
+                ClientLogger.Error(String.Format("Ошибка получения счета РБС [{0}, {1}]. {2}", account, corr, result.L));
                 return "ошибка получения";
             }
             DataTable accounts = Misc.UnPackData<DataSet>((byte[])result.D).Tables[0];

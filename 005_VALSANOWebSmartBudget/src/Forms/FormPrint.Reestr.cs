@@ -102,7 +102,7 @@ namespace VALSANO.Web.SmartBudget.Forms
                 return false;
             }
             m_service = sgr.Service;
-            ServerResult docType = CommonUtils.GetDataSet(string.Format("select dbo.obj_code(object) as code from rem1 where link = {0}", long.Parse(m_links[0])));
+            ServerResult docType = CommonUtils.GetDataSet(m_service, string.Format("select dbo.obj_code(object) as code from rem1 where link = {0}", long.Parse(m_links[0])));
             if (CommonUtils.ShowErrMsg(docType, "Тип документов: "))
             {
                 return false;

@@ -73,11 +73,15 @@ namespace VALSANO.Web.SmartBudget.KSCommon
         public static ServerResult GetDataSet(string sql)
         {
             ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
-            if (!sgr.S)
-            {
-                return sgr;
-            }
-            ServerQueryResult result = sgr.Service.ExecutePackedDS(SmartClientSettings.ConnectionString, Misc.SerializeAndCompress(sql));
+            return sgr.S ? GetDataSet(sgr.Service, sql) : (ServerResult)sgr;
+        }
+
+        /// <summary>
+        /// Выполняет SQL на сервере (EPD) через уже полученный прокси service; D результата - DataSet
+        /// </summary>
+        public static ServerQueryResult GetDataSet(KSSmartService service, string sql)
+        {
+            ServerQueryResult result = service.ExecutePackedDS(SmartClientSettings.ConnectionString, Misc.SerializeAndCompress(sql));
             if (result.S)
             {
                 result.D = Misc.UnPackData<DataSet>((byte[])result.D);
