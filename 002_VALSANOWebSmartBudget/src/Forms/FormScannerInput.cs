@@ -118,7 +118,7 @@ namespace VALSANO.Web.SmartBudget.Forms
             }
             doc.CheckRequiredFields = false;
             doc.SaveToLocal();
-            m_docList.AddLocalDocument(doc);
+            doc.AddToList();
             m_status.Text = string.Format("Считано платежек: {0}", ++m_count);
         }
     }
