@@ -113,7 +113,7 @@ namespace VALSANO.Web.SmartBudget.Forms
         /// </summary>
         private void OpenDocumentList(string code, string link)
         {
-            new FormDocList(code, link) { MdiParent = this }.Show();
+            new FormDocList(code, link).Show();
         }
 
         private void navigatorTree_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
