@@ -32,12 +32,12 @@ namespace VALSANO.Web.SmartBudget.Forms
         private DataSet m_settings;
         private DataTable m_group;
         private string m_groupLink;
-        private readonly List<ReportCommonControl> m_controls = new List<ReportCommonControl>();
-        private readonly List<TextBox> m_controlBoxes = new List<TextBox>();
-        private readonly Label m_reportName = new Label { AutoSize = true };
-        private readonly ComboBox m_variants = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 300 };
-        private readonly CheckedListBox m_groups = new CheckedListBox { Width = 300, Height = 60, CheckOnClick = true };
-        private readonly TableLayoutPanel m_layout = new TableLayoutPanel { ColumnCount = 2, Dock = DockStyle.Fill };
+        private readonly List<ReportCommonControl> m_controls;
+        private readonly List<TextBox> m_controlBoxes;
+        private readonly Label m_reportName;
+        private readonly ComboBox m_variants;
+        private readonly CheckedListBox m_groups;
+        private readonly TableLayoutPanel m_layout;
 
         /// <summary>Папка шаблонов и модулей отчетов, скачанных с сервера</summary>
         private static string ReportsPath
@@ -48,6 +48,12 @@ namespace VALSANO.Web.SmartBudget.Forms
         public FormPrint(string[] links)
         {
             m_links = links;
+            m_controls = new List<ReportCommonControl>();
+            m_controlBoxes = new List<TextBox>();
+            m_reportName = new Label { AutoSize = true };
+            m_variants = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 300 };
+            m_groups = new CheckedListBox { Width = 300, Height = 60, CheckOnClick = true };
+            m_layout = new TableLayoutPanel { ColumnCount = 2, Dock = DockStyle.Fill };
             Text = "Печать реестра";
             ClientSize = new Size(460, 240);
             StartPosition = FormStartPosition.CenterScreen;
