@@ -225,6 +225,24 @@ namespace SqlServerStub
             }
         }
 
+        /// <summary>procs/*.sql by name (any case), the folder listed once.</summary>
+        static readonly Lazy<Dictionary<string, string>> m_procFiles = new Lazy<Dictionary<string, string>>(() =>
+        {
+            string dir = Path.Combine(Db.Home, "procs");
+            var files = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string f in Directory.Exists(dir) ? Directory.GetFiles(dir, "*.sql") : new string[0])
+            {
+                files.TryAdd(Path.GetFileNameWithoutExtension(f), f);
+            }
+            return files;
+        });
+
+        /// <summary>The path of procs/name.sql, null if there is none.</summary>
+        static string ProcFile(string name)
+        {
+            return m_procFiles.Value.TryGetValue(name, out string file) ? file : null;
+        }
+
         /// <summary>Runs procs/name.sql with the arguments; output arguments get their values back.</summary>
         public int RunProc(string name, List<Arg> args)
         {
@@ -233,8 +251,7 @@ namespace SqlServerStub
             {
                 return ExecuteSql(args);
             }
-            string dir = Path.Combine(Db.Home, "procs");
-            string file = Directory.Exists(dir) ? Directory.GetFiles(dir, "*.sql").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase)) : null;
+            string file = ProcFile(name);
             if (file == null)
             {
                 throw new SqlError(2812, "Could not find stored procedure '" + name + "'.");
@@ -735,8 +752,7 @@ namespace SqlServerStub
             public override void Visit(SchemaObjectFunctionTableReference f)
             {
                 string name = f.SchemaObject.BaseIdentifier.Value;
-                string dir = Path.Combine(Db.Home, "procs");
-                string file = Directory.GetFiles(dir, "*.sql").FirstOrDefault(x => Path.GetFileNameWithoutExtension(x).Equals(name, StringComparison.OrdinalIgnoreCase));
+                string file = ProcFile(name);
                 if (file == null)
                 {
                     throw new SqlError(208, "Invalid object name '" + name + "'.");
