@@ -126,7 +126,7 @@ namespace SqlServerStub
                 case PrintStatement _:
                     break;
                 case IfStatement i:
-                    if (Convert.ToInt64(Scalar("select case when " + Translate(i.Predicate) + " then 1 else 0 end")) == 1)
+                    if (Holds(Translate(i.Predicate)))
                     {
                         Run(i.ThenStatement);
                     }
@@ -309,7 +309,7 @@ namespace SqlServerStub
                 string[] parts = Regex.Split(text, @"^--\s*when\s+(.*)$", RegexOptions.Multiline);
                 for (int k = 0; k < parts.Length && !m_returned; k += 2)
                 {
-                    if (k > 0 && Convert.ToInt64(Scalar("select case when " + parts[k - 1] + " then 1 else 0 end")) != 1)
+                    if (k > 0 && !Holds(parts[k - 1]))
                     {
                         continue;
                     }
@@ -434,6 +434,12 @@ namespace SqlServerStub
             {
                 throw Map(e);
             }
+        }
+
+        /// <summary>Whether a SQLite condition holds (true, not false or NULL).</summary>
+        bool Holds(string condition)
+        {
+            return Convert.ToInt64(Scalar("select case when " + condition + " then 1 else 0 end")) == 1;
         }
 
         object Eval(ScalarExpression e)
