@@ -106,11 +106,12 @@ namespace SqlServerStub
         {
             Func<string, Func<object[], object>> query = sql => a => Scalar(c, sql, a);
             // user 0 or NULL: the current user's own value, else the value for everybody (users = 0)
-            c.CreateFunction("get_val", (object[] a) => Scalar(c,
+            Func<object[], object> getVal = a => Scalar(c,
                 "select value from settings where object = $1 and property = $2 and users in (0, $3) order by users desc limit 1",
-                Arg(a, 0), Arg(a, 1), Convert.ToInt64(Arg(a, 2) ?? 0L) == 0 ? Scalar(c, "select uid from s_users where name = $1", login) : Arg(a, 2)));
+                Arg(a, 0), Arg(a, 1), Convert.ToInt64(Arg(a, 2) ?? 0L) == 0 ? Scalar(c, "select uid from s_users where name = $1", login) : Arg(a, 2));
+            c.CreateFunction("get_val", getVal);
             // a setting's case (choice) value, kept as get_val's
-            c.CreateFunction("get_val_case", (object[] a) => Scalar(c, "select get_val($1, $2, $3)", Arg(a, 0), Arg(a, 1), Arg(a, 2)));
+            c.CreateFunction("get_val_case", getVal);
             c.CreateFunction("obj_id", query("select link from s_objects where code = $1"));
             c.CreateFunction("PROP_ID", query("select link from s_objects where code = $1"));
             c.CreateFunction("obj_code", query("select code from s_objects where link = $1"));
