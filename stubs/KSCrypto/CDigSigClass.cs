@@ -70,7 +70,7 @@ namespace KSCrypto
 
         private X509Certificate2 Find(string certId)
         {
-            X509Certificate2 certificate = String.IsNullOrEmpty(certId) ? null : Certificates.Find(certId, "");
+            X509Certificate2 certificate = Certificates.FindNamed(certId);
             if (certificate == null)
             {
                 throw Error(String.Format("Сертификат {0} с закрытым ключом не найден в хранилище пользователя.", certId));

@@ -32,6 +32,15 @@ namespace CryptoStandIns
             }
         }
 
+        /// <summary>
+        /// Сертификат с закрытым ключом по отпечатку или части имени субъекта signer, с любым назначением; null - signer
+        /// пуст или такого нет
+        /// </summary>
+        public static X509Certificate2 FindNamed(string signer)
+        {
+            return string.IsNullOrEmpty(signer) ? null : Find(signer, "");
+        }
+
         /// <summary>Подпись PKCS#7 содержимого content сертификатом certificate: отсоединенная (detached) или с содержимым</summary>
         public static byte[] Sign(byte[] content, X509Certificate2 certificate, bool detached)
         {

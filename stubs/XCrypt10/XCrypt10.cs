@@ -51,7 +51,7 @@ namespace XCRYPT10Lib
 
         private static string Sign(byte[] content, string signer)
         {
-            X509Certificate2 cert = string.IsNullOrEmpty(signer) ? null : Certificates.Find(signer, "");
+            X509Certificate2 cert = Certificates.FindNamed(signer);
             return cert == null ? "" : Convert.ToBase64String(Certificates.Sign(content, cert, true));
         }
     }
