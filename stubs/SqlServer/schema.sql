@@ -60,12 +60,14 @@ create table sys_link (
     rid text not null collate nocase
 );
 
--- reports and their settings: gate (a print call: its print object and report), object_var (reports, filters,
--- selections, groupings; link_self: the owner), their values per user, records and grouping tree
+-- reports and their settings: gate (a print call: its print object and report, and its name, shown as the report's
+-- name), object_var (reports, filters, selections, groupings; link_self: the owner), their values per user, records
+-- and grouping tree
 create table gate (
     link integer primary key,
     object integer,
-    object_var integer
+    object_var integer,
+    name text
 );
 
 create table object_var (
@@ -212,7 +214,9 @@ create table doc_menu (
     orders integer not null default 0,
     title text,
     script text,
-    tool_code text
+    tool_code text,
+    access integer not null default 0,
+    in_form integer not null default 0
 );
 
 -- document lists: the fields of a document type (exec GET_OBJECT_FIELDS; kind: view - a column of its
@@ -226,7 +230,9 @@ create table obj_fields (
     field_data text,
     title text,
     calias text,
-    class_name text
+    class_name text,
+    attributes text,
+    field_key text
 );
 
 create table obj_aliases (
@@ -234,8 +240,6 @@ create table obj_aliases (
     calias text not null,
     orders integer not null
 );
-
-alter table doc_menu add column access integer not null default 0;
 
 -- the server's remaining web methods
 -- values handed to a procedure under a request id (RID): a name (code) with a number (int) or a text (varchar)
@@ -261,10 +265,8 @@ create table user_rights (
     adm_arm integer not null default 0
 );
 
--- printing. The name of a print call (gate), shown as the report's name
-alter table gate add column name text;
-
--- the document form (job C3): the rows of a document (rem2: its second table), the values a save hands to
+-- the document form (job C3): the rows of a document (rem2: its second table; account2, corr2: their account and
+-- correspondent's account, the keys by which RaspExtendEdit groups them), the values a save hands to
 -- SAVE, SAVE_DOC and CHECK under a request id (sys_table: table alias, row, field, value), the tools of a document's
 -- form (doc_menu.in_form = 1, GET_DOC_MENU @nVisible2 = 1) and the attributes of a form's fields (obj_fields.attributes:
 -- <Attr><Ctrl><prop name="...">value</prop></Ctrl></Attr>)
@@ -274,7 +276,29 @@ create table rem2 (
     orders integer not null default 0,
     kbk text,
     summa real,
-    note text
+    note text,
+    oper text,
+    oper_sname text,
+    cdebit text,
+    ccredit text,
+    oper_sn integer,
+    account2 text,
+    corr2 text,
+    num_bo text,
+    dep text,
+    div text,
+    tgt text,
+    exp text,
+    item text,
+    add_bk text,
+    lcl text,
+    cdep integer,
+    cdiv integer,
+    ctgt integer,
+    cexp integer,
+    citem integer,
+    cadd_bk integer,
+    clcl integer
 );
 
 create table sys_table (
@@ -284,9 +308,6 @@ create table sys_table (
     field text not null collate nocase,
     value text
 );
-
-alter table doc_menu add column in_form integer not null default 0;
-alter table obj_fields add column attributes text;
 
 -- electronic signatures (online): the signatures of documents, one per document and user (a detached
 -- PKCS#7 signature, base64, of the document's text from SIGNGETTEXT)
@@ -357,17 +378,9 @@ create table oper_prov (
     oper_sn integer
 );
 
-alter table rem2 add column oper text;
-alter table rem2 add column oper_sname text;
-alter table rem2 add column cdebit text;
-alter table rem2 add column ccredit text;
-alter table rem2 add column oper_sn integer;
-
 -- the extra forms of a document's plug-ins: the key field of a form's field (obj_fields.field_key: the id of
 -- the value chosen from its dictionary), the budget classification's schema (get_bk_fields: the fields of a document's
 -- BK rows on the tabs 1-3 of the BK window) and the RBS accounts of budget accounts and correspondents (getRBSaccount)
-alter table obj_fields add column field_key text;
-
 create table bk_fields (
     tab integer not null,
     tab_name text not null,
@@ -383,30 +396,9 @@ create table rbs_accounts (
     name text
 );
 
--- the document form's plug-ins (C3): the rows of a document keep their account and correspondent's account
--- (the keys by which RaspExtendEdit groups them)
-alter table rem2 add column account2 text;
-alter table rem2 add column corr2 text;
-
 -- CopyBoToPp (a budget obligation into a payment order's draft): the rows of a document keep the BO's number
 -- and the parts of their BK code with their ids (c...); the accounts of correspondents in the treasury (the dictionary
 -- DICTIONARY_ACCOUNT_CORR_OFK: an account CACCOUNT of the correspondent CORR, with its treasury account and bank details)
-alter table rem2 add column num_bo text;
-alter table rem2 add column dep text;
-alter table rem2 add column div text;
-alter table rem2 add column tgt text;
-alter table rem2 add column exp text;
-alter table rem2 add column item text;
-alter table rem2 add column add_bk text;
-alter table rem2 add column lcl text;
-alter table rem2 add column cdep integer;
-alter table rem2 add column cdiv integer;
-alter table rem2 add column ctgt integer;
-alter table rem2 add column cexp integer;
-alter table rem2 add column citem integer;
-alter table rem2 add column cadd_bk integer;
-alter table rem2 add column clcl integer;
-
 create table account_corr_ofk (
     link integer primary key,
     CACCOUNT integer not null,
