@@ -153,27 +153,27 @@ insert into obj_aliases (object, calias, orders) values
     ('DOCUMENTS_0401060', 'pp', 1),
     ('DOCUMENTS_7700022', 'bo', 1);
 
-insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name) values
-    ('DOCUMENTS_0401060', 'view', 1, 'NUMBER', 'number', 'Номер', 'pp', null),
-    ('DOCUMENTS_0401060', 'view', 2, 'DATE', 'date', 'Дата', 'pp', null),
-    ('DOCUMENTS_0401060', 'view', 3, 'SUMMA', 'summa', 'Сумма', 'pp', null),
-    ('DOCUMENTS_0401060', 'view', 4, 'CORR', 'corr', 'Получатель', 'pp', null),
-    ('DOCUMENTS_0401060', 'view', 5, 'NOTE', 'note', 'Назначение платежа', 'pp', null),
-    ('DOCUMENTS_0401060', 'edit', 1, 'NUMBER', 'number', 'Номер', 'pp', 'TEXT_CLASS'),
-    ('DOCUMENTS_0401060', 'edit', 2, 'DATE', 'date', 'Дата', 'pp', 'DATE_CLASS'),
-    ('DOCUMENTS_0401060', 'edit', 3, 'SUMMA', 'summa', 'Сумма', 'pp', 'NUMBER_CLASS'),
-    ('DOCUMENTS_0401060', 'edit', 4, 'CORR', 'corr', 'Получатель', 'pp', 'TEXT_CLASS'),
-    ('DOCUMENTS_0401060', 'edit', 5, 'NOTE', 'note', 'Назначение платежа', 'pp', 'TEXT_CLASS'),
-    ('DOCUMENTS_7700022', 'view', 1, 'NUMBER', 'number', 'Номер БО', 'bo', null),
-    ('DOCUMENTS_7700022', 'view', 2, 'DATE', 'date', 'Дата', 'bo', null),
-    ('DOCUMENTS_7700022', 'view', 3, 'KBK', 'kbk', 'КБК', 'bo', null),
-    ('DOCUMENTS_7700022', 'view', 4, 'SUMMA', 'summa', 'Сумма обязательства', 'bo', null),
-    ('DOCUMENTS_7700022', 'view', 5, 'NOTE', 'note', 'Основание', 'bo', null),
-    ('DOCUMENTS_7700022', 'edit', 1, 'NUMBER', 'number', 'Номер БО', 'bo', 'TEXT_CLASS'),
-    ('DOCUMENTS_7700022', 'edit', 2, 'DATE', 'date', 'Дата', 'bo', 'DATE_CLASS'),
-    ('DOCUMENTS_7700022', 'edit', 3, 'KBK', 'kbk', 'КБК', 'bo', 'TEXT_CLASS'),
-    ('DOCUMENTS_7700022', 'edit', 4, 'SUMMA', 'summa', 'Сумма обязательства', 'bo', 'NUMBER_CLASS'),
-    ('DOCUMENTS_7700022', 'edit', 5, 'NOTE', 'note', 'Основание', 'bo', 'TEXT_CLASS');
+insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes) values
+    ('DOCUMENTS_0401060', 'view', 1, 'NUMBER', 'number', 'Номер', 'pp', null, null),
+    ('DOCUMENTS_0401060', 'view', 2, 'DATE', 'date', 'Дата', 'pp', null, null),
+    ('DOCUMENTS_0401060', 'view', 3, 'SUMMA', 'summa', 'Сумма', 'pp', null, null),
+    ('DOCUMENTS_0401060', 'view', 4, 'CORR', 'corr', 'Получатель', 'pp', null, null),
+    ('DOCUMENTS_0401060', 'view', 5, 'NOTE', 'note', 'Назначение платежа', 'pp', null, null),
+    ('DOCUMENTS_0401060', 'edit', 1, 'NUMBER', 'number', 'Номер', 'pp', 'TEXT_CLASS', '<Attr><Ctrl><prop name="required">true</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 2, 'DATE', 'date', 'Дата', 'pp', 'DATE_CLASS', '<Attr><Ctrl><prop name="required">true</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 3, 'SUMMA', 'summa', 'Сумма', 'pp', 'NUMBER_CLASS', '<Attr><Ctrl><prop name="required">true</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 4, 'CORR', 'corr', 'Получатель', 'pp', 'DICT_CLASS', '<Attr><Ctrl><prop name="dictionary">DICTIONARY_CORR</prop><prop name="dictfields">note,link</prop><prop name="columnsfields">1.corr,1.corr_link</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 5, 'NOTE', 'note', 'Назначение платежа', 'pp', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'view', 1, 'NUMBER', 'number', 'Номер БО', 'bo', null, null),
+    ('DOCUMENTS_7700022', 'view', 2, 'DATE', 'date', 'Дата', 'bo', null, null),
+    ('DOCUMENTS_7700022', 'view', 3, 'KBK', 'kbk', 'КБК', 'bo', null, null),
+    ('DOCUMENTS_7700022', 'view', 4, 'SUMMA', 'summa', 'Сумма обязательства', 'bo', null, null),
+    ('DOCUMENTS_7700022', 'view', 5, 'NOTE', 'note', 'Основание', 'bo', null, null),
+    ('DOCUMENTS_7700022', 'edit', 1, 'NUMBER', 'number', 'Номер БО', 'bo', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 2, 'DATE', 'date', 'Дата', 'bo', 'DATE_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 3, 'KBK', 'kbk', 'КБК', 'bo', 'TEXT_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 4, 'SUMMA', 'summa', 'Сумма обязательства', 'bo', 'NUMBER_CLASS', null),
+    ('DOCUMENTS_7700022', 'edit', 5, 'NOTE', 'note', 'Основание', 'bo', 'TEXT_CLASS', null);
 
 -- toolbars of the lists (GET_DOC_MENU '<code>'): refresh, checks, export and printing of the lines, deleting
 -- local documents (needs the right to edit)
@@ -360,17 +360,11 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
 insert into obj_aliases (object, calias, orders) values
     ('DOCUMENTS_0401060', 'pp_rows', 2);
 
-update obj_fields set attributes = '<Attr><Ctrl><prop name="required">true</prop></Ctrl></Attr>'
-where object = 'DOCUMENTS_0401060' and kind = 'edit' and field_data in ('number', 'date', 'summa');
-
-update obj_fields set class_name = 'DICT_CLASS', attributes = '<Attr><Ctrl><prop name="dictionary">DICTIONARY_CORR</prop><prop name="dictfields">note</prop><prop name="columnsfields">1.corr</prop></Ctrl></Attr>'
-where object = 'DOCUMENTS_0401060' and kind = 'edit' and field_data = 'corr';
-
 insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes) values
-    ('DOCUMENTS_0401060', 'edit', 6, 'GRID_ROWS', '', 'Расшифровка', 'pp_rows', 'GRID_CLASS', '<Attr><Ctrl><prop name="height">140</prop><prop name="extendtoright">true</prop><prop name="extendtobottom">true</prop></Ctrl></Attr>'),
-    ('DOCUMENTS_0401060', 'edit', 7, 'KBK', 'kbk', 'КБК', 'pp_rows', 'TEXT_CLASS', null),
-    ('DOCUMENTS_0401060', 'edit', 8, 'SUMMA', 'summa', 'Сумма', 'pp_rows', 'NUMBER_CLASS', null),
-    ('DOCUMENTS_0401060', 'edit', 9, 'NOTE', 'note', 'Назначение', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 26, 'GRID_ROWS', '', 'Расшифровка', 'pp_rows', 'GRID_CLASS', '<Attr><Ctrl><prop name="height">140</prop><prop name="extendtoright">true</prop><prop name="extendtobottom">true</prop></Ctrl></Attr>'),
+    ('DOCUMENTS_0401060', 'edit', 27, 'KBK', 'kbk', 'КБК', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 28, 'SUMMA', 'summa', 'Сумма', 'pp_rows', 'NUMBER_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 29, 'NOTE', 'note', 'Назначение', 'pp_rows', 'TEXT_CLASS', null),
     ('DICTIONARY_CORR', 'view', 1, 'NUMBER', 'number', 'Код', null, null, null),
     ('DICTIONARY_CORR', 'view', 2, 'NOTE', 'note', 'Наименование', null, null, null),
     ('DICTIONARY_KBK', 'view', 1, 'NUMBER', 'number', 'КБК', null, null, null),
@@ -565,10 +559,10 @@ insert into obj_fields (object, kind, orders, obj_code, field_data, title, calia
     ('DICTIONARY_OPER_PROV', 'view', 3, 'OPER_SN', 'oper_sn', '№ проводки', null, null, null),
     ('DICTIONARY_OPER_PROV', 'view', 4, 'CDEBIT', 'cdebit', 'Дебет', null, null, null),
     ('DICTIONARY_OPER_PROV', 'view', 5, 'CCREDIT', 'ccredit', 'Кредит', null, null, null),
-    ('DOCUMENTS_0401060', 'edit', 14, 'OPER', 'oper', 'Операция', 'pp_rows', 'TEXT_CLASS', null),
-    ('DOCUMENTS_0401060', 'edit', 14, 'OPER_SNAME', 'oper_sname', 'Наименование операции', 'pp_rows', 'TEXT_CLASS', null),
-    ('DOCUMENTS_0401060', 'edit', 14, 'CDEBIT', 'cdebit', 'Дебет', 'pp_rows', 'TEXT_CLASS', null),
-    ('DOCUMENTS_0401060', 'edit', 14, 'CCREDIT', 'ccredit', 'Кредит', 'pp_rows', 'TEXT_CLASS', null);
+    ('DOCUMENTS_0401060', 'edit', 34, 'OPER', 'oper', 'Операция', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 34, 'OPER_SNAME', 'oper_sname', 'Наименование операции', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 34, 'CDEBIT', 'cdebit', 'Дебет', 'pp_rows', 'TEXT_CLASS', null),
+    ('DOCUMENTS_0401060', 'edit', 34, 'CCREDIT', 'ccredit', 'Кредит', 'pp_rows', 'TEXT_CLASS', null);
 
 insert into oper_prov (link, oper, oper_sname, cdebit, ccredit, oper_sn) values
     (14101, '101', 'Оплата поставщику', '1.302.34', '1.304.05', 1),
@@ -679,7 +673,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
 -- the document form's plug-ins (C3). The payment order's form gets the fields they fill (the recipient's link
 -- from the dictionary of correspondents, his print attributes, the budget obligation it is filled from, the "other
 -- accounts" fields, a personal account from a list, the bases as a tree; its rows: account, correspondent's account and
--- the loaded sums), kept as attributes; its grid and its rows' fields come after them (orders + 20). Its toolbar gets
+-- the loaded sums), kept as attributes; its grid and its rows' fields come after them (orders from 26). Its toolbar gets
 -- three popups: Реквизиты, Расшифровка, Основания. Two payment orders of this issue's tests.
 insert into s_objects (link, code, name) values
     (12001, 'ATTR_CORR_LINK', 'Линк получателя'),
@@ -693,11 +687,6 @@ insert into s_objects (link, code, name) values
     (12009, 'ATTR_CORR_N', 'Наименование счета получателя'),
     (12010, 'ATTR_ACCOUNT_PAGE_CASH', 'Лицевой счет кассы'),
     (12011, 'ATTR_BASIS', 'Основания платежа');
-
-update obj_fields set orders = orders + 20 where object = 'DOCUMENTS_0401060' and kind = 'edit' and orders >= 6;
-
-update obj_fields set attributes = '<Attr><Ctrl><prop name="dictionary">DICTIONARY_CORR</prop><prop name="dictfields">note,link</prop><prop name="columnsfields">1.corr,1.corr_link</prop></Ctrl></Attr>'
-where object = 'DOCUMENTS_0401060' and kind = 'edit' and field_data = 'corr';
 
 insert into obj_fields (object, kind, orders, obj_code, field_data, title, calias, class_name, attributes) values
     ('DOCUMENTS_0401060', 'edit', 6, 'BO_NUMBER', 'bo_number', 'Обязательство (БО)', 'pp', 'DICT_CLASS', '<Attr><Ctrl><prop name="dictionary">DOCUMENTS_7700022</prop><prop name="dictfields">number,link</prop><prop name="columnsfields">1.bo_number,1.link_bo</prop></Ctrl></Attr>'),
