@@ -115,6 +115,8 @@ namespace SqlServerStub
             c.CreateFunction("obj_id", query("select link from s_objects where code = $1"));
             c.CreateFunction("PROP_ID", query("select link from s_objects where code = $1"));
             c.CreateFunction("obj_code", query("select code from s_objects where link = $1"));
+            // attr(link, code): the value of the document link's attribute code (rem1_app), the first one; NULL if none
+            c.CreateFunction("attr", query("select value from rem1_app where link_up = $1 and object = obj_id($2)"));
             // the name of an object (the dictionary of the automaton's functions)
             c.CreateFunction("OBJ_NAME", query("select name from s_objects where link = $1"));
             c.CreateFunction("user_id", (object[] a) => Scalar(c, "select uid from s_users where name = $1", Arg(a, 0) ?? login));

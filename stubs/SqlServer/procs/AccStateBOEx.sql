@@ -14,7 +14,7 @@ union all select 'paid', 'Исполнено', 'Оплачено по обяза
 union all select 'rest', 'Остаток', 'Неисполненный остаток обязательства', 6;
 -- when @RID is not null
 select r.link, r.number, r.date,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk,
+       attr(r.link, 'ATTR_KBK') as kbk,
        r.summa, ifnull(sum(m.outgo), 0) as paid, r.summa - ifnull(sum(m.outgo), 0) as rest
 from rem1 r
 left join acc_moves m on m.bo = r.link and m.date <= @cEndDate

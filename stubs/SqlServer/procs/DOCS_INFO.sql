@@ -13,7 +13,7 @@ from rem1 r where r.link = @cParam1;
 select 'name' as XMLColumn, 'Реквизит' as caption, null as code
 union all select 'value', 'Значение', null;
 select 'Сумма' as name, printf('%.2f', r.summa) as value from rem1 r where r.link = @cParam1
-union all select 'Состояние', ifnull((select value from rem1_app where link_up = r.link and object = obj_id('ATTR_STATE')), 'Не авторизован')
+union all select 'Состояние', ifnull(attr(r.link, 'ATTR_STATE'), 'Не авторизован')
 from rem1 r where r.link = @cParam1
 union all select 'Причина браковки', value from rem1_app
 where link_up = @cParam1 and object = obj_id('ATTR_BREAK_REASON')

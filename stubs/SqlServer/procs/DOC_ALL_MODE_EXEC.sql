@@ -6,6 +6,6 @@
 -- params: @nLink int, @cObjCode varchar, @cMode varchar, @RID varchar
 select raiserror('Режим заполнения ' || @cMode || ' не найден.') as "@cMode" where upper(@cMode) <> 'FILL_FROM_BO';
 select @nLink as link, d.number, d.date, b.summa, b.note,
-       (select a.value from rem1_app a where a.link_up = b.link and a.object = obj_id('ATTR_KBK')) as kbk
+       attr(b.link, 'ATTR_KBK') as kbk
 from rem1 b left join rem1 d on d.link = @nLink and d.object = obj_id(@cObjCode)
 where b.object = obj_id('DOCUMENTS_7700022') and b.link = (select v.int from sys_values v where v.rid = @RID and v.code = 'LINK_BO');

@@ -5,4 +5,4 @@
 select raiserror('Документ ' || @link || ' не найден.') as "@link"
 where not exists (select 1 from rem1 where link = @link and object = obj_id(@ObjCode));
 select case when l.reason is null then 1 else 0 end as "@bFlags", l.reason as "@cReason"
-from (select (select value from rem1_app where link_up = @link and object = obj_id('ATTR_EDIT_LOCK')) as reason) l;
+from (select attr(@link, 'ATTR_EDIT_LOCK') as reason) l;

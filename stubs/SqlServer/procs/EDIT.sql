@@ -6,21 +6,21 @@
 -- params: @Link int, @ObjCode varchar
 -- when @ObjCode not like 'DOCUMENTS_PRIMARY%' and upper(@ObjCode) not in ('DOCUMENTS_7700022', 'DOCUMENTS_T0401002', 'DOCUMENTS_ACCSTATE', 'DOCUMENTS_EXEC_BO')
 select r.link, r.number, r.date, r.summa, r.note,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_BACCOUNT')) as baccount,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_BCORR')) as bcorr,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR_LINK')) as corr_link,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_BOSS')) as boss,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_BUH_FIO')) as buh_fio,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_LINK_BO')) as link_bo,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_BO_NUMBER')) as bo_number,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_PURPOSE')) as purpose,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_DICT')) as dict,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CCORR')) as ccorr,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR_N')) as corr_n,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_ACCOUNT_PAGE_CASH')) as account_page_cash,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_BASIS')) as basis
+       attr(r.link, 'ATTR_CORR') as corr,
+       attr(r.link, 'ATTR_KBK') as kbk,
+       attr(r.link, 'ATTR_BACCOUNT') as baccount,
+       attr(r.link, 'ATTR_BCORR') as bcorr,
+       attr(r.link, 'ATTR_CORR_LINK') as corr_link,
+       attr(r.link, 'ATTR_BOSS') as boss,
+       attr(r.link, 'ATTR_BUH_FIO') as buh_fio,
+       attr(r.link, 'ATTR_LINK_BO') as link_bo,
+       attr(r.link, 'ATTR_BO_NUMBER') as bo_number,
+       attr(r.link, 'ATTR_PURPOSE') as purpose,
+       attr(r.link, 'ATTR_DICT') as dict,
+       attr(r.link, 'ATTR_CCORR') as ccorr,
+       attr(r.link, 'ATTR_CORR_N') as corr_n,
+       attr(r.link, 'ATTR_ACCOUNT_PAGE_CASH') as account_page_cash,
+       attr(r.link, 'ATTR_BASIS') as basis
 from rem1 r
 where r.link = @Link and r.object = obj_id(@ObjCode);
 select r2.link, r2.kbk, r2.summa, r2.note, r2.oper, r2.oper_sname, r2.cdebit, r2.ccredit, r2.oper_sn, r2.account2, r2.corr2, null as rest
@@ -28,13 +28,13 @@ from rem2 r2 where r2.link_up = @Link order by r2.orders, r2.link;
 -- an attached (primary) document: the document it is attached to, its file's name and path in the storage
 -- when @ObjCode like 'DOCUMENTS_PRIMARY%'
 select r.link, r.link_up, r.date, r.note,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_FILE_NAME')) as filename,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('URL_PRIMARY_IMAGE')) as path
+       attr(r.link, 'ATTR_FILE_NAME') as filename,
+       attr(r.link, 'URL_PRIMARY_IMAGE') as path
 from rem1 r
 where r.link = @Link and r.object = obj_id(@ObjCode);
 -- when upper(@ObjCode) = 'DOCUMENTS_X401002_SHOW' and @Link <> -1
 select r.link, r.number, r.date, r.summa, r.note,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr
+       attr(r.link, 'ATTR_CORR') as corr
 from rem1 r
 where r.link in (select REF2 from "#TMP_LOOK_PLAT")
 order by r.link;

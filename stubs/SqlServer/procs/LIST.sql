@@ -5,13 +5,13 @@
 select raiserror('Объект ' || @cObjCode || ' не найден.') as "@cObjCode" where obj_id(@cObjCode) is null;
 -- when upper(@cObjCode) not in ('DICTIONARY_OPER_PROV', 'DICTIONARY_ACCOUNT_CORR_OFK', 'DOCUMENTS_EDS_OFFLINE')
 select r.link, r.link_up, r.number, r.date, r.summa, r.note,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('URL_PRIMARY_IMAGE')) as path,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_FILE_NAME')) as filename,
+       attr(r.link, 'URL_PRIMARY_IMAGE') as path,
+       attr(r.link, 'ATTR_CORR') as corr,
+       attr(r.link, 'ATTR_KBK') as kbk,
+       attr(r.link, 'ATTR_FILE_NAME') as filename,
        null as code, null as name, null as baccount,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_LINK_BO')) as link_bo,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_DS')) as ds
+       attr(r.link, 'ATTR_LINK_BO') as link_bo,
+       attr(r.link, 'ATTR_DS') as ds
 from rem1 r
 where r.object = obj_id(@cObjCode)
   and (@rid is null or r.link in (select link from sys_link where rid = @rid) or r.link_up in (select link from sys_link where rid = @rid))
@@ -30,11 +30,11 @@ select link, CACCOUNT, CORR, caccext, cbank, bank_name, ks, ccorr, cppu, CSUMKIN
 -- many, value - the certificates), last status (rem1_sign) and the object whose SQUERY_UNION_EDS_REQ_LEVEL they need
 -- when upper(@cObjCode) = 'DOCUMENTS_EDS_OFFLINE'
 select r.link, r.number, r.date, r.note as doc_name, r.object as squery_object,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as name_bp,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_DATE_EXEC')) as date_exec,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('REFERENCE_OUT_FILE_NAME')) as file_name,
+       attr(r.link, 'ATTR_CORR') as name_bp,
+       attr(r.link, 'ATTR_DATE_EXEC') as date_exec,
+       attr(r.link, 'REFERENCE_OUT_FILE_NAME') as file_name,
        (select a.orders from rem1_app a where a.link_up = r.link and a.object = obj_id('DIGITAL_SIGNATURE')) as sig_count,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('DIGITAL_SIGNATURE')) as sig_names,
+       attr(r.link, 'DIGITAL_SIGNATURE') as sig_names,
        (select n.name from rem1_sign s join s_note n on n.link = s.stat where s.link_up = r.link order by s.link desc limit 1) as status
 from rem1 r
 where r.object = obj_id(@cObjCode) and (@rid is null or r.link in (select link from sys_link where rid = @rid))

@@ -6,7 +6,7 @@
 drop table if exists "#reestr";
 create temp table "#reestr" as
 select r.link, r.number, substr(r.date, 9, 2) || '.' || substr(r.date, 6, 2) || '.' || substr(r.date, 1, 4) as date, r.date as sort_date,
-       r.summa, (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')) as corr, r.note
+       r.summa, attr(r.link, 'ATTR_CORR') as corr, r.note
 from rem1 r
 where r.link in (select o.record from object_var_records o where ',' || @cOtbors || ',' like '%,' || o.link_up || ',%');
 select d.link, d.number, d.date, d.summa, d.corr, d.note

@@ -6,10 +6,10 @@
 -- parameters (edit mode, contract, budget code parts, payer and recipient) narrow nothing here.
 -- params: @nEditMode int, @nContractLink int = 0, @cDate varchar, @cNum_BO varchar = '', @cFields varchar = '', @cFrom varchar = '', @cWhere varchar, @dep int = NULL, @div int = NULL, @tgt int = NULL, @exp int = NULL, @item int = NULL, @add_bk int = NULL, @lcl int = NULL, @Corr1 int = NULL, @Account1 int = NULL, @Corr2 int = NULL, @Account2 int = NULL
 select r.link, r.number, r.date,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_KBK')) as kbk,
+       attr(r.link, 'ATTR_KBK') as kbk,
        r.summa, r.summa - ifnull((select sum(m.outgo) from acc_moves m where m.bo = r.link and m.date <= @cDate), 0) as rest,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('REFERENCE_INN_POST')) as POST_INN,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('REFERENCE_ACCOUNT_POST')) as POST_ACC,
-       (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('REFERENCE_NAME_POST')) as POST_NAME
+       attr(r.link, 'REFERENCE_INN_POST') as POST_INN,
+       attr(r.link, 'REFERENCE_ACCOUNT_POST') as POST_ACC,
+       attr(r.link, 'REFERENCE_NAME_POST') as POST_NAME
 from rem1 r
 where r.object = obj_id('DOCUMENTS_7700022') and r.link = cast(trim(substr(@cWhere, instr(@cWhere, '=') + 1)) as integer);

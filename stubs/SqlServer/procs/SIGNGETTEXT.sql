@@ -5,7 +5,7 @@
 select r.link as link,
        'Документ: ' || @ObjCode || char(10) || 'Линк: ' || r.link || char(10) || 'Номер: ' || ifnull(r.number, '') || char(10) ||
        'Дата: ' || ifnull(substr(r.date, 1, 10), '') || char(10) || 'Сумма: ' || ifnull(r.summa, '') || char(10) ||
-       'Получатель: ' || ifnull((select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR')), '') || char(10) ||
+       'Получатель: ' || ifnull(attr(r.link, 'ATTR_CORR'), '') || char(10) ||
        'Назначение: ' || ifnull(r.note, '') as text
 from rem1 r
 where r.link in (select link from sys_link where rid = @RID) and r.object = obj_id(@ObjCode)

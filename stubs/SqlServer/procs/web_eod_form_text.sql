@@ -10,7 +10,7 @@ from (select e.tag || '=' || ifnull(case e.field
             when 'number' then r.number
             when 'date' then substr(r.date, 9, 2) || '.' || substr(r.date, 6, 2) || '.' || substr(r.date, 1, 4)
             when 'summa' then printf('%.2f', r.summa)
-            when 'corr' then (select a.value from rem1_app a where a.link_up = r.link and a.object = obj_id('ATTR_CORR'))
+            when 'corr' then attr(r.link, 'ATTR_CORR')
             when 'note' then r.note
             else (select name from s_objects where code = @cDocCode) end, '') as line
       from "#eodlinks" l
