@@ -126,7 +126,7 @@ namespace SqlServerStub
                 case PrintStatement _:
                     break;
                 case IfStatement i:
-                    if (Convert.ToInt64(Scalar("select case when " + Translate(i.Predicate) + " then 1 else 0 end")) == 1)
+                    if (Holds(Translate(i.Predicate)))
                     {
                         Run(i.ThenStatement);
                     }
@@ -225,6 +225,24 @@ namespace SqlServerStub
             }
         }
 
+        /// <summary>procs/*.sql by name (any case), the folder listed once.</summary>
+        static readonly Lazy<Dictionary<string, string>> m_procFiles = new Lazy<Dictionary<string, string>>(() =>
+        {
+            string dir = Path.Combine(Db.Home, "procs");
+            var files = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string f in Directory.Exists(dir) ? Directory.GetFiles(dir, "*.sql") : new string[0])
+            {
+                files.TryAdd(Path.GetFileNameWithoutExtension(f), f);
+            }
+            return files;
+        });
+
+        /// <summary>The path of procs/name.sql, null if there is none.</summary>
+        static string ProcFile(string name)
+        {
+            return m_procFiles.Value.TryGetValue(name, out string file) ? file : null;
+        }
+
         /// <summary>Runs procs/name.sql with the arguments; output arguments get their values back.</summary>
         public int RunProc(string name, List<Arg> args)
         {
@@ -233,8 +251,7 @@ namespace SqlServerStub
             {
                 return ExecuteSql(args);
             }
-            string dir = Path.Combine(Db.Home, "procs");
-            string file = Directory.Exists(dir) ? Directory.GetFiles(dir, "*.sql").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase)) : null;
+            string file = ProcFile(name);
             if (file == null)
             {
                 throw new SqlError(2812, "Could not find stored procedure '" + name + "'.");
@@ -292,7 +309,7 @@ namespace SqlServerStub
                 string[] parts = Regex.Split(text, @"^--\s*when\s+(.*)$", RegexOptions.Multiline);
                 for (int k = 0; k < parts.Length && !m_returned; k += 2)
                 {
-                    if (k > 0 && Convert.ToInt64(Scalar("select case when " + parts[k - 1] + " then 1 else 0 end")) != 1)
+                    if (k > 0 && !Holds(parts[k - 1]))
                     {
                         continue;
                     }
@@ -417,6 +434,12 @@ namespace SqlServerStub
             {
                 throw Map(e);
             }
+        }
+
+        /// <summary>Whether a SQLite condition holds (true, not false or NULL).</summary>
+        bool Holds(string condition)
+        {
+            return Convert.ToInt64(Scalar("select case when " + condition + " then 1 else 0 end")) == 1;
         }
 
         object Eval(ScalarExpression e)
@@ -735,8 +758,7 @@ namespace SqlServerStub
             public override void Visit(SchemaObjectFunctionTableReference f)
             {
                 string name = f.SchemaObject.BaseIdentifier.Value;
-                string dir = Path.Combine(Db.Home, "procs");
-                string file = Directory.GetFiles(dir, "*.sql").FirstOrDefault(x => Path.GetFileNameWithoutExtension(x).Equals(name, StringComparison.OrdinalIgnoreCase));
+                string file = ProcFile(name);
                 if (file == null)
                 {
                     throw new SqlError(208, "Invalid object name '" + name + "'.");
