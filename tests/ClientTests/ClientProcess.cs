@@ -43,16 +43,25 @@ namespace VALSANO.Web.SmartBudget.Tests
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             try
             {
-                using (Process process = Process.Start(info))
+                // Mono изредка (около 1 из 100 запусков) не открывает дисплей Xvfb: тогда процесс запускается еще раз
+                for (int attempt = 1; ; attempt++)
                 {
-                    // вывод читается, пока ждем: зависший процесс (например, модальное окно) снимается по таймауту
-                    Task<string> output = process.StandardOutput.ReadToEndAsync();
-                    bool exited = process.WaitForExit(120000);
-                    if (!exited)
+                    using (Process process = Process.Start(info))
                     {
-                        process.Kill();
+                        // вывод читается, пока ждем: зависший процесс (например, модальное окно) снимается по таймауту
+                        Task<string> output = process.StandardOutput.ReadToEndAsync();
+                        bool exited = process.WaitForExit(120000);
+                        if (!exited)
+                        {
+                            process.Kill();
+                        }
+                        if (attempt < 3 && output.Result.Contains("Could not open display"))
+                        {
+                            continue;
+                        }
+                        Assert.True(exited && process.ExitCode == 0, output.Result);
+                        return;
                     }
-                    Assert.True(exited && process.ExitCode == 0, output.Result);
                 }
             }
             finally
@@ -66,11 +75,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             try
             {
-                SmartClientSettings.AppServer = appServer;
-                SmartClientSettings.SqlServer = "127.0.0.1,14391";
-                SmartClientSettings.DataBase = "budget";
-                SmartClientSettings.UserName = "budget";
-                SmartClientSettings.Password = "budget";
+                Settings(appServer, "budget");
                 string[] name = scenario.Split('.');
                 MethodInfo method = typeof(ClientProcess).Assembly.GetTypes().Single(t => t.Name == name[0]).GetMethod(name[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
                 using (var main = new FormMain(false))
@@ -86,6 +91,16 @@ namespace VALSANO.Web.SmartBudget.Tests
                 Console.WriteLine(ex is TargetInvocationException ? ex.InnerException : ex);
                 return 1;
             }
+        }
+
+        /// <summary>Настройки клиента: веб-сервис appServer и база стенда SQL Server с паролем password</summary>
+        public static void Settings(string appServer, string password)
+        {
+            SmartClientSettings.AppServer = appServer;
+            SmartClientSettings.SqlServer = "127.0.0.1,14391";
+            SmartClientSettings.DataBase = "budget";
+            SmartClientSettings.UserName = "budget";
+            SmartClientSettings.Password = password;
         }
 
         /// <summary>Двойной щелчок по узлу навигатора; ждем, пока список загрузится</summary>

@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using VALSANO.Web.SmartBudget.Forms;
@@ -24,19 +21,10 @@ namespace VALSANO.Web.SmartBudget.Tests
             m_server = server;
         }
 
-        private static void Settings(string appServer, string password)
-        {
-            SmartClientSettings.AppServer = appServer;
-            SmartClientSettings.SqlServer = "127.0.0.1,14391";
-            SmartClientSettings.DataBase = "budget";
-            SmartClientSettings.UserName = "budget";
-            SmartClientSettings.Password = password;
-        }
-
         [Fact]
         public void TestConnectionSucceeds()
         {
-            Settings(m_server.Url, "budget");
+            ClientProcess.Settings(m_server.Url, "budget");
             LoginResult result = LoginManager.TestConnection();
             Assert.True(result.WebServiceAccessible);
             Assert.Equal(SqlConnectResult.Success, result.SqlConnectResult);
@@ -45,7 +33,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         [Fact]
         public void TestConnectionWithWrongPasswordFailsLogin()
         {
-            Settings(m_server.Url, "wrong");
+            ClientProcess.Settings(m_server.Url, "wrong");
             LoginResult result = LoginManager.TestConnection();
             Assert.True(result.WebServiceAccessible);
             Assert.Equal(SqlConnectResult.LoginFailed, result.SqlConnectResult);
@@ -56,7 +44,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         [Fact]
         public void TestConnectionWithWrongAddressFindsNoWebService()
         {
-            Settings("http://127.0.0.1:1/KSSmartService.asmx", "budget");
+            ClientProcess.Settings("http://127.0.0.1:1/KSSmartService.asmx", "budget");
             LoginResult result = LoginManager.TestConnection();
             Assert.False(result.WebServiceAccessible);
             Assert.False(string.IsNullOrEmpty(result.WebServiceAccessErrorMessage));
@@ -71,68 +59,32 @@ namespace VALSANO.Web.SmartBudget.Tests
         [Fact]
         public void FormMenuCommandSwitchesTabbedView()
         {
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(typeof(ClientStartTests).Assembly.Location));
-            var info = new ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\"", exe, m_server.Url));
-            info.UseShellExecute = false;
-            info.RedirectStandardOutput = true;
-            // Mono изредка (около 1 из 100 запусков) не открывает дисплей Xvfb: тогда процесс запускается еще раз
-            for (int attempt = 1; ; attempt++)
-            {
-                using (Process process = Process.Start(info))
-                {
-                    if (!process.WaitForExit(120000))
-                    {
-                        process.Kill();
-                    }
-                    string output = process.StandardOutput.ReadToEnd();
-                    if (attempt < 3 && output.Contains("Could not open display"))
-                    {
-                        continue;
-                    }
-                    Assert.True(process.HasExited && process.ExitCode == 0, output);
-                    return;
-                }
-            }
+            ClientProcess.Run(m_server, GetType(), nameof(TabbedView));
         }
 
-        /// <summary>
-        /// ClientTests.exe &lt;адрес веб-сервиса&gt;: главная форма, меню "Окно" - "Вкладки", "Обычные окна";
-        /// ClientTests.exe &lt;адрес&gt; &lt;Класс.Метод&gt;: сценарий ClientProcess
-        /// </summary>
+        /// <summary>Главная форма с окном документа: меню "Окно" - "Вкладки", "Обычные окна"</summary>
+        private static void TabbedView(FormMain main)
+        {
+            var child = new Form { MdiParent = main, Text = "Окно документов" };
+            child.Show();
+            Application.DoEvents();
+            TabControl tabs = main.Controls.OfType<TabControl>().Single();
+
+            MenuItem(main, "Вкладки").PerformClick();
+            Assert.True(tabs.Visible);
+            Assert.Equal(FormWindowState.Maximized, child.WindowState);
+            Assert.Equal(new[] { "Окно документов" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+
+            MenuItem(main, "Обычные окна").PerformClick();
+            Assert.False(tabs.Visible);
+            Assert.Equal(FormWindowState.Normal, child.WindowState);
+        }
+
+        /// <summary>ClientTests.exe &lt;адрес веб-сервиса&gt; &lt;Класс.Метод&gt;: сценарий ClientProcess</summary>
         [STAThread]
         public static int Main(string[] args)
         {
-            if (args.Length > 1)
-            {
-                return ClientProcess.RunScenario(args[0], args[1]);
-            }
-            try
-            {
-                Settings(args[0], "budget");
-                using (var main = new FormMain(false))
-                {
-                    main.Show();
-                    var child = new Form { MdiParent = main, Text = "Окно документов" };
-                    child.Show();
-                    Application.DoEvents();
-                    TabControl tabs = main.Controls.OfType<TabControl>().Single();
-
-                    MenuItem(main, "Вкладки").PerformClick();
-                    Assert.True(tabs.Visible);
-                    Assert.Equal(FormWindowState.Maximized, child.WindowState);
-                    Assert.Equal(new[] { "Окно документов" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
-
-                    MenuItem(main, "Обычные окна").PerformClick();
-                    Assert.False(tabs.Visible);
-                    Assert.Equal(FormWindowState.Normal, child.WindowState);
-                }
-                return 0;
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine(ex);
-                return 1;
-            }
+            return ClientProcess.RunScenario(args[0], args[1]);
         }
 
         private static ToolStripMenuItem MenuItem(Control control, string text)
