@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
 using VALSANO.Web.SmartBudget.Classes;
@@ -226,7 +225,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static Document FromServer(Form form, string link)
         {
             DocumentSchema schema = (DocumentSchema)(form is FormDocument ? Doc((FormDocument)form).Schema
-                : ((DocumentList)typeof(FormDocList).GetField("m_docList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Schema);
+                : List((FormDocList)form).Schema);
             var doc = new Document(schema, link, null);
             Assert.True(doc.LoadValues());
             return doc;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
 using VALSANO.Web.SmartBudget.DocumentClasses;
@@ -100,7 +99,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             WaitFor(() => dialogs.Count > 0);
             timer.Stop();
             Assert.StartsWith("Ошибка: ", dialogs.Single());
-            var list = (DocumentList)typeof(FormDocList).GetField("m_docList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            DocumentList list = List(form);
             Assert.False(list.LoadResult.S);
             Assert.Contains("Объект NO_SUCH_CODE не найден", list.LoadResult.L);
             Assert.Equal("Нет документов", Status(form));

@@ -98,7 +98,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             FormDocList form = OpenFromNavigator(main, "Платёжные поручения");
             var messages = new List<string>();
             Action shown = Message("Ошибка", messages);
-            var ede = new FormEDE(Path.Combine(Path.GetTempPath(), "no-such-file.txt"), DocList(form), true);
+            var ede = new FormEDE(Path.Combine(Path.GetTempPath(), "no-such-file.txt"), List(form), true);
             ede.ShowDialog();
             shown();
             Assert.False(ede.Success);
@@ -132,7 +132,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal(new[] { "НОМЕР=3", "СУММА=7200.00" }, lines.Skip(6).Where(l => l.StartsWith("НОМЕР") || l.StartsWith("СУММА")));
 
             shown = Message("Внимание", messages);
-            new GetEodFileTxt().Execute(new object[] { DocList(form).Schema, "101,-5" });
+            new GetEodFileTxt().Execute(new object[] { List(form).Schema, "101,-5" });
             shown();
             Assert.Equal("Предварительно сохраните локальные документы на сервер.", messages.Last());
             Assert.Single(Directory.GetFiles(dir));
@@ -199,11 +199,6 @@ namespace VALSANO.Web.SmartBudget.Tests
                 messages.Add(MessageText(f));
                 f.Close();
             });
-        }
-
-        private static DocumentList DocList(FormDocList form)
-        {
-            return (DocumentList)typeof(FormDocList).GetField("m_docList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
 
         private static T Control<T>(Form form, string name, out T control) where T : Control

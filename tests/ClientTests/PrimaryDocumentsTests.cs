@@ -304,7 +304,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             WaitFor(() => dialogs.Count == 1);
             Assert.Contains("Выберите документы для просмотра.", dialogs[0]);
 
-            var list = (DocumentList)typeof(FormDocList).GetField("m_docList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(orders);
+            DocumentList list = List(orders);
             // локальный документ: в кэше клиента, с отрицательным линком
             var local = new Document(list.Schema, "-20", list);
             local.Init();
