@@ -250,6 +250,42 @@ namespace VALSANO.Web.SmartBudget.Tests
             };
         }
 
+        /// <summary>
+        /// Открывает модальное окно (open) и, пока оно открыто, по таймеру выполняет шаги по порядку: шаг
+        /// выполнен, когда вернул true. Ошибка шага или таймаут закрывают модальные окна; тест падает с ошибкой шага
+        /// или если не все шаги выполнены
+        /// </summary>
+        public static void Modal(Action open, params Func<bool>[] steps)
+        {
+            int done = 0;
+            Exception error = null;
+            var watch = Stopwatch.StartNew();
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                try
+                {
+                    if (done < steps.Length && steps[done]())
+                    {
+                        done++;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                if (error != null || watch.ElapsedMilliseconds > TIMEOUT)
+                {
+                    Application.OpenForms.OfType<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                }
+            };
+            timer.Start();
+            open();
+            timer.Stop();
+            Assert.Null(error);
+            Assert.True(done == steps.Length, "Не выполнен шаг " + done);
+        }
+
         /// <summary>Стандартный диалог выбора файла (OpenFileDialog) или папки (FolderBrowserDialog) отвечает OK с путем path</summary>
         public static Action AnswerFileDialog(string path)
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
@@ -23,7 +22,6 @@ namespace VALSANO.Web.SmartBudget.Tests
     public class DocumentSettingsTests
     {
         private const string DOC = "DOCUMENTS_7700022";
-        private static readonly List<Form> s_closed = new List<Form>();
         private readonly ServedServiceFixture m_server;
 
         public DocumentSettingsTests(ServedServiceFixture server)
@@ -63,7 +61,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             FormDocList list = OpenFromNavigator(main, "Бюджетные обязательства");
             var values = new List<string>();
-            Run(() => Tool(list, "Настройки").PerformClick(),
+            Modal(() => Tool(list, "Настройки").PerformClick(),
                 () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f =>
                 {
                     values.Add(Values(f)[0]);
@@ -80,7 +78,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                     values.Add(Values(f)[0]);
                     f.Close();
                 }));
-            Run(() => Tool(list, "Настройки").PerformClick(),
+            Modal(() => Tool(list, "Настройки").PerformClick(),
                 () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f =>
                 {
                     values.Add(Values(f)[0]);
@@ -98,9 +96,10 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             FormDocList list = OpenFromNavigator(main, "Бюджетные обязательства");
             var messages = new List<string>();
+            var closed = new List<Form>();
             bool deleteEnabled = true;
             string condition = null;
-            Run(() => Tool(list, "Настройки").PerformClick(),
+            Modal(() => Tool(list, "Настройки").PerformClick(),
                 () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f =>
                 {
                     Grid(f).CurrentCell = Grid(f).Rows[1].Cells[0];
@@ -119,7 +118,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 }),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 2, f => Tool(f, "Добавить элемент условия").PerformClick()),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[1].HasNodes, f => Tool(f, "Контроль автомата").PerformClick()),
-                () => Ready<Form>(IsMessage, f => { messages.Add(DialogText(f)); f.Close(); s_closed.Add(f); }),
+                () => Ready<Form>(IsMessage, f => { messages.Add(DialogText(f)); f.Close(); closed.Add(f); }),
                 () => Ready<FormDocumentSettingsOper>(f => true, f =>
                 {
                     ComboBox field = Combo(f, "fieldBox");
@@ -130,9 +129,11 @@ namespace VALSANO.Web.SmartBudget.Tests
                     Tool(f, "Добавить элемент условия").PerformClick();
                 }),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[1].Nodes[0].Text == "НЕ", f => Tool(f, "Сохранить").PerformClick()),
-                () => Ready<Form>(IsMessage, f => { messages.Add(DialogText(f)); f.Close(); s_closed.Add(f); }),
+                () => Ready<Form>(IsMessage, f => { messages.Add(DialogText(f)); f.Close(); closed.Add(f); }),
                 () => Ready<FormDocumentSettingsOper>(f => true, f => f.Close()),
                 () => Ready<FormDocumentSettings>(f => Values(f)[1].Contains("102 Перечисление налога"), f => f.Close()));
+            // окна сообщений Mono не освобождаются: их финализатор раскладывает окно-владельца не в своем потоке
+            closed.ForEach(f => f.Dispose());
             Assert.False(deleteEnabled);
             Assert.Contains("Операция содержит неопределенное условие.", messages[0]);
             Assert.Contains("обратитесь к системному администратору", messages[1]);
@@ -168,42 +169,13 @@ namespace VALSANO.Web.SmartBudget.Tests
             UltraGrid grid = Descendants(list).OfType<UltraGrid>().Single();
             decimal expected = grid.Rows.Sum(r => Convert.ToDecimal(r.Cells["summa"].Value, CultureInfo.InvariantCulture));
             string total = null;
-            Run(() => Tool(list, "Итоги").PerformClick(),
+            Modal(() => Tool(list, "Итоги").PerformClick(),
                 () => Ready<FormDocumentSettingsReferUtils>(f => true, f =>
                 {
                     total = Convert.ToString(Grid(f).Rows.Cast<DataGridViewRow>().Single(r => "Сумма".Equals(r.Cells[0].Value)).Cells[1].Value);
                     f.Close();
                 }));
             Assert.Equal(expected, decimal.Parse(total, CultureInfo.CurrentCulture));
-        }
-
-        /// <summary>
-        /// Запускает start (он открывает модальное окно) и по таймеру выполняет шаги по очереди: шаг, вернувший
-        /// true, сделан; тест падает, если не все шаги сделаны
-        /// </summary>
-        private static void Run(Action start, params Func<bool>[] steps)
-        {
-            int done = 0;
-            var watch = Stopwatch.StartNew();
-            var timer = new Timer { Interval = 300 };
-            timer.Tick += (s, e) =>
-            {
-                if (done < steps.Length && steps[done]())
-                {
-                    done++;
-                }
-                else if (watch.ElapsedMilliseconds > TIMEOUT)
-                {
-                    timer.Stop();
-                    Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
-                }
-            };
-            timer.Start();
-            start();
-            timer.Stop();
-            // окна сообщений Mono не освобождаются: их финализатор раскладывает окно-владельца не в своем потоке
-            s_closed.ForEach(f => f.Dispose());
-            Assert.True(done == steps.Length, "Не выполнен шаг " + done);
         }
 
         /// <summary>Открытое окно типа T, готовое по ready: действие с ним - после шага таймера (оно может открыть свое модальное окно)</summary>

@@ -254,41 +254,6 @@ namespace VALSANO.Web.SmartBudget.Tests
             return list;
         }
 
-        /// <summary>
-        /// Открывает модальное окно (open) и, пока оно открыто, по таймеру выполняет шаги по порядку: шаг
-        /// выполнен, когда вернул true. Ошибка шага или таймаут закрывают модальные окна
-        /// </summary>
-        private static void Modal(Action open, params Func<bool>[] steps)
-        {
-            int done = 0;
-            Exception error = null;
-            var watch = Stopwatch.StartNew();
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                try
-                {
-                    if (done < steps.Length && steps[done]())
-                    {
-                        done++;
-                    }
-                }
-                catch (Exception ex)
-                {
-                    error = ex;
-                }
-                if (error != null || watch.ElapsedMilliseconds > TIMEOUT)
-                {
-                    Application.OpenForms.OfType<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
-                }
-            };
-            timer.Start();
-            open();
-            timer.Stop();
-            Assert.Null(error);
-            Assert.True(done == steps.Length, "Не выполнен шаг " + done);
-        }
-
         /// <summary>Закрывает открытое окно (протокол FormPrint или сообщение) с заголовком title; его текст - в texts</summary>
         private static bool Close(List<string> texts, string title)
         {
