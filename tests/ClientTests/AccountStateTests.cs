@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
 using VALSANO.Web.SmartBudget.Controls;
@@ -75,8 +74,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                     moves = Descendants(m).OfType<UltraGrid>().Single().Rows.Select(r => r.Cells["Дата"].Text + " " + r.Cells["Документ"].Text + " " + r.Cells["Выбыло"].Text).ToArray();
                     m.Close();
                 });
-                grid.ActiveRow = grid.Rows[0];
-                typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, 0) });
+                DoubleClick(grid, grid.Rows[0]);
                 moving();
                 Assert.Equal("Состояние лицевого счета [18001]", f.Text);
                 Assert.Equal("03201001", Descendants(f).OfType<TextBox>().Single(t => t.Tag is ColumnDescription).Text);

@@ -174,6 +174,16 @@ namespace VALSANO.Web.SmartBudget.Tests
             return Descendants(form).OfType<ToolStrip>().Where(s => !(s is StatusStrip)).SelectMany(s => s.Items.Cast<ToolStripItem>());
         }
 
+        public static UltraGrid Grid(Form form)
+        {
+            return Descendants(form).OfType<UltraGrid>().Single();
+        }
+
+        public static Button Button(Form form, string text)
+        {
+            return Descendants(form).OfType<Button>().Single(b => b.Text == text);
+        }
+
         public static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
         {
             return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
@@ -189,12 +199,17 @@ namespace VALSANO.Web.SmartBudget.Tests
         public static FormDocument Open(FormMain main, string number)
         {
             FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
-            UltraGrid grid = Descendants(list).OfType<UltraGrid>().Single();
-            UltraGridRow row = grid.Rows.Single(r => r.Cells["number"].Text == number);
+            UltraGrid grid = Grid(list);
+            DoubleClick(grid, grid.Rows.Single(r => r.Cells["number"].Text == number));
+            return main.MdiChildren.OfType<FormDocument>().Single();
+        }
+
+        /// <summary>Двойной щелчок по строке row грида (она становится текущей)</summary>
+        public static void DoubleClick(UltraGrid grid, UltraGridRow row)
+        {
             grid.ActiveRow = row;
             typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
-            return main.MdiChildren.OfType<FormDocument>().Single();
         }
 
         /// <summary>Поле ввода формы для поля документа</summary>
@@ -348,7 +363,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         /// <summary>Строка документа с номером number в гриде списка</summary>
         public static UltraGridRow Row(FormDocList form, string number)
         {
-            return Descendants(form).OfType<UltraGrid>().Single().Rows.Single(r => r.Cells["number"].Text == number);
+            return Grid(form).Rows.Single(r => r.Cells["number"].Text == number);
         }
 
         /// <summary>Действие, после которого список загружается заново; ждем конца загрузки</summary>

@@ -91,7 +91,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             WaitFor(() => main.MdiChildren.OfType<FormDocument>().Any());
             FormDocument form = main.MdiChildren.OfType<FormDocument>().Single();
             Assert.Equal("Платёжные поручения [новый]", form.Text);
-            Assert.Equal(new[] { "01.02.0001" }, Descendants(form).OfType<UltraGrid>().Single().Rows.Select(r => r.Cells["kbk"].Text));
+            Assert.Equal(new[] { "01.02.0001" }, Grid(form).Rows.Select(r => r.Cells["kbk"].Text));
             Reloaded(list, () => Tool(form, "Сохранить").PerformClick());
             timer.Stop();
             Assert.StartsWith("Протокол сохранения: Документ № 13-4 сохранен", dialogs.Single());
@@ -194,7 +194,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Action check = WhenShown(f => f is FormDocument, f =>
             {
                 WaitFor(() => Descendants(f).OfType<UltraGrid>().Any());
-                UltraGrid grid = Descendants(f).OfType<UltraGrid>().Single();
+                UltraGrid grid = Grid(f);
                 shown = new[] { f.Text }.Concat(grid.Rows.Select(r => r.Cells["number"].Text + " " + r.Cells["summa"].Text + " " + r.Cells["corr"].Text)).ToArray();
                 f.Close();
             });
@@ -221,7 +221,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             {
                 DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
                 Assert.Equal(number, grid.Rows[0].Cells["number"].Value);
-                Descendants(f).OfType<Button>().Single(b => b.Text == "Сохранить").PerformClick();
+                Button(f, "Сохранить").PerformClick();
                 result = (string)grid.Rows[0].Cells["result"].Value;
                 f.Close();
             });
@@ -285,9 +285,5 @@ namespace VALSANO.Web.SmartBudget.Tests
             return Directory.Exists(Mapper.LocalDocsPath) ? Directory.GetFiles(Mapper.LocalDocsPath, code + "#-*") : new string[0];
         }
 
-        private static UltraGrid Grid(Form form)
-        {
-            return Descendants(form).OfType<UltraGrid>().Single();
-        }
     }
 }

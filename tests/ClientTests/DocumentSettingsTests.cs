@@ -114,7 +114,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 {
                     DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
                     grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => "102".Equals(c.Value))).Cells[1];
-                    Descendants(f).OfType<Button>().Single(b => b.Text == "Выбрать").PerformClick();
+                    Button(f, "Выбрать").PerformClick();
                 }),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 2, f => Tool(f, "Добавить элемент условия").PerformClick()),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[1].HasNodes, f => Tool(f, "Контроль автомата").PerformClick()),
@@ -203,11 +203,6 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static string[] Values(FormDocumentSettings form)
         {
             return Grid(form).Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[1].Value).TrimEnd('\n')).ToArray();
-        }
-
-        private static Button Button(Form form, string text)
-        {
-            return Descendants(form).OfType<Button>().Single(b => b.Text == text);
         }
 
         private static UltraTree Tree(Form form)

@@ -66,7 +66,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Action shown = WhenShown(f => f is FormBasis, f =>
             {
                 Assert.Equal("Реквизиты", f.Text);
-                UltraGrid grid = Descendants(f).OfType<UltraGrid>().Single();
+                UltraGrid grid = Grid(f);
                 Assert.Equal(new[] { "КБК", "Сумма", "Назначение" }, grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.HeaderText));
                 grid.Focus();
                 grid.ActiveRow = grid.Rows[1];
@@ -79,12 +79,12 @@ namespace VALSANO.Web.SmartBudget.Tests
 
             shown = WhenShown(f => f is FormBasis, f =>
             {
-                Descendants(f).OfType<UltraGrid>().Single().Rows[0].Cells["summa"].Value = 1600;
+                Grid(f).Rows[0].Cells["summa"].Value = 1600;
                 Button(f, "ОК").PerformClick();
             });
             Tool(form, "Основания").PerformClick();
             shown();
-            Assert.Equal(new[] { "1600", "800" }, Descendants(form).OfType<UltraGrid>().Single().Rows.Select(r => r.Cells["summa"].Text));
+            Assert.Equal(new[] { "1600", "800" }, Grid(form).Rows.Select(r => r.Cells["summa"].Text));
         }
 
         /// <summary>Режим бюджета: счет БК и корреспондент по записям кнопки (BACCOUNT=, LINK=) - в поля документа</summary>
@@ -120,7 +120,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             });
             Tool(form, "Дополнительные записи").PerformClick();
             shown();
-            UltraGrid rows = Descendants(form).OfType<UltraGrid>().Single();
+            UltraGrid rows = Grid(form);
             Assert.Equal(new[] { "01.02.0001", "01.03.0002", "01.04.0003" }, rows.Rows.Select(r => r.Cells["kbk"].Text));
             Assert.Equal("300", rows.Rows[2].Cells["summa"].Text);
         }
@@ -132,7 +132,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static void BudgetClassification(FormMain main)
         {
             FormDocument form = Open(main, "21-1");
-            UltraGrid rows = Descendants(form).OfType<UltraGrid>().Single();
+            UltraGrid rows = Grid(form);
             rows.Focus();
             Action shown = WhenShown(f => f is FormBC, f =>
             {
@@ -162,9 +162,5 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal(new[] { "Ошибка вызова модуля: Некорректные аргумент вызова модуля. OK", "Ошибка: В документе нет таблицы 9. OK" }, dialogs);
         }
 
-        private static Button Button(Form form, string text)
-        {
-            return Descendants(form).OfType<Button>().Single(b => b.Text == text);
-        }
     }
 }

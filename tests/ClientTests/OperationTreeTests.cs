@@ -44,7 +44,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static void TreeScenario(FormMain main)
         {
             FormDocument form = Open(main, "14-1");
-            UltraGrid rows = Rows(form);
+            UltraGrid rows = Grid(form);
             rows.Focus();
             rows.ActiveRow = rows.Rows[0];
             string[] paths = null;
@@ -74,7 +74,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static void ChangeResetScenario(FormMain main)
         {
             FormDocument form = Open(main, "14-2");
-            UltraGrid rows = Rows(form);
+            UltraGrid rows = Grid(form);
             var dialogs = new List<string>();
             Timer timer = WatchDialogs(main, dialogs, f => Descendants(f).OfType<Button>().Any(b => b.Text == "Выбрать"));
             rows.Focus();
@@ -89,7 +89,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Tool(form, "Сохранить изменения").PerformClick();
             form.Close();
             form = Open(main, "14-2");
-            rows = Rows(form);
+            rows = Grid(form);
             Assert.Equal(new[] { tax, supplier }, Values(rows));
 
             rows.ActiveRow = rows.Rows[0];
@@ -98,7 +98,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Tool(form, "Сбросить операцию во всех строках", OPER).PerformClick();
             Tool(form, "Сохранить изменения").PerformClick();
             form.Close();
-            rows = Rows(Open(main, "14-2"));
+            rows = Grid(Open(main, "14-2"));
             timer.Stop();
             Assert.Equal(new[] { "||||", "||||" }, Values(rows));
             Assert.Equal(2, dialogs.Count(d => d.StartsWith("Протокол сохранения: Документ № 14-2 сохранен")));
@@ -115,7 +115,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                     DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
                     grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => oper == r.Cells["oper"].Value.ToString() && sn == r.Cells["oper_sn"].Value.ToString()).Cells["oper"];
                 }
-                Descendants(f).OfType<Button>().Single(b => b.Text == (oper == null ? "Отмена" : "Выбрать")).PerformClick();
+                Button(f, oper == null ? "Отмена" : "Выбрать").PerformClick();
             });
             Tool(form, tool, OPER).PerformClick();
             shown();
@@ -127,9 +127,5 @@ namespace VALSANO.Web.SmartBudget.Tests
             return rows.Rows.Select(r => string.Join("|", FIELDS.Select(f => r.Cells[f].Text))).ToArray();
         }
 
-        private static UltraGrid Rows(Form form)
-        {
-            return Descendants(form).OfType<UltraGrid>().Single();
-        }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -108,11 +107,6 @@ namespace VALSANO.Web.SmartBudget.Tests
         public void ScannerFormReportsMissingLibrary()
         {
             ClientProcess.Run(m_server, GetType(), nameof(Scanner));
-        }
-
-        private static UltraGrid Grid(Form form)
-        {
-            return Descendants(form).OfType<UltraGrid>().Single();
         }
 
         /// <summary>
@@ -245,7 +239,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             FormDocList primary = OpenAttached(main, "20-2");
             UltraGrid grid = Grid(primary);
             int count = grid.Rows.Count;
-            Action cancelled = WhenShown(f => f is FormMultiPrimary, f => Descendants(f).OfType<Button>().Single(b => b.Text == "Отмена").PerformClick());
+            Action cancelled = WhenShown(f => f is FormMultiPrimary, f => Button(f, "Отмена").PerformClick());
             Tool(primary, "Добавить файлы").PerformClick();
             cancelled();
             Assert.Equal(count, grid.Rows.Count);
@@ -270,9 +264,9 @@ namespace VALSANO.Web.SmartBudget.Tests
             Action chosen = AnswerFileDialog(files.Length == 1 ? files[0] : string.Join(" ", files.Select(f => "\"" + f + "\"")));
             Action added = WhenShown(f => f is FormMultiPrimary, f =>
             {
-                Descendants(f).OfType<Button>().Single(b => b.Text == "Выбрать файлы...").PerformClick();
+                Button(f, "Выбрать файлы...").PerformClick();
                 Descendants(f).OfType<TextBox>().Single().Text = "скан";
-                Descendants(f).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                Button(f, "OK").PerformClick();
             });
             Tool(primary, "Добавить файлы").PerformClick();
             added();
@@ -282,9 +276,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         /// <summary>Прикрепленный документ строки row открывается двойным щелчком и сохраняется ("Сохранить")</summary>
         private static void SaveAttached(FormMain main, UltraGrid grid, UltraGridRow row)
         {
-            grid.ActiveRow = row;
-            typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
+            DoubleClick(grid, row);
             FormDocument form = main.MdiChildren.OfType<FormDocument>().Single();
             Tool(form, "Сохранить").PerformClick();
             form.Close();
@@ -342,7 +334,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 {
                     node.Checked = true;
                 }
-                Descendants(form).OfType<Button>().Single(b => b.Text == "Удалить отмеченные").PerformClick();
+                Button(form, "Удалить отмеченные").PerformClick();
                 after.AddRange(Nodes(tree.Nodes).Select(n => n.Text));
                 form.Close();
             };

@@ -172,7 +172,7 @@ namespace VALSANO.Web.SmartBudget.Tests
 
             Tool(list, "Обновить").PerformClick();
             UltraGridRow row = null;
-            WaitFor(() => (row = Descendants(list).OfType<UltraGrid>().Single().Rows.SingleOrDefault(r => r.Cells["number"].Text == "АД-1")) != null
+            WaitFor(() => (row = Grid(list).Rows.SingleOrDefault(r => r.Cells["number"].Text == "АД-1")) != null
                           && row.Cells["sig_count"].Text == "1");
             Assert.Equal(new[] { "Готов к отправке", OFFLINE + ".p7s" }, new[] { row.Cells["status"].Text, row.Cells["file_name"].Text });
             row.Cells["checked"].Value = true;
@@ -206,7 +206,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(files[0]));
             Array.ForEach(files, f => File.WriteAllText(f, "-"));
             FormDocList list = OpenWithChecked(main, "Автономные документы");
-            Descendants(list).OfType<UltraGrid>().Single().ActiveRow = null;
+            Grid(list).ActiveRow = null;
             Tool(list, "Подписать").PerformClick();
 
             list = OpenWithChecked(main, "Автономные документы", "АД-2", "АД-3");
@@ -247,7 +247,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static FormDocList OpenWithChecked(FormMain main, string node, params string[] numbers)
         {
             FormDocList list = OpenFromNavigator(main, node);
-            foreach (UltraGridRow row in Descendants(list).OfType<UltraGrid>().Single().Rows.Where(r => numbers.Contains(r.Cells["number"].Text)))
+            foreach (UltraGridRow row in Grid(list).Rows.Where(r => numbers.Contains(r.Cells["number"].Text)))
             {
                 row.Cells["checked"].Value = true;
             }
@@ -270,19 +270,19 @@ namespace VALSANO.Web.SmartBudget.Tests
 
         private static bool Click(Form form, string text)
         {
-            Descendants(form).OfType<Button>().Single(b => b.Text == text).PerformClick();
+            Button(form, text).PerformClick();
             return true;
         }
 
         /// <summary>Кто подписал документы (строки грида ЭЦП)</summary>
         private static string[] Signers(FormCrypto crypto)
         {
-            return Descendants(crypto).OfType<UltraGrid>().Single().Rows.Select(r => r.Cells["signer"].Text).ToArray();
+            return Grid(crypto).Rows.Select(r => r.Cells["signer"].Text).ToArray();
         }
 
         private static bool[] SignDelete(FormCrypto crypto)
         {
-            return new[] { "Подписать", "Удалить ЭЦП" }.Select(t => Descendants(crypto).OfType<Button>().Single(b => b.Text == t).Enabled).ToArray();
+            return new[] { "Подписать", "Удалить ЭЦП" }.Select(t => Button(crypto, t).Enabled).ToArray();
         }
 
         private static DataSet SignInfo(FormCrypto crypto)
