@@ -106,7 +106,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             string link = null;
             string empty = null;
             string shown = null;
-            WhenShown(f => f is FormDocument, f =>
+            Action created = WhenShown(f => f is FormDocument, f =>
             {
                 empty = Field(f, "number").Text + Field(f, "summa").Text;
                 Fill(f, number, "700");
@@ -116,6 +116,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 f.Close();
             });
             Tool(list, "Создать").PerformClick();
+            created();
             timer.Stop();
             Assert.Equal("", empty);
             Assert.Equal("Платёжные поручения [" + link + "] 700", shown);
@@ -136,7 +137,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             var dialogs = new List<string>();
             Timer timer = WatchDialogs(main, dialogs, f => f is FormDocument);
             var links = new List<string>();
-            WhenShown(f => f is FormDocument, f =>
+            Action saved = WhenShown(f => f is FormDocument, f =>
             {
                 Fill(f, "", "0");
                 Tool(f, "Сохранить").PerformClick();
@@ -149,6 +150,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 f.Close();
             });
             Tool(list, "Создать").PerformClick();
+            saved();
             timer.Stop();
             Assert.Equal("Внимание: Не заполнено обязательное поле \"Номер\". Документ не сохранен. OK", dialogs[0]);
             Assert.StartsWith("Протокол контроля: Документ не прошел контроль: сумма документа должна быть больше нуля.", dialogs[1]);
@@ -190,20 +192,23 @@ namespace VALSANO.Web.SmartBudget.Tests
             FormDocument form = Open(main, "11-1");
             var chosen = new List<string>();
             Button corrButton = Descendants(form).OfType<Button>().Single(b => b.Text == "..." && b.Top == Field(form, "corr").Top);
-            Choose("МУП \"Водоканал\"", chosen);
+            Action picked = Choose("МУП \"Водоканал\"", chosen);
             corrButton.PerformClick();
+            picked();
             Assert.Equal("МУП \"Водоканал\"", Field(form, "corr").Text);
 
             UltraGrid rows = Descendants(form).OfType<UltraGrid>().Single();
-            Choose("Услуги связи", chosen);
+            picked = Choose("Услуги связи", chosen);
             Tool(form, "Добавить КБК").PerformClick();
+            picked();
             Assert.Equal(new[] { "01.02.0001", "01.03.0002" }, rows.Rows.Select(r => r.Cells["kbk"].Text));
             Assert.Equal("Услуги связи", rows.Rows[1].Cells["note"].Text);
 
             rows.Focus();
             rows.ActiveRow = rows.Rows[0];
-            Choose("Услуги связи", chosen);
+            picked = Choose("Услуги связи", chosen);
             Tool(form, "Изменить КБК").PerformClick();
+            picked();
             Assert.Equal(new[] { "01.03.0002", "01.03.0002" }, rows.Rows.Select(r => r.Cells["kbk"].Text));
             Assert.Equal(new[] { "Получатель", "Выбор КБК", "Выбор КБК" }, chosen);
 
@@ -231,10 +236,12 @@ namespace VALSANO.Web.SmartBudget.Tests
             return doc;
         }
 
-        /// <summary>В окне выбора справочника, когда оно откроется, выбирается строка с текстом text</summary>
-        private static void Choose(string text, List<string> captions)
+        /// <summary>
+        /// В окне выбора справочника, когда оно откроется, выбирается строка с текстом text; возвращает проверку WhenShown
+        /// </summary>
+        private static Action Choose(string text, List<string> captions)
         {
-            WhenShown(f => Descendants(f).OfType<Button>().Any(b => b.Text == "Выбрать"), f =>
+            return WhenShown(f => Descendants(f).OfType<Button>().Any(b => b.Text == "Выбрать"), f =>
             {
                 captions.Add(f.Text);
                 DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
