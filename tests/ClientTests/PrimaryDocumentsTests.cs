@@ -167,24 +167,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             int count = Grid(primary).Rows.Count;
             var dialogs = new List<string>();
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != main && f.MdiParent == null).ToList())
-                {
-                    dialogs.Add(DialogText(dialog));
-                    Button yes = Descendants(dialog).OfType<Button>().FirstOrDefault(b => b.Text == "Yes" || b.Text == "Да");
-                    if (yes != null)
-                    {
-                        yes.PerformClick();
-                    }
-                    else
-                    {
-                        dialog.Close();
-                    }
-                }
-            };
-            timer.Start();
+            Timer timer = Answer(main, dialogs, f => false);
             row.Cells["checked"].Value = true;
             Tool(primary, "Удалить").PerformClick();
             WaitFor(() => Status(primary) == "Всего документов: " + (count - 1));
@@ -319,15 +302,8 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             var before = new List<string>();
             var after = new List<string>();
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
+            Action shown = WhenShown(f => f is FormPrimaryTree, form =>
             {
-                FormPrimaryTree form = Application.OpenForms.OfType<FormPrimaryTree>().SingleOrDefault();
-                if (form == null)
-                {
-                    return;
-                }
-                timer.Stop();
                 TreeView tree = Descendants(form).OfType<UltraTree>().Single();
                 before.AddRange(Nodes(tree.Nodes).Select(n => n.Text));
                 foreach (TreeNode node in Nodes(tree.Nodes).Where(n => n.Text.Contains(LOST)))
@@ -337,9 +313,9 @@ namespace VALSANO.Web.SmartBudget.Tests
                 Button(form, "Удалить отмеченные").PerformClick();
                 after.AddRange(Nodes(tree.Nodes).Select(n => n.Text));
                 form.Close();
-            };
-            timer.Start();
+            });
             Tool(main, "Проверить файлы первичных документов", "Администрирование").PerformClick();
+            shown();
             Assert.Contains(before, n => n.EndsWith("_" + LOST + " (нет в базе данных)"));
             Assert.DoesNotContain(after, n => n.Contains(LOST));
         }

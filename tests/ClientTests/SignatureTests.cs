@@ -262,8 +262,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             {
                 return false;
             }
-            FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-            texts.Add(message != null ? (string)message.GetValue(form) : string.Join(" ", Descendants(form).Select(c => c.Text)));
+            texts.Add(form is FormPrint ? string.Join(" ", Descendants(form).Select(c => c.Text)) : MessageText(form));
             form.Close();
             return true;
         }
