@@ -19,7 +19,7 @@ namespace VALSANO.Web.SmartBudget.Tests
 
         private static T Data<T>(XmlElement result)
         {
-            Assert.Equal("true", Value(result, "S"));
+            Assert.True(Value(result, "S") == "true", Value(result, "L"));
             return Misc.UnPackData<T>(Convert.FromBase64String(Value(result, "D")));
         }
 

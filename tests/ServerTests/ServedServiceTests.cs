@@ -29,7 +29,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         public void GetVersionAndTestSqlConnection()
         {
             Assert.Equal("3.0.1.6", m_server.Call("GV").InnerText);
-            Assert.Equal("SUCCESS", Value(m_server.Call("TSC", "cS", m_server.ConnectionString), "Rt"));
+            Assert.Equal("SUCCESS", Value(Call("TSC"), "Rt"));
             XmlElement failed = m_server.Call("TSC", "cS", m_server.ConnectionStringFor("wrong"));
             Assert.Equal("LOGIN FAILED", Value(failed, "Rt"));
             Assert.Contains("Login failed", Value(failed, "Er"));
@@ -39,7 +39,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         public void PrimaryFileStoredListedReadBackAndRemoved()
         {
             byte[] content = Encoding.UTF8.GetBytes("скан акта " + Guid.NewGuid());
-            XmlElement added = m_server.Call("AdPD", "cS", m_server.ConnectionString, "bts", content, "fN", @"C:\scans\act.pdf", "hash", MD5.Create().ComputeHash(content));
+            XmlElement added = Call("AdPD", "bts", content, "fN", @"C:\scans\act.pdf", "hash", MD5.Create().ComputeHash(content));
             Assert.Equal("true", Value(added, "S"));
             string path = Value(added, "D");
             Assert.EndsWith("_act.pdf", path);
@@ -47,26 +47,26 @@ namespace VALSANO.Web.SmartBudget.Tests
             // клиент сохраняет первичный документ к документу 101 со ссылкой на файл
             string save = string.Format("insert into rem1 (link, link_up, object, note) values (901, 101, dbo.obj_id('DOCUMENTS_PRIMARY'), 'акт') "
                 + "insert into rem1_app (link_up, object, value) values (901, dbo.obj_id('URL_PRIMARY_IMAGE'), '{0}') select 1 as saved", path);
-            Assert.Equal("true", Value(m_server.Call("EPD", "cS", m_server.ConnectionString, "cm", Misc.SerializeAndCompress(save)), "S"));
+            Assert.Equal("true", Value(Call("EPD", "cm", Misc.SerializeAndCompress(save)), "S"));
 
-            XmlElement list = m_server.Call("GPDsL", "cS", m_server.ConnectionString, "lns", new[] { "101" }, "iT", false);
+            XmlElement list = Call("GPDsL", "lns", new[] { "101" }, "iT", false);
             Assert.Equal("true", Value(list, "S"));
             System.Data.DataTable table = Misc.UnPackData<System.Data.DataTable>(Convert.FromBase64String(Value(list, "D")));
             Assert.Equal(path, table.Rows.Cast<System.Data.DataRow>().Single()["path"]);
 
-            XmlElement file = m_server.Call("GPD", "cS", m_server.ConnectionString, "dcPh", path);
+            XmlElement file = Call("GPD", "dcPh", path);
             Assert.Equal(content, Convert.FromBase64String(Value(file, "D")));
 
-            XmlElement removed = m_server.Call("RmPDs", "cS", m_server.ConnectionString, "dcLn", "20", "lns", "901");
+            XmlElement removed = Call("RmPDs", "dcLn", "20", "lns", "901");
             Assert.Equal("true", Value(removed, "S"));
             Assert.Contains("Удалено первичных документов: 1", Misc.UnPackData<string>(Convert.FromBase64String(Value(removed, "D"))));
-            Assert.Equal("false", Value(m_server.Call("GPD", "cS", m_server.ConnectionString, "dcPh", path), "S"));
+            Assert.Equal("false", Value(Call("GPD", "dcPh", path), "S"));
         }
 
         // personal accounts (GDfAcc, StDfAcc) and administration (SAD, MW, CCV)
         private string[] DefaultAccount()
         {
-            XmlElement result = m_server.Call("GDfAcc", "cS", m_server.ConnectionString);
+            XmlElement result = Call("GDfAcc");
             Assert.Equal("true", Value(result, "S"));
             return result["D", result.NamespaceURI].ChildNodes.Cast<XmlNode>().Select(n => n.InnerText).ToArray();
         }
@@ -76,9 +76,9 @@ namespace VALSANO.Web.SmartBudget.Tests
         public void DefaultPersonalAccountSetAndReadBack()
         {
             Assert.Equal(new[] { "", "", "20001", "20002" }, DefaultAccount());
-            Assert.Equal("true", Value(m_server.Call("StDfAcc", "cS", m_server.ConnectionString, "oAcc", "", "nAcc", "20002"), "S"));
+            Assert.Equal("true", Value(Call("StDfAcc", "oAcc", "", "nAcc", "20002"), "S"));
             Assert.Equal(new[] { "20002", "05201002", "20001", "20002" }, DefaultAccount());
-            Assert.Equal("true", Value(m_server.Call("StDfAcc", "cS", m_server.ConnectionString, "oAcc", "20002", "nAcc", "20001"), "S"));
+            Assert.Equal("true", Value(Call("StDfAcc", "oAcc", "20002", "nAcc", "20001"), "S"));
             Assert.Equal(new[] { "20001", "03201001", "20001", "20002" }, DefaultAccount());
         }
 
@@ -90,15 +90,15 @@ namespace VALSANO.Web.SmartBudget.Tests
         public void AdministratorRightsAndCacheVersion()
         {
             string clerk = m_server.ConnectionString.Replace("User ID=budget;Password=budget", "User ID=clerk;Password=clerk");
-            Assert.Equal("true", m_server.Call("SAD", "cS", m_server.ConnectionString).InnerText);
+            Assert.Equal("true", Call("SAD").InnerText);
             Assert.Equal("false", m_server.Call("SAD", "cS", clerk).InnerText);
             XmlElement work = m_server.Call("MW", "cS", clerk, "cU", false, "cT", false, "chP", true);
             Assert.Equal("true", Value(work, "S"));
             Assert.Null(work["D", work.NamespaceURI]);
 
-            string counter = Value(m_server.Call("CCV", "cS", m_server.ConnectionString, "vn", "0"), "D");
+            string counter = Value(Call("CCV", "vn", "0"), "D");
             Assert.True(int.Parse(counter) > 0, counter);
-            Assert.Equal("0", Value(m_server.Call("CCV", "cS", m_server.ConnectionString, "vn", counter), "D"));
+            Assert.Equal("0", Value(Call("CCV", "vn", counter), "D"));
         }
 
         // электронный обмен (группа L)
@@ -109,13 +109,12 @@ namespace VALSANO.Web.SmartBudget.Tests
         [Fact]
         public void ExchangeSettingsSelectionsAndEodRefusal()
         {
-            string cs = m_server.ConnectionString;
-            Assert.Equal("№=N;ё=е", Value(m_server.Call("GRlSt", "cS", cs, "nC", "PROTOCOLS_EOD_0401060"), "D"));
-            XmlElement parse = m_server.Call("GPS", "cS", cs);
+            Assert.Equal("№=N;ё=е", Value(Call("GRlSt", "nC", "PROTOCOLS_EOD_0401060"), "D"));
+            XmlElement parse = Call("GPS");
             Assert.Equal(new[] { "0", "1" }, parse["D", parse.NamespaceURI].ChildNodes.Cast<XmlNode>().Select(n => n.InnerText));
-            Assert.Equal("true", Value(m_server.Call("D28S", "cS", cs), "S"));
-            Assert.Equal("true", Value(m_server.Call("S28S", "cS", cs, "sLs", new[] { "0", "0", "0", "0" }, "rLs", new[] { "", "", "", "" }), "S"));
-            XmlElement eod = m_server.Call("GEdFlTx", "cS", cs, "dC", "DOCUMENTS_7700022", "sLns", "201");
+            Assert.Equal("true", Value(Call("D28S"), "S"));
+            Assert.Equal("true", Value(Call("S28S", "sLs", new[] { "0", "0", "0", "0" }, "rLs", new[] { "", "", "", "" }), "S"));
+            XmlElement eod = Call("GEdFlTx", "dC", "DOCUMENTS_7700022", "sLns", "201");
             Assert.Equal("false", Value(eod, "S"));
             Assert.Equal("Для объекта DOCUMENTS_7700022 не задан формат электронного обмена.", Value(eod, "U"));
         }
