@@ -43,16 +43,25 @@ namespace VALSANO.Web.SmartBudget.Tests
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             try
             {
-                using (Process process = Process.Start(info))
+                // Mono изредка (около 1 из 100 запусков) не открывает дисплей Xvfb: тогда процесс запускается еще раз
+                for (int attempt = 1; ; attempt++)
                 {
-                    // вывод читается, пока ждем: зависший процесс (например, модальное окно) снимается по таймауту
-                    Task<string> output = process.StandardOutput.ReadToEndAsync();
-                    bool exited = process.WaitForExit(120000);
-                    if (!exited)
+                    using (Process process = Process.Start(info))
                     {
-                        process.Kill();
+                        // вывод читается, пока ждем: зависший процесс (например, модальное окно) снимается по таймауту
+                        Task<string> output = process.StandardOutput.ReadToEndAsync();
+                        bool exited = process.WaitForExit(120000);
+                        if (!exited)
+                        {
+                            process.Kill();
+                        }
+                        if (attempt < 3 && output.Result.Contains("Could not open display"))
+                        {
+                            continue;
+                        }
+                        Assert.True(exited && process.ExitCode == 0, output.Result);
+                        return;
                     }
-                    Assert.True(exited && process.ExitCode == 0, output.Result);
                 }
             }
             finally
@@ -66,11 +75,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             try
             {
-                SmartClientSettings.AppServer = appServer;
-                SmartClientSettings.SqlServer = "127.0.0.1,14391";
-                SmartClientSettings.DataBase = "budget";
-                SmartClientSettings.UserName = "budget";
-                SmartClientSettings.Password = "budget";
+                Settings(appServer, "budget");
                 string[] name = scenario.Split('.');
                 MethodInfo method = typeof(ClientProcess).Assembly.GetTypes().Single(t => t.Name == name[0]).GetMethod(name[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
                 using (var main = new FormMain(false))
@@ -86,6 +91,16 @@ namespace VALSANO.Web.SmartBudget.Tests
                 Console.WriteLine(ex is TargetInvocationException ? ex.InnerException : ex);
                 return 1;
             }
+        }
+
+        /// <summary>Настройки клиента: веб-сервис appServer и база стенда SQL Server с паролем password</summary>
+        public static void Settings(string appServer, string password)
+        {
+            SmartClientSettings.AppServer = appServer;
+            SmartClientSettings.SqlServer = "127.0.0.1,14391";
+            SmartClientSettings.DataBase = "budget";
+            SmartClientSettings.UserName = "budget";
+            SmartClientSettings.Password = password;
         }
 
         /// <summary>Двойной щелчок по узлу навигатора; ждем, пока список загрузится</summary>
@@ -159,6 +174,16 @@ namespace VALSANO.Web.SmartBudget.Tests
             return Descendants(form).OfType<ToolStrip>().Where(s => !(s is StatusStrip)).SelectMany(s => s.Items.Cast<ToolStripItem>());
         }
 
+        public static UltraGrid Grid(Form form)
+        {
+            return Descendants(form).OfType<UltraGrid>().Single();
+        }
+
+        public static Button Button(Form form, string text)
+        {
+            return Descendants(form).OfType<Button>().Single(b => b.Text == text);
+        }
+
         public static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
         {
             return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
@@ -174,12 +199,17 @@ namespace VALSANO.Web.SmartBudget.Tests
         public static FormDocument Open(FormMain main, string number)
         {
             FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
-            UltraGrid grid = Descendants(list).OfType<UltraGrid>().Single();
-            UltraGridRow row = grid.Rows.Single(r => r.Cells["number"].Text == number);
+            UltraGrid grid = Grid(list);
+            DoubleClick(grid, grid.Rows.Single(r => r.Cells["number"].Text == number));
+            return main.MdiChildren.OfType<FormDocument>().Single();
+        }
+
+        /// <summary>Двойной щелчок по строке row грида (она становится текущей)</summary>
+        public static void DoubleClick(UltraGrid grid, UltraGridRow row)
+        {
             grid.ActiveRow = row;
             typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
-            return main.MdiChildren.OfType<FormDocument>().Single();
         }
 
         /// <summary>Поле ввода формы для поля документа</summary>
@@ -233,6 +263,42 @@ namespace VALSANO.Web.SmartBudget.Tests
                 }
                 Assert.True(shown, "Окно не открылось");
             };
+        }
+
+        /// <summary>
+        /// Открывает модальное окно (open) и, пока оно открыто, по таймеру выполняет шаги по порядку: шаг
+        /// выполнен, когда вернул true. Ошибка шага или таймаут закрывают модальные окна; тест падает с ошибкой шага
+        /// или если не все шаги выполнены
+        /// </summary>
+        public static void Modal(Action open, params Func<bool>[] steps)
+        {
+            int done = 0;
+            Exception error = null;
+            var watch = Stopwatch.StartNew();
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                try
+                {
+                    if (done < steps.Length && steps[done]())
+                    {
+                        done++;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                if (error != null || watch.ElapsedMilliseconds > TIMEOUT)
+                {
+                    Application.OpenForms.OfType<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                }
+            };
+            timer.Start();
+            open();
+            timer.Stop();
+            Assert.Null(error);
+            Assert.True(done == steps.Length, "Не выполнен шаг " + done);
         }
 
         /// <summary>Стандартный диалог выбора файла (OpenFileDialog) или папки (FolderBrowserDialog) отвечает OK с путем path</summary>
@@ -297,7 +363,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         /// <summary>Строка документа с номером number в гриде списка</summary>
         public static UltraGridRow Row(FormDocList form, string number)
         {
-            return Descendants(form).OfType<UltraGrid>().Single().Rows.Single(r => r.Cells["number"].Text == number);
+            return Grid(form).Rows.Single(r => r.Cells["number"].Text == number);
         }
 
         /// <summary>Действие, после которого список загружается заново; ждем конца загрузки</summary>

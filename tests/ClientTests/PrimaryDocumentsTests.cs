@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -110,11 +109,6 @@ namespace VALSANO.Web.SmartBudget.Tests
             ClientProcess.Run(m_server, GetType(), nameof(Scanner));
         }
 
-        private static UltraGrid Grid(Form form)
-        {
-            return Descendants(form).OfType<UltraGrid>().Single();
-        }
-
         /// <summary>
         /// "Первичные документы" у отмеченного 20-1: список из двух файлов; "Просмотр" открывает страницу primary.html
         /// с загруженным файлом (iexplore.exe здесь - сценарий, записывающий свой аргумент); "Удалить" второй - подтверждение,
@@ -173,24 +167,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             int count = Grid(primary).Rows.Count;
             var dialogs = new List<string>();
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != main && f.MdiParent == null).ToList())
-                {
-                    dialogs.Add(DialogText(dialog));
-                    Button yes = Descendants(dialog).OfType<Button>().FirstOrDefault(b => b.Text == "Yes" || b.Text == "Да");
-                    if (yes != null)
-                    {
-                        yes.PerformClick();
-                    }
-                    else
-                    {
-                        dialog.Close();
-                    }
-                }
-            };
-            timer.Start();
+            Timer timer = Answer(main, dialogs, f => false);
             row.Cells["checked"].Value = true;
             Tool(primary, "Удалить").PerformClick();
             WaitFor(() => Status(primary) == "Всего документов: " + (count - 1));
@@ -245,7 +222,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             FormDocList primary = OpenAttached(main, "20-2");
             UltraGrid grid = Grid(primary);
             int count = grid.Rows.Count;
-            Action cancelled = WhenShown(f => f is FormMultiPrimary, f => Descendants(f).OfType<Button>().Single(b => b.Text == "Отмена").PerformClick());
+            Action cancelled = WhenShown(f => f is FormMultiPrimary, f => Button(f, "Отмена").PerformClick());
             Tool(primary, "Добавить файлы").PerformClick();
             cancelled();
             Assert.Equal(count, grid.Rows.Count);
@@ -270,9 +247,9 @@ namespace VALSANO.Web.SmartBudget.Tests
             Action chosen = AnswerFileDialog(files.Length == 1 ? files[0] : string.Join(" ", files.Select(f => "\"" + f + "\"")));
             Action added = WhenShown(f => f is FormMultiPrimary, f =>
             {
-                Descendants(f).OfType<Button>().Single(b => b.Text == "Выбрать файлы...").PerformClick();
+                Button(f, "Выбрать файлы...").PerformClick();
                 Descendants(f).OfType<TextBox>().Single().Text = "скан";
-                Descendants(f).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                Button(f, "OK").PerformClick();
             });
             Tool(primary, "Добавить файлы").PerformClick();
             added();
@@ -282,9 +259,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         /// <summary>Прикрепленный документ строки row открывается двойным щелчком и сохраняется ("Сохранить")</summary>
         private static void SaveAttached(FormMain main, UltraGrid grid, UltraGridRow row)
         {
-            grid.ActiveRow = row;
-            typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
+            DoubleClick(grid, row);
             FormDocument form = main.MdiChildren.OfType<FormDocument>().Single();
             Tool(form, "Сохранить").PerformClick();
             form.Close();
@@ -304,7 +279,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             WaitFor(() => dialogs.Count == 1);
             Assert.Contains("Выберите документы для просмотра.", dialogs[0]);
 
-            var list = (DocumentList)typeof(FormDocList).GetField("m_docList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(orders);
+            DocumentList list = List(orders);
             // локальный документ: в кэше клиента, с отрицательным линком
             var local = new Document(list.Schema, "-20", list);
             local.Init();
@@ -327,27 +302,20 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             var before = new List<string>();
             var after = new List<string>();
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
+            Action shown = WhenShown(f => f is FormPrimaryTree, form =>
             {
-                FormPrimaryTree form = Application.OpenForms.OfType<FormPrimaryTree>().SingleOrDefault();
-                if (form == null)
-                {
-                    return;
-                }
-                timer.Stop();
                 TreeView tree = Descendants(form).OfType<UltraTree>().Single();
                 before.AddRange(Nodes(tree.Nodes).Select(n => n.Text));
                 foreach (TreeNode node in Nodes(tree.Nodes).Where(n => n.Text.Contains(LOST)))
                 {
                     node.Checked = true;
                 }
-                Descendants(form).OfType<Button>().Single(b => b.Text == "Удалить отмеченные").PerformClick();
+                Button(form, "Удалить отмеченные").PerformClick();
                 after.AddRange(Nodes(tree.Nodes).Select(n => n.Text));
                 form.Close();
-            };
-            timer.Start();
+            });
             Tool(main, "Проверить файлы первичных документов", "Администрирование").PerformClick();
+            shown();
             Assert.Contains(before, n => n.EndsWith("_" + LOST + " (нет в базе данных)"));
             Assert.DoesNotContain(after, n => n.Contains(LOST));
         }

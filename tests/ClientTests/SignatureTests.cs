@@ -172,7 +172,7 @@ namespace VALSANO.Web.SmartBudget.Tests
 
             Tool(list, "Обновить").PerformClick();
             UltraGridRow row = null;
-            WaitFor(() => (row = Descendants(list).OfType<UltraGrid>().Single().Rows.SingleOrDefault(r => r.Cells["number"].Text == "АД-1")) != null
+            WaitFor(() => (row = Grid(list).Rows.SingleOrDefault(r => r.Cells["number"].Text == "АД-1")) != null
                           && row.Cells["sig_count"].Text == "1");
             Assert.Equal(new[] { "Готов к отправке", OFFLINE + ".p7s" }, new[] { row.Cells["status"].Text, row.Cells["file_name"].Text });
             row.Cells["checked"].Value = true;
@@ -206,7 +206,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(files[0]));
             Array.ForEach(files, f => File.WriteAllText(f, "-"));
             FormDocList list = OpenWithChecked(main, "Автономные документы");
-            Descendants(list).OfType<UltraGrid>().Single().ActiveRow = null;
+            Grid(list).ActiveRow = null;
             Tool(list, "Подписать").PerformClick();
 
             list = OpenWithChecked(main, "Автономные документы", "АД-2", "АД-3");
@@ -247,46 +247,11 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static FormDocList OpenWithChecked(FormMain main, string node, params string[] numbers)
         {
             FormDocList list = OpenFromNavigator(main, node);
-            foreach (UltraGridRow row in Descendants(list).OfType<UltraGrid>().Single().Rows.Where(r => numbers.Contains(r.Cells["number"].Text)))
+            foreach (UltraGridRow row in Grid(list).Rows.Where(r => numbers.Contains(r.Cells["number"].Text)))
             {
                 row.Cells["checked"].Value = true;
             }
             return list;
-        }
-
-        /// <summary>
-        /// Открывает модальное окно (open) и, пока оно открыто, по таймеру выполняет шаги по порядку: шаг
-        /// выполнен, когда вернул true. Ошибка шага или таймаут закрывают модальные окна
-        /// </summary>
-        private static void Modal(Action open, params Func<bool>[] steps)
-        {
-            int done = 0;
-            Exception error = null;
-            var watch = Stopwatch.StartNew();
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                try
-                {
-                    if (done < steps.Length && steps[done]())
-                    {
-                        done++;
-                    }
-                }
-                catch (Exception ex)
-                {
-                    error = ex;
-                }
-                if (error != null || watch.ElapsedMilliseconds > TIMEOUT)
-                {
-                    Application.OpenForms.OfType<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
-                }
-            };
-            timer.Start();
-            open();
-            timer.Stop();
-            Assert.Null(error);
-            Assert.True(done == steps.Length, "Не выполнен шаг " + done);
         }
 
         /// <summary>Закрывает открытое окно (протокол FormPrint или сообщение) с заголовком title; его текст - в texts</summary>
@@ -297,27 +262,26 @@ namespace VALSANO.Web.SmartBudget.Tests
             {
                 return false;
             }
-            FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-            texts.Add(message != null ? (string)message.GetValue(form) : string.Join(" ", Descendants(form).Select(c => c.Text)));
+            texts.Add(form is FormPrint ? string.Join(" ", Descendants(form).Select(c => c.Text)) : MessageText(form));
             form.Close();
             return true;
         }
 
         private static bool Click(Form form, string text)
         {
-            Descendants(form).OfType<Button>().Single(b => b.Text == text).PerformClick();
+            Button(form, text).PerformClick();
             return true;
         }
 
         /// <summary>Кто подписал документы (строки грида ЭЦП)</summary>
         private static string[] Signers(FormCrypto crypto)
         {
-            return Descendants(crypto).OfType<UltraGrid>().Single().Rows.Select(r => r.Cells["signer"].Text).ToArray();
+            return Grid(crypto).Rows.Select(r => r.Cells["signer"].Text).ToArray();
         }
 
         private static bool[] SignDelete(FormCrypto crypto)
         {
-            return new[] { "Подписать", "Удалить ЭЦП" }.Select(t => Descendants(crypto).OfType<Button>().Single(b => b.Text == t).Enabled).ToArray();
+            return new[] { "Подписать", "Удалить ЭЦП" }.Select(t => Button(crypto, t).Enabled).ToArray();
         }
 
         private static DataSet SignInfo(FormCrypto crypto)
