@@ -27,7 +27,9 @@ namespace VALSANO.Web.SmartBudget.Tests
             Url = RunServer("").Trim().Split('\n').Last();
             if (!Url.StartsWith("http"))
             {
-                // сервер не запустился: тесты падают сразу, с журналом заглушки SQL Server
+                // сервер не запустился: то, что успело запуститься, останавливается (Dispose не будет), тесты падают
+                // сразу, с журналом заглушки SQL Server
+                RunServer("stop");
                 throw new InvalidOperationException(File.ReadAllText(Path.Combine(m_runDir, "sql.log")));
             }
             ConnectionString = ConnectionStringFor("budget");
