@@ -4,7 +4,7 @@ using log4net;
 namespace VALSANO.Web.SmartBudget.Services
 {
     /// <summary>
-    /// Журнал сервера (log4net, логгер "SmartBudget.Services", настройка в Web.config)
+    /// Журнал сервера (log4net, логгер "SmartBudget.Services", настройка в web.config)
     /// </summary>
     public static class Logger
     {

@@ -45,6 +45,18 @@ namespace VALSANO.Web.SmartBudget.Tests
             get { return m_runDir; }
         }
 
+        /// <summary>Файл настроек веб-сервиса (CacheCounter)</summary>
+        public string WebConfig
+        {
+            get { return Path.Combine(m_root, "001_VALSANOWebSmartBudgetServices", "web.config"); }
+        }
+
+        /// <summary>Перезапуск сервера командой README; база заглушки - снова засеянная</summary>
+        public void Restart()
+        {
+            Url = RunServer("").Trim().Split('\n').Last();
+        }
+
         public string ConnectionStringFor(string password)
         {
             return "Data Source=127.0.0.1,14391;Initial Catalog=budget;User ID=budget;Password=" + password;

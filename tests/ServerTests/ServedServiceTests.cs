@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -84,7 +85,8 @@ namespace VALSANO.Web.SmartBudget.Tests
 
         /// <summary>
         /// Комплексный администратор (budget) и пользователь без прав (clerk): работы MW для него не выполняются;
-        /// версия кэша клиента ниже серверной получает серверную, равная - 0
+        /// версия кэша клиента ниже серверной получает серверную, равная - 0; сброс кэша клиентов администратором
+        /// записывает новую версию в единственный файл настроек сервиса, и после перезапуска она та же
         /// </summary>
         [Fact]
         public void AdministratorRightsAndCacheVersion()
@@ -99,6 +101,19 @@ namespace VALSANO.Web.SmartBudget.Tests
             string counter = Value(Call("CCV", "vn", "0"), "D");
             Assert.True(int.Parse(counter) > 0, counter);
             Assert.Equal("0", Value(Call("CCV", "vn", counter), "D"));
+
+            byte[] config = File.ReadAllBytes(m_server.WebConfig);
+            try
+            {
+                Assert.Equal("true", Value(Call("MW", "cU", true, "cT", false, "chP", false), "S"));
+                m_server.Restart();
+                Assert.Equal((int.Parse(counter) + 1).ToString(), Value(Call("CCV", "vn", "0"), "D"));
+                Assert.Single(Directory.GetFiles(Path.GetDirectoryName(m_server.WebConfig)), f => Path.GetFileName(f).ToLowerInvariant() == "web.config");
+            }
+            finally
+            {
+                File.WriteAllBytes(m_server.WebConfig, config);
+            }
         }
 
         // электронный обмен (группа L)
