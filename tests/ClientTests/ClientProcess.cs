@@ -212,6 +212,17 @@ namespace VALSANO.Web.SmartBudget.Tests
                 .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
         }
 
+        /// <summary>Щелчок мышью по ячейке column строки row грида, как у пользователя: нажатие и отпускание над ее серединой</summary>
+        public static void Click(UltraGrid grid, UltraGridRow row, string column)
+        {
+            System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns[column].Index, row.Index, false);
+            var args = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+            {
+                typeof(DataGridView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { args });
+            }
+        }
+
         /// <summary>Поле ввода формы для поля документа</summary>
         public static Control Field(Form form, string field)
         {

@@ -56,7 +56,8 @@ namespace VALSANO.Web.SmartBudget.Tests
         }
 
         /// <summary>
-        /// "Загрузить из файла": файл с двумя документами дает их список; принимается отмеченный (первый), протокол
+        /// "Загрузить из файла": файл с двумя документами дает их список, оба отмечены; щелчок снимает отметку второго,
+        /// принимается отмеченный (первый), протокол
         /// называет его, список обновляется с ним
         /// </summary>
         private static void ImportFile(FormMain main)
@@ -75,7 +76,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 WaitFor(() => list.Rows.Count > 0);
                 Assert.Equal(new[] { "ЭП-1", "ЭП-2" }, list.Rows.Select(r => r.Cells["Номер"].Text));
                 Assert.Equal("ООО 'Вектор'", list.Rows[0].Cells["Получатель"].Text);
-                list.Rows[1].Cells["checked"].Value = false;
+                Click(list, list.Rows[1], "checked");
                 Descendants(f).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
                 WaitFor(() => ((FormEDE)f).Success);
                 protocol = (string)typeof(FormEDE).GetField("m_protocol", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
