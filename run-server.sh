@@ -12,8 +12,13 @@ WEBROOT="$ROOT/001_VALSANOWebSmartBudgetServices"
 
 stop()
 {
-    [ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" 2>/dev/null || true
-    for p in fastcgi sql; do [ -f "$RUN/$p.pid" ] && kill "$(cat "$RUN/$p.pid")" 2>/dev/null || true; done
+    # each one is waited for, so that a start right after finds its port free
+    for p in nginx fastcgi sql; do
+        [ -f "$RUN/$p.pid" ] || continue
+        pid=$(cat "$RUN/$p.pid")
+        kill "$pid" 2>/dev/null || true
+        for i in $(seq 1 100); do kill -0 "$pid" 2>/dev/null || break; sleep 0.1; done
+    done
     rm -f "$RUN"/*.pid
 }
 

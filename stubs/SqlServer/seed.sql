@@ -78,11 +78,11 @@ insert into br_lbo (kbk, date, br, lbo) values
     ('01.02.0001', '2026-06-01', 20000, 10000),
     ('01.03.0002', '2026-01-01', 5000, 5000);
 
--- document settings (DocSettingsService): payment orders have a reference property (correspondents, per user)
--- and an operation property (the automaton choosing the accounting operation)
+-- document settings (DocSettingsService): payment orders have a reference property (correspondents) and an
+-- operation property (the automaton choosing the accounting operation), both per user and resettable for all
 insert into doc_settings (object, property, name, type, users, reset_all, extra, orders) values
     ('DOCUMENTS_0401060', 'CORR_FILTER', 'Корреспонденты в списке', 'REFER', 1, 1, 'DICTIONARY_CORR', 1),
-    ('DOCUMENTS_0401060', 'AUTOMAT', 'Автомат операций', 'OPERATION', 0, 0, '', 2);
+    ('DOCUMENTS_0401060', 'AUTOMAT', 'Автомат операций', 'OPERATION', 1, 1, '', 2);
 
 insert into refer_lists (code, name, fmt_none, fmt_one, fmt_many, fmt_all) values
     ('DICTIONARY_CORR', 'Корреспонденты', 'Не выбрано', '{NAME}', 'Выбрано: ', 'Все'),

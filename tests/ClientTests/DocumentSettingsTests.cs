@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinTree;
 using KSCommon.Services;
@@ -45,6 +46,18 @@ namespace VALSANO.Web.SmartBudget.Tests
         public void ExportedAutomatIsImportedAsTheSameTree()
         {
             ClientProcess.Run(m_server, GetType(), nameof(ExportImport));
+        }
+
+        /// <summary>Свои значения автомата операций платёжных поручений у пользователей budget и nosign - сбрасываются в окне настроек</summary>
+        [Fact]
+        public void UserAutomatIsResetToTheCommonOne()
+        {
+            foreach (string user in new[] { "1", "15001" })
+            {
+                XmlElement saved = m_server.Call("SvSlPmVl", "cS", m_server.ConnectionString, "pms", new[] { "DOCUMENTS_0401060", "AUTOMAT", user }, "prVl", "Автомат " + user);
+                Assert.Equal("true", saved["S", saved.NamespaceURI].InnerText);
+            }
+            ClientProcess.Run(m_server, GetType(), nameof(AutomatReset));
         }
 
         [Fact]
@@ -160,6 +173,42 @@ namespace VALSANO.Web.SmartBudget.Tests
             ServerResult import = property.ImportAutomat((string)((ServerQueryResult)export).D, true);
             Assert.True(import.S, import.L);
             Assert.Equal(before, OperTree().Select(r => r[1]));
+        }
+
+        /// <summary>
+        /// Автомат операций платёжных поручений - свойство пользователя: свое значение пользователя budget после
+        /// "Сбросить", nosign (третий в списке) после "Сбросить для всех" (ответ "Yes") - общее, а общее не меняется
+        /// </summary>
+        private static void AutomatReset(FormMain main)
+        {
+            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
+            var values = new List<string>();
+            var closed = new List<Form>();
+            Func<bool>[] Reset(int index, string user, string button)
+            {
+                return new Func<bool>[]
+                {
+                    () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f => Descendants(f).OfType<ComboBox>().Single().SelectedIndex = index),
+                    () => Ready<FormDocumentSettings>(f => Values(f)[1] == "Автомат " + user, f =>
+                    {
+                        Grid(f).CurrentCell = Grid(f).Rows[1].Cells[0];
+                        Button(f, button).PerformClick();
+                    }),
+                    () => Ready<Form>(IsMessage, f => { closed.Add(f); Button(f, "Yes").PerformClick(); }),
+                    () => Ready<FormDocumentSettings>(f => Values(f)[1] != "Автомат " + user, f => values.Add(Values(f)[1]))
+                };
+            }
+            Modal(() => Tool(list, "Настройки").PerformClick(), Reset(1, "1", "Сбросить").Concat(Reset(2, "15001", "Сбросить для всех")).Concat(new Func<bool>[]
+            {
+                () => Ready<FormDocumentSettings>(f => true, f =>
+                {
+                    Descendants(f).OfType<ComboBox>().Single().SelectedIndex = 0;
+                    values.Add(Values(f)[1]);
+                    f.Close();
+                })
+            }).ToArray());
+            closed.ForEach(f => f.Dispose());
+            Assert.Equal(Enumerable.Repeat("1 - 101 Оплата поставщику", 3), values);
         }
 
         /// <summary>"Итоги" списка платёжных поручений: сумма колонки "Сумма" по всем документам списка</summary>

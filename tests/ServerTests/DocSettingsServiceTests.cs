@@ -34,7 +34,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         {
             string[][] props = Data<string[][]>(Call("GDSs", "dC", PP));
             Assert.Equal(new[] { "Корреспонденты в списке", "CORR_FILTER", "REFER", "1", "1", "ООО \"Ромашка\"", "DICTIONARY_CORR" }, props[0]);
-            Assert.Equal(new[] { "AUTOMAT", "OPERATION", "" }, props[1].Skip(1).Take(3));
+            Assert.Equal(new[] { "AUTOMAT", "OPERATION", "1" }, props[1].Skip(1).Take(3));
             Assert.Equal(new[] { new[] { "0", "Все пользователи" }, new[] { "1", "Пользователь бюджета" } },
                 Data<string[][]>(Call("GUrLs", "gS", true)).Take(2));
             Assert.Equal("AUTOMAT", Data<string[][]>(Call("GStsPms", "dC", PP, "id", "1", "ids", new[] { "automat" })).Single()[1]);
@@ -51,7 +51,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal("Другой", Value(Call("GPrDpVl", "ps", new[] { PP, "CORR_FILTER", "8" }), "D"));
             Assert.Equal("true", Value(Call("RsPrVsAl", "ps", user7), "S"));
             Assert.Equal("ООО \"Ромашка\"", Value(Call("GPrDpVl", "ps", new[] { PP, "CORR_FILTER", "8" }), "D"));
-            Assert.Equal("false", Value(Call("RsPrVsAl", "ps", new[] { PP, "AUTOMAT", "7" }), "S"));
+            Assert.Equal("false", Value(Call("RsPrVsAl", "ps", new[] { "DOCUMENTS_7700022", "AUTOMAT", "7" }), "S"));
         }
 
         [Fact]

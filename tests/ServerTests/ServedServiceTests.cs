@@ -112,7 +112,9 @@ namespace VALSANO.Web.SmartBudget.Tests
             }
             finally
             {
+                // файл настроек, переписанный под работающим сервисом, перезапускает его приложение посреди запросов
                 File.WriteAllBytes(m_server.WebConfig, config);
+                m_server.Restart();
             }
         }
 
