@@ -24,7 +24,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             {
                 m_root = Path.GetDirectoryName(m_root);
             }
-            Url = RunServer("").Trim().Split('\n').Last();
+            Restart();
             if (!Url.StartsWith("http"))
             {
                 // сервер не запустился: то, что успело запуститься, останавливается (Dispose не будет), тесты падают
@@ -51,7 +51,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             get { return Path.Combine(m_root, "001_VALSANOWebSmartBudgetServices", "web.config"); }
         }
 
-        /// <summary>Перезапуск сервера командой README; база заглушки - снова засеянная</summary>
+        /// <summary>(Пере)запуск сервера командой README, которая сначала останавливает свой; база заглушки - снова засеянная</summary>
         public void Restart()
         {
             Url = RunServer("").Trim().Split('\n').Last();
