@@ -1,6 +1,7 @@
 namespace VALSANO.Web.SmartBudget.Services
 {
     using System;
+    using System.Collections.Generic;
     using System.Data;
     using System.Data.SqlClient;
     using System.Text;
@@ -48,6 +49,16 @@ namespace VALSANO.Web.SmartBudget.Services
             return value == null ? null : value.Replace("'", "''");
         }
         
+        /// <summary>
+        /// Значение строкового литерала SQL ('КОД' - КОД), как его передают клиенты; иное значение - как есть
+        /// </summary>
+        private static string LiteralValue(string value)
+        {
+            return value != null && value.Length > 1 && value.StartsWith("'") && value.EndsWith("'")
+                ? value.Substring(1, value.Length - 2).Replace("''", "'")
+                : value;
+        }
+
         /// <summary>
         /// Получает данные свойств объекта.
         /// </summary>
@@ -369,18 +380,19 @@ namespace VALSANO.Web.SmartBudget.Services
         /// <param name="links">на сервере будут создана таблица #TMP_LOOK_PLAT со значениями REF2 для основного вида</param>
         public static ServerQueryResult GetDocumentValues(string connectionString, string documentCode, string documentLink, bool initialMode, string[] links)
         {
-            string cmd = string.Format("exec EDIT @Link={0}, @ObjCode='{1}'", documentLink, EscapeSql(documentCode));
+            string cmd = string.Format("exec EDIT @Link=@link, @ObjCode='{0}'", EscapeSql(documentCode));
+            var parameters = new List<SqlParameter> { new SqlParameter("@link", documentLink) };
             Logger.Debug(string.Format("Получаем данные документа [{0}, {1}]", cmd, Utils.GetConnParams(connectionString)));
             try
             {
                 if (initialMode && links != null)
                 {
-                    var tmpTableSql = PrepareTempTableSql("#TMP_LOOK_PLAT", "REF2 int", links);
+                    var tmpTableSql = PrepareTempTableSql("#TMP_LOOK_PLAT", "REF2 int", links, parameters);
                     cmd = string.Format("{0}{1}", tmpTableSql, cmd);
                 }
 
                 DataSet docDataSet = SqlHelper.ExecuteDataset(
-                    connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
+                    connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
 
                 DataSet aliases = GetAliases(connectionString, documentCode);
                 SetTableNames(connectionString, docDataSet, aliases);
@@ -433,8 +445,8 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 dataSet = SqlHelper.ExecuteDataset(
-                    connectionString, CommandType.Text, string.Format("exec LIST @cObjCode = {0}", objCode),
-                    Utils.ExtSqlCmdTimeout(connectionString));
+                    connectionString, CommandType.Text, "exec LIST @cObjCode = @objCode",
+                    Utils.ExtSqlCmdTimeout(connectionString), new SqlParameter("@objCode", objCode));
 
             }
             catch (Exception ex)
@@ -703,10 +715,12 @@ namespace VALSANO.Web.SmartBudget.Services
                     "Ошибка подготовки запроса удаления документов {0} из документа {1}, методом {2}", 
                     string.Join(",", links), objLink, deleteMethod);
                 var cmd = new StringBuilder();
+                var parameters = new List<SqlParameter> { new SqlParameter("@t_doc_links_object", objLink) };
                 cmd.AppendLine("create table #t_doc_links(link int, object int)");
                 foreach (string link in links)
                 {
-                    cmd.AppendFormat("insert into #t_doc_links values({0},{1}){2}", link, objLink, Environment.NewLine);
+                    cmd.AppendFormat("insert into #t_doc_links values(@t_doc_links_{0},@t_doc_links_object){1}", parameters.Count, Environment.NewLine);
+                    parameters.Add(new SqlParameter("@t_doc_links_" + parameters.Count, link));
                 }
 
                 cmd.AppendLine(deleteMethod);
@@ -715,7 +729,7 @@ namespace VALSANO.Web.SmartBudget.Services
 
                 serverQueryResult.U = "Ошибка запроса удаления документов из базы";
                 DataSet dataSet = SqlHelper.ExecuteDataset(
-                    connectionString, CommandType.Text, cmd.ToString(), Utils.ExtSqlCmdTimeout(connectionString));
+                    connectionString, CommandType.Text, cmd.ToString(), Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
 
                 string errMessage = "";
 
@@ -784,8 +798,8 @@ namespace VALSANO.Web.SmartBudget.Services
             {
                 guid = Misc.IsStringEmpty(guid) ? "null" : "'" + EscapeSql(guid) + "'";
                 var dataSet = SqlHelper.ExecuteDataset(sqlConnection, CommandType.Text,
-                    string.Format("exec dbo.[CHECK] @RID = {0}, @ObjCode = '{1}', @Link={2}", guid, EscapeSql(objectCode), link),
-                    sqlConnection.ConnectionTimeout);
+                    string.Format("exec dbo.[CHECK] @RID = {0}, @ObjCode = '{1}', @Link=@link", guid, EscapeSql(objectCode)),
+                    sqlConnection.ConnectionTimeout, new SqlParameter("@link", link));
                 var checkResult = 0;
                 if (dataSet.Tables.Count > 0)
                 {
@@ -814,8 +828,9 @@ namespace VALSANO.Web.SmartBudget.Services
         /// </summary>
         /// <param name="tableName">имя таблицы начинающееся на #</param>
         /// <param name="fields">массив полей с типами. Например new [] { "REF2 int", "REF3 int", "NAME char(30)" }</param>
-        /// <param name="values">массив записей. Например new [] { new [] { "2", "3", "'Значение 1'" } , new [] { "2", "3", "'Значение 2'" } }</param>
-        public static string PrepareTempTableSql(string tableName, string[] fields, string[][] values)
+        /// <param name="values">массив записей. Например new [] { new [] { "2", "3", "Значение 1" } , new [] { "2", "3", "Значение 2" } }</param>
+        /// <param name="parameters">параметры команды, в них добавляются значения записей</param>
+        public static string PrepareTempTableSql(string tableName, string[] fields, string[][] values, List<SqlParameter> parameters)
         {
             StringBuilder fieldListBuilder = new StringBuilder("");
             StringBuilder sb = new StringBuilder(string.Format("IF object_id('tempdb..{0}') is not null DROP TABLE {0}", tableName));
@@ -832,7 +847,13 @@ namespace VALSANO.Web.SmartBudget.Services
             string fieldList = fieldListBuilder.ToString().Trim(',');
             for (int i = 0; i < values.Length; i++)
             {
-                sb.AppendFormat(" INSERT INTO {0} ({1}) VALUES ({2})", tableName, fieldList, string.Join(",", values[i]));
+                string[] names = new string[values[i].Length];
+                for (int j = 0; j < names.Length; j++)
+                {
+                    names[j] = string.Format("@{0}_{1}_{2}", tableName.TrimStart('#'), i, j);
+                    parameters.Add(new SqlParameter(names[j], (object)values[i][j] ?? DBNull.Value));
+                }
+                sb.AppendFormat(" INSERT INTO {0} ({1}) VALUES ({2})", tableName, fieldList, string.Join(",", names));
             }
 
             return sb.ToString();
@@ -845,7 +866,8 @@ namespace VALSANO.Web.SmartBudget.Services
         /// <param name="tableName">Имя таблицы начинающееся с #</param>
         /// <param name="field">Поле с описанием типа. Например 'REF2 int'</param>
         /// <param name="fieldValues">Значения, например '2','3','23','5'</param>
-        public static string PrepareTempTableSql(string tableName, string field, string[] fieldValues)
+        /// <param name="parameters">параметры команды, в них добавляются значения</param>
+        public static string PrepareTempTableSql(string tableName, string field, string[] fieldValues, List<SqlParameter> parameters)
         {
             var fields = new [] { field };
             var values = new string[fieldValues.Length][];
@@ -854,7 +876,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 values[i] = new[] {fieldValues[i]};
             }
 
-            return PrepareTempTableSql(tableName, fields, values);
+            return PrepareTempTableSql(tableName, fields, values, parameters);
         }
 
         /// <summary>
@@ -866,7 +888,8 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 Logger.Debug(string.Format("Получаем значения аналитических признаков [{0}, {1}]", docCode, Utils.GetConnParams(connectionString)));
-                string tempCreation = PrepareTempTableSql("#TEMP_SELECT_ANALITIC", "LINK int", links);
+                var parameters = new List<SqlParameter>();
+                string tempCreation = PrepareTempTableSql("#TEMP_SELECT_ANALITIC", "LINK int", links, parameters);
                 cmd = string.Format(
                     "{0}" +
                     " IF dbo.obj_class_code('{2}') <> 'DOCUMENT_GZ_CLASS'" +
@@ -878,7 +901,7 @@ namespace VALSANO.Web.SmartBudget.Services
                     tempCreation, "#TEMP_SELECT_ANALITIC", EscapeSql(docCode));
                 cmd += string.Format(" DROP TABLE {0}", "#TEMP_SELECT_ANALITIC");
 
-                DataSet res = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
+                DataSet res = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
                 return new ServerQueryResult(Misc.SerializeAndCompress(res), true);
 
             }
@@ -906,9 +929,10 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 Logger.Debug(string.Format("Сохраняем значения аналитических признаков [{0}, {1}]", docCode, Utils.GetConnParams(connectionString)));
-                string tempCreationLinks = PrepareTempTableSql("#TEMP_SELECT_LINKS", "LINK int", links);
+                var parameters = new List<SqlParameter>();
+                string tempCreationLinks = PrepareTempTableSql("#TEMP_SELECT_LINKS", "LINK int", links, parameters);
                 var fields = new[] { "checked int", "NOTE int" };
-                string tempCreationChecks = PrepareTempTableSql("#TEMP_SELECT_CHECKS", fields, checks);
+                string tempCreationChecks = PrepareTempTableSql("#TEMP_SELECT_CHECKS", fields, checks, parameters);
                 string cmd = string.Format(
                     "{0} {1}" +
                     " IF dbo.obj_class_code('{3}') <> 'DOCUMENT_GZ_CLASS'" +
@@ -920,7 +944,7 @@ namespace VALSANO.Web.SmartBudget.Services
                     tempCreationLinks, tempCreationChecks, "#TEMP_SELECT_LINKS", EscapeSql(docCode), "#TEMP_SELECT_CHECKS");
                 cmd += string.Format(" DROP TABLE {0} DROP TABLE {1}", "#TEMP_SELECT_LINKS", "#TEMP_SELECT_CHECKS");
 
-                SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
+                SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
                 return new ServerQueryResult(null, true, "", "");
             }
             catch (SqlException ex)
@@ -950,9 +974,10 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 Logger.Debug(string.Format("Проставляем автоматически значения аналитических признаков {0}, {1}", string.Join(",", docLinks), Utils.GetConnParams(connectionString) ));
-                var tempCreationLinks = PrepareTempTableSql("#TABLE_FOR_AUTOMAT", "LINK int", docLinks);
+                var parameters = new List<SqlParameter>();
+                var tempCreationLinks = PrepareTempTableSql("#TABLE_FOR_AUTOMAT", "LINK int", docLinks, parameters);
                 cmd += tempCreationLinks + (undoMode ? " exec P_UNDO_ANALITIC " : " exec P_SETAUTO 'AUTOMAT_ANALITIC' ");
-                SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
+                SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
                 return new ServerQueryResult(null, true);
             }
             catch (Exception ex)
@@ -967,9 +992,10 @@ namespace VALSANO.Web.SmartBudget.Services
             var cmd = "";
             try
             {
-                cmd = PrepareTempTableSql("#iia_temp_link_table", "LINK int", links);
+                var parameters = new List<SqlParameter>();
+                cmd = PrepareTempTableSql("#iia_temp_link_table", "LINK int", links, parameters);
                 cmd += string.Format(" exec web_temp_collection @nMode = {0}, @cTable = '{1}'", mode, "#iia_temp_link_table");
-                return SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
+                return SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
             }
             catch (Exception ex)
             {
@@ -1020,15 +1046,15 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 string cmd = "select " +
-                                     "(select left(ltrim(value), 254) from s_corr_app where object=dbo.obj_id('COLUMN_DICT_CORR_FIO_BOSS') and link_up= " + corrLink + ") BOSS, " +
-                                     "(select left(ltrim(value), 254) from s_corr_app where object=dbo.obj_id('COLUMN_DICT_CORR_FIO_BUH') and link_up= " + corrLink + ") BUH_FIO, " +
-                                     "(select left(ltrim(value), 254) from s_corr_app  where object=dbo.obj_id('REFERENCE_BUH_DOL') and link_up= " + corrLink + ") BUH_DOL," +
-                                     "(select left(ltrim(value), 254) from s_corr_app  where object=dbo.obj_id('REFERENCE_BOSS_DOL') and link_up= " + corrLink + ") BOSS_DOL," +
+                                     "(select left(ltrim(value), 254) from s_corr_app where object=dbo.obj_id('COLUMN_DICT_CORR_FIO_BOSS') and link_up= @corrLink) BOSS, " +
+                                     "(select left(ltrim(value), 254) from s_corr_app where object=dbo.obj_id('COLUMN_DICT_CORR_FIO_BUH') and link_up= @corrLink) BUH_FIO, " +
+                                     "(select left(ltrim(value), 254) from s_corr_app  where object=dbo.obj_id('REFERENCE_BUH_DOL') and link_up= @corrLink) BUH_DOL," +
+                                     "(select left(ltrim(value), 254) from s_corr_app  where object=dbo.obj_id('REFERENCE_BOSS_DOL') and link_up= @corrLink) BOSS_DOL," +
                                      "dbo.get_val('NASTR_REPORT_USER_MAKER','CHAR_VALUE',0) ISP_FIO," +
                                      "dbo.get_val('NASTR_REPORT_USER_DOL','CHAR_VALUE',0) ISP_DOL," +
                                      "dbo.get_val('NASTR_REPORT_USER_PHONE','CHAR_VALUE',0) ISP_PHONE";
 
-                var result = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
+                var result = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), new SqlParameter("@corrLink", corrLink));
                 if (result == null || result.Tables.Count == 0 || result.Tables[0].Rows.Count == 0)
                 {
                     return new ServerQueryResult(null, true);
@@ -1102,8 +1128,8 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                var cmd = string.Format("declare @p3 int declare @reason varchar(100) set @p3=NULL exec DOC_EDIT_FLAGS @ObjCode='{0}',@link={1},@bFlags=@p3 output,@cReason=@reason output select @p3,@reason", EscapeSql(code), link);
-                var prim = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
+                var cmd = string.Format("declare @p3 int declare @reason varchar(100) set @p3=NULL exec DOC_EDIT_FLAGS @ObjCode='{0}',@link=@link,@bFlags=@p3 output,@cReason=@reason output select @p3,@reason", EscapeSql(code));
+                var prim = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), new SqlParameter("@link", link));
                 return new ServerQueryResult(prim.Tables[0].Rows[0][0].ToString(), true, prim.Tables[0].Rows[0][1].ToString(), null);
             }
             catch (Exception ex)
@@ -1137,11 +1163,12 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                string q = PrepareTempTableSql("#iia_temp_link_table", "link int", links);
+                var parameters = new List<SqlParameter>();
+                string q = PrepareTempTableSql("#iia_temp_link_table", "link int", links, parameters);
                 q += string.Format("\r\n exec EXECUTE_SERVICE_MODES @cDocCode = '{0}', @cModeCode = 'VIEW_FAILED', @cTable = '{1}'",
                                    EscapeSql(docCode), "#iia_temp_link_table");
                 DataSet rs = SqlHelper.ExecuteDataset(
-                    connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString));
+                    connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
 
                 var htmlReportData = HTMLReport.GetHtmlCode(rs, connectionString);
                 return new ServerQueryResult(Misc.SerializeAndCompress(htmlReportData.HTMLCode), true);
@@ -1157,11 +1184,12 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                string q = PrepareTempTableSql("#temptable", "link int", links);
+                var parameters = new List<SqlParameter>();
+                string q = PrepareTempTableSql("#temptable", "link int", links, parameters);
                 q += string.Format("\r\n EXEC [dbo].[web_temp_collection] @nMode=2, @cTable='{0}', @cText='{1}'",
                                    "#temptable", EscapeSql(reason));
                 DataSet rs = SqlHelper.ExecuteDataset(
-                    connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString));
+                    connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
 
                 var htmlReportData = HTMLReport.GetHtmlCode(rs, connectionString);
                 return new ServerQueryResult(Misc.SerializeAndCompress(htmlReportData.HTMLCode), true);
@@ -1177,8 +1205,9 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                string q = "select * from dbo.getRBSaccount(" + 3 + ", '" + EscapeSql(objectCode) + "', " + nAcc + ", " + nCorr + ")";
-                DataSet rs = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString));
+                string q = "select * from dbo.getRBSaccount(" + 3 + ", '" + EscapeSql(objectCode) + "', @acc, @corr)";
+                DataSet rs = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString),
+                    new SqlParameter("@acc", nAcc), new SqlParameter("@corr", nCorr));
                 var result = Misc.SerializeAndCompress(rs);
                 return new ServerQueryResult(result, true);
             }
@@ -1225,11 +1254,12 @@ namespace VALSANO.Web.SmartBudget.Services
                 cmd.Append("dbo.obj_id(''REFERENCE_INN_POST'') left join rem1_app r1a_acc on r1a_acc.link_up=");
                 cmd.Append("r20.link_up and r1a_acc.object=dbo.obj_id(''REFERENCE_ACCOUNT_POST'') left join rem1_app ");
                 cmd.Append(" r1a_corrname on r1a_corrname.link_up=r20.link_up and r1a_corrname.object=");
-                cmd.AppendFormat("dbo.obj_id(''REFERENCE_NAME_POST'')', @cWhere = 'r2.link = {0} and r2.link = r20.link',", lnb);
+                cmd.AppendFormat("dbo.obj_id(''REFERENCE_NAME_POST'')', @cWhere = 'r2.link = {0} and r2.link = r20.link',", long.Parse(lnb));
                 cmd.Append(" @dep=default,@div=default,@tgt=default,@exp=default,@item=default,@add_bk=default,@lcl=default,@Corr1=");
-                cmd.AppendFormat("{0},@Account1={1},@Corr2={2},@Account2={3}", corr1, account1, corr2, account2);
+                cmd.Append("@corr1,@Account1=@account1,@Corr2=@corr2,@Account2=@account2");
 
-                DataSet ds = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd.ToString(), Utils.ExtSqlCmdTimeout(connectionString));
+                DataSet ds = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd.ToString(), Utils.ExtSqlCmdTimeout(connectionString),
+                    new SqlParameter("@corr1", corr1), new SqlParameter("@account1", account1), new SqlParameter("@corr2", corr2), new SqlParameter("@account2", account2));
                 return new ServerQueryResult(Misc.SerializeAndCompress(ds), true);
             }
             catch (Exception ex)
@@ -1243,7 +1273,7 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                string cmd = string.Format("exec dbo.SELECT_DOC_7700281_CHANGES @nEditMode = 3, @nContractLink = 0, @cDate= '{0}', @cNum_BO = '', @cFields = '', @cFrom = '', @cWhere = 'r2.link ={1}'", EscapeSql(cDate), linkBo);
+                string cmd = string.Format("exec dbo.SELECT_DOC_7700281_CHANGES @nEditMode = 3, @nContractLink = 0, @cDate= '{0}', @cNum_BO = '', @cFields = '', @cFrom = '', @cWhere = 'r2.link ={1}'", EscapeSql(cDate), long.Parse(linkBo));
                 DataSet bos = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
                 return new ServerQueryResult(Misc.SerializeAndCompress(bos), true);
             }
@@ -1374,13 +1404,18 @@ namespace VALSANO.Web.SmartBudget.Services
                 }
 
                 StringBuilder pars = new StringBuilder("");
+                var parameters = new List<SqlParameter>();
                 foreach (var param in callParams)
                 {
-                    pars.AppendFormat("insert dbo.SYS_VALUES (rid,code,int) select '{0}','{1}', {2}\r\n", rid, EscapeSql(Convert.ToString(param[0])), param[1]);
+                    pars.AppendFormat("insert dbo.SYS_VALUES (rid,code,int) select '{0}','{1}', @int{2}\r\n", rid, EscapeSql(Convert.ToString(param[0])), parameters.Count);
+                    parameters.Add(new SqlParameter("@int" + parameters.Count, Convert.ToString(param[1])));
                 }
-                pars.AppendFormat("exec DOC_ALL_MODE_EXEC @nLink = {0},@cObjCode = {1}, @cMode = {2}, @RID ='{3}'", docLink, objCode, cMode, rid);
+                pars.AppendFormat("exec DOC_ALL_MODE_EXEC @nLink = @link,@cObjCode = @objCode, @cMode = @mode, @RID ='{0}'", rid);
+                parameters.Add(new SqlParameter("@link", docLink));
+                parameters.Add(new SqlParameter("@objCode", LiteralValue(objCode)));
+                parameters.Add(new SqlParameter("@mode", LiteralValue(cMode)));
 
-                var res = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, pars.ToString(), Utils.ExtSqlCmdTimeout(connectionString));
+                var res = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, pars.ToString(), Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
                 SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, string.Format("exec dbo.SYS_VALUES_DELETE @RID='{0}'", rid), Utils.ExtSqlCmdTimeout(connectionString));
                 return new ServerQueryResult(Misc.SerializeAndCompress(res), true);
             }

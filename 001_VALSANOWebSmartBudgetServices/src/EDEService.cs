@@ -30,7 +30,8 @@ namespace VALSANO.Web.SmartBudget.Services
                 String[] filelinks = stringLinks.Split(',');
 
                 // создание tmp таблицы
-                string sqlCreateTmp = DocumentService.PrepareTempTableSql("#eodlinks", "link int", filelinks);
+                var tmpParameters = new System.Collections.Generic.List<SqlParameter>();
+                string sqlCreateTmp = DocumentService.PrepareTempTableSql("#eodlinks", "link int", filelinks, tmpParameters);
 
                 sqlConn = new SqlConnection(connectionString);
 
@@ -38,9 +39,6 @@ namespace VALSANO.Web.SmartBudget.Services
 
                 // Соединение должно оставаться открытым, чтобы временная таблица была доступна хранимке
                 sqlConn.Open();
-
-                // Выполняем создание временной таблицы
-                SqlHelper.ExecuteNonQuery(sqlConn, CommandType.Text, sqlCreateTmp, cmdTimeout);
 
                 // параметры хранимки
                 SqlParameter[] parameters = new SqlParameter[4];
@@ -57,11 +55,14 @@ namespace VALSANO.Web.SmartBudget.Services
                 parameters[2].Direction = ParameterDirection.Output;
 
                 // Параметр для хранения результата выполнения хранимки
-                parameters[3] = new SqlParameter("@return", SqlDbType.Int);
-                parameters[3].Direction = ParameterDirection.ReturnValue;
+                parameters[3] = new SqlParameter("@return_value", SqlDbType.Int);
+                parameters[3].Direction = ParameterDirection.Output;
 
-                // Выполнить результат хранимки
-                DataSet data = SqlHelper.ExecuteDataset(sqlConn, CommandType.StoredProcedure, "web_eod_form_text", cmdTimeout, parameters);
+                // Выполнить создание временной таблицы и хранимку одним пакетом: таблица, созданная в пакете с параметрами, живет до его конца
+                tmpParameters.AddRange(parameters);
+                DataSet data = SqlHelper.ExecuteDataset(sqlConn, CommandType.Text,
+                    sqlCreateTmp + " exec @return_value = web_eod_form_text @cDocCode = @cDocCode, @cTable = @cTable, @filename = @filename output",
+                    cmdTimeout, tmpParameters.ToArray());
                 sqlConn.Close();
 
                 // Вернули 1
