@@ -84,17 +84,18 @@ namespace VALSANO.Web.SmartBudget.Services
                 StringBuilder sb=new StringBuilder("create table #TMP_INS_LINKS (record int)");
                 if(!Misc.IsStringEmpty(newValue))
                 {
-                    sb.AppendFormat("  insert into #TMP_INS_LINKS (record)values({0})",newValue); 
+                    sb.Append("  insert into #TMP_INS_LINKS (record)values(@newValue)"); 
                 }
                 sb.Append("create table #TMP_DEL_LINKS (record int)");
                 if (!Misc.IsStringEmpty(oldValue))
                 {
-                    sb.AppendFormat("  insert into #TMP_DEL_LINKS (record)values({0})", oldValue);
+                    sb.Append("  insert into #TMP_DEL_LINKS (record)values(@oldValue)");
                 }
                 
 
                 sb.AppendFormat(" execute SET_TFD 'NASTR_DEFAULT_PERSONAL_ACCOUNT', 'USED_VALUES_02','DICTIONARY_PERSONAL_ACCOUNT', @nUser = {0}", rows[0]["UID"]);
-                SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, sb.ToString(),commandTimeOut);
+                SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, sb.ToString(),commandTimeOut,
+                    new SqlParameter("@newValue", newValue), new SqlParameter("@oldValue", oldValue));
 
                 return new ServerQueryResult(null, true);
 			}

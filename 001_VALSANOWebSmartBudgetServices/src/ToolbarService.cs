@@ -19,17 +19,18 @@ namespace VALSANO.Web.SmartBudget.Services
         /// <returns></returns>
         public static ServerQueryResult GetToolBar(string connectionString, string code, string visibility1, string visibility2, string nLink)  
         {
-            string query = string.Format("GET_DOC_MENU '{0}' , {1}, {2}", EscapeQuotes(code), visibility1, visibility2);
+            string query = string.Format("GET_DOC_MENU '{0}' , @visibility1, @visibility2", EscapeQuotes(code));
 
             if(!Misc.IsStringEmpty(nLink)) {
-                query = string.Format("DECLARE @nLinkObjVar varchar SELECT @nLinkObjVar = object_var  FROM gate WHERE link = {0} exec {1}, @nLinkObjVar", nLink, query);
+                query = string.Format("DECLARE @nLinkObjVar varchar(30) SELECT @nLinkObjVar = object_var  FROM gate WHERE link = @nLink exec {0}, @nLinkObjVar", query);
             }
 
             Logger.Debug(string.Format("Запрос тулбара [{0}]  {1}", query, Utils.GetConnParams(connectionString)));
 
             try
             {
-                DataSet ds = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, query, Utils.ExtSqlCmdTimeout(connectionString));
+                DataSet ds = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, query, Utils.ExtSqlCmdTimeout(connectionString),
+                    new SqlParameter("@visibility1", visibility1), new SqlParameter("@visibility2", visibility2), new SqlParameter("@nLink", nLink));
                 
                 return new ServerQueryResult(Misc.SerializeAndCompress(ds));
             }
