@@ -126,6 +126,10 @@ namespace VALSANO.Web.SmartBudget.Services
                 // Делаем запрос на получение списка
                 DataSet dsDictionaryList = DictionaryService.DictionaryGetter(connectionString, sql, dictionaryCode);
                 sql = null;
+                if (dsDictionaryList == null)
+                {
+                    return new ServerQueryResult(null, false, "", string.Format("Справочник {0} не получен", dictionaryCode));
+                }
                 DataTable dt = GetSelectsTable(connectionString, dictionaryCode);
                 if (dt != null)
                 {
@@ -191,7 +195,7 @@ namespace VALSANO.Web.SmartBudget.Services
             if (!Misc.IsStringEmpty(sWhere))
             {
                 string guid = System.Guid.NewGuid().ToString();
-                sql = string.Format("insert dbo.[SYS_VALUES] ([RID],[CODE],[VARCHAR]) VALUES('{0}','@cWhere','{1}'\r\n {2})", guid, EscapeQuotes(sWhere), sql);
+                sql = string.Format("insert dbo.[SYS_VALUES] ([RID],[CODE],[VARCHAR]) VALUES('{0}','@cWhere','{1}')\r\n {2}", guid, EscapeQuotes(sWhere), sql);
                 sql += string.Format(", @PRID='{0}'", guid);
             }
             // - @cDocCode                  - [optional | default='']      \код документа для создания объекта

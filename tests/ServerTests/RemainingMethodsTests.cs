@@ -122,6 +122,14 @@ namespace VALSANO.Web.SmartBudget.Tests
                 new[] { heads["BOSS"], heads["BOSS_DOL"], heads["BUH_FIO"], heads["ISP_FIO"], heads["ISP_DOL"] });
         }
 
+        /// <summary>Справочник с условием отбора: условие записывается для процедуры LIST, справочник получен</summary>
+        [Fact]
+        public void DictionaryWithFilterCondition()
+        {
+            DataTable accounts = Data<DataSet>(Call("GDicV", "dC", "DICTIONARY_PERSONAL_ACCOUNT", "sFd", "", "sFr", "", "sWh", "code like '032%'", "rDC", "")).Tables[0];
+            Assert.NotEmpty(accounts.Rows);
+        }
+
         /// <summary>Отчет нового вида по коду: настройки отчета шлюза 17001 и вариант, запомненный за пользователем</summary>
         [Fact]
         public void NewReportSettingsByCodeKeepTheChosenVariant()
