@@ -23,9 +23,9 @@ namespace VALSANO.Web.SmartBudget.Services
                 if (!Misc.IsStringEmpty(tempDirPath))
                     return tempDirPath;
 
-                string dirPath = Environment.ExpandEnvironmentVariables("%TMP%");
+                string dirPath = Environment.GetEnvironmentVariable("TMP");
                 if (Misc.IsStringEmpty(dirPath))
-                    dirPath = Environment.ExpandEnvironmentVariables("%TEMP%");
+                    dirPath = Environment.GetEnvironmentVariable("TEMP");
                 if (Misc.IsStringEmpty(dirPath))
                     dirPath = HttpContext.Current.Server.MapPath(TEMP_DIR);
 

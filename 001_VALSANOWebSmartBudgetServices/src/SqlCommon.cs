@@ -152,8 +152,9 @@ namespace VALSANO.Web.SmartBudget.Services
                 {
                     HTMLReport.GetHtmlCode(sqlDs, connectionString);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Logger.Error("Ошибка HTMLReport в ExecutePackedDataSet.", ex);
                 }
                 return new ServerQueryResult(ms.SerializeAndCompress(sqlDs), true);
             }

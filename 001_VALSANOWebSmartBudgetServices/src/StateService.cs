@@ -65,7 +65,7 @@ namespace VALSANO.Web.SmartBudget.Services
                     // comparing each row with the previous one finds every duplicate. The first
                     // row of each account in this order is kept.
                     DataRow[] rows = ds.Tables[0].Select("", "caccount ASC");
-                    string curAcc = "";
+                    string curAcc = null;
                     for (int i = 0; i < rows.Length; i++)
                     {
                         string caccount = rows[i]["caccount"].ToString();
