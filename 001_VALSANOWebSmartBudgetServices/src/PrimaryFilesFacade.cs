@@ -128,12 +128,11 @@ namespace VALSANO.Web.SmartBudget.Services
         private static string AddFileFService(string connectionString, byte[] bytes, string fileName)
         {
             string fileServerDir = GetFileServicePath(connectionString);
-            // With no configured root the method logs and returns null instead of throwing, so
-            // AddFile reports success with a null path.
+            // With no configured root the method throws, so AddFile reports the failure.
             if (Misc.IsStringEmpty(fileServerDir))
             {
                 Logger.Error(string.Format("Ошибка получения пути первички на файл-сервисе {0}", Utils.GetConnParams(connectionString)));
-                return null;
+                throw new Exception("Не задан путь первички на файл-сервисе.");
             }
             // Trailing separators are removed so the Substring in the return step cuts exactly at
             // the root and the leading separator is trimmed off.
@@ -277,8 +276,8 @@ namespace VALSANO.Web.SmartBudget.Services
             if (Misc.IsStringEmpty(fileServerDir))
             {
                 Logger.Error(string.Format("Ошибка получения пути первички на файл-сервисе {0}", Utils.GetConnParams(connectionString)));
-                // Returning null here makes GetFile report success with no content.
-                return null;
+                // Throwing here makes GetFile report the failure.
+                throw new Exception("Не задан путь первички на файл-сервисе.");
             }
             fileServerDir = fileServerDir.TrimEnd(Path.DirectorySeparatorChar);
             fileName = fileName.Trim(Path.DirectorySeparatorChar);
@@ -366,6 +365,8 @@ namespace VALSANO.Web.SmartBudget.Services
             string[] files = Directory.GetFiles(dir);
             if (files.Length > 1) return true;
             if (files.Length == 1 && !files[0].EndsWith("thumbs.db", StringComparison.InvariantCultureIgnoreCase)) return true;
+            // The uploads root itself is never deleted: it holds the other users' folders.
+            if (Path.GetFullPath(dir).TrimEnd(Path.DirectorySeparatorChar).Equals(Path.GetFullPath(serverDir).TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase)) return true;
             // Recursive delete also removes that thumbs.db and any subfolders.
             Directory.Delete(dir, true); //Если каталог пуст, то его нужно удалить.
             return true;
@@ -397,6 +398,8 @@ namespace VALSANO.Web.SmartBudget.Services
             // Only the file's own folder is pruned; parent folders are left in place.
             if (files.Length > 1) return true;
             if (files.Length == 1 && !files[0].EndsWith("thumbs.db", StringComparison.InvariantCultureIgnoreCase)) return true;
+            // The file-server root itself is never deleted, as in local mode.
+            if (Path.GetFullPath(dir).TrimEnd(Path.DirectorySeparatorChar).Equals(Path.GetFullPath(fileServerDir).TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase)) return true;
             Directory.Delete(dir, true); //Если каталог пуст, то его нужно удалить.
             return true;
         }

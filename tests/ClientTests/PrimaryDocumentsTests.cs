@@ -99,8 +99,11 @@ namespace VALSANO.Web.SmartBudget.Tests
         public void CheckOfPrimaryFilesListsFileAndRemovesIt()
         {
             string lost = Upload(LOST, "файл без первичного документа");
+            string kept = Upload("kept-scan-20.txt", "файл, который не отмечен");
+            File.WriteAllText(Path.Combine(Path.GetDirectoryName(m_server.WebConfig), "uploads", "root-" + LOST), "файл в корне хранилища");
             ClientProcess.Run(m_server, GetType(), nameof(CheckPrimaryFiles));
             Assert.Equal("false", Value(Call("GPD", "dcPh", lost), "S"));
+            Assert.Equal("true", Value(Call("GPD", "dcPh", kept), "S"));
         }
 
         [Fact]
@@ -295,8 +298,8 @@ namespace VALSANO.Web.SmartBudget.Tests
         }
 
         /// <summary>
-        /// Администрирование - проверка файлов первичных документов: в дереве - файл, которого нет в базе; отмеченный,
-        /// он удаляется с сервера и из дерева
+        /// Администрирование - проверка файлов первичных документов: в дереве - файлы, которых нет в базе (в папке
+        /// пользователя и в корне хранилища); отмеченные, они удаляются с сервера и из дерева, а неотмеченный остается
         /// </summary>
         private static void CheckPrimaryFiles(FormMain main)
         {
@@ -317,6 +320,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Tool(main, "Проверить файлы первичных документов", "Администрирование").PerformClick();
             shown();
             Assert.Contains(before, n => n.EndsWith("_" + LOST + " (нет в базе данных)"));
+            Assert.Contains(before, n => n == "root-" + LOST + " (нет в базе данных)");
             Assert.DoesNotContain(after, n => n.Contains(LOST));
         }
 

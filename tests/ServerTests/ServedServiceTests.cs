@@ -64,6 +64,24 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal("false", Value(Call("GPD", "dcPh", path), "S"));
         }
 
+        /// <summary>Хранилище первички - файл-сервер (4), папка которого не задана: файл не сохранен, и AdPD это сообщает</summary>
+        [Fact]
+        public void PrimaryFileNotStoredWithoutFileServerFolder()
+        {
+            string storage = "update settings set value = '{0}' where object = 'NASTR_PRIMARY_DOC_STORAGE' select 1 as saved";
+            Assert.Equal("true", Value(Call("EPD", "cm", Misc.SerializeAndCompress(string.Format(storage, 4))), "S"));
+            try
+            {
+                byte[] content = Encoding.UTF8.GetBytes("скан акта");
+                XmlElement added = Call("AdPD", "bts", content, "fN", "act.pdf", "hash", MD5.Create().ComputeHash(content));
+                Assert.Equal("false", Value(added, "S"));
+            }
+            finally
+            {
+                Call("EPD", "cm", Misc.SerializeAndCompress(string.Format(storage, 1)));
+            }
+        }
+
         // personal accounts (GDfAcc, StDfAcc) and administration (SAD, MW, CCV)
         private string[] DefaultAccount()
         {
