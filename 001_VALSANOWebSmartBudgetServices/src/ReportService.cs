@@ -286,6 +286,10 @@ namespace VALSANO.Web.SmartBudget.Services
                 Logger.Error(string.Format("{0} {1}", Utils.GetConnParams(connectionString), sql), err);
                 return new ServerQueryResult(null, false, "", err.Message);
             }
+            finally
+            {
+                sc.Dispose();
+            }
 
             Logger.Debug("Завершение получения настроек отчета.  " + Utils.GetConnParams(connectionString));
 
@@ -736,11 +740,12 @@ namespace VALSANO.Web.SmartBudget.Services
         public static ServerQueryResult CreateReestrReport(string connectionString, string[] docLinks, string xsltPath)
         {
             string result;
+            SqlConnection sc = null;
             try
             {
                 Logger.Debug(string.Format("Получаем реестр документов для печати links={0}   {1}", string.Join(",", docLinks), Utils.GetConnParams(connectionString)));
 
-                SqlConnection sc = new SqlConnection(connectionString);
+                sc = new SqlConnection(connectionString);
                 sc.Open();
 
                 //создаем временную таблицу
@@ -790,6 +795,13 @@ namespace VALSANO.Web.SmartBudget.Services
             {
                 Logger.Error("Ошибка создания реестра.  " + Utils.GetConnParams(connectionString), err);
                 return new ServerQueryResult(null, false, "", err.Message);
+            }
+            finally
+            {
+                if (sc != null)
+                {
+                    sc.Dispose();
+                }
             }
 
             return new ServerQueryResult(Misc.SerializeAndCompress(result), true);

@@ -6,6 +6,7 @@ namespace VALSANO.Web.SmartBudget.Services
 	using System.Xml.Xsl;
 	using System.Xml.Serialization;
 	using System.Collections;
+	using System.Collections.Generic;
 	using System.Security;
 	using System.Data.SqlClient;
 	using  Microsoft.ApplicationBlocks.Data;
@@ -20,6 +21,7 @@ namespace VALSANO.Web.SmartBudget.Services
 	public  sealed class reportData
 	{
         private static DataTable group;
+        [ThreadStatic]
         private static string link;
         private reportData()
 		{
@@ -34,7 +36,7 @@ namespace VALSANO.Web.SmartBudget.Services
 
             Allabex.Reports.ReportControls rc = new Allabex.Reports.ReportControls();
             rc = ObjectSerializer.Deserialize(KSZipHandler.Decompress(rcCompr), rc.GetType()) as Allabex.Reports.ReportControls;
-            SqlConnection sc = new SqlConnection(connectionString);
+            using (SqlConnection sc = new SqlConnection(connectionString))
             foreach (Allabex.Reports.ReportCommonControl rcc in rc.CommonControls())
             {
                 SaveControl(rcc.SelectedLink, rcc.Value, sc);
@@ -371,18 +373,18 @@ namespace VALSANO.Web.SmartBudget.Services
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    string cmdText = string.Format("update object_var_tree set checked={0},orders={1} where name='{2}' and link_up={3}", dr["checked"], dr["orders"], dr["name"].ToString().Replace("'", "''"), dr["link_up"]);
-                    SqlCommon.ExecNonQuery(sc, cmdText);
+                    string cmdText = "update object_var_tree set checked=@checked,orders=@orders where name=@name and link_up=@link_up";
+                    SqlHelper.ExecuteNonQuery(sc, CommandType.Text, cmdText, Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@checked", dr["checked"]), new SqlParameter("@orders", dr["orders"]), new SqlParameter("@name", dr["name"].ToString()), new SqlParameter("@link_up", dr["link_up"]));
 
                 }
                 string query;
-                query = string.Format("select (select convert(varchar(20),max(value)) from object_var_values where link_up=ov.link and property=dbo.PROP_ID('SQUERY_FIELD_CODE')) as FIELD, " +
+                query = "select (select convert(varchar(20),max(value)) from object_var_values where link_up=ov.link and property=dbo.PROP_ID('SQUERY_FIELD_CODE')) as FIELD, " +
                 "\tovt.orders, convert(varchar(254),ovt.name) as name, ovt.checked " +
                 "from object_var_tree ovt, object_var ov " +
-                "where ovt.record=ov.link and ovt.link_up={0} " +
-                "order by ovt.orders", dt.Rows[0]["link_up"]);
+                "where ovt.record=ov.link and ovt.link_up=@link_up " +
+                "order by ovt.orders";
                 int timeOut = Utils.ExtSqlCmdTimeout(sc.ConnectionString);
-                group = (DataTable)SqlHelper.ExecuteDataset(sc, CommandType.Text, query, timeOut).Tables[0].Copy();
+                group = (DataTable)SqlHelper.ExecuteDataset(sc, CommandType.Text, query, timeOut, new SqlParameter("@link_up", dt.Rows[0]["link_up"])).Tables[0].Copy();
             }
             else
             {
@@ -407,8 +409,8 @@ namespace VALSANO.Web.SmartBudget.Services
 
             System.Data.DataTable dt = ObjectSerializer.Deserialize(by, typeof(DataTable)) as System.Data.DataTable;
 			
-            string cmdText = "delete from object_var_tree where link_up=" + currTree;
-            SqlCommon.ExecNonQuery(sc, cmdText);
+            string cmdText = "delete from object_var_tree where link_up=@link_up";
+            SqlHelper.ExecuteNonQuery(sc, CommandType.Text, cmdText, Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@link_up", currTree));
 
             if (dt == null)
             {
@@ -433,13 +435,13 @@ namespace VALSANO.Web.SmartBudget.Services
                 string link_up = currTree ?? "null";
                 string orders = dr["orders"] != DBNull.Value ? dr["orders"].ToString() : "null";
                 Logger.Debug("Сохраняем узел дерева на сервер.  " + Utils.GetConnParams(sc.ConnectionString));
-                cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values({0},'{1}',{2},{3},{4},{5})", Checked, name, record, link_self, link_up, orders);
-                SqlCommon.ExecNonQuery(sc, cmdText);
+                cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values({0},'{1}',{2},{3},@link_up,{5})", Checked, name, record, link_self, link_up, orders);
+                SqlHelper.ExecuteNonQuery(sc, CommandType.Text, cmdText, Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@link_up", currTree));
                 Logger.Debug("Получаем линк сохраненного узла.  " + Utils.GetConnParams(sc.ConnectionString));
                 cmdText = string.Format("select link from object_var_tree where checked{0} and name{1} and record{2} and link_up{3} and link_self{4} and orders{5}",
-                    Checked != "null" ? "=" + Checked : " is null", name != "null" ? "='" + name + "'" : " is null", record != "null" ? "=" + record : " is null", link_up != "null" ? "=" + link_up : " is null", link_self != "null" ? "=" + link_self : " is null", orders != "null" ? "=" + orders : " is null");
+                    Checked != "null" ? "=" + Checked : " is null", name != "null" ? "='" + name + "'" : " is null", record != "null" ? "=" + record : " is null", link_up != "null" ? "=@link_up" : " is null", link_self != "null" ? "=" + link_self : " is null", orders != "null" ? "=" + orders : " is null");
 
-                string link_up1 = SqlCommon.GetScalar(sc.ConnectionString, cmdText);
+                object link_up1 = SqlHelper.ExecuteScalar(sc.ConnectionString, CommandType.Text, cmdText, Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@link_up", currTree));
 
                 DataRow[] rows = dt.Select("link_self=" + dr["link"]);
                 foreach (DataRow row in rows)
@@ -447,12 +449,12 @@ namespace VALSANO.Web.SmartBudget.Services
                     string Checked1 = row["checked"] != DBNull.Value ? row["checked"].ToString() : "null";
                     string name1 = row["name"] != DBNull.Value ? row["name"].ToString().Replace("'", "''") : "null";
                     string record1 = row["record"] != DBNull.Value ? row["record"].ToString() : "null";
-                    string link_self1 = link_up1 != null ? link_up1 : "null";
+                    string link_self1 = link_up1 != null ? link_up1.ToString() : "null";
                     string link_up2 = currTree != null ? currTree : "null";
                     string orders1 = row["orders"] != DBNull.Value ? row["orders"].ToString() : "null";
                     Logger.Debug("Сохраняем подузлы сохраненного узла.  " + Utils.GetConnParams(sc.ConnectionString));
-                    cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values({0},'{1}',{2},{3},{4},{5})", Checked1, name1, record1, link_self1, link_up2, orders1);
-                    SqlCommon.ExecNonQuery(sc.ConnectionString, cmdText);
+                    cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values({0},'{1}',{2},{3},@link_up,{5})", Checked1, name1, record1, link_self1, link_up2, orders1);
+                    SqlHelper.ExecuteNonQuery(sc.ConnectionString, CommandType.Text, cmdText, Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@link_up", currTree));
                 }
             }
 
@@ -633,11 +635,12 @@ namespace VALSANO.Web.SmartBudget.Services
                     }
                     ot = ot.TrimEnd(',');                
                 }
-                string cmd = CreateQueryString(docCode, nastr, ot, curTree,link, groupLink);           
+                List<SqlParameter> parameters = new List<SqlParameter>();
+                string cmd = CreateQueryString(docCode, nastr, ot, curTree,link, groupLink, parameters);           
 
                 try
                 {
-                    ds = GetDS(sc, cmd);
+                    ds = GetDS(sc, cmd, parameters.ToArray());
                 }
                 catch (System.Exception e)
                 {
@@ -664,7 +667,7 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             Logger.Debug("Сохранение отборов.  " + Utils.GetConnParams(sc.ConnectionString));
 
-            link = SqlCommon.GetScalar(sc, string.Format("select object_var from gate where link={0}", link));
+            link = Convert.ToString(SqlHelper.ExecuteScalar(sc, CommandType.Text, "select object_var from gate where link=@link", Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@link", link)));
             try
             {
                 if (variant == "null")
@@ -802,7 +805,7 @@ namespace VALSANO.Web.SmartBudget.Services
             foreach (string s in arrayPrint)
             {
                 n1++;
-                insertValues += string.Format("INSERT INTO {0} (link,REC_ORDER) VALUES({1},{2})\r\n", sqlTableTemp, s, n1);
+                insertValues += string.Format("INSERT INTO {0} (link,REC_ORDER) VALUES({1},{2})\r\n", sqlTableTemp, long.Parse(s), n1);
             }
 
             sqlCmd = sqlCmd.Replace("[m.TempTable]", sqlTableTemp);
@@ -840,7 +843,7 @@ namespace VALSANO.Web.SmartBudget.Services
             foreach (string s in arrayPrint)
             {
                 n1++;
-                listLinks += string.Format("INSERT INTO sys_link (RID,link) VALUES('{0}',{1})\r\n", RID, s);
+                listLinks += string.Format("INSERT INTO sys_link (RID,link) VALUES('{0}',{1})\r\n", RID, long.Parse(s));
             }
 
             sqlCmd = string.Format("Declare @RID uniqueidentifier\r\n set @RID='{0}'\r\n", RID) + listLinks + sqlCmd;
@@ -880,7 +883,7 @@ namespace VALSANO.Web.SmartBudget.Services
             return ds;
         }
 
-        private static string CreateQueryString(string code, string nastr, string ot1, string currTree, string link, string currGroup)
+        private static string CreateQueryString(string code, string nastr, string ot1, string currTree, string link, string currGroup, List<SqlParameter> parameters)
         {
             Logger.Debug(string.Format("Создание строки запроса для получения данных отчета:{0}", code));
 
@@ -904,7 +907,7 @@ namespace VALSANO.Web.SmartBudget.Services
                     string[] paramValue = o.ToString().Split('=');
                     if (paramValue[0].ToLower().IndexOf("date") > -1)
                     {
-                        list_params += "''" + ConvDate(paramValue[1]) + "'',";
+                        list_params += "'" + ConvDate(paramValue[1]) + "',";
                     }
                     else
                     {
@@ -942,25 +945,32 @@ namespace VALSANO.Web.SmartBudget.Services
                     lpars = lpars.Substring(0, (lpars.Length - 1));
                 }
 
-                cmd=	"EXECUTE M_EXEC_SQUERY {0},'{1}','','','{2}','{3}'";
+                cmd=	"EXECUTE M_EXEC_SQUERY {0},@cParams,'','',@cOtbors,@cTree";
                 
-                cmd=string.Format(cmd,link,lpars,ot1,currTree);              
+                cmd=string.Format(cmd,link);              
+                parameters.Add(new SqlParameter("@cParams", lpars));
+                parameters.Add(new SqlParameter("@cOtbors", ot1));
+                parameters.Add(new SqlParameter("@cTree", currTree));
             }
             else
             {
                 Logger.Debug("Тип отчета - старый");
                 if (ot1 != null && ot1 != "")
                 {
-                    cmd = string.Format("m_exec_query {0},'{1},{2}','','',{2}", link, list_params, ot1);            
+                    cmd = string.Format("exec m_exec_query {0},@cParams,'','',@cOtbors", link);            
+                    parameters.Add(new SqlParameter("@cParams", list_params + "," + ot1));
+                    parameters.Add(new SqlParameter("@cOtbors", ot1));
                 }
                 else
                 {
-                    cmd = string.Format("m_exec_query {0},'{1}','','',0", link, list_params);
+                    cmd = string.Format("exec m_exec_query {0},@cParams,'','',0", link);
+                    parameters.Add(new SqlParameter("@cParams", list_params));
                 }
             }
             if (currGroup != null)
             {
-                cmd += string.Format(",'',{0}", currGroup);
+                cmd += ",'',@nGroup";
+                parameters.Add(new SqlParameter("@nGroup", currGroup));
             }
             Logger.Debug(string.Format("Завершение создания строки запроса для получения данных отчета:{0}.Получена строка {1}", code, cmd));
 
@@ -1039,8 +1049,7 @@ namespace VALSANO.Web.SmartBudget.Services
         private static void saveOtbors1(string links,string otbor, string connectionString,string user)
         {
             int timeOut = Utils.ExtSqlCmdTimeout(connectionString);
-            SqlConnection sc=new SqlConnection(connectionString);
-
+            using (SqlConnection sc=new SqlConnection(connectionString))
             if (otbor != null)
             {
                 string query = string.Format("select code from s_objects where link=(select object from object_var where link=(select link_self from object_var where link={0}))", otbor);
@@ -1455,7 +1464,7 @@ namespace VALSANO.Web.SmartBudget.Services
             return rezult;
 		}
 
-		public static DataSet GetDS(SqlConnection sq,string strComm)
+		public static DataSet GetDS(SqlConnection sq,string strComm, params SqlParameter[] parameters)
 		{
             Logger.Debug("Получение датасета.  " + Utils.GetConnParams(sq.ConnectionString));
             DataSet ds = new DataSet();
@@ -1469,6 +1478,7 @@ namespace VALSANO.Web.SmartBudget.Services
 				// для ускорения загрузки 
 				da.AcceptChangesDuringFill=false;
 				da.SelectCommand.CommandTimeout=1000000;
+				da.SelectCommand.Parameters.AddRange(parameters);
                 da.Fill(ds);
 
 			}
