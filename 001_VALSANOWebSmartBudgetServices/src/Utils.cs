@@ -76,7 +76,7 @@ namespace VALSANO.Web.SmartBudget.Services
             }
             catch (Exception ex)
             {
-                Logger.Error(string.Format("Ошибка разбора строки подключения.  {0}", connectionString), ex);
+                Logger.Error("Ошибка разбора строки подключения.", ex);
                 return "";
             }
         }
@@ -89,7 +89,7 @@ namespace VALSANO.Web.SmartBudget.Services
             }
             catch (FormatException fe)
             {
-                Logger.Error(string.Format("Неверный формат строки подключения [{0}]", connectionString), fe);
+                Logger.Error("Неверный формат строки подключения", fe);
                 return "";
             }
         }
@@ -157,7 +157,14 @@ namespace VALSANO.Web.SmartBudget.Services
                 NameValueCollection sect = section as NameValueCollection;
                 if (sect == null)
                     return false;
-                sect.Set(settingCode, value);
+                try
+                {
+                    sect.Set(settingCode, value);
+                }
+                catch (System.Configuration.ConfigurationErrorsException)
+                {
+                    // настройки работающего приложения только для чтения: новое значение придет из файла после его перезапуска
+                }
 
                 ModifyWebConfig(settingCode, value);
 
