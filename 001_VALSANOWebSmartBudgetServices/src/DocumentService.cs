@@ -387,7 +387,7 @@ namespace VALSANO.Web.SmartBudget.Services
             {
                 if (initialMode && links != null)
                 {
-                    var tmpTableSql = PrepareTempTableSql("#TMP_LOOK_PLAT", "REF2 int", links, parameters);
+                    var tmpTableSql = PrepareTempTableSql("#TMP_LOOK_PLAT", "REF2 int", links);
                     cmd = string.Format("{0}{1}", tmpTableSql, cmd);
                 }
 
@@ -715,12 +715,10 @@ namespace VALSANO.Web.SmartBudget.Services
                     "Ошибка подготовки запроса удаления документов {0} из документа {1}, методом {2}", 
                     string.Join(",", links), objLink, deleteMethod);
                 var cmd = new StringBuilder();
-                var parameters = new List<SqlParameter> { new SqlParameter("@t_doc_links_object", objLink) };
                 cmd.AppendLine("create table #t_doc_links(link int, object int)");
                 foreach (string link in links)
                 {
-                    cmd.AppendFormat("insert into #t_doc_links values(@t_doc_links_{0},@t_doc_links_object){1}", parameters.Count, Environment.NewLine);
-                    parameters.Add(new SqlParameter("@t_doc_links_" + parameters.Count, link));
+                    cmd.AppendFormat("insert into #t_doc_links values({0},{1}){2}", long.Parse(link), long.Parse(objLink), Environment.NewLine);
                 }
 
                 cmd.AppendLine(deleteMethod);
@@ -729,7 +727,7 @@ namespace VALSANO.Web.SmartBudget.Services
 
                 serverQueryResult.U = "Ошибка запроса удаления документов из базы";
                 DataSet dataSet = SqlHelper.ExecuteDataset(
-                    connectionString, CommandType.Text, cmd.ToString(), Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
+                    connectionString, CommandType.Text, cmd.ToString(), Utils.ExtSqlCmdTimeout(connectionString));
 
                 string errMessage = "";
 
@@ -827,10 +825,9 @@ namespace VALSANO.Web.SmartBudget.Services
         /// Таблица будет создана в контексте текущей сессии
         /// </summary>
         /// <param name="tableName">имя таблицы начинающееся на #</param>
-        /// <param name="fields">массив полей с типами. Например new [] { "REF2 int", "REF3 int", "NAME char(30)" }</param>
-        /// <param name="values">массив записей. Например new [] { new [] { "2", "3", "Значение 1" } , new [] { "2", "3", "Значение 2" } }</param>
-        /// <param name="parameters">параметры команды, в них добавляются значения записей</param>
-        public static string PrepareTempTableSql(string tableName, string[] fields, string[][] values, List<SqlParameter> parameters)
+        /// <param name="fields">массив полей с типами. Например new [] { "REF2 int", "REF3 int" }</param>
+        /// <param name="values">массив записей - числа. Например new [] { new [] { "2", "3" } , new [] { "2", "4" } }</param>
+        public static string PrepareTempTableSql(string tableName, string[] fields, string[][] values)
         {
             StringBuilder fieldListBuilder = new StringBuilder("");
             StringBuilder sb = new StringBuilder(string.Format("IF object_id('tempdb..{0}') is not null DROP TABLE {0}", tableName));
@@ -847,13 +844,7 @@ namespace VALSANO.Web.SmartBudget.Services
             string fieldList = fieldListBuilder.ToString().Trim(',');
             for (int i = 0; i < values.Length; i++)
             {
-                string[] names = new string[values[i].Length];
-                for (int j = 0; j < names.Length; j++)
-                {
-                    names[j] = string.Format("@{0}_{1}_{2}", tableName.TrimStart('#'), i, j);
-                    parameters.Add(new SqlParameter(names[j], (object)values[i][j] ?? DBNull.Value));
-                }
-                sb.AppendFormat(" INSERT INTO {0} ({1}) VALUES ({2})", tableName, fieldList, string.Join(",", names));
+                sb.AppendFormat(" INSERT INTO {0} ({1}) VALUES ({2})", tableName, fieldList, string.Join(",", Array.ConvertAll(values[i], long.Parse)));
             }
 
             return sb.ToString();
@@ -866,8 +857,7 @@ namespace VALSANO.Web.SmartBudget.Services
         /// <param name="tableName">Имя таблицы начинающееся с #</param>
         /// <param name="field">Поле с описанием типа. Например 'REF2 int'</param>
         /// <param name="fieldValues">Значения, например '2','3','23','5'</param>
-        /// <param name="parameters">параметры команды, в них добавляются значения</param>
-        public static string PrepareTempTableSql(string tableName, string field, string[] fieldValues, List<SqlParameter> parameters)
+        public static string PrepareTempTableSql(string tableName, string field, string[] fieldValues)
         {
             var fields = new [] { field };
             var values = new string[fieldValues.Length][];
@@ -876,7 +866,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 values[i] = new[] {fieldValues[i]};
             }
 
-            return PrepareTempTableSql(tableName, fields, values, parameters);
+            return PrepareTempTableSql(tableName, fields, values);
         }
 
         /// <summary>
@@ -888,8 +878,7 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 Logger.Debug(string.Format("Получаем значения аналитических признаков [{0}, {1}]", docCode, Utils.GetConnParams(connectionString)));
-                var parameters = new List<SqlParameter>();
-                string tempCreation = PrepareTempTableSql("#TEMP_SELECT_ANALITIC", "LINK int", links, parameters);
+                string tempCreation = PrepareTempTableSql("#TEMP_SELECT_ANALITIC", "LINK int", links);
                 cmd = string.Format(
                     "{0}" +
                     " IF dbo.obj_class_code('{2}') <> 'DOCUMENT_GZ_CLASS'" +
@@ -901,7 +890,7 @@ namespace VALSANO.Web.SmartBudget.Services
                     tempCreation, "#TEMP_SELECT_ANALITIC", EscapeSql(docCode));
                 cmd += string.Format(" DROP TABLE {0}", "#TEMP_SELECT_ANALITIC");
 
-                DataSet res = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
+                DataSet res = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
                 return new ServerQueryResult(Misc.SerializeAndCompress(res), true);
 
             }
@@ -929,10 +918,9 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 Logger.Debug(string.Format("Сохраняем значения аналитических признаков [{0}, {1}]", docCode, Utils.GetConnParams(connectionString)));
-                var parameters = new List<SqlParameter>();
-                string tempCreationLinks = PrepareTempTableSql("#TEMP_SELECT_LINKS", "LINK int", links, parameters);
+                string tempCreationLinks = PrepareTempTableSql("#TEMP_SELECT_LINKS", "LINK int", links);
                 var fields = new[] { "checked int", "NOTE int" };
-                string tempCreationChecks = PrepareTempTableSql("#TEMP_SELECT_CHECKS", fields, checks, parameters);
+                string tempCreationChecks = PrepareTempTableSql("#TEMP_SELECT_CHECKS", fields, checks);
                 string cmd = string.Format(
                     "{0} {1}" +
                     " IF dbo.obj_class_code('{3}') <> 'DOCUMENT_GZ_CLASS'" +
@@ -944,7 +932,7 @@ namespace VALSANO.Web.SmartBudget.Services
                     tempCreationLinks, tempCreationChecks, "#TEMP_SELECT_LINKS", EscapeSql(docCode), "#TEMP_SELECT_CHECKS");
                 cmd += string.Format(" DROP TABLE {0} DROP TABLE {1}", "#TEMP_SELECT_LINKS", "#TEMP_SELECT_CHECKS");
 
-                SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
+                SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
                 return new ServerQueryResult(null, true, "", "");
             }
             catch (SqlException ex)
@@ -974,10 +962,9 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 Logger.Debug(string.Format("Проставляем автоматически значения аналитических признаков {0}, {1}", string.Join(",", docLinks), Utils.GetConnParams(connectionString) ));
-                var parameters = new List<SqlParameter>();
-                var tempCreationLinks = PrepareTempTableSql("#TABLE_FOR_AUTOMAT", "LINK int", docLinks, parameters);
+                var tempCreationLinks = PrepareTempTableSql("#TABLE_FOR_AUTOMAT", "LINK int", docLinks);
                 cmd += tempCreationLinks + (undoMode ? " exec P_UNDO_ANALITIC " : " exec P_SETAUTO 'AUTOMAT_ANALITIC' ");
-                SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
+                SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
                 return new ServerQueryResult(null, true);
             }
             catch (Exception ex)
@@ -992,10 +979,9 @@ namespace VALSANO.Web.SmartBudget.Services
             var cmd = "";
             try
             {
-                var parameters = new List<SqlParameter>();
-                cmd = PrepareTempTableSql("#iia_temp_link_table", "LINK int", links, parameters);
+                cmd = PrepareTempTableSql("#iia_temp_link_table", "LINK int", links);
                 cmd += string.Format(" exec web_temp_collection @nMode = {0}, @cTable = '{1}'", mode, "#iia_temp_link_table");
-                return SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
+                return SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
             }
             catch (Exception ex)
             {
@@ -1163,12 +1149,11 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                var parameters = new List<SqlParameter>();
-                string q = PrepareTempTableSql("#iia_temp_link_table", "link int", links, parameters);
+                string q = PrepareTempTableSql("#iia_temp_link_table", "link int", links);
                 q += string.Format("\r\n exec EXECUTE_SERVICE_MODES @cDocCode = '{0}', @cModeCode = 'VIEW_FAILED', @cTable = '{1}'",
                                    EscapeSql(docCode), "#iia_temp_link_table");
                 DataSet rs = SqlHelper.ExecuteDataset(
-                    connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
+                    connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString));
 
                 var htmlReportData = HTMLReport.GetHtmlCode(rs, connectionString);
                 return new ServerQueryResult(Misc.SerializeAndCompress(htmlReportData.HTMLCode), true);
@@ -1184,12 +1169,11 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                var parameters = new List<SqlParameter>();
-                string q = PrepareTempTableSql("#temptable", "link int", links, parameters);
+                string q = PrepareTempTableSql("#temptable", "link int", links);
                 q += string.Format("\r\n EXEC [dbo].[web_temp_collection] @nMode=2, @cTable='{0}', @cText='{1}'",
                                    "#temptable", EscapeSql(reason));
                 DataSet rs = SqlHelper.ExecuteDataset(
-                    connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString), parameters.ToArray());
+                    connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString));
 
                 var htmlReportData = HTMLReport.GetHtmlCode(rs, connectionString);
                 return new ServerQueryResult(Misc.SerializeAndCompress(htmlReportData.HTMLCode), true);

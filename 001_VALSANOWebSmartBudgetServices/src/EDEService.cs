@@ -30,8 +30,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 String[] filelinks = stringLinks.Split(',');
 
                 // создание tmp таблицы
-                var tmpParameters = new System.Collections.Generic.List<SqlParameter>();
-                string sqlCreateTmp = DocumentService.PrepareTempTableSql("#eodlinks", "link int", filelinks, tmpParameters);
+                string sqlCreateTmp = DocumentService.PrepareTempTableSql("#eodlinks", "link int", filelinks);
 
                 sqlConn = new SqlConnection(connectionString);
 
@@ -39,6 +38,9 @@ namespace VALSANO.Web.SmartBudget.Services
 
                 // Соединение должно оставаться открытым, чтобы временная таблица была доступна хранимке
                 sqlConn.Open();
+
+                // Выполняем создание временной таблицы
+                SqlHelper.ExecuteNonQuery(sqlConn, CommandType.Text, sqlCreateTmp, cmdTimeout);
 
                 // параметры хранимки
                 SqlParameter[] parameters = new SqlParameter[4];
@@ -55,14 +57,11 @@ namespace VALSANO.Web.SmartBudget.Services
                 parameters[2].Direction = ParameterDirection.Output;
 
                 // Параметр для хранения результата выполнения хранимки
-                parameters[3] = new SqlParameter("@return_value", SqlDbType.Int);
-                parameters[3].Direction = ParameterDirection.Output;
+                parameters[3] = new SqlParameter("@return", SqlDbType.Int);
+                parameters[3].Direction = ParameterDirection.ReturnValue;
 
-                // Выполнить создание временной таблицы и хранимку одним пакетом: таблица, созданная в пакете с параметрами, живет до его конца
-                tmpParameters.AddRange(parameters);
-                DataSet data = SqlHelper.ExecuteDataset(sqlConn, CommandType.Text,
-                    sqlCreateTmp + " exec @return_value = web_eod_form_text @cDocCode = @cDocCode, @cTable = @cTable, @filename = @filename output",
-                    cmdTimeout, tmpParameters.ToArray());
+                // Выполнить результат хранимки
+                DataSet data = SqlHelper.ExecuteDataset(sqlConn, CommandType.StoredProcedure, "web_eod_form_text", cmdTimeout, parameters);
                 sqlConn.Close();
 
                 // Вернули 1

@@ -11,7 +11,7 @@ namespace VALSANO.Web.SmartBudget.Services
     public static class SqlCommon
     {
         #region GetScalar
-        public static string GetScalar(string connectionString, string strComm)
+        public static string GetScalar(string connectionString, string strComm, params SqlParameter[] parameters)
         {
             SqlConnection conn = null;
             try
@@ -19,7 +19,7 @@ namespace VALSANO.Web.SmartBudget.Services
 
                 conn = new SqlConnection(connectionString);
                 conn.Open();
-                var result = SqlCommon.GetScalar(conn, strComm);
+                var result = SqlCommon.GetScalar(conn, strComm, parameters);
                 conn.Close();
                 return result;
             }
@@ -33,12 +33,12 @@ namespace VALSANO.Web.SmartBudget.Services
             return null;
         }
 
-        public static string GetScalar(SqlConnection conn, string strComm)
+        public static string GetScalar(SqlConnection conn, string strComm, params SqlParameter[] parameters)
         {
             object res = null;
             try
             {
-                res = SqlHelper.ExecuteScalar(conn, CommandType.Text, strComm, conn.ConnectionTimeout);
+                res = SqlHelper.ExecuteScalar(conn, CommandType.Text, strComm, conn.ConnectionTimeout, parameters);
             }
             catch (SqlException sqlEx)
             {
@@ -66,11 +66,11 @@ namespace VALSANO.Web.SmartBudget.Services
         /// <param name="sc">Ссылка на активный класс сетевого соединения с СУБД.</param>
         /// <param name="command">строка sql</param>
         /// <returns>результат выполнения</returns>
-        public static ServerQueryResult ExecNonQuery(SqlConnection sc, String command)
+        public static ServerQueryResult ExecNonQuery(SqlConnection sc, String command, params SqlParameter[] parameters)
         {
             try
             {
-                SqlHelper.ExecuteNonQuery(sc, CommandType.Text, command, Utils.ExtSqlCmdTimeout(sc.ConnectionString));
+                SqlHelper.ExecuteNonQuery(sc, CommandType.Text, command, Utils.ExtSqlCmdTimeout(sc.ConnectionString), parameters);
                 return new ServerQueryResult(null, true);
             }
             catch (SqlException sqlEx)
@@ -90,11 +90,11 @@ namespace VALSANO.Web.SmartBudget.Services
         /// <param name="connectionString">строка соединения</param>
         /// <param name="command">строка sql</param>
         /// <returns>результат выполнения</returns>
-        public static ServerQueryResult ExecNonQuery(string connectionString, string command)
+        public static ServerQueryResult ExecNonQuery(string connectionString, string command, params SqlParameter[] parameters)
         {
             try
             {
-                SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, command, Utils.ExtSqlCmdTimeout(connectionString));
+                SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, command, Utils.ExtSqlCmdTimeout(connectionString), parameters);
                 return new ServerQueryResult(null, true);
             }
             catch (SqlException sqlEx)

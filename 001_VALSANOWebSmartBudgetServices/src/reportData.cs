@@ -374,7 +374,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 foreach (DataRow dr in dt.Rows)
                 {
                     string cmdText = "update object_var_tree set checked=@checked,orders=@orders where name=@name and link_up=@link_up";
-                    SqlHelper.ExecuteNonQuery(sc, CommandType.Text, cmdText, Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@checked", dr["checked"]), new SqlParameter("@orders", dr["orders"]), new SqlParameter("@name", dr["name"].ToString()), new SqlParameter("@link_up", dr["link_up"]));
+                    SqlCommon.ExecNonQuery(sc, cmdText, new SqlParameter("@checked", dr["checked"]), new SqlParameter("@orders", dr["orders"]), new SqlParameter("@name", dr["name"].ToString()), new SqlParameter("@link_up", dr["link_up"]));
 
                 }
                 string query;
@@ -410,7 +410,7 @@ namespace VALSANO.Web.SmartBudget.Services
             System.Data.DataTable dt = ObjectSerializer.Deserialize(by, typeof(DataTable)) as System.Data.DataTable;
 			
             string cmdText = "delete from object_var_tree where link_up=@link_up";
-            SqlHelper.ExecuteNonQuery(sc, CommandType.Text, cmdText, Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@link_up", currTree));
+            SqlCommon.ExecNonQuery(sc, cmdText, new SqlParameter("@link_up", currTree));
 
             if (dt == null)
             {
@@ -436,12 +436,12 @@ namespace VALSANO.Web.SmartBudget.Services
                 string orders = dr["orders"] != DBNull.Value ? dr["orders"].ToString() : "null";
                 Logger.Debug("Сохраняем узел дерева на сервер.  " + Utils.GetConnParams(sc.ConnectionString));
                 cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values({0},'{1}',{2},{3},@link_up,{5})", Checked, name, record, link_self, link_up, orders);
-                SqlHelper.ExecuteNonQuery(sc, CommandType.Text, cmdText, Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@link_up", currTree));
+                SqlCommon.ExecNonQuery(sc, cmdText, new SqlParameter("@link_up", (object)currTree ?? DBNull.Value));
                 Logger.Debug("Получаем линк сохраненного узла.  " + Utils.GetConnParams(sc.ConnectionString));
                 cmdText = string.Format("select link from object_var_tree where checked{0} and name{1} and record{2} and link_up{3} and link_self{4} and orders{5}",
                     Checked != "null" ? "=" + Checked : " is null", name != "null" ? "='" + name + "'" : " is null", record != "null" ? "=" + record : " is null", link_up != "null" ? "=@link_up" : " is null", link_self != "null" ? "=" + link_self : " is null", orders != "null" ? "=" + orders : " is null");
 
-                object link_up1 = SqlHelper.ExecuteScalar(sc.ConnectionString, CommandType.Text, cmdText, Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@link_up", currTree));
+                string link_up1 = SqlCommon.GetScalar(sc.ConnectionString, cmdText, new SqlParameter("@link_up", currTree));
 
                 DataRow[] rows = dt.Select("link_self=" + dr["link"]);
                 foreach (DataRow row in rows)
@@ -449,12 +449,12 @@ namespace VALSANO.Web.SmartBudget.Services
                     string Checked1 = row["checked"] != DBNull.Value ? row["checked"].ToString() : "null";
                     string name1 = row["name"] != DBNull.Value ? row["name"].ToString().Replace("'", "''") : "null";
                     string record1 = row["record"] != DBNull.Value ? row["record"].ToString() : "null";
-                    string link_self1 = link_up1 != null ? link_up1.ToString() : "null";
+                    string link_self1 = link_up1 != null ? link_up1 : "null";
                     string link_up2 = currTree != null ? currTree : "null";
                     string orders1 = row["orders"] != DBNull.Value ? row["orders"].ToString() : "null";
                     Logger.Debug("Сохраняем подузлы сохраненного узла.  " + Utils.GetConnParams(sc.ConnectionString));
                     cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values({0},'{1}',{2},{3},@link_up,{5})", Checked1, name1, record1, link_self1, link_up2, orders1);
-                    SqlHelper.ExecuteNonQuery(sc.ConnectionString, CommandType.Text, cmdText, Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@link_up", currTree));
+                    SqlCommon.ExecNonQuery(sc.ConnectionString, cmdText, new SqlParameter("@link_up", (object)currTree ?? DBNull.Value));
                 }
             }
 
@@ -667,7 +667,7 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             Logger.Debug("Сохранение отборов.  " + Utils.GetConnParams(sc.ConnectionString));
 
-            link = Convert.ToString(SqlHelper.ExecuteScalar(sc, CommandType.Text, "select object_var from gate where link=@link", Utils.ExtSqlCmdTimeout(sc.ConnectionString), new SqlParameter("@link", link)));
+            link = SqlCommon.GetScalar(sc, "select object_var from gate where link=@link", new SqlParameter("@link", link));
             try
             {
                 if (variant == "null")
