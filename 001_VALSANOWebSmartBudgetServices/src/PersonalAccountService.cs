@@ -95,7 +95,7 @@ namespace VALSANO.Web.SmartBudget.Services
 
                 sb.AppendFormat(" execute SET_TFD 'NASTR_DEFAULT_PERSONAL_ACCOUNT', 'USED_VALUES_02','DICTIONARY_PERSONAL_ACCOUNT', @nUser = {0}", rows[0]["UID"]);
                 SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, sb.ToString(),commandTimeOut,
-                    new SqlParameter("@newValue", newValue), new SqlParameter("@oldValue", oldValue));
+                    new SqlParameter("@newValue", (object)newValue ?? DBNull.Value), new SqlParameter("@oldValue", (object)oldValue ?? DBNull.Value));
 
                 return new ServerQueryResult(null, true);
 			}

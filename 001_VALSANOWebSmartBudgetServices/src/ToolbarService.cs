@@ -30,7 +30,7 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 DataSet ds = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, query, Utils.ExtSqlCmdTimeout(connectionString),
-                    new SqlParameter("@visibility1", visibility1), new SqlParameter("@visibility2", visibility2), new SqlParameter("@nLink", nLink));
+                    new SqlParameter("@visibility1", visibility1), new SqlParameter("@visibility2", visibility2), new SqlParameter("@nLink", (object)nLink ?? DBNull.Value));
                 
                 return new ServerQueryResult(Misc.SerializeAndCompress(ds));
             }
