@@ -86,8 +86,8 @@ namespace VALSANO.Web.SmartBudget.Classes
                 process.WaitForExit();
                 if (process.ExitCode != 0)
                 {
+                    // A control that was never registered can't be unregistered: registration still goes on.
                     ClientLogger.Error(string.Format("При дерегистрации regsvr32 вернул код {0}", process.ExitCode));
-                    return;
                 }
                 process.StartInfo.Arguments = string.Format(@"/s ""{0}""", xCrypt);
                 process.Start();
