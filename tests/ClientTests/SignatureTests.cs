@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
@@ -48,6 +49,12 @@ namespace VALSANO.Web.SmartBudget.Tests
         public void SigningIsRefused()
         {
             ClientProcess.Run(m_server, GetType(), nameof(Refusals));
+        }
+
+        [Fact]
+        public void ClosedWindowIsLeftAloneByItsDeletion()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(CloseWhileDeleting));
         }
 
         [Fact]
@@ -133,6 +140,23 @@ namespace VALSANO.Web.SmartBudget.Tests
                       && (enabled = SignDelete(crypto)) != null && Click(crypto, "Выход"));
             Assert.Equal(new[] { false, true }, enabled);
             Assert.Equal(3, messages.Count);
+        }
+
+        /// <summary>Окно ЭЦП закрыто, пока удаляются подписи: после закрытия не показывается ни протокол, ни сообщение</summary>
+        private static void CloseWhileDeleting(FormMain main)
+        {
+            FormDocList list = OpenWithChecked(main, "Платёжные поручения", "15-1");
+            FormCrypto crypto = null;
+            BackgroundWorker worker = null;
+            Modal(() => Tool(list, "ЭЦП").PerformClick(),
+                () => (crypto = Application.OpenForms.OfType<FormCrypto>().SingleOrDefault()) != null && Signers(crypto).Length == 1
+                      && Click(crypto, "Удалить ЭЦП") && (worker = (BackgroundWorker)typeof(FormCrypto).GetField("m_currentWorker",
+                          BindingFlags.NonPublic | BindingFlags.Instance).GetValue(crypto)) != null && Click(crypto, "Выход"));
+            var dialogs = new List<string>();
+            Timer timer = WatchDialogs(main, dialogs, f => false);
+            WaitFor(() => !worker.IsBusy);
+            timer.Stop();
+            Assert.Empty(dialogs);
         }
 
         /// <summary>

@@ -141,6 +141,12 @@ namespace VALSANO.Web.SmartBudget.Forms
                 ClientLogger.Error("Не удалось получить информацию об имеющихся ЭЦП. ", ex);
                 e.Result = ServiceWrapper.GetResultObject(null, ex);
             }
+            finally
+            {
+                // A worker whose form closed meanwhile reports Cancelled, so its completion handler
+                // leaves the form alone.
+                e.Cancel = ((BackgroundWorker)sender).CancellationPending;
+            }
         }
 
         private void bwGetSignInfo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -340,6 +346,10 @@ namespace VALSANO.Web.SmartBudget.Forms
                 ClientLogger.Error("Ошибка подписания документа. ", ex);
                 e.Result = new SignDocumentResult {S = false, E = ex.Message};
             }
+            finally
+            {
+                e.Cancel = ((BackgroundWorker)sender).CancellationPending;
+            }
         }
 
         private void bwSign_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -409,6 +419,7 @@ namespace VALSANO.Web.SmartBudget.Forms
                 ClientLogger.Error(string.Format("Не удалось получить крипто-настройки: алгоритм подписывания, идентификатор ключа. {0}",srResult.L));
             }
             e.Result = srResult;
+            e.Cancel = ((BackgroundWorker)sender).CancellationPending;
         }
 
         private void bwGetSettings_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -422,6 +433,7 @@ namespace VALSANO.Web.SmartBudget.Forms
             var srResult = e.Result as ServerResult;
             if (CommonUtils.ShowErrMsg(srResult, "Не удалось получить крипто-настройки. "))
             {
+                SetButtonsState(true);
                 return;
             }
 
@@ -537,6 +549,10 @@ namespace VALSANO.Web.SmartBudget.Forms
             catch (Exception ex)
             {
                 ClientLogger.Error("Ошибка удаления подписей документов. ", ex);
+            }
+            finally
+            {
+                e.Cancel = ((BackgroundWorker)sender).CancellationPending;
             }
         }
 
