@@ -312,6 +312,12 @@ namespace VALSANO.Web.SmartBudget.Forms
                 ClientLogger.Error("Ошибка при электронном приеме документов. ", ee);
                 e.Result = ServiceWrapper.GetResultObject(null, ee);
             }
+            finally
+            {
+                // A worker whose form closed meanwhile reports Cancelled, so its completion handler
+                // leaves the form alone.
+                e.Cancel = ((BackgroundWorker)sender).CancellationPending;
+            }
         }
         
         /// <summary>
@@ -419,6 +425,10 @@ namespace VALSANO.Web.SmartBudget.Forms
             catch (Exception exc)
             {
                 ClientLogger.Error("Ошибка при электронном приеме документов, сохранение. ", exc);
+            }
+            finally
+            {
+                e.Cancel = ((BackgroundWorker)sender).CancellationPending;
             }
         }
 

@@ -40,7 +40,9 @@ namespace VALSANO.Web.SmartBudget.Plugins
                 {
                     list.RefreshAsync(true);
                 }
+                formEDE.Dispose();
             }
+            open.Dispose();
 
             return null;
         }
