@@ -55,6 +55,12 @@ namespace VALSANO.Web.SmartBudget.Tests
             ClientProcess.Run(m_server, GetType(), nameof(Export28n));
         }
 
+        [Fact]
+        public void Export28nKeepsFilesWhenPackerIsMissing()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(Export28nWithoutPacker));
+        }
+
         /// <summary>
         /// "Загрузить из файла": файл с двумя документами дает их список, оба отмечены; щелчок снимает отметку второго,
         /// принимается отмеченный (первый), протокол
@@ -190,6 +196,31 @@ namespace VALSANO.Web.SmartBudget.Tests
             Descendants(main).OfType<MenuStrip>().SelectMany(m => m.Items.OfType<ToolStripMenuItem>()).Single(i => i.Text == "Обмен")
                 .DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Выгрузка 28н").PerformClick();
             exported();
+        }
+
+        /// <summary>Выгрузка 28н без упаковщика arj32 (его нет в PATH): сообщение, записанные файлы остаются в папке</summary>
+        private static void Export28nWithoutPacker(FormMain main)
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "28n-unpacked")).FullName;
+            var messages = new List<string>();
+            Action exported = WhenShown(f => f is FormExport28n, f =>
+            {
+                Control(f, "uceDocumentType1", out UltraCheckEditor type1).Checked = true;
+                var worker = (BackgroundWorker)typeof(FormExport28n).GetField("bwExport", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                Action folder = AnswerFileDialog(dir);
+                Action failed = Message("Ошибка", messages);
+                Descendants(f).OfType<Button>().Single(b => b.Text == "Выполнить").PerformClick();
+                WaitFor(() => !worker.IsBusy);
+                folder();
+                failed();
+                f.Close();
+            });
+            Descendants(main).OfType<MenuStrip>().SelectMany(m => m.Items.OfType<ToolStripMenuItem>()).Single(i => i.Text == "Обмен")
+                .DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Выгрузка 28н").PerformClick();
+            exported();
+            Assert.Equal("Не удалось упаковать файлы выгрузки архиватором arj32, файлы оставлены неупакованными.", messages.Single());
+            Assert.NotEmpty(Directory.GetFiles(dir));
+            Assert.All(Directory.GetFiles(dir), file => Assert.Equal(".001", Path.GetExtension(file)));
         }
 
         /// <summary>Окно сообщения с заголовком caption: его текст - в messages, окно закрывается</summary>

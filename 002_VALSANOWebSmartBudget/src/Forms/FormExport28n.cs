@@ -237,6 +237,7 @@ namespace VALSANO.Web.SmartBudget.Forms
                 if (selectionLinks == null)
                 {
                     ClientLogger.Error("Не удалось получить линки для 28н.");
+                    e.Result = global::KSCommon.Services.ServiceWrapper.GetResultObject(null, false, "Не удалось получить линки для 28н.", "Не удалось получить линки для 28н.");
                     return;
                 }
             }
@@ -341,9 +342,10 @@ namespace VALSANO.Web.SmartBudget.Forms
 
         #endregion
 
-        private static void ArjFiles(IDictionary<string, string> files)
+        private static bool ArjFiles(IDictionary<string, string> files)
         {
             string archiveName;
+            bool packed = true;
             foreach (var fileNamePair in files)
             {
                 FileInfo fileInfo = new FileInfo(fileNamePair.Key);
@@ -382,17 +384,21 @@ namespace VALSANO.Web.SmartBudget.Forms
                     arj32Process.StartInfo.WorkingDirectory = fileInfo.DirectoryName;
                     arj32Process.Start();
                     arj32Process.WaitForExit();
+                    packed &= arj32Process.ExitCode == 0;
                     arj32Process.Close();
                 }
                 catch (System.IO.IOException exIO)
                 {
                     ClientLogger.Error("IOException при упаковке файла.", exIO);
+                    packed = false;
                 }
                 catch (Exception ex)
                 {
                     ClientLogger.Error("Exception при упаковке файла.", ex);
+                    packed = false;
                 }
             }
+            return packed;
         }
 
         private static void WriteDataToFiles(IDictionary<string, string> files)
@@ -446,9 +452,10 @@ namespace VALSANO.Web.SmartBudget.Forms
         private void bwExport_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // e.Result is always set by DoWork before it returns, so any failure path arrives here
-            // as a server result with an error flag. The folder is chosen only after the data has
+            // as a server result with an error flag; an exception the worker throws arrives as
+            // e.Error and is shown the same way. The folder is chosen only after the data has
             // arrived.
-            global::KSCommon.Services.ServerResult result = e.Result as global::KSCommon.Services.ServerResult;
+            global::KSCommon.Services.ServerResult result = e.Error != null ? global::KSCommon.Services.ServiceWrapper.GetResultObject(null, e.Error) : e.Result as global::KSCommon.Services.ServerResult;
             if (result.ShowErrMsg("Произошла ошибка при получении информации для выгрузки. "))
             {
                 return;
@@ -465,8 +472,8 @@ namespace VALSANO.Web.SmartBudget.Forms
             }
 
             // Each table is handled as a batch of write, pack and delete, leaving only the
-            // archives in the folder. A repeated cNameFile within one table would make files.Add
-            // throw.
+            // archives in the folder; when packing fails the written files stay. A repeated
+            // cNameFile within one table would make files.Add throw.
             foreach (DataTable resultTable in dataSet.Tables)
             {
                 Dictionary<string, string> files = new Dictionary<string, string>();
@@ -477,8 +484,14 @@ namespace VALSANO.Web.SmartBudget.Forms
                     files.Add(fileName, data);
                 }
                 WriteDataToFiles(files);
-                ArjFiles(files);                
-                DeleteFiles(files);
+                if (ArjFiles(files))
+                {
+                    DeleteFiles(files);
+                }
+                else
+                {
+                    MessageBox.Show("Не удалось упаковать файлы выгрузки архиватором arj32, файлы оставлены неупакованными.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
             }            
         }
 
