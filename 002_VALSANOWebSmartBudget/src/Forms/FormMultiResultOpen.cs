@@ -74,11 +74,14 @@ namespace VALSANO.Web.SmartBudget.Forms
                     break;
                 case 1:
                     FileInfo fInfo = new FileInfo((sender as Button).Tag.ToString());
-                    // MoveTo throws if the target .xls already exists, so a second click on the
-                    // same button fails; Replace also changes every ".htm" in the path, not just
-                    // the extension.
-                    fInfo.MoveTo(fInfo.FullName.Replace(".htm", ".xls"));
-                    ReportClass.RunProcess(fInfo.FullName.Replace(".htm", ".xls"), " ");
+                    // Only the extension changes; a second click on the same button finds the file
+                    // already renamed and opens it again.
+                    string xlsName = Path.ChangeExtension(fInfo.FullName, ".xls");
+                    if (fInfo.Exists)
+                    {
+                        fInfo.MoveTo(xlsName);
+                    }
+                    ReportClass.RunProcess(xlsName, " ");
                     break;
             }
         }
