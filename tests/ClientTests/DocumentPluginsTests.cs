@@ -171,7 +171,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             tree.ActiveNode = Node(tree, "Договор 12");
             Tool(form, "Вставить", "Дерево оснований").PerformClick();
             Tool(form, "Добавить", "Дерево оснований").PerformClick();
-            Assert.Equal("NewNode", tree.ActiveNode.Name);
+            Assert.Equal("", tree.ActiveNode.Text);
             Assert.True(tree.LabelEdit);
             tree.ActiveNode.EndEdit(true);
             tree.ActiveNode.Text = "Приложение 1";

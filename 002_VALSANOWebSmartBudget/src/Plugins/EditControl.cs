@@ -59,13 +59,13 @@ namespace VALSANO.Web.SmartBudget.Plugins
                     // it is added at the root level.
                     if (tree.SelectedNodes != null && tree.SelectedNodes.Count > 0)
                     {
-                        // Every new node gets the key "NewNode". A second add under the same
-                        // parent may collide with the first.
-                        newNode = tree.SelectedNodes[0].Nodes.Add("NewNode", "");
+                        // New nodes get no key: keys must be unique in the whole tree, so a fixed
+                        // one would collide with the node added before.
+                        newNode = tree.SelectedNodes[0].Nodes.Add(null, "");
                     }
                     else
                     {
-                        newNode = tree.Nodes.Add("NewNode", "");
+                        newNode = tree.Nodes.Add(null, "");
                     }
                     // The new node is selected and put into edit mode straight away, so the user
                     // can type its text.

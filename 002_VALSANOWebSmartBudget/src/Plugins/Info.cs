@@ -15,8 +15,10 @@ namespace VALSANO.Web.SmartBudget.Plugins
 
 		public object Execute(object[] callParameters)
 		{
-			FormInfo fi = new FormInfo();
-			fi.ShowDialog();
+			using (FormInfo fi = new FormInfo())
+			{
+				fi.ShowDialog();
+			}
 			return null;
 		}
 
