@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using VALSANO.Web.SmartBudget.Forms;
@@ -78,6 +79,34 @@ namespace VALSANO.Web.SmartBudget.Tests
             MenuItem(main, "Обычные окна").PerformClick();
             Assert.False(tabs.Visible);
             Assert.Equal(FormWindowState.Normal, child.WindowState);
+        }
+
+        [Fact]
+        public void MainMenuIsBuiltPastRowWithShortCode()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(ShortMenuCode));
+        }
+
+        /// <summary>Строка главного меню с кодом короче восьми символов: меню строится без нее и без сообщения об ошибке</summary>
+        private static void ShortMenuCode(FormMain main)
+        {
+            CommonUtils.GetDataSet("insert into doc_menu (link, code, obj_code, parent_code, orders, title) values (20099, 'MAIN_MENU', 'MENU', 'MAIN_MENU', 9, 'Пункт')");
+            var dialogs = new List<string>();
+            Timer timer = ClientProcess.WatchDialogs(main, dialogs, f => false);
+            try
+            {
+                using (var menu = new FormMain(false))
+                {
+                    Assert.Equal(new[] { "Окно", "Справка", "Обмен", "Администрирование" }, ClientProcess.Descendants(menu).OfType<MenuStrip>()
+                        .SelectMany(m => m.Items.OfType<ToolStripMenuItem>()).Select(i => i.Text));
+                }
+            }
+            finally
+            {
+                timer.Stop();
+                CommonUtils.GetDataSet("delete from doc_menu where link = 20099");
+            }
+            Assert.Empty(dialogs);
         }
 
         /// <summary>ClientTests.exe &lt;адрес веб-сервиса&gt; &lt;Класс.Метод&gt;: сценарий ClientProcess</summary>

@@ -301,8 +301,8 @@ namespace VALSANO.Web.SmartBudget.Classes
 				return null;
 			}
 			// Only the first 8 characters of OBJ_CODE decide the item type. A code shorter than 8
-			// characters throws ArgumentOutOfRangeException here, which is not caught.
-			switch (menuType.Substring(0, 8))
+			// characters matches no type and is logged below.
+			switch (menuType.Length > 8 ? menuType.Substring(0, 8) : menuType)
 			{
 				case "MENU_BAR":
 					//если у панели "кнопочный" тип - организуем как кнопку
