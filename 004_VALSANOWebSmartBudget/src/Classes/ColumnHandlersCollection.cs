@@ -42,11 +42,14 @@ namespace VALSANO.Web.SmartBudget.Classes
         {
             string tableIndex = coord.Alias.ToUpper();
             bool result = true;
-            // The general ColumnChanged event runs first; returning false stops all table
-            // handlers.
+            // The general ColumnChanged event runs first; any of its subscribers returning false
+            // stops all table handlers.
             if (ColumnChanged != null)
             {
-                result = ColumnChanged(coord, value);
+                foreach (ColumnHandler handler in ColumnChanged.GetInvocationList())
+                {
+                    result = handler(coord, value) && result;
+                }
             }
             if (!m_handlers.ContainsKey(tableIndex) || !result)
                 return result;

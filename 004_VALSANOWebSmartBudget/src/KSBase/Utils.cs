@@ -304,10 +304,10 @@ namespace VALSANO.Web.SmartBudget.KSBase
 
                 try
                 {
-                    // The parameter list is read only from the plugin type's first custom
-                    // attribute. A type with no attributes throws IndexOutOfRangeException, which
-                    // the catch below handles.
-                    object[] att = plugin.GetType().GetCustomAttributes(false);
+                    // The parameter list is read from the plugin type's CallParametersAttribute,
+                    // whatever other attributes it carries. A type without it throws
+                    // IndexOutOfRangeException, which the catch below handles.
+                    object[] att = plugin.GetType().GetCustomAttributes(typeof(CallParametersAttribute), false);
                     var attr = att[0] as CallParametersAttribute;
                     if (attr == null)
                     {
