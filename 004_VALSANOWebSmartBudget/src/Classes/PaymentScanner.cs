@@ -100,10 +100,8 @@ namespace VALSANO.Web.SmartBudget.Classes
         /// <returns>Делегат для функции</returns>
         private static T GetDelegate<T>(IntPtr hLib, string functionName)
         {
-            // The address is read as a 32-bit int, which only holds a full pointer in a 32-bit
-            // process.
-            int addr = ScanLib.GetProcAddress(hLib, functionName);
-            object tmp = Marshal.GetDelegateForFunctionPointer(new IntPtr(addr), typeof(T));
+            IntPtr addr = ScanLib.GetProcAddress(hLib, functionName);
+            object tmp = Marshal.GetDelegateForFunctionPointer(addr, typeof(T));
             return (T)tmp;
         }
 
@@ -147,11 +145,11 @@ namespace VALSANO.Web.SmartBudget.Classes
             do
             {
                 err = GetVersion(realCount, sb, ref realCount);
-                // On a small-buffer reply the builder is grown and the call repeated until another
-                // code comes back.
+                // On a small-buffer reply the builder is grown to the size the library reported and
+                // the call repeated until another code comes back.
                 if (err == ErrorSmallBuffer)
                 {
-                    sb.Length *= 2;
+                    sb = new StringBuilder(realCount);
                 }
             } while (err == ErrorSmallBuffer);
             if (err == ErrorOk)

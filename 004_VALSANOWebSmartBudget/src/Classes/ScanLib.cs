@@ -13,10 +13,7 @@ namespace VALSANO.Web.SmartBudget.Classes
         [DllImport("kernel32", EntryPoint = "LoadLibrary")]
         internal static extern IntPtr LoadLibrary(string lpLibFileName);
 
-        /// <summary>
-        /// The return type is a 32-bit int, so the address only fits in a 32-bit process.
-        /// </summary>
         [DllImport("kernel32", CharSet = CharSet.Ansi, EntryPoint = "GetProcAddress")]
-        internal static extern int GetProcAddress(IntPtr hModule, string lpProcName);
+        internal static extern IntPtr GetProcAddress(IntPtr hModule, string lpProcName);
     }
 }
