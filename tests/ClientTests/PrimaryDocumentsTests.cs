@@ -12,6 +12,7 @@ using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinTree;
 using VALSANO.Web.SmartBudget.DocumentClasses;
 using VALSANO.Web.SmartBudget.Forms;
+using VALSANO.Web.SmartBudget.KSCommon;
 using VALSANO.Web.SmartBudget.KSPrimary;
 using Xunit;
 using static VALSANO.Web.SmartBudget.Tests.ClientProcess;
@@ -296,7 +297,8 @@ namespace VALSANO.Web.SmartBudget.Tests
 
         /// <summary>
         /// Администрирование - проверка файлов первичных документов: в дереве - файл, которого нет в базе; отмеченный,
-        /// он удаляется с сервера и из дерева
+        /// он удаляется с сервера и из дерева. Проверка пользователем без прав администратора (сервис не возвращает
+        /// файлов) дерева не показывает, и прежнего тоже
         /// </summary>
         private static void CheckPrimaryFiles(FormMain main)
         {
@@ -318,6 +320,13 @@ namespace VALSANO.Web.SmartBudget.Tests
             shown();
             Assert.Contains(before, n => n.EndsWith("_" + LOST + " (нет в базе данных)"));
             Assert.DoesNotContain(after, n => n.Contains(LOST));
+
+            SmartClientSettings.UserName = SmartClientSettings.Password = "clerk";
+            var dialogs = new List<string>();
+            Timer timer = WatchDialogs(main, dialogs, f => f is FormMessage);
+            Tool(main, "Проверить файлы первичных документов", "Администрирование").PerformClick();
+            timer.Stop();
+            Assert.Empty(dialogs);
         }
 
         /// <summary>Ввод со сканера: форма открывается и сообщает, что библиотеку считывателя загрузить не удалось</summary>

@@ -48,8 +48,7 @@ namespace VALSANO.Web.SmartBudget.Classes
             // by the time the check below runs.
             m_form.ShowDialog();
 
-            // m_result is static and keeps an earlier value if the server returned no data this
-            // time.
+            // m_result holds this run's data: null if the server returned none this time.
             if (checkPrim && m_result != null)
             {
                 var formPrimary = new FormPrimaryTree(m_result);
@@ -112,8 +111,7 @@ namespace VALSANO.Web.SmartBudget.Classes
             // Reached only when ShowErrMsg reported no error; the result is then expected to be a
             // ServerQueryResult.
             var queryResult = (ServerQueryResult) result;
-            if (queryResult.D != null)
-                m_result = Misc.UnPackData<DataSet>(queryResult.D as byte[]);
+            m_result = queryResult.D != null ? Misc.UnPackData<DataSet>(queryResult.D as byte[]) : null;
         }
 
         /// <summary>
