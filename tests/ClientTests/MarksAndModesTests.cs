@@ -11,6 +11,7 @@ using KSCommon.Services;
 using VALSANO.Web.SmartBudget.Classes;
 using VALSANO.Web.SmartBudget.DocumentClasses;
 using VALSANO.Web.SmartBudget.Forms;
+using VALSANO.Web.SmartBudget.KSCommon;
 using Xunit;
 using static VALSANO.Web.SmartBudget.Tests.ClientProcess;
 
@@ -41,6 +42,12 @@ namespace VALSANO.Web.SmartBudget.Tests
         public void BreakReasonSavedAndShown()
         {
             ClientProcess.Run(m_server, GetType(), nameof(BreakReasonScenario));
+        }
+
+        [Fact]
+        public void BreakReasonSavedAgainAfterServerError()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(BreakReasonRetryScenario));
         }
 
         [Fact]
@@ -151,6 +158,58 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Contains("143\t12.12.2026\tКБК не соответствует", dialogs[2]);
             Assert.StartsWith("Протокол браковки: Причины браковки", dialogs[3]);
             Assert.Contains("143\t12.12.2026\tКБК не соответствует", dialogs[3]);
+        }
+
+        /// <summary>
+        /// Сервер отвечает ошибкой на сохранение причины браковки (неверный пароль базы): сообщение, форма браковки
+        /// остается открытой, и сохранение можно повторить - протокол браковки
+        /// </summary>
+        private static void BreakReasonRetryScenario(FormMain main)
+        {
+            FormDocList form = OpenFromNavigator(main, "Платёжные поручения");
+            Mark(form, "142");
+            FormBreakReason reason = null;
+            Func<UltraButton> save = () => Descendants(reason).OfType<UltraButton>().Single(b => b.Text == "&Сохранить");
+            Func<string, Form> shown = text => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && DialogText(f).StartsWith(text));
+            Modal(() => Tool(form, "Забраковать").PerformClick(),
+                () =>
+                {
+                    reason = Application.OpenForms.OfType<FormBreakReason>().FirstOrDefault(f => f.Visible);
+                    if (reason == null)
+                    {
+                        return false;
+                    }
+                    Descendants(reason).OfType<UltraTextEditor>().Single().Text = "Нет подписи";
+                    SmartClientSettings.Password = "wrong";
+                    reason.BeginInvoke(new Action(() => save().PerformClick()));
+                    return true;
+                },
+                () =>
+                {
+                    Form error = shown("Ошибка: Ошибка забраковки документов.");
+                    if (error == null)
+                    {
+                        return false;
+                    }
+                    error.Close();
+                    SmartClientSettings.Password = "budget";
+                    return true;
+                },
+                () =>
+                {
+                    if (!save().Enabled)
+                    {
+                        return false;
+                    }
+                    reason.BeginInvoke(new Action(() => save().PerformClick()));
+                    return true;
+                },
+                () =>
+                {
+                    Form protocol = shown("Протокол браковки: Документы забракованы");
+                    protocol?.Close();
+                    return protocol != null;
+                });
         }
 
         /// <summary>Авторизация после подтверждения: протокол сервисного режима, отметка документа снята</summary>

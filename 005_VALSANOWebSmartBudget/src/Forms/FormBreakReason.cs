@@ -60,9 +60,14 @@ namespace VALSANO.Web.SmartBudget.Forms
         private void ReasonSaveCompleteHandler(object sender, RunWorkerCompletedEventArgs e)
         {
             ServerResult res = (ServerResult)e.Result;
-            // On a failed save the message is shown, the form stays open and Protocol stays null.
+            m_statusManager.ShowProgress = false;
+            // On a failed save the message is shown, the form stays open for another try and
+            // Protocol stays null.
             if (CommonUtils.ShowErrMsg(res, "Ошибка забраковки документов. "))
+            {
+                saveButton.Enabled = true;
                 return;
+            }
             // The server reply text is kept for the caller to read after the dialog closes.
             this.Protocol = (res as ServerQueryResult).D as string;
             this.DialogResult = DialogResult.OK;
