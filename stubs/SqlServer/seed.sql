@@ -831,7 +831,7 @@ insert into doc_menu (link, code, obj_code, parent_code, orders, title, script, 
 -- CopyBoToPp: the accounts of the payer and the recipient and the recipient's bank details are attributes of
 -- budget obligations and payment orders' drafts, which show them in their forms with their rows (the BO's number and the
 -- parts of the BK code); the budget obligation БО-13-2 with two rows; the accounts of correspondents in the treasury
--- (one entry of the BO's recipient and two near ones)
+-- (one entry of the BO's recipient and two near ones, one of its payer)
 insert into s_objects (link, code, name) values
     (13500, 'ATTR_CACCOUNT1', 'Линк счета плательщика'),
     (13501, 'ATTR_ACCOUNT1', 'Счет плательщика'),
@@ -913,7 +913,8 @@ insert into rem2 (link, link_up, orders, kbk, summa, note, num_bo, dep, div, tgt
 insert into account_corr_ofk (link, CACCOUNT, CORR, caccext, cbank, bank_name, ks, ccorr, cppu, CSUMKIND) values
     (13550, 13531, 1, '03100643000000017300', '004525988', 'ГУ Банка России по ЦФО//УФК по г. Москве', '40102810545370000003', '7705123456', '770501001', '1'),
     (13551, 13531, 2, '03100643000000017301', '004525988', 'ГУ Банка России по ЦФО//УФК по г. Москве', '40102810545370000003', '7705000002', '770501002', '2'),
-    (13552, 13532, 1, '03100643000000017302', '044525000', 'ГУ Банка России по ЦФО', '40102810545370000004', '7705123456', '770501001', '3');
+    (13552, 13532, 1, '03100643000000017302', '044525000', 'ГУ Банка России по ЦФО', '40102810545370000004', '7705123456', '770501001', '3'),
+    (13553, 12001, 13530, '03231643000000017310', '004525988', 'ГУ Банка России по ЦФО//УФК по г. Москве', '40102810545370000003', '7701000013', '770101001', '4');
 
 -- offline signing (SignOfflineDoc...): the list of offline documents, files of the exchange to sign, whose
 -- file (REFERENCE_OUT_FILE_NAME) the try makes, their signatures (DIGITAL_SIGNATURE: orders - how many, value - the

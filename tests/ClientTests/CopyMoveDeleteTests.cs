@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml;
 using Infragistics.Win.UltraWinGrid;
 using VALSANO.Web.SmartBudget.Classes;
 using VALSANO.Web.SmartBudget.DocumentClasses;
 using VALSANO.Web.SmartBudget.Forms;
 using VALSANO.Web.SmartBudget.KSCommon;
+using VALSANO.Web.SmartBudget.KSPrimary;
 using Xunit;
 using static VALSANO.Web.SmartBudget.Tests.ClientProcess;
 
@@ -59,6 +61,16 @@ namespace VALSANO.Web.SmartBudget.Tests
         public void DeleteRemovesServerDocumentAndLocalDraft()
         {
             ClientProcess.Run(m_server, GetType(), nameof(DeleteBoth));
+        }
+
+        [Fact]
+        public void DeleteFromServerOnlyKeepsLocalDraft()
+        {
+            string save = "insert into rem1 (link, link_up, object, number, date, summa, note) values (13005, null, dbo.obj_id('DOCUMENTS_0401060'), '13-5', "
+                + "'2026-12-15 00:00:00.000', 150, 'Оплата по счету 13-5') select 1 as saved";
+            XmlElement saved = m_server.Call("EPD", "cS", m_server.ConnectionString, "cm", Misc.SerializeAndCompress(save));
+            Assert.Equal("true", saved["S", saved.NamespaceURI].InnerText);
+            ClientProcess.Run(m_server, GetType(), nameof(DeleteServerOnly));
         }
 
         [Fact]
@@ -120,7 +132,8 @@ namespace VALSANO.Web.SmartBudget.Tests
         /// <summary>
         /// Отмеченное БО-13-2 "БО в черновик ПП" (CopyBoToPp): в черновиках платёжных поручений - локальный черновик со
         /// ссылкой на БО, его счетами, получателем и строками (номер БО, коды БК), с реквизитами банка получателя из той
-        /// единственной строки справочника счетов корреспондентов в ОФК, где и счет, и получатель - его
+        /// единственной строки справочника счетов корреспондентов в ОФК, где и счет, и получатель - его, и с реквизитами
+        /// банка плательщика из строки его счета и плательщика
         /// </summary>
         private static void ObligationToDraft(FormMain main)
         {
@@ -140,6 +153,8 @@ namespace VALSANO.Web.SmartBudget.Tests
                 "03201001", "Управление образования", "21001", "1", "03234643000000017300", "1", "ООО \"Ромашка\"", "7705123456",
                 "03100643000000017300", "004525988", "ГУ Банка России по ЦФО//УФК по г. Москве", "40102810545370000003", "770501001", "1"
             }, values(0, "ACCOUNT1, CORR1_N, BACCOUNT, BCORR, ACCOUNT2, CORR2, CORR2_N, CCORR2, XCACCOUNT2, BIC2, BANK_N2, KS2, CPP2, CSUMKIND2"));
+            Assert.Equal(new[] { "03231643000000017310", "004525988", "ГУ Банка России по ЦФО//УФК по г. Москве", "40102810545370000003", "7701000013", "770101001", "4" },
+                values(0, "XCACCOUNT1, BIC1, BANK_N1, KS1, CCORR1, CPP1, CSUMKIND1"));
             Assert.Equal(2, draft.GetRowCount(draft.Schema.ResolveAlias("2")));
             const string BK = "2.NUM_BO, 2.dep, 2.div, 2.tgt, 2.exp, 2.item, 2.add_bk, 2.lcl, 2.citem";
             Assert.Equal(new[] { "БО-13-2", "075", "0702", "0220100590", "611", "310", "000", "13", "13545" }, values(0, BK));
@@ -181,6 +196,31 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.StartsWith("Отчет: Удалено документов: 1 из 1", dialogs[2]);
             Assert.DoesNotContain(Grid(list).Rows, r => r.Cells["number"].Text == "13-2" || r.Cells["number"].Text == "Ч-13-2");
             Assert.False(local.IsCached);
+        }
+
+        /// <summary>
+        /// Отмечены 13-5 и локальный черновик: "Удалить" - подтверждение, выбор "На сервере", протокол сервера об одном
+        /// документе; 13-5 удален, черновик остался
+        /// </summary>
+        private static void DeleteServerOnly(FormMain main)
+        {
+            FormDocList list = OpenFromNavigator(main, ORDERS);
+            Document local = LocalDraft(list, "Ч-13-5");
+            Row(list, "13-5").Cells["checked"].Value = true;
+            Row(list, "Ч-13-5").Cells["checked"].Value = true;
+            var dialogs = new List<string>();
+            Timer timer = Answer(main, dialogs, dialog =>
+            {
+                Button server = Descendants(dialog).OfType<Button>().FirstOrDefault(b => b.Text == "На сервере");
+                server?.PerformClick();
+                return server != null;
+            });
+            Reloaded(list, () => Tool(list, "Удалить").PerformClick());
+            timer.Stop();
+            Assert.Equal(3, dialogs.Count);
+            Assert.StartsWith("Отчет: Удалено документов: 1 из 1", dialogs[2]);
+            Assert.DoesNotContain(Grid(list).Rows, r => r.Cells["number"].Text == "13-5");
+            Assert.True(local.IsCached);
         }
 
         /// <summary>"Образ документов" отмеченных 13-1 и 13-3 (EditInitialForm): форма образа с их строками; после нее

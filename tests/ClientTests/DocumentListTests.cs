@@ -89,7 +89,9 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.DoesNotContain("Аренда помещения за декабрь", text);
         }
 
-        /// <summary>Список объекта, которого сервер не знает: сообщение об ошибке, а в результате загрузки - ошибка сервера</summary>
+        /// <summary>
+        /// Список объекта, которого сервер не знает: сообщение об ошибке загрузки его схемы; список по ней не строится
+        /// </summary>
         private static void UnknownCode(FormMain main)
         {
             var dialogs = new List<string>();
@@ -98,10 +100,8 @@ namespace VALSANO.Web.SmartBudget.Tests
             form.Show();
             WaitFor(() => dialogs.Count > 0);
             timer.Stop();
-            Assert.StartsWith("Ошибка: ", dialogs.Single());
-            DocumentList list = List(form);
-            Assert.False(list.LoadResult.S);
-            Assert.Contains("Объект NO_SUCH_CODE не найден", list.LoadResult.L);
+            Assert.StartsWith("Ошибка: Ошибка загрузки схемы документа. Не удалось получить схему объекта NO_SUCH_CODE.", dialogs.Single());
+            Assert.Null(List(form));
             Assert.Equal("Нет документов", Status(form));
         }
 

@@ -891,10 +891,11 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 return;
             }
             manager.ForceDownload = forceServer;
-            // Loading starts before BeforeRefresh fires and before the Loaded handler is attached.
-            manager.LoadAsync();
-            OnBeforeRefresh();
+            // BeforeRefresh fires and the Loaded handler is attached before loading starts, so a load
+            // that completes at once still ends with the refresh.
             manager.Loaded += RefreshComplete;
+            OnBeforeRefresh();
+            manager.LoadAsync();
         }
 
         private void RefreshComplete(ILoadResult managedObject, object data)
@@ -1181,7 +1182,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                     dic.CallParams.ConditionClient = new ParamRecord("", String.Format("CACCOUNT = {0} and CORR = {1}", account, corAccount), "");
                     dic.Filtered = true;
                     dic.CallParams.DictionaryFields = "caccext,cbank,bank_name,ks,ccorr,cppu,CSUMKIND";
-                    dic.CallParams.ColumnsFields = "1.XCACCOUNT2, 1.BIC2, 1.BANK_N2, 1.KS2, 1.CCORR2, 1.CPP2,1.CSUMKIND2";
+                    dic.CallParams.ColumnsFields = "1.XCACCOUNT1, 1.BIC1, 1.BANK_N1, 1.KS1, 1.CCORR1, 1.CPP1,1.CSUMKIND1";
                     if (dic.Prepare())
                     {
                         callAliasesPp = doc.GetCallAliases(dic.CallParams.ColumnsFields);

@@ -179,6 +179,10 @@ namespace VALSANO.Web.SmartBudget.Forms
             if (managedObject == null) //null - не будет, схема загрузится или не загрузится по любому
                 return;
 
+            //Если ошибка - показываем ее и ничего не отображаем
+            if (CommonUtils.ShowErrMsg(managedObject as ILoadResult, "Ошибка загрузки схемы документа. "))
+                return;
+
             var ds = (DocumentSchema)managedObject;
             // Присваиваем заголовок формы
             Text = ds.ObjectName;
@@ -674,9 +678,9 @@ namespace VALSANO.Web.SmartBudget.Forms
             //Запрещаем редактирование на время удаления
             BlockRowsByLinks(documentListGrid, m_docList.Schema.CloseCode, links);
 
-            // If local deletion doesn't run, every link is sent to the server, including any local
-            // links among them.
-            var serverLinksToDelete = links;
+            // If local deletion doesn't run, only the server links (the local ones filtered out) are
+            // sent to the server.
+            var serverLinksToDelete = serverLinks;
             var refreshOnly = false;
             if ((deleteAction == DeleteDocumentsAction.LocalOnly) || (deleteAction == DeleteDocumentsAction.All))
             {
@@ -1068,9 +1072,9 @@ namespace VALSANO.Web.SmartBudget.Forms
         /// <param name="result">результат копирования</param>
         private void CopyToDraftCompleted(object sender, OperationResult result)
         {
-            // Only results other than SaveFailed are logged, so the SaveFailed passed by the first
-            // manual call in CopyToDraftAsync writes nothing to the log.
-            if (result != OperationResult.SaveFailed)
+            // Only a copied document's results other than Success are logged, so the first manual
+            // call in CopyToDraftAsync, which passes no document, writes nothing to the log.
+            if (result != OperationResult.Success)
             {
                 if (result == OperationResult.Canceled)
                     ClientLogger.Debug("Документ в черновики скопирован не был. Отменено пользователем");
@@ -1081,6 +1085,8 @@ namespace VALSANO.Web.SmartBudget.Forms
             if ((m_linksToCopy == null) || (m_linksToCopy.Count == 0))
             {
                 m_statusManager.ShowProgress = false;
+                // The link mode is kept for the whole batch and reset once it is done.
+                m_prevLinkCopyMode = LinkCopyMode.None;
                 return;
             }
 
@@ -1098,9 +1104,6 @@ namespace VALSANO.Web.SmartBudget.Forms
             m_linksToCopy.RemoveAt(0);
             mgr.Copied += CopyToDraftCompleted;
             mgr.CopyToDraftAsync(m_prevLinkCopyMode);
-            // The link mode is used only for the first document in the batch. Every later document
-            // is copied with LinkCopyMode.None.
-            m_prevLinkCopyMode = LinkCopyMode.None;
         }
 
         private void contextMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
@@ -1208,7 +1211,7 @@ namespace VALSANO.Web.SmartBudget.Forms
                 (toolbarsManager.Toolbars.Count == 0) || m_schema == null)
                 return; // Проверяем, что форма отображена (условия для открытых документов и списка, который не был отображен, но был создан)
             // Не разрешаем удалять иерархию
-            if (!(m_schema is PrimaryDocumentSchema))
+            if (m_schema is PrimaryDocumentSchema)
                 return;
             int level;
             // A level that can't be parsed counts as 0, the top level. Tools with an access mask

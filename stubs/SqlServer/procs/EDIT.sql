@@ -39,7 +39,7 @@ from rem1 r
 where r.link in (select REF2 from "#TMP_LOOK_PLAT")
 order by r.link;
 -- a budget obligation and a payment order's draft (CopyBoToPp copies the one into the other): the header with
--- the accounts of the payer (1) and the recipient (2), the recipient's bank details (from DICTIONARY_ACCOUNT_CORR_OFK),
+-- the accounts of the payer (1) and the recipient (2), their bank details (from DICTIONARY_ACCOUNT_CORR_OFK),
 -- kept as attributes ATTR_<FIELD>; the rows with the BO's number and the parts of the BK code
 -- when upper(@ObjCode) in ('DOCUMENTS_7700022', 'DOCUMENTS_T0401002')
 select r.link, r.number, r.date, r.summa, r.note,
@@ -48,6 +48,10 @@ select r.link, r.number, r.date, r.summa, r.note,
        max(case o.code when 'ATTR_LINK_BO' then a.value end) as link_bo,
        max(case o.code when 'ATTR_CACCOUNT1' then a.value end) as caccount1, max(case o.code when 'ATTR_ACCOUNT1' then a.value end) as account1,
        max(case o.code when 'ATTR_CORR1' then a.value end) as corr1, max(case o.code when 'ATTR_CORR1_N' then a.value end) as corr1_n,
+       max(case o.code when 'ATTR_XCACCOUNT1' then a.value end) as xcaccount1, max(case o.code when 'ATTR_BIC1' then a.value end) as bic1,
+       max(case o.code when 'ATTR_BANK_N1' then a.value end) as bank_n1, max(case o.code when 'ATTR_KS1' then a.value end) as ks1,
+       max(case o.code when 'ATTR_CCORR1' then a.value end) as ccorr1, max(case o.code when 'ATTR_CPP1' then a.value end) as cpp1,
+       max(case o.code when 'ATTR_CSUMKIND1' then a.value end) as csumkind1,
        max(case o.code when 'ATTR_CACCOUNT2' then a.value end) as caccount2, max(case o.code when 'ATTR_ACCOUNT2' then a.value end) as account2,
        max(case o.code when 'ATTR_CCORR2' then a.value end) as ccorr2, max(case o.code when 'ATTR_CORR2' then a.value end) as corr2,
        max(case o.code when 'ATTR_CORR2_N' then a.value end) as corr2_n,
