@@ -163,6 +163,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
             catch (Exception ex)
             {
                 ClientLogger.Error("Ошибка вычисления состояния счета. ", ex);
+                e.Result = ServiceWrapper.GetResultObject(null, ex);
             }
         }
 

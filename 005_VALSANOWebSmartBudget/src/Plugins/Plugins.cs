@@ -216,8 +216,7 @@ namespace VALSANO.Web.SmartBudget.Plugins
                 return null;
             }
 
-            FormBC frm = new VALSANO.Web.SmartBudget.Forms.FormBC(doc, coords, visibilityBK, canAppendRow);
-
+            using (FormBC frm = new VALSANO.Web.SmartBudget.Forms.FormBC(doc, coords, visibilityBK, canAppendRow))
             {
                 frm.ShowDialog();
                 return null;
