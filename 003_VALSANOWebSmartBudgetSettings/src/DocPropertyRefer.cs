@@ -152,13 +152,19 @@ namespace VALSANO.Web.SmartBudget.Settings
         /// <span class="code-SummaryComment"></summary></span>
         public void UncheckPrev(int clickIndex)
         {
-            // With no row checked before, nothing is changed here.
-            if (m_checkedElemIndex < 0) return;
+            // The checked row is kept by its place in the table (ListIndex), which sorting the grid
+            // does not change. With no row checked before, the clicked row is only recorded.
+            int clickListIndex = m_referGrid.Rows[clickIndex].ListIndex;
+            if (m_checkedElemIndex < 0)
+            {
+                m_checkedElemIndex = clickListIndex;
+                return;
+            }
             m_referGrid.Rows[clickIndex].Cells[m_chColIndex].Value = "True";
             // Clicking the already checked row keeps it checked, because the comparison gives
             // true.
-            m_referGrid.Rows[m_checkedElemIndex].Cells[m_chColIndex].Value = (clickIndex == m_checkedElemIndex);
-            m_checkedElemIndex = clickIndex;
+            m_referGrid.Rows.GetRowWithListIndex(m_checkedElemIndex).Cells[m_chColIndex].Value = (clickListIndex == m_checkedElemIndex);
+            m_checkedElemIndex = clickListIndex;
         }
         #region Сабж для формирования строки Value для записи (сохранения) результата
         /// <span class="code-SummaryComment"><summary></span>
@@ -367,9 +373,9 @@ namespace VALSANO.Web.SmartBudget.Settings
             if (rows == null || rows.Length == 0) return false;
 
             var set = new SortedList();
-            // Matches are ordered by their index in the table. The code uses those indexes as grid
-            // row indexes, so both must be in the same order.
-            foreach (var row in rows) set.Add(m_referTable.Rows.IndexOf(row), row);
+            // Matches are ordered by their grid row index (the grid may be sorted): the table index
+            // of a match is its row's ListIndex.
+            foreach (var row in rows) set.Add(m_referGrid.Rows.GetRowWithListIndex(m_referTable.Rows.IndexOf(row)).Index, row);
 
             bool nextIsFound = false;
             bool clArchived = false;
@@ -415,17 +421,17 @@ namespace VALSANO.Web.SmartBudget.Settings
             {
                 int from, to;
                 // Forward marks from the next match to the end of the set. Backward marks from
-                // position 0 up to, but not including, the previous match. Rows are only checked
+                // position 0 up to and including the previous match. Rows are only checked
                 // here, never unchecked.
                 if (String.IsNullOrEmpty(param[1]))
                 {
-                    from = indNextForSearch;
+                    from = nextIsFound ? indNextForSearch : set.Count;
                     to = set.Count;
                 }
                 else
                 {
                     from = 0;
-                    to = indPrevForSearch;
+                    to = indPrevForSearch + 1;
                 }
                 clArchived = from < to;
                 // Once the flag is set, it is not cleared by a later search that marks nothing.
@@ -497,8 +503,8 @@ namespace VALSANO.Web.SmartBudget.Settings
                 }
                 else
                 {
-                    // After a failed save, the stored selection is dropped.
-                    m_checkedList = null;
+                    // After a failed save, the stored selection stays, so the next save sends the
+                    // same difference again.
                     ClientLogger.Error(String.Format("Ошибка на сервисе при сохранении Refer. {0}", saveResult.L));
                 }
                 return saveResult;
@@ -506,7 +512,6 @@ namespace VALSANO.Web.SmartBudget.Settings
             catch (Exception t)
             {
                 ClientLogger.Error("Ошибка сохранения данных на сервере через Web-сервис. ", t);
-                m_checkedList = null;
                 return ServiceWrapper.GetResultObject(null, t);
             }
         }

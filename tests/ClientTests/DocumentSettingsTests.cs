@@ -37,6 +37,18 @@ namespace VALSANO.Web.SmartBudget.Tests
         }
 
         [Fact]
+        public void ReferSearchMarksAndFindsRowsOfTheSortedGrid()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(ReferSearch));
+        }
+
+        [Fact]
+        public void SingleReferKeepsOneRowChecked()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(SingleRefer));
+        }
+
+        [Fact]
         public void OperationWithFunctionAndConditionIsSaved()
         {
             ClientProcess.Run(m_server, GetType(), nameof(OperationSaved));
@@ -98,6 +110,72 @@ namespace VALSANO.Web.SmartBudget.Tests
                     f.Close();
                 }));
             Assert.Equal(new[] { "Не выбрано", "01.04.0003", "01.04.0003" }, values);
+        }
+
+        /// <summary>
+        /// Поиск в справочном списке (коды 01.02.0001, 01.03.0002, 01.04.0003) с последней строки: "Отметить" назад
+        /// отмечает обе строки до нее, вперед - нечего ("Данные не найдены."); после сортировки по убыванию кода
+        /// "Найти" делает текущей найденную строку
+        /// </summary>
+        private static void ReferSearch(FormMain main)
+        {
+            FormDocList list = OpenFromNavigator(main, "Бюджетные обязательства");
+            var messages = new List<string>();
+            var closed = new List<Form>();
+            string marked = null;
+            string found = null;
+            Modal(() => Tool(list, "Настройки").PerformClick(),
+                () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f => Button(f, "Изменить").PerformClick()),
+                () => Ready<FormDocumentSettingsRefer>(f => Refer(f).Rows.Count == 3, f =>
+                {
+                    Refer(f).ActiveRow = Refer(f).Rows[2];
+                    Button(f, "Поиск").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsReferUtils>(f => f.Text == "Поиск", f => Search(f, "Код", "01", true, "Отметить")),
+                () => Ready<FormDocumentSettingsRefer>(f => true, f =>
+                {
+                    marked = Checked(f);
+                    Button(f, "Поиск").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsReferUtils>(f => f.Text == "Поиск", f => Search(f, "Код", "01", false, "Отметить")),
+                () => Ready<Form>(IsMessage, f => { messages.Add(DialogText(f)); f.Close(); closed.Add(f); }),
+                () => Ready<FormDocumentSettingsRefer>(f => true, f => Button(f, "Сортировка").PerformClick()),
+                () => Ready<FormDocumentSettingsReferUtils>(f => f.Text == "Сортировка", f =>
+                {
+                    Grid(f).Rows.Cast<DataGridViewRow>().Single(r => "Код".Equals(r.Cells[0].Value)).Cells[1].Value = "По убыванию";
+                    Button(f, "ОК").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsRefer>(f => Refer(f).Rows[0].Cells["CODE"].Text == "01.04.0003", f => Button(f, "Поиск").PerformClick()),
+                () => Ready<FormDocumentSettingsReferUtils>(f => f.Text == "Поиск", f => Search(f, "Наименование", "Оплата", false, "Найти")),
+                () => Ready<FormDocumentSettingsRefer>(f => true, f =>
+                {
+                    found = Refer(f).ActiveRow.Cells["CODE"].Text;
+                    f.Close();
+                }),
+                () => Ready<FormDocumentSettings>(f => true, f => f.Close()));
+            closed.ForEach(f => f.Dispose());
+            Assert.Equal("01.02.0001,01.03.0002", marked);
+            Assert.Contains("Данные не найдены.", messages.Single());
+            Assert.Equal("01.02.0001", found);
+        }
+
+        /// <summary>Выбор одного кода (SINGLE_REFER), пока ничего не выбрано: отметка второй строки снимает отметку первой</summary>
+        private static void SingleRefer(FormMain main)
+        {
+            var property = new DocPropertyRefer(DOC, new DocumentSettingsUsers(), new[] { "Коды бюджетной классификации", "KBK_FILTER", "SINGLE_REFER", "1", "1", "Не выбрано", "DICTIONARY_KBK" });
+            var closed = new List<Form>();
+            string marked = null;
+            Modal(() => property.ShowEditForm(),
+                () => Ready<FormDocumentSettingsRefer>(f => Refer(f).Rows.Count == 3, f => Click(Refer(f), Refer(f).Rows[0], "CHECK")),
+                () => Ready<FormDocumentSettingsRefer>(f => Checked(f) != "", f => Click(Refer(f), Refer(f).Rows[1], "CHECK")),
+                () => Ready<FormDocumentSettingsRefer>(f => Refer(f).Rows[1].Cells["CHECK"].Text == "True", f =>
+                {
+                    marked = Checked(f);
+                    f.Close();
+                }),
+                () => Ready<Form>(IsMessage, f => { closed.Add(f); Button(f, "No").PerformClick(); }));
+            closed.ForEach(f => f.Dispose());
+            Assert.Equal("01.03.0002", marked);
         }
 
         /// <summary>
@@ -262,6 +340,31 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static ComboBox Combo(Form form, string name)
         {
             return Descendants(form).OfType<ComboBox>().Single(c => c.Name == name);
+        }
+
+        private static UltraGrid Refer(FormDocumentSettingsRefer form)
+        {
+            return Descendants(form).OfType<UltraGrid>().Single();
+        }
+
+        /// <summary>Коды отмеченных строк справочного списка через запятую</summary>
+        private static string Checked(FormDocumentSettingsRefer form)
+        {
+            return string.Join(",", Refer(form).Rows.Where(r => r.Cells["CHECK"].Text == "True").Select(r => r.Cells["CODE"].Text));
+        }
+
+        /// <summary>Окно поиска: условие "=" со значением value у колонки column (у прочих - нет), назад - back, кнопка button</summary>
+        private static void Search(Form form, string column, string value, bool back, string button)
+        {
+            foreach (DataGridViewRow row in Grid(form).Rows)
+            {
+                bool match = column.Equals(row.Cells[0].Value);
+                row.Cells[1].Value = match ? "=" : "";
+                row.Cells[2].Value = match ? value : "";
+            }
+            Descendants(form).OfType<CheckBox>().Single(c => c.Text == "Назад").Checked = back;
+            Descendants(form).OfType<CheckBox>().Single(c => c.Text == "От текущей строки").Checked = false;
+            Button(form, button).PerformClick();
         }
 
         private static DocPropertyOper Automat()
