@@ -659,9 +659,9 @@ namespace VALSANO.Web.SmartBudget.Settings
             try
             {
                 string[] res = node.Tag as string[];
-                // Only elements already stored on the server (empty state) need deletion there.
-                // Unsaved "insert" nodes are simply dropped.
-                if (res != null && string.IsNullOrEmpty(res[6]))
+                // Only elements already stored on the server (empty or "update" state) need deletion
+                // there. Unsaved "insert" nodes are simply dropped.
+                if (res != null && !"insert".Equals(res[6], System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     m_removedItems.Add(node);
                 }
@@ -731,16 +731,16 @@ namespace VALSANO.Web.SmartBudget.Settings
                     {
                         parent = node.Parent;
                     }
-                    // The NOT node takes the target's place in its parent's list before the
-                    // existing nodes are moved under it.
-                    newNode = parent.Nodes.Insert(node.Index, new System.Random().Next().ToString(), "НЕ");
+                    // The NOT node takes the target's place in its parent's list (the first place in
+                    // an operation's own list) before the existing nodes are moved under it.
+                    newNode = parent.Nodes.Insert(ReferenceEquals(parent, node) ? 0 : node.Index, new System.Random().Next().ToString(), "НЕ");
                     condRow[1] = "НЕ";
                     condRow[2] = "AUTO_OPERATOR_NOT";
                     // When wrapping a function or an operation's content, every sibling except the
                     // new node is moved under NOT. A single condition is moved on its own.
                     if (res[2] != "AUTO_EXPR")
                     {
-                        foreach (UltraTreeNode subNode in parent.Nodes)
+                        foreach (UltraTreeNode subNode in new List<UltraTreeNode>(System.Linq.Enumerable.Cast<UltraTreeNode>(parent.Nodes)))
                         {
                             if (!ReferenceEquals(newNode, subNode))
                             {
@@ -847,8 +847,11 @@ namespace VALSANO.Web.SmartBudget.Settings
                 if (res != null)
                 {
                     // A cut node keeps its server id. It is marked for update so that saving
-                    // re-sends it under its new parent.
-                    res[6] = "update";
+                    // re-sends it under its new parent; a node not yet saved stays "insert".
+                    if (!"insert".Equals(res[6], System.StringComparison.InvariantCultureIgnoreCase))
+                    {
+                        res[6] = "update";
+                    }
                     return true;
                 }
                 ClientLogger.Error("Ошибка вырезания элемента. Tag == null.");
@@ -1047,9 +1050,10 @@ namespace VALSANO.Web.SmartBudget.Settings
                         if (!string.IsNullOrEmpty(strs[2]))
                         {
                             result = true;
-                            if (!(res[4] != "Числовое значение"))
+                            if (!(res[4] != "Числовое значение") && strs[2] != "Пусто" && strs[2] != "Не пусто")
                             {
-                                // Digits only: "12" passes, while "-5" and "1.5" fail.
+                                // Digits only: "12" passes, while "-5" and "1.5" fail. The value of an
+                                // empty check ("= Пусто", "= Не пусто") is not a number to check.
                                 result = Regex.IsMatch(strs[2], @"^\d*$");
                                 if (!result)
                                 {
@@ -1133,8 +1137,11 @@ namespace VALSANO.Web.SmartBudget.Settings
                 {
                     checks = (cres as ServerQueryResult).D as string[];
                 }
-                // A failed fetch is cached as null, so the failure is not retried during this
-                // dialog.
+                // A failed fetch is not cached, so the next attempt fetches again.
+                if (checks == null)
+                {
+                    return false;
+                }
                 m_conditionChecks[res[0]] = checks;
             }
             var form = VALSANO.Web.SmartBudget.DocumentClasses.Dictionary.PrepareDictionary(res[5], string.Join(",", checks));
@@ -1557,6 +1564,7 @@ namespace VALSANO.Web.SmartBudget.Settings
                             var m = rg.Match(node.Text);
                             string opNum = m.Groups[1].Value.Trim();
                             string opCode = m.Groups[2].Value.Trim();
+                            result = false;
                             ServerResult cRes = InsertOperationFinally(opNum, opCode);
                             if (CommonUtils.ShowErrMsg(cRes, "Ошибка вставки операции. "))
                             {
@@ -1644,18 +1652,18 @@ namespace VALSANO.Web.SmartBudget.Settings
                             saveparam[2] = res[5];
                             // For list-typed fields the stored value is the 1-based position in
                             // the comma list. With values "a,b,c" and "b" selected, "2" is sent.
-                            // The selected value must be one of the list items.
+                            // A value that is not a list item (an empty check) is sent as it is.
                             if ("Список значений".Equals(res[4], System.StringComparison.InvariantCultureIgnoreCase))
                             {
                                 string[] values = res[5].Split(',');
                                 int ii = 0;
                                 bool isFin = false;
-                                while (!isFin)
+                                while (!isFin && ii < values.Length)
                                 {
                                     isFin = exprAr[2] == values[ii];
                                     ii++;
                                 }
-                                saveparam[3] = ii.ToString();
+                                saveparam[3] = isFin ? ii.ToString() : exprAr[2];
                             }
                             else
                             {

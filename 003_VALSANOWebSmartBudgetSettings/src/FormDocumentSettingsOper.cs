@@ -52,8 +52,9 @@ namespace VALSANO.Web.SmartBudget.Settings
         private void FormDocumentSettingsOper_Load(object sender, EventArgs e)
         {
             ClientLogger.Debug("Открытие(обновление) формы редактирования данных типа OPERATION.");
-            // On first load m_dataLoaded is false, so this disables all context tools and the
-            // condition editors before the tree is filled.
+            // m_dataLoaded is cleared until DisplayAutomat, so this disables all context tools and
+            // the condition editors before the tree is filled, and the tools wait for this load.
+            m_dataLoaded = false;
             operTree_Click(null, null);
             operTree.Nodes.Clear();
             // Stays hidden until DisplayAutomat reads AllowSqlGen from the loaded data.
@@ -62,7 +63,8 @@ namespace VALSANO.Web.SmartBudget.Settings
             DataChanged = false;
             DataInBuffer = false;
             // Refresh calls this method again. It must not run while the previous load is still
-            // busy, because the worker throws if it is started twice.
+            // busy, because the worker throws if it is started twice: the cleared m_dataLoaded
+            // blocks the refresh tool until then.
             bwGetOperData.RunWorkerAsync();
             m_statusmanager.StartProgress("Получение структуры автомата", false);
         }
@@ -120,7 +122,7 @@ namespace VALSANO.Web.SmartBudget.Settings
         {
             // The exit tool works even before data has loaded; every other tool below needs loaded
             // data.
-            if (toolbarsManager.ActiveTool.Key.Equals("exitTool", StringComparison.InvariantCultureIgnoreCase))
+            if (toolbarsManager.ActiveTool != null && toolbarsManager.ActiveTool.Key.Equals("exitTool", StringComparison.InvariantCultureIgnoreCase))
             {
                 Close();
                 return;
@@ -406,6 +408,13 @@ namespace VALSANO.Web.SmartBudget.Settings
         {
             if (!m_dataLoaded)
                 return;
+            // The rebuild after the save needs the long-operation worker, so the save waits for an
+            // export, import or rebuild to finish.
+            if (m_property.AllowSqlGen && bwLongOperationDo.IsBusy)
+            {
+                m_saveResult = false;
+                return;
+            }
             ClientLogger.Debug("Сохранение данных типа OPER.");
             m_statusmanager.StartProgress("Сохранение автомата", false);
             try
@@ -443,6 +452,9 @@ namespace VALSANO.Web.SmartBudget.Settings
 
         private void ExportAutomat()
         {
+            // RunWorkerAsync throws if the worker is already running.
+            if (bwLongOperationDo.IsBusy)
+                return;
             if (DataChanged)
             {
                 DialogResult result =
@@ -473,6 +485,8 @@ namespace VALSANO.Web.SmartBudget.Settings
 
         private void ImportAutomat()
         {
+            if (bwLongOperationDo.IsBusy)
+                return;
             if (openFileDialog.ShowDialog() != DialogResult.OK)
                 return;
             bool readResult;
@@ -530,10 +544,12 @@ namespace VALSANO.Web.SmartBudget.Settings
 
         private void generateButton_Click(object sender, EventArgs e)
         {
+            if (bwLongOperationDo.IsBusy)
+                return;
             ClientLogger.Debug("Пересоздание хранимой процедуры автомата.");
             m_asyncOperMode = LongOperationType.ReBuildAutomat;
             // When called from SaveAutomat this reuses the long-operation worker, so no export or
-            // import may be running at that moment.
+            // import may be running at that moment (SaveAutomat waits for them).
             bwLongOperationDo.RunWorkerAsync();
             m_statusmanager.StartProgress("Пересоздание хранимой процедуры автомата", false);
         }
@@ -567,8 +583,9 @@ namespace VALSANO.Web.SmartBudget.Settings
         private void bwLongOperationDo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // ShowErrMsg returns true when it has already shown an error; otherwise Result is
-            // taken to be a ServerResult.
-            if (CommonUtils.ShowErrMsg(e.Result as global::KSCommon.Services.ServerResult, "Ошибка выполнения операции. "))
+            // taken to be a ServerResult. An exception of the worker is shown as its error, since
+            // reading Result would throw it again.
+            if (CommonUtils.ShowErrMsg(e.Error != null ? global::KSCommon.Services.ServiceWrapper.GetResultObject(null, e.Error) : e.Result as global::KSCommon.Services.ServerResult, "Ошибка выполнения операции. "))
                 return;
             global::KSCommon.Services.ServerResult res = (global::KSCommon.Services.ServerResult)e.Result;
             switch (m_asyncOperMode)

@@ -55,6 +55,24 @@ namespace VALSANO.Web.SmartBudget.Tests
         }
 
         [Fact]
+        public void EditedConditionsAreSavedAndDeleted()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(ConditionEdits));
+        }
+
+        [Fact]
+        public void NotWrapsTheContentOfTheThirdOperation()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(NotOnThirdOperation));
+        }
+
+        [Fact]
+        public void RefreshAndExportWaitForTheRunningWork()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(BusyWorkers));
+        }
+
+        [Fact]
         public void ExportedAutomatIsImportedAsTheSameTree()
         {
             ClientProcess.Run(m_server, GetType(), nameof(ExportImport));
@@ -237,6 +255,164 @@ namespace VALSANO.Web.SmartBudget.Tests
         }
 
         /// <summary>
+        /// Условия первой операции автомата бюджетных обязательств, каждое изменение сохраняется: новое условие
+        /// "Очередность = вторая", вырезанное и вставленное обратно; "= Пусто" у списка значений; поле "Сумма" с
+        /// "= Пусто"; измененное и удаленное условие удаляется и на сервере
+        /// </summary>
+        private static void ConditionEdits(FormMain main)
+        {
+            FormDocList list = OpenFromNavigator(main, "Бюджетные обязательства");
+            var messages = new List<string>();
+            var closed = new List<Form>();
+            var saved = new List<string>();
+            Func<bool>[] Save(Action<FormDocumentSettingsOper> edit)
+            {
+                return new Func<bool>[]
+                {
+                    () => Ready<FormDocumentSettingsOper>(f => true, f =>
+                    {
+                        Tree(f).ActiveNode = Tree(f).Nodes[0].Nodes[0];
+                        edit(f);
+                        Tool(f, "Сохранить").PerformClick();
+                    }),
+                    () => Ready<Form>(IsMessage, f => { messages.Add(DialogText(f)); f.Close(); closed.Add(f); }),
+                    () => Ready<FormDocumentSettingsOper>(f => true, f => saved.Add(string.Join(",", FirstOperation())))
+                };
+            }
+            Modal(() => Tool(list, "Настройки").PerformClick(), new Func<bool>[]
+            {
+                () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f =>
+                {
+                    Grid(f).CurrentCell = Grid(f).Rows[1].Cells[0];
+                    Button(f, "Изменить").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count > 0, f =>
+                {
+                    Tree(f).ActiveNode = Tree(f).Nodes[0];
+                    Tool(f, "Добавить элемент условия").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[0].HasNodes, f =>
+                {
+                    ComboBox field = Combo(f, "fieldBox");
+                    field.SelectedIndex = field.Items.IndexOf("Очередность");
+                    Combo(f, "valueBox").SelectedIndex = 1;
+                    Tool(f, "Вырезать условие").PerformClick();
+                    Tree(f).ActiveNode = Tree(f).Nodes[0];
+                    Tool(f, "Вставить условие").PerformClick();
+                })
+            }.Concat(Save(f => { }))
+            .Concat(Save(f => Function(f, "= Пусто")))
+            .Concat(Save(f =>
+            {
+                ComboBox field = Combo(f, "fieldBox");
+                field.SelectedIndex = field.Items.IndexOf("Сумма");
+                Function(f, "= Пусто");
+            }))
+            .Concat(Save(f =>
+            {
+                Function(f, "= Не пусто");
+                Tool(f, "Удалить элемент условия").PerformClick();
+            }))
+            .Concat(new Func<bool>[]
+            {
+                () => Ready<FormDocumentSettingsOper>(f => true, f => f.Close()),
+                () => Ready<FormDocumentSettings>(f => true, f => f.Close())
+            }).ToArray());
+            closed.ForEach(f => f.Dispose());
+            Assert.All(messages, m => Assert.Contains("обратитесь к системному администратору", m));
+            Assert.Equal(new[] { "Очередность = вторая", "Очередность = Пусто", "Сумма = Пусто", "" }, saved);
+        }
+
+        /// <summary>
+        /// Автомат операций платёжных поручений: третья операция (101 еще раз), условие в ней и "НЕ" вокруг него (без
+        /// сохранения)
+        /// </summary>
+        private static void NotOnThirdOperation(FormMain main)
+        {
+            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
+            var closed = new List<Form>();
+            string[] wrapped = null;
+            Func<bool>[] AddOperation(string code, int count)
+            {
+                return new Func<bool>[]
+                {
+                    () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == count - 1, f => Tool(f, "Добавить объект").PerformClick()),
+                    () => Ready<Form>(f => f.Text == "Справочник", f =>
+                    {
+                        DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
+                        grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => code.Equals(c.Value))).Cells[1];
+                        Button(f, "Выбрать").PerformClick();
+                    })
+                };
+            }
+            Modal(() => Tool(list, "Настройки").PerformClick(), new Func<bool>[]
+            {
+                () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f =>
+                {
+                    Grid(f).CurrentCell = Grid(f).Rows[1].Cells[0];
+                    Button(f, "Изменить").PerformClick();
+                })
+            }.Concat(AddOperation("102", 2)).Concat(AddOperation("101", 3)).Concat(new Func<bool>[]
+            {
+                () => Ready<Form>(IsMessage, f => { closed.Add(f); Button(f, "Yes").PerformClick(); }),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 3, f =>
+                {
+                    Tree(f).ActiveNode = Tree(f).Nodes[2];
+                    Tool(f, "Добавить элемент условия").PerformClick();
+                    Tree(f).ActiveNode = Tree(f).Nodes[2];
+                    Tool(f, "Добавить элемент условия").PerformClick();
+                    wrapped = Tree(f).Nodes[2].Nodes.Cast<UltraTreeNode>().Select(n => n.Text + ": " + n.Nodes.Count).ToArray();
+                    f.Close();
+                }),
+                () => Ready<Form>(IsMessage, f => { closed.Add(f); Button(f, "No").PerformClick(); }),
+                () => Ready<FormDocumentSettings>(f => true, f => f.Close())
+            }).ToArray());
+            closed.ForEach(f => f.Dispose());
+            Assert.Equal(new[] { "НЕ: 1" }, wrapped);
+        }
+
+        /// <summary>
+        /// Автомат операций платёжных поручений: "Обновить" еще раз, пока идет загрузка, и "Экспорт" отмеченной
+        /// операции, пока идет пересоздание процедуры ("Ген. SQL"), ждут своей работы, а не падают
+        /// </summary>
+        private static void BusyWorkers(FormMain main)
+        {
+            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
+            var errors = new List<Exception>();
+            void Twice(Action first, Action second)
+            {
+                try
+                {
+                    first();
+                    second();
+                }
+                catch (Exception ex)
+                {
+                    errors.Add(ex);
+                }
+            }
+            Modal(() => Tool(list, "Настройки").PerformClick(),
+                () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f =>
+                {
+                    Grid(f).CurrentCell = Grid(f).Rows[1].Cells[0];
+                    Button(f, "Изменить").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 1, f =>
+                {
+                    var refresh = (ToolStripSplitButton)Tool(f, "Обновить");
+                    Twice(refresh.PerformButtonClick, refresh.PerformButtonClick);
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 1, f =>
+                {
+                    Tree(f).Nodes[0].Checked = true;
+                    Twice(() => Button(f, "Ген. SQL").PerformClick(), () => Tool(f, "Экспорт").PerformClick());
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => true, f => f.Close()),
+                () => Ready<FormDocumentSettings>(f => true, f => f.Close()));
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
         /// Выгрузка всего автомата и загрузка с заменой дают то же дерево; без отмеченных операций выгружать нечего
         /// </summary>
         private static void ExportImport(FormMain main)
@@ -365,6 +541,20 @@ namespace VALSANO.Web.SmartBudget.Tests
             Descendants(form).OfType<CheckBox>().Single(c => c.Text == "Назад").Checked = back;
             Descendants(form).OfType<CheckBox>().Single(c => c.Text == "От текущей строки").Checked = false;
             Button(form, button).PerformClick();
+        }
+
+        private static void Function(Form form, string function)
+        {
+            ComboBox box = Combo(form, "functionBox");
+            box.SelectedIndex = box.Items.IndexOf(function);
+        }
+
+        /// <summary>Тексты элементов первой операции автомата бюджетных обязательств на сервере</summary>
+        private static string[] FirstOperation()
+        {
+            string[][] tree = OperTree();
+            string operation = tree.Single(r => r[1] == "1 - 101 Оплата поставщику")[0];
+            return tree.Where(r => r[3] == operation).Select(r => r[1]).ToArray();
         }
 
         private static DocPropertyOper Automat()
