@@ -158,11 +158,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 () => Ready<FormDocumentSettingsReferUtils>(f => f.Text == "Поиск", f => Search(f, "Код", "01", false, "Отметить")),
                 () => Ready<Form>(IsMessage, f => { messages.Add(DialogText(f)); f.Close(); closed.Add(f); }),
                 () => Ready<FormDocumentSettingsRefer>(f => true, f => Button(f, "Сортировка").PerformClick()),
-                () => Ready<FormDocumentSettingsReferUtils>(f => f.Text == "Сортировка", f =>
-                {
-                    Grid(f).Rows.Cast<DataGridViewRow>().Single(r => "Код".Equals(r.Cells[0].Value)).Cells[1].Value = "По убыванию";
-                    Button(f, "ОК").PerformClick();
-                }),
+                SortDownByCode(),
                 () => Ready<FormDocumentSettingsRefer>(f => Refer(f).Rows[0].Cells["CODE"].Text == "01.04.0003", f => Button(f, "Поиск").PerformClick()),
                 () => Ready<FormDocumentSettingsReferUtils>(f => f.Text == "Поиск", f => Search(f, "Наименование", "Оплата", false, "Найти")),
                 () => Ready<FormDocumentSettingsRefer>(f => true, f =>
@@ -177,23 +173,33 @@ namespace VALSANO.Web.SmartBudget.Tests
             Assert.Equal("01.02.0001", found);
         }
 
-        /// <summary>Выбор одного кода (SINGLE_REFER), пока ничего не выбрано: отметка второй строки снимает отметку первой</summary>
+        /// <summary>
+        /// Выбор одного кода (SINGLE_REFER), пока ничего не выбрано: отметка третьей строки снимает отметку первой, и
+        /// после сортировки по убыванию кода отметка последней строки снимает отметку первой
+        /// </summary>
         private static void SingleRefer(FormMain main)
         {
             var property = new DocPropertyRefer(DOC, new DocumentSettingsUsers(), new[] { "Коды бюджетной классификации", "KBK_FILTER", "SINGLE_REFER", "1", "1", "Не выбрано", "DICTIONARY_KBK" });
             var closed = new List<Form>();
-            string marked = null;
+            var marked = new List<string>();
             Modal(() => property.ShowEditForm(),
                 () => Ready<FormDocumentSettingsRefer>(f => Refer(f).Rows.Count == 3, f => Click(Refer(f), Refer(f).Rows[0], "CHECK")),
-                () => Ready<FormDocumentSettingsRefer>(f => Checked(f) != "", f => Click(Refer(f), Refer(f).Rows[1], "CHECK")),
-                () => Ready<FormDocumentSettingsRefer>(f => Refer(f).Rows[1].Cells["CHECK"].Text == "True", f =>
+                () => Ready<FormDocumentSettingsRefer>(f => Checked(f) != "", f => Click(Refer(f), Refer(f).Rows[2], "CHECK")),
+                () => Ready<FormDocumentSettingsRefer>(f => Refer(f).Rows[2].Cells["CHECK"].Text == "True", f =>
                 {
-                    marked = Checked(f);
+                    marked.Add(Checked(f));
+                    Button(f, "Сортировка").PerformClick();
+                }),
+                SortDownByCode(),
+                () => Ready<FormDocumentSettingsRefer>(f => Refer(f).Rows[0].Cells["CODE"].Text == "01.04.0003", f => Click(Refer(f), Refer(f).Rows[2], "CHECK")),
+                () => Ready<FormDocumentSettingsRefer>(f => Refer(f).Rows[2].Cells["CHECK"].Text == "True", f =>
+                {
+                    marked.Add(Checked(f));
                     f.Close();
                 }),
                 () => Ready<Form>(IsMessage, f => { closed.Add(f); Button(f, "No").PerformClick(); }));
             closed.ForEach(f => f.Dispose());
-            Assert.Equal("01.03.0002", marked);
+            Assert.Equal(new[] { "01.04.0003", "01.02.0001" }, marked);
         }
 
         /// <summary>
@@ -527,6 +533,16 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static string Checked(FormDocumentSettingsRefer form)
         {
             return string.Join(",", Refer(form).Rows.Where(r => r.Cells["CHECK"].Text == "True").Select(r => r.Cells["CODE"].Text));
+        }
+
+        /// <summary>Окно сортировки: по убыванию кода</summary>
+        private static Func<bool> SortDownByCode()
+        {
+            return () => Ready<FormDocumentSettingsReferUtils>(f => f.Text == "Сортировка", f =>
+            {
+                Grid(f).Rows.Cast<DataGridViewRow>().Single(r => "Код".Equals(r.Cells[0].Value)).Cells[1].Value = "По убыванию";
+                Button(f, "ОК").PerformClick();
+            });
         }
 
         /// <summary>Окно поиска: условие "=" со значением value у колонки column (у прочих - нет), назад - back, кнопка button</summary>
