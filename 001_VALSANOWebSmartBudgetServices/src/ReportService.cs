@@ -324,7 +324,8 @@ namespace VALSANO.Web.SmartBudget.Services
             SqlCommand cmd = new SqlCommand();
             cmd.CommandTimeout = Utils.ExtSqlCmdTimeout(sc.ConnectionString);
             cmd.Connection = sc;
-            cmd.CommandText = string.Format("delete from object_var_records where link_up={0}", link);
+            cmd.CommandText = "delete from object_var_records where link_up=@link";
+            cmd.Parameters.Add(new SqlParameter("@link", link));
             cmd.CommandType = CommandType.Text;
             if (sc.State != ConnectionState.Open)
             {
@@ -338,7 +339,9 @@ namespace VALSANO.Web.SmartBudget.Services
             SqlCommand cmd = new SqlCommand();
             cmd.CommandTimeout = Utils.ExtSqlCmdTimeout(sc.ConnectionString);
             cmd.Connection = sc;
-            cmd.CommandText = string.Format("insert into object_var_records (LINK_UP,RECORD) values ({0},{1})", link, rec);
+            cmd.CommandText = "insert into object_var_records (LINK_UP,RECORD) values (@link,@rec)";
+            cmd.Parameters.Add(new SqlParameter("@link", link));
+            cmd.Parameters.Add(new SqlParameter("@rec", rec));
             cmd.CommandType = CommandType.Text;
             if (sc.State != ConnectionState.Open)
             {

@@ -137,15 +137,15 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             int timeOut = Utils.ExtSqlCmdTimeout(sc.ConnectionString);
             string safeVariant = (variant ?? "").Replace("'", "''");
-            DataSet ds1=SqlHelper.ExecuteDataset(sc, CommandType.Text, string.Format("select value from object_var_values where link_up ={0} and property=(select top 1 link from s_objects where code='SQUERY_USER_VARIANT') and users={1}",repNum,user),timeOut);
+            DataSet ds1=SqlHelper.ExecuteDataset(sc, CommandType.Text, string.Format("select value from object_var_values where link_up =@repNum and property=(select top 1 link from s_objects where code='SQUERY_USER_VARIANT') and users={0}",user),timeOut,new SqlParameter("@repNum", repNum));
             if (ds1 != null && ds1.Tables.Count > 0 && ds1.Tables[0].Rows.Count>0)
             {
 
-                SqlCommon.ExecNonQuery(sc, string.Format("update object_var_values set value='{2}' where link_up ={0} and property=(select top 1 link from s_objects where code='SQUERY_USER_VARIANT') and users={1}", repNum, user, safeVariant));
+                SqlCommon.ExecNonQuery(sc, string.Format("update object_var_values set value='{1}' where link_up =@repNum and property=(select top 1 link from s_objects where code='SQUERY_USER_VARIANT') and users={0}", user, safeVariant), new SqlParameter("@repNum", repNum));
             }
             else if (ds1 != null && ds1.Tables.Count > 0 && ds1.Tables[0].Rows.Count ==0)
             {
-                SqlCommon.ExecNonQuery(sc, string.Format("insert into object_var_values(link_up,property,users,value) select top 1 {0}, link,{1},'{2}' from s_objects where code='SQUERY_USER_VARIANT'", repNum, user, safeVariant));
+                SqlCommon.ExecNonQuery(sc, string.Format("insert into object_var_values(link_up,property,users,value) select top 1 @repNum, link,{0},'{1}' from s_objects where code='SQUERY_USER_VARIANT'", user, safeVariant), new SqlParameter("@repNum", repNum));
             }
 
             
@@ -435,13 +435,13 @@ namespace VALSANO.Web.SmartBudget.Services
                 string link_up = currTree ?? "null";
                 string orders = dr["orders"] != DBNull.Value ? dr["orders"].ToString() : "null";
                 Logger.Debug("Сохраняем узел дерева на сервер.  " + Utils.GetConnParams(sc.ConnectionString));
-                cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values({0},'{1}',{2},{3},@link_up,{5})", Checked, name, record, link_self, link_up, orders);
-                SqlCommon.ExecNonQuery(sc, cmdText, new SqlParameter("@link_up", (object)currTree ?? DBNull.Value));
+                cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values(@checked,'{1}',@record,{3},@link_up,@orders)", Checked, name, record, link_self, link_up, orders);
+                SqlCommon.ExecNonQuery(sc, cmdText, new SqlParameter("@link_up", (object)currTree ?? DBNull.Value), new SqlParameter("@checked", dr["checked"]), new SqlParameter("@record", dr["record"]), new SqlParameter("@orders", dr["orders"]));
                 Logger.Debug("Получаем линк сохраненного узла.  " + Utils.GetConnParams(sc.ConnectionString));
                 cmdText = string.Format("select link from object_var_tree where checked{0} and name{1} and record{2} and link_up{3} and link_self{4} and orders{5}",
-                    Checked != "null" ? "=" + Checked : " is null", name != "null" ? "='" + name + "'" : " is null", record != "null" ? "=" + record : " is null", link_up != "null" ? "=@link_up" : " is null", link_self != "null" ? "=" + link_self : " is null", orders != "null" ? "=" + orders : " is null");
+                    Checked != "null" ? "=@checked" : " is null", name != "null" ? "='" + name + "'" : " is null", record != "null" ? "=@record" : " is null", link_up != "null" ? "=@link_up" : " is null", link_self != "null" ? "=" + link_self : " is null", orders != "null" ? "=@orders" : " is null");
 
-                string link_up1 = SqlCommon.GetScalar(sc.ConnectionString, cmdText, new SqlParameter("@link_up", currTree));
+                string link_up1 = SqlCommon.GetScalar(sc.ConnectionString, cmdText, new SqlParameter("@link_up", currTree), new SqlParameter("@checked", dr["checked"]), new SqlParameter("@record", dr["record"]), new SqlParameter("@orders", dr["orders"]));
 
                 DataRow[] rows = dt.Select("link_self=" + dr["link"]);
                 foreach (DataRow row in rows)
@@ -453,8 +453,8 @@ namespace VALSANO.Web.SmartBudget.Services
                     string link_up2 = currTree != null ? currTree : "null";
                     string orders1 = row["orders"] != DBNull.Value ? row["orders"].ToString() : "null";
                     Logger.Debug("Сохраняем подузлы сохраненного узла.  " + Utils.GetConnParams(sc.ConnectionString));
-                    cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values({0},'{1}',{2},{3},@link_up,{5})", Checked1, name1, record1, link_self1, link_up2, orders1);
-                    SqlCommon.ExecNonQuery(sc.ConnectionString, cmdText, new SqlParameter("@link_up", (object)currTree ?? DBNull.Value));
+                    cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values(@checked,'{1}',@record,{3},@link_up,@orders)", Checked1, name1, record1, link_self1, link_up2, orders1);
+                    SqlCommon.ExecNonQuery(sc.ConnectionString, cmdText, new SqlParameter("@link_up", (object)currTree ?? DBNull.Value), new SqlParameter("@checked", row["checked"]), new SqlParameter("@record", row["record"]), new SqlParameter("@orders", row["orders"]));
                 }
             }
 
@@ -715,7 +715,7 @@ namespace VALSANO.Web.SmartBudget.Services
 
             string[] listData = print.Split(',');
             DataSet ds = null;
-            string cmd = string.Format("SELECT_DOC_7700022 2,{0}, '', '', '','','','{1}'", listData[0], doc_code);
+            string cmd = string.Format("SELECT_DOC_7700022 2,{0}, '', '', '','','','{1}'", long.Parse(listData[0]), doc_code);
             ds = GetDS(sc, cmd);
 
             for (int i = 0; i < ds.Tables.Count; i++)
@@ -752,7 +752,7 @@ namespace VALSANO.Web.SmartBudget.Services
             Logger.Debug(string.Format("Получение данных бюджетной росписи:{0}  {1}", doc_code, Utils.GetConnParams(sc.ConnectionString)));
             string[] listData = print.Split(',');
             DataSet ds = null;
-            string cmd = string.Format("SELECT_DOC_7700022 2,{0}, '', '', '','','','{1}'", listData[0], doc_code);
+            string cmd = string.Format("SELECT_DOC_7700022 2,{0}, '', '', '','','','{1}'", long.Parse(listData[0]), doc_code);
             ds = GetDS(sc, cmd);
 
             for (int i = 0; i < ds.Tables.Count; i++)
@@ -985,9 +985,9 @@ namespace VALSANO.Web.SmartBudget.Services
                 "declare @str varchar(8000) set @str=''" +
                 " select @str = @str + convert(varchar(10), ov.link) +','" +
                 " from object_var ov,(select * from object_var where link_self=" +
-                "(select link_self from object_var where link={0}) and object=(select link from s_objects where code='SQUERY_OTBOR')) ov1 where " +
-                "ov.link_self={0} and ov.users={1} and ov.object=(select link from s_objects where code='SQUERY_USER_OTBOR') and ov1.link=ov.link_state order by ov1.orders " +
-                "select @str", ot1, ReportService.GetUserId(user,sc)));
+                "(select link_self from object_var where link=@link) and object=(select link from s_objects where code='SQUERY_OTBOR')) ov1 where " +
+                "ov.link_self=@link and ov.users={0} and ov.object=(select link from s_objects where code='SQUERY_USER_OTBOR') and ov1.link=ov.link_state order by ov1.orders " +
+                "select @str", ReportService.GetUserId(user,sc)), new SqlParameter("@link", ot1));
             if (userOtbors.Length > 0 && userOtbors.EndsWith(","))
             {
                 userOtbors = userOtbors.Substring(0, (userOtbors.Length - 1));
@@ -1052,8 +1052,8 @@ namespace VALSANO.Web.SmartBudget.Services
             using (SqlConnection sc=new SqlConnection(connectionString))
             if (otbor != null)
             {
-                string query = string.Format("select code from s_objects where link=(select object from object_var where link=(select link_self from object_var where link={0}))", otbor);
-                string code = SqlHelper.ExecuteScalar(sc, CommandType.Text, query, timeOut).ToString();
+                string query = "select code from s_objects where link=(select object from object_var where link=(select link_self from object_var where link=@link))";
+                string code = SqlHelper.ExecuteScalar(sc, CommandType.Text, query, timeOut, new SqlParameter("@link", otbor)).ToString();
                 bool queryParam = (!code.StartsWith("SQUERY_"));
                 string checkCommand = string.Empty;
                 int checkValue = 0;
@@ -1085,49 +1085,49 @@ namespace VALSANO.Web.SmartBudget.Services
                 if (queryParam)
                 {
                     int row = 0;
-                    row = Convert.ToInt32(SqlHelper.ExecuteScalar(sc, CommandType.Text, string.Format("select count(*) from object_var_values where link_up={0} and property=(select top 1 link from s_objects where code='QUERY_OTBOR_VALUE')", n, value_val), timeOut));
+                    row = Convert.ToInt32(SqlHelper.ExecuteScalar(sc, CommandType.Text, "select count(*) from object_var_values where link_up=@link and property=(select top 1 link from s_objects where code='QUERY_OTBOR_VALUE')", timeOut, new SqlParameter("@link", n)));
 
                     if (row != 0)
                     {
-                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("update object_var_values set value='{1}' where link_up={0} and property=(select link from s_objects where code='QUERY_OTBOR_VALUE')", n, value_val), timeOut);
+                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("update object_var_values set value='{0}' where link_up=@link and property=(select link from s_objects where code='QUERY_OTBOR_VALUE')", value_val), timeOut, new SqlParameter("@link", n));
                     }
                     else
                     {
-                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("insert into object_var_values(link_up,property,value,users) select {0},(select top 1 link from s_objects where code='QUERY_OTBOR_VALUE'),'{1}',{2}", n, value_val, user), timeOut);
+                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("insert into object_var_values(link_up,property,value,users) select @link,(select top 1 link from s_objects where code='QUERY_OTBOR_VALUE'),'{0}',@user", value_val), timeOut, new SqlParameter("@link", n), new SqlParameter("@user", user));
                     }
 
-                    row = Convert.ToInt32(SqlHelper.ExecuteScalar(sc, CommandType.Text, string.Format("select count(*) from object_var_values where link_up={0} and property=(select top 1 link from s_objects where code='QUERY_OTBOR_CHECK')", n, value_val), timeOut));
+                    row = Convert.ToInt32(SqlHelper.ExecuteScalar(sc, CommandType.Text, "select count(*) from object_var_values where link_up=@link and property=(select top 1 link from s_objects where code='QUERY_OTBOR_CHECK')", timeOut, new SqlParameter("@link", n)));
                     if (row != 0)
                     {
-                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("update object_var_values set value='{1}' where link_up={0} and property=(select top 1 link from s_objects where code='QUERY_OTBOR_CHECK')", n, checkCommand), timeOut);
+                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("update object_var_values set value='{0}' where link_up=@link and property=(select top 1 link from s_objects where code='QUERY_OTBOR_CHECK')", checkCommand), timeOut, new SqlParameter("@link", n));
                     }
                     else
                     {
-                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("insert into object_var_values(link_up,property,value,users) select {0},(select top 1 link from s_objects where code='QUERY_OTBOR_CHECK'),'{1}',{2}", n, checkCommand, user), timeOut);
+                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("insert into object_var_values(link_up,property,value,users) select @link,(select top 1 link from s_objects where code='QUERY_OTBOR_CHECK'),'{0}',@user", checkCommand), timeOut, new SqlParameter("@link", n), new SqlParameter("@user", user));
                     }
                 }
                 else
                 {
                     int row = 0;
-                    row = Convert.ToInt32(SqlHelper.ExecuteScalar(sc, CommandType.Text, string.Format("select count(*) from object_var_values where link_up={0} and property=(select top 1 link from s_objects where code='SQUERY_OTBOR_VALUE')", n, value_val), timeOut));
+                    row = Convert.ToInt32(SqlHelper.ExecuteScalar(sc, CommandType.Text, "select count(*) from object_var_values where link_up=@link and property=(select top 1 link from s_objects where code='SQUERY_OTBOR_VALUE')", timeOut, new SqlParameter("@link", n)));
 
                     if (row != 0)
                     {
-                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("update object_var_values set value='{1}' where link_up={0} and property=(select top 1 link from s_objects where code='SQUERY_OTBOR_VALUE')", n, value_val), timeOut);
+                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("update object_var_values set value='{0}' where link_up=@link and property=(select top 1 link from s_objects where code='SQUERY_OTBOR_VALUE')", value_val), timeOut, new SqlParameter("@link", n));
                     }
                     else
                     {
-                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("insert into object_var_values(link_up,property,value,users) select {0},(select top 1 link from s_objects where code='SQUERY_OTBOR_VALUE'),'{1}',{2}", n, value_val, user), timeOut);
+                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("insert into object_var_values(link_up,property,value,users) select @link,(select top 1 link from s_objects where code='SQUERY_OTBOR_VALUE'),'{0}',@user", value_val), timeOut, new SqlParameter("@link", n), new SqlParameter("@user", user));
                     }
 
-                    row = Convert.ToInt32(SqlHelper.ExecuteScalar(sc, CommandType.Text, string.Format("select count(*) from object_var_values where link_up={0} and property=(select top 1 link from s_objects where code='SQUERY_OTBOR_CHECK')", n, value_val), timeOut));
+                    row = Convert.ToInt32(SqlHelper.ExecuteScalar(sc, CommandType.Text, "select count(*) from object_var_values where link_up=@link and property=(select top 1 link from s_objects where code='SQUERY_OTBOR_CHECK')", timeOut, new SqlParameter("@link", n)));
                     if (row != 0)
                     {
-                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("update object_var_values set value='{1}' where link_up={0} and property=(select top 1 link from s_objects where code='SQUERY_OTBOR_CHECK')", n, checkCommand), timeOut);
+                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("update object_var_values set value='{0}' where link_up=@link and property=(select top 1 link from s_objects where code='SQUERY_OTBOR_CHECK')", checkCommand), timeOut, new SqlParameter("@link", n));
                     }
                     else
                     {
-                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("insert into object_var_values(link_up,property,value,users) select {0},(select top 1 link from s_objects where code='SQUERY_OTBOR_CHECK'),'{1}',{2}", n, checkCommand, user), timeOut);
+                        SqlHelper.ExecuteNonQuery(sc, CommandType.Text, string.Format("insert into object_var_values(link_up,property,value,users) select @link,(select top 1 link from s_objects where code='SQUERY_OTBOR_CHECK'),'{0}',@user", checkCommand), timeOut, new SqlParameter("@link", n), new SqlParameter("@user", user));
                     }
                 }
 
