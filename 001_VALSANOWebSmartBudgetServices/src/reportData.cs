@@ -441,7 +441,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 cmdText = string.Format("select link from object_var_tree where checked{0} and name{1} and record{2} and link_up{3} and link_self{4} and orders{5}",
                     Checked != "null" ? "=@checked" : " is null", name != "null" ? "='" + name + "'" : " is null", record != "null" ? "=@record" : " is null", link_up != "null" ? "=@link_up" : " is null", link_self != "null" ? "=" + link_self : " is null", orders != "null" ? "=@orders" : " is null");
 
-                string link_up1 = SqlCommon.GetScalar(sc.ConnectionString, cmdText, new SqlParameter("@link_up", currTree), new SqlParameter("@checked", dr["checked"]), new SqlParameter("@record", dr["record"]), new SqlParameter("@orders", dr["orders"]));
+                string link_up1 = SqlCommon.GetScalar(sc, cmdText, new SqlParameter("@link_up", currTree), new SqlParameter("@checked", dr["checked"]), new SqlParameter("@record", dr["record"]), new SqlParameter("@orders", dr["orders"]));
 
                 DataRow[] rows = dt.Select("link_self=" + dr["link"]);
                 foreach (DataRow row in rows)
@@ -454,7 +454,7 @@ namespace VALSANO.Web.SmartBudget.Services
                     string orders1 = row["orders"] != DBNull.Value ? row["orders"].ToString() : "null";
                     Logger.Debug("Сохраняем подузлы сохраненного узла.  " + Utils.GetConnParams(sc.ConnectionString));
                     cmdText = string.Format("insert into object_var_tree(checked,name,record,link_self,link_up,orders)values(@checked,'{1}',@record,{3},@link_up,@orders)", Checked1, name1, record1, link_self1, link_up2, orders1);
-                    SqlCommon.ExecNonQuery(sc.ConnectionString, cmdText, new SqlParameter("@link_up", (object)currTree ?? DBNull.Value), new SqlParameter("@checked", row["checked"]), new SqlParameter("@record", row["record"]), new SqlParameter("@orders", row["orders"]));
+                    SqlCommon.ExecNonQuery(sc, cmdText, new SqlParameter("@link_up", (object)currTree ?? DBNull.Value), new SqlParameter("@checked", row["checked"]), new SqlParameter("@record", row["record"]), new SqlParameter("@orders", row["orders"]));
                 }
             }
 
