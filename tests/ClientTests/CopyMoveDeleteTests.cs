@@ -181,15 +181,7 @@ namespace VALSANO.Web.SmartBudget.Tests
             Document local = LocalDraft(list, "Ч-13-2");
             Row(list, "13-2").Cells["checked"].Value = true;
             Row(list, "Ч-13-2").Cells["checked"].Value = true;
-            var dialogs = new List<string>();
-            Timer timer = Answer(main, dialogs, dialog =>
-            {
-                Button all = Descendants(dialog).OfType<Button>().FirstOrDefault(b => b.Text == "Все");
-                all?.PerformClick();
-                return all != null;
-            });
-            Reloaded(list, () => Tool(list, "Удалить").PerformClick());
-            timer.Stop();
+            List<string> dialogs = Delete(main, list, "Все");
             Assert.Equal(3, dialogs.Count);
             Assert.StartsWith("Внимание: Выбрано 2 документа для удаления. Продолжить?", dialogs[0]);
             Assert.StartsWith("Удаление документов: ", dialogs[1]);
@@ -208,19 +200,26 @@ namespace VALSANO.Web.SmartBudget.Tests
             Document local = LocalDraft(list, "Ч-13-5");
             Row(list, "13-5").Cells["checked"].Value = true;
             Row(list, "Ч-13-5").Cells["checked"].Value = true;
-            var dialogs = new List<string>();
-            Timer timer = Answer(main, dialogs, dialog =>
-            {
-                Button server = Descendants(dialog).OfType<Button>().FirstOrDefault(b => b.Text == "На сервере");
-                server?.PerformClick();
-                return server != null;
-            });
-            Reloaded(list, () => Tool(list, "Удалить").PerformClick());
-            timer.Stop();
+            List<string> dialogs = Delete(main, list, "На сервере");
             Assert.Equal(3, dialogs.Count);
             Assert.StartsWith("Отчет: Удалено документов: 1 из 1", dialogs[2]);
             Assert.DoesNotContain(Grid(list).Rows, r => r.Cells["number"].Text == "13-5");
             Assert.True(local.IsCached);
+        }
+
+        /// <summary>"Удалить" отмеченных документов списка: подтверждение, выбор choice; сообщения по порядку</summary>
+        private static List<string> Delete(FormMain main, FormDocList list, string choice)
+        {
+            var dialogs = new List<string>();
+            Timer timer = Answer(main, dialogs, dialog =>
+            {
+                Button button = Descendants(dialog).OfType<Button>().FirstOrDefault(b => b.Text == choice);
+                button?.PerformClick();
+                return button != null;
+            });
+            Reloaded(list, () => Tool(list, "Удалить").PerformClick());
+            timer.Stop();
+            return dialogs;
         }
 
         /// <summary>"Образ документов" отмеченных 13-1 и 13-3 (EditInitialForm): форма образа с их строками; после нее
