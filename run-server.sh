@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the server on 127.0.0.1: the SQL Server stand-in, fastcgi-mono-server4 and nginx serving
-# 001_VALSANOWebSmartBudgetServices; prints the service's address. "run-server.sh stop" stops them.
+# Services; prints the service's address. "run-server.sh stop" stops them.
 # The ports are set here (or through the environment), in this one place.
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")" && pwd)"
@@ -8,7 +8,7 @@ SQL_PORT=${SQL_PORT:-14330}
 WEB_PORT=${WEB_PORT:-8090}
 FCGI_PORT=${FCGI_PORT:-9090}
 RUN=${RUN_DIR:-/tmp/smartbudget}
-WEBROOT="$ROOT/001_VALSANOWebSmartBudgetServices"
+WEBROOT="$ROOT/Services"
 
 stop()
 {

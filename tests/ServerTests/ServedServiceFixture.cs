@@ -48,7 +48,7 @@ namespace VALSANO.Web.SmartBudget.Tests
         /// <summary>Файл настроек веб-сервиса (CacheCounter)</summary>
         public string WebConfig
         {
-            get { return Path.Combine(m_root, "001_VALSANOWebSmartBudgetServices", "web.config"); }
+            get { return Path.Combine(m_root, "Services", "web.config"); }
         }
 
         /// <summary>(Пере)запуск сервера командой README, которая сначала останавливает свой; база заглушки - снова засеянная</summary>
