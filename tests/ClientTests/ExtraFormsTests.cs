@@ -13,7 +13,7 @@ using static VALSANO.Web.SmartBudget.Tests.ClientProcess;
 namespace VALSANO.Web.SmartBudget.Tests
 {
     /// <summary>
-    /// Окна плагинов формы документа (C12): основания и реквизиты, режим бюджета, дополнительные записи, бюджетная
+    /// Окна плагинов формы документа: основания и реквизиты, режим бюджета, дополнительные записи, бюджетная
     /// классификация, отказы их плагинов. Документ тестов - 21010 (№ 21-1); изменения не сохраняются
     /// </summary>
     [Collection(ServedServiceCollection.NAME)]

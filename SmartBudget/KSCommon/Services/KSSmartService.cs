@@ -496,7 +496,7 @@ namespace KSCommon.Services
             return (ServerQueryResult)Invoke("GetEdeFileText", new object[] { cS, dC, sLns })[0];
         }
 
-        // job C10: the document settings window
+        // the document settings window
         [SoapDocumentMethod(NS + "GUrLs", RequestElementName = "GUrLs", RequestNamespace = NS, ResponseElementName = "GUrLsResponse", ResponseNamespace = NS, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElementAttribute("GUrLsResult")]
         public ServerQueryResult GetUserList(string cS, bool gS)
