@@ -20,7 +20,7 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                List<string> ar = new List<string>();
+                List<string> accounts = new List<string>();
 
                 //  Возращаем
                 //    1.DEFAULT_value -  значение из настроек
@@ -34,18 +34,18 @@ namespace VALSANO.Web.SmartBudget.Services
                 DataSet ds = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, 
                     "select * from dbo.get_val_rec_user('NASTR_DEFAULT_PERSONAL_ACCOUNT','USED_VALUES_02', 0) select * from corr_user_data()",Utils.ExtSqlCmdTimeout(connectionString));
 
-                ar.Add("");
-                ar.Add("");
+                accounts.Add("");
+                accounts.Add("");
 
                 if (ds.Tables[0].Rows.Count > 0)
                 {
-                    ar[0] = ds.Tables[0].Rows[0][0].ToString();
+                    accounts[0] = ds.Tables[0].Rows[0][0].ToString();
 
-                    DataRow[] rows = ds.Tables[1].Select(string.Format("ACCOUNT = {0}", ar[0]));
+                    DataRow[] rows = ds.Tables[1].Select(string.Format("ACCOUNT = {0}", accounts[0]));
 
                     if (rows.Length>0 && rows[0]["CACCOUNT"] != DBNull.Value)
                     {
-                        ar[1] = rows[0]["CACCOUNT"].ToString();
+                        accounts[1] = rows[0]["CACCOUNT"].ToString();
                     }
                  }
 
@@ -55,10 +55,10 @@ namespace VALSANO.Web.SmartBudget.Services
                     string account = rowsAccount[i]["account"].ToString();
                     if (!Misc.IsStringEmpty(account))
                     {
-                        ar.Add(account);
+                        accounts.Add(account);
                     }
 				}
-                return new ServerQueryResult(ar.ToArray());
+                return new ServerQueryResult(accounts.ToArray());
             }
             catch (Exception e)
             {
