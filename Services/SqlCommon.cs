@@ -204,8 +204,8 @@ namespace VALSANO.Web.SmartBudget.Services
             string cmd = String.Format("select dbo.get_val('{0}','{1}', 0)", EscapeSqlLiteral(aObject), EscapeSqlLiteral(objectField));
             try
             {
-                object ds = SqlHelper.ExecuteScalar(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
-                return ds != null ? ds.ToString() : null;
+                object value = SqlHelper.ExecuteScalar(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString));
+                return value != null ? value.ToString() : null;
             }
             catch (Exception ex)
             {
@@ -226,8 +226,8 @@ namespace VALSANO.Web.SmartBudget.Services
             string cmd = String.Format("select dbo.get_val('{0}','{1}', 0)", EscapeSqlLiteral(aObject), EscapeSqlLiteral(objectField));
             try
             {
-                object ds = SqlHelper.ExecuteScalar(sc, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(sc.ConnectionString));
-                return ds != null ? ds.ToString() : null;
+                object value = SqlHelper.ExecuteScalar(sc, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(sc.ConnectionString));
+                return value != null ? value.ToString() : null;
             }
             catch (Exception ex)
             {
