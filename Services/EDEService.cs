@@ -100,10 +100,10 @@ namespace VALSANO.Web.SmartBudget.Services
                 // Текст первого файла
                 string text = dtFile.Rows[0]["text"].ToString();
 
-                int filesCount;
+                int resultCode;
 
                 // Хранимка вернула ненулевой код - текст содержит сообщение об ошибке
-                if (parameters[2].Value != null && int.TryParse(parameters[3].Value.ToString(), out filesCount) && filesCount > 0)
+                if (parameters[2].Value != null && int.TryParse(parameters[3].Value.ToString(), out resultCode) && resultCode > 0)
                 {
                     Logger.Error(string.Format("{0}. {1}", text, Utils.GetConnParams(connectionString)));
                     return new ServerQueryResult(null, false, text, text);
@@ -196,7 +196,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 sql = null;
 
                 // получить колонки для сетки
-                DataSet data2 = SqlHelper.ExecuteDataset(sqlConn, CommandType.StoredProcedure, "SIMPLEEOD",
+                DataSet listData = SqlHelper.ExecuteDataset(sqlConn, CommandType.StoredProcedure, "SIMPLEEOD",
                     Utils.ExtSqlCmdTimeout(connectionString), pObjCodeParam, pIsShowListParam, pTextParam);
 
                 // Закрыть соединение
@@ -204,15 +204,15 @@ namespace VALSANO.Web.SmartBudget.Services
 
                 string[] columns = pTextParam.Value.ToString().Split('&');
 
-                data2.Tables[0].TableName = columns[0];
+                listData.Tables[0].TableName = columns[0];
 
                 // Имена колнок
-                for (int i = 1, cnt = columns.Length - 1 < data2.Tables[0].Columns.Count ? columns.Length : data2.Tables[0].Columns.Count; i < cnt; i++)
+                for (int i = 1, cnt = columns.Length - 1 < listData.Tables[0].Columns.Count ? columns.Length : listData.Tables[0].Columns.Count; i < cnt; i++)
                 {
-                    data2.Tables[0].Columns[i].ColumnName = columns[i];
+                    listData.Tables[0].Columns[i].ColumnName = columns[i];
                 }
 
-                return new ServerQueryResult(Misc.SerializeAndCompress(data2), true);
+                return new ServerQueryResult(Misc.SerializeAndCompress(listData), true);
 
             }
             catch (Exception ex)
@@ -237,9 +237,9 @@ namespace VALSANO.Web.SmartBudget.Services
         /// <returns></returns>
         public static ServerQueryResult EDESaveDocuments(string connectionString, byte[] data, string objectCode)
         {
-            string hreflink = "exec SIMPLEEOD @ObjCode = @ObjCode, @isShowList = 0, @TableLinks = '#smartedelinks'";
+            string saveSql = "exec SIMPLEEOD @ObjCode = @ObjCode, @isShowList = 0, @TableLinks = '#smartedelinks'";
 
-            Logger.Debug(string.Format("Электронный прием документов: сохранение документов {0} [{1}]", hreflink, Utils.GetConnParams(connectionString)));
+            Logger.Debug(string.Format("Электронный прием документов: сохранение документов {0} [{1}]", saveSql, Utils.GetConnParams(connectionString)));
 
             SqlConnection connection = null;
             try
@@ -259,19 +259,19 @@ namespace VALSANO.Web.SmartBudget.Services
 
                 // Выполнить прием документов
                 SqlParameter pObjCodeParam = new SqlParameter("@ObjCode", (object)objectCode ?? string.Empty);
-                DataSet dt = SqlHelper.ExecuteDataset(connection, CommandType.Text, hreflink, cmdTimeout, pObjCodeParam);
+                DataSet ds = SqlHelper.ExecuteDataset(connection, CommandType.Text, saveSql, cmdTimeout, pObjCodeParam);
 
                 // Закрыть соединение
                 connection.Close();
 
-                if (dt.Tables.Count < 1)
+                if (ds.Tables.Count < 1)
                 {
                     Logger.Error(string.Format("Датасет возвращенный хранимкой электронного приема не содержит таблиц. {0}", Utils.GetConnParams(connectionString)));
                     return new ServerQueryResult(null, false, "", "Датасет возвращенный хранимкой электронного приема не содержит таблиц");
                 }
 
-                HTMLReportData dataResult = HTMLReport.GetHtmlCode(dt, connectionString);
-                dt = null;
+                HTMLReportData dataResult = HTMLReport.GetHtmlCode(ds, connectionString);
+                ds = null;
 
                 if (Misc.IsStringEmpty(dataResult.HTMLCode))
                 {
@@ -479,19 +479,19 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                DataSet tempindata = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, "select dbo.get_val_case('PROTOCOLS_EOD_0401002', 'NASTR_EOD_NAZNPLAT_TEMPLATE', 0)", Utils.ExtSqlCmdTimeout(connectionString));
-                string tempin = "0";
+                DataSet templateData = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, "select dbo.get_val_case('PROTOCOLS_EOD_0401002', 'NASTR_EOD_NAZNPLAT_TEMPLATE', 0)", Utils.ExtSqlCmdTimeout(connectionString));
+                string template = "0";
                 
-                if (tempindata.Tables.Count > 0 && tempindata.Tables[0].Rows.Count > 0 && tempindata.Tables[0].Columns.Count > 0)
+                if (templateData.Tables.Count > 0 && templateData.Tables[0].Rows.Count > 0 && templateData.Tables[0].Columns.Count > 0)
                 {
-                    tempin = tempindata.Tables[0].Rows[0][0].ToString();
+                    template = templateData.Tables[0].Rows[0][0].ToString();
                 }
                 else
                 {
                     Logger.Error(string.Format("Не удалось получить настройку разбора назначения платежка NASTR_EOD_NAZNPLAT_TEMPLATE. {0}", Utils.GetConnParams(connectionString)));
                 }
 
-                string[] parseConditions = new string[] { Utils.GetWebConfigSettingValue("ParsePaymentNote"), tempin };
+                string[] parseConditions = new string[] { Utils.GetWebConfigSettingValue("ParsePaymentNote"), template };
 
                 return new ServerQueryResult(parseConditions, true);
             }
