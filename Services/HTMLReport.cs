@@ -28,14 +28,14 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             // Tables with an XMLHeader column start a new report; following XMLColumn tables
             // attach to it, and data tables before any header form a report with header -1.
-            List<Report> H = new List<Report>();
+            List<Report> reports = new List<Report>();
             Report r = null;
             for (int i = 0; i < ds.Tables.Count; i++)
             {
                 DataTable dt = ds.Tables[i];
                 if (dt.Columns.Contains(HEADER_COLUMN_NAME_FLAG))
                 {
-                    if (r != null) H.Add(r);
+                    if (r != null) reports.Add(r);
                     r = new Report(i, new List<int>());
                     r.Result = GetResultFromTable(dt);
                 }
@@ -49,8 +49,8 @@ namespace VALSANO.Web.SmartBudget.Services
                     r.Result = Math.Max(r.Result, GetResultFromTable(dt));
                 }
             }
-            if (r != null) H.Add(r);
-            return H;
+            if (r != null) reports.Add(r);
+            return reports;
         }
 
         /// <summary>Generate html-code from raw report data</summary>
