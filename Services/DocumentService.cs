@@ -27,7 +27,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 ObjectSchema schema = new ObjectSchema();
 
                 schema.ObjectProperties = GetObjectProperties(connectionString, objectCode);
-                schema.ObjectFields = NeoGetObjectFields(connectionString, objectCode);
+                schema.ObjectFields = GetObjectFields(connectionString, objectCode);
                 schema.ObjectAliases = GetAliases(connectionString, objectCode);
                 schema.DocumentValues = GetValues(connectionString, objectCode, schema.ObjectAliases);
                 schema.SchemaTables = GetSchemaTables(connectionString, objectCode, schema.ObjectAliases);
@@ -132,7 +132,7 @@ namespace VALSANO.Web.SmartBudget.Services
         /// <param name="connectionString">Строка подключения.</param>
         /// <param name="objectCode">Код объекта.</param>
         /// <returns>DataTable с данными о полях объекта.</returns>
-        private static DataSet NeoGetObjectFields(string connectionString, string objectCode)
+        private static DataSet GetObjectFields(string connectionString, string objectCode)
         {
             string cmd = string.Format("exec GET_OBJECT_FIELDS @cObj = '{0}'", EscapeSql(objectCode));
 
@@ -579,12 +579,12 @@ namespace VALSANO.Web.SmartBudget.Services
                     }
 
 
-                    DataSet res3 = SqlHelper.ExecuteDataset(sqlConnection, CommandType.Text,
+                    DataSet objCodeData = SqlHelper.ExecuteDataset(sqlConnection, CommandType.Text,
                         string.Format("select dbo.obj_code(object) from rem1 where link ={0}", result.LN), sqlCmdTimeout);
 
-                    if (res3.Tables.Count > 0 && res3.Tables[0].Rows.Count > 0)
+                    if (objCodeData.Tables.Count > 0 && objCodeData.Tables[0].Rows.Count > 0)
                     {
-                        var resultObjCode = res3.Tables[0].Rows[0][0].ToString();
+                        var resultObjCode = objCodeData.Tables[0].Rows[0][0].ToString();
                         if (!objectCode.Equals(resultObjCode, StringComparison.InvariantCultureIgnoreCase))
                         {
                             string fullCsql = (newSave ? csql2 : csql) + string.Format(" \r\n{0}", cmd);
@@ -1115,8 +1115,8 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 var cmd = string.Format("declare @p3 int declare @reason varchar(100) set @p3=NULL exec DOC_EDIT_FLAGS @ObjCode='{0}',@link=@link,@bFlags=@p3 output,@cReason=@reason output select @p3,@reason", EscapeSql(code));
-                var prim = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), new SqlParameter("@link", link));
-                return new ServerQueryResult(prim.Tables[0].Rows[0][0].ToString(), true, prim.Tables[0].Rows[0][1].ToString(), null);
+                var flags = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, cmd, Utils.ExtSqlCmdTimeout(connectionString), new SqlParameter("@link", link));
+                return new ServerQueryResult(flags.Tables[0].Rows[0][0].ToString(), true, flags.Tables[0].Rows[0][1].ToString(), null);
             }
             catch (Exception ex)
             {
