@@ -1192,8 +1192,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 string q = "select * from dbo.getRBSaccount(" + 3 + ", '" + EscapeSql(objectCode) + "', @acc, @corr)";
                 DataSet rs = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, q, Utils.ExtSqlCmdTimeout(connectionString),
                     new SqlParameter("@acc", nAcc), new SqlParameter("@corr", nCorr));
-                var result = Misc.SerializeAndCompress(rs);
-                return new ServerQueryResult(result, true);
+                return new ServerQueryResult(Misc.SerializeAndCompress(rs), true);
             }
             catch (Exception ex)
             {
