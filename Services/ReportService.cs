@@ -34,8 +34,7 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 string FilePath = path + Path.DirectorySeparatorChar + fileName;
-                byte[] FileHash = Misc.GetHashFromFile(FilePath);
-                return FileHash;
+                return Misc.GetHashFromFile(FilePath);
             }
             catch (Exception exc)
             {
