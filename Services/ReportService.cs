@@ -349,9 +349,9 @@ namespace VALSANO.Web.SmartBudget.Services
             cmd.ExecuteNonQuery();
         }
 
-        private static void NormOtbors(bool tp, SqlConnection sc, string user, string repNum)
+        private static void NormOtbors(bool isSquery, SqlConnection sc, string user, string repNum)
         {
-            if (!tp)
+            if (!isSquery)
             {
                 //если неравно null т.е есть фильтр пользователя
                 object userFilterLink = SqlCommon.GetScalar(sc, string.Format("select top 1 link from object_var where link_self={1} and object = (select link from s_objects where code like 'QUERY_OTBORS')and users={0} order by orders desc", GetUserId(user, sc), repNum));
@@ -387,9 +387,9 @@ namespace VALSANO.Web.SmartBudget.Services
 
                 while ((userFilterLink != null) & flag)
                 {
-                    if ((!UFequalSF1(userFilterLink.ToString(), sc, repNum)) || (InvalidUF(userFilterLink.ToString(), sc, repNum)))
+                    if ((!SqueryUFequalSF(userFilterLink.ToString(), sc, repNum)) || (InvalidUF(userFilterLink.ToString(), sc, repNum)))
                     {
-                        DeleteUF1(userFilterLink.ToString(), sc);
+                        DeleteSqueryUF(userFilterLink.ToString(), sc);
                     }
                     else
                     {
@@ -404,7 +404,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 //если null т.е фильтра нет то создаем новый как копию фильтра по умолчанию репорта
                 if (userFilterLink == null)
                 {
-                    CreateUserFilter1(user, sc, repNum);
+                    CreateSqueryUserFilter(user, sc, repNum);
                 }
             }
         }
@@ -429,7 +429,7 @@ namespace VALSANO.Web.SmartBudget.Services
         }
 
         //пользовательский фильтр очень старый линк на отбор разработчика неактуален
-        private static string CreateUserFilter1(string user, SqlConnection sc, string repNum)
+        private static string CreateSqueryUserFilter(string user, SqlConnection sc, string repNum)
         {
             int Timeout = Utils.ExtSqlCmdTimeout(sc.ConnectionString);
             string user_id = GetUserId(user, sc);
@@ -459,14 +459,14 @@ namespace VALSANO.Web.SmartBudget.Services
         }
 
         //старый пользовательский фильтр удаление
-        private static void DeleteUF1(string link, SqlConnection sc)
+        private static void DeleteSqueryUF(string link, SqlConnection sc)
         {
             SqlCommon.GetScalar(sc, string.Format("create table #TEMP (link int) insert into #TEMP (link)values({0}) " +
                 " EXECUTE M_DEL_STEP 'OBJECT_VAR','LINK','#TEMP' DROP TABLE #TEMP", link));
         }
 
         //совместимость старого пользовательского фильтра
-        private static bool UFequalSF1(string link, SqlConnection sc, string repNum)
+        private static bool SqueryUFequalSF(string link, SqlConnection sc, string repNum)
         {
             bool flag = true;
             int Timeout = Utils.ExtSqlCmdTimeout(sc.ConnectionString);
@@ -700,7 +700,7 @@ namespace VALSANO.Web.SmartBudget.Services
             return incomingDS;
         }
 
-        private static DataSet GetOVR(DataSet ds, bool tp, SqlConnection sc)
+        private static DataSet GetOVR(DataSet ds, bool isSquery, SqlConnection sc)
         {
             int Timeout = Utils.ExtSqlCmdTimeout(sc.ConnectionString);
 
@@ -710,7 +710,7 @@ namespace VALSANO.Web.SmartBudget.Services
 
             foreach (DataRow dr in ds.Tables[0].Rows)
             {
-                if ((tp && dr["obj_code"].ToString().Trim() == "SQUERY_USER_OTBOR") || (!tp && dr["obj_code"].ToString().Trim().StartsWith("OTBOR_QUERY_")))
+                if ((isSquery && dr["obj_code"].ToString().Trim() == "SQUERY_USER_OTBOR") || (!isSquery && dr["obj_code"].ToString().Trim().StartsWith("OTBOR_QUERY_")))
                 {
                     link_records += dr["link"].ToString().Trim() + ",";
                 }
