@@ -418,8 +418,8 @@ namespace VALSANO.Web.SmartBudget.Services
 
             foreach (DataRow dr in tmp.Tables[0].Rows)
             {
-                DataSet tmp2 = SqlHelper.ExecuteDataset(sc, CommandType.Text, string.Format("select * from object_var_values where link_up={0}", dr["link"].ToString()), Timeout);
-                if (tmp2.Tables[0].Rows.Count == 1)
+                DataSet values = SqlHelper.ExecuteDataset(sc, CommandType.Text, string.Format("select * from object_var_values where link_up={0}", dr["link"].ToString()), Timeout);
+                if (values.Tables[0].Rows.Count == 1)
                 {
                     flag = true;
                 }
@@ -569,10 +569,10 @@ namespace VALSANO.Web.SmartBudget.Services
                 string select = SqlCommon.GetScalar(sc, string.Format(@"select object_var_values.value from object_var_values,s_objects where object_var_values.link_up = {0} and object_var_values.property=s_objects.link and s_objects.code='SQUERY_TREE_SELECT_RECORDS'", strTree));
                 if (select.ToLower().Trim() != "getmask")
                 {
-                    DataSet tmp1 = new DataSet();
+                    DataSet possibleItems = new DataSet();
                     try
                     {
-                        tmp1 = SqlHelper.ExecuteDataset(sc, CommandType.Text, select, Utils.ExtSqlCmdTimeout(sc.ConnectionString));
+                        possibleItems = SqlHelper.ExecuteDataset(sc, CommandType.Text, select, Utils.ExtSqlCmdTimeout(sc.ConnectionString));
                     }
                     catch (SqlException err)
                     {
@@ -583,8 +583,8 @@ namespace VALSANO.Web.SmartBudget.Services
                         Logger.Error(err);
                     }
 
-                    tmp1.Tables[0].TableName = "TreePossibleItems";
-                    incomingDS.Tables.Add(tmp1.Tables[0].Copy());
+                    possibleItems.Tables[0].TableName = "TreePossibleItems";
+                    incomingDS.Tables.Add(possibleItems.Tables[0].Copy());
                 }
                 else
                 {
