@@ -219,8 +219,7 @@ namespace VALSANO.Web.SmartBudget.Services
 
                         SaveGroup(sc, currGroup);
                     }
-                    string code = repCode;
-                    switch (code)
+                    switch (repCode)
                     {
                         case "DOCUMENTS_7700022":
                             repCode = "DOCUMENTS_0520713";
@@ -672,9 +671,7 @@ namespace VALSANO.Web.SmartBudget.Services
             {
                 if (variant == "null")
                 {
-                    string s = GetLastUserOtborLink(sc, link, user);
-
-                    ot1 = s;
+                    ot1 = GetLastUserOtborLink(sc, link, user);
                 }
                 else { ot1 = variant; }
 
@@ -1173,9 +1170,7 @@ namespace VALSANO.Web.SmartBudget.Services
             Logger.Debug("Получение линка на последний пользовательский отбор.  " + Utils.GetConnParams(sc.ConnectionString));
 
             string commandText = string.Format("select top 1 link from object_var where link_self={1} and (object = (select link from s_objects where code like 'QUERY_OTBORS') or object=(select link from s_objects where code like 'SQUERY_FILTER'))and users={0} order by orders desc", ReportService.GetUserId(user,sc), repNum);
-            string link = SqlCommon.GetScalar(sc, commandText);
-
-            return link;
+            return SqlCommon.GetScalar(sc, commandText);
         }
 
 		private static DataSet AddOtherDate(SqlConnection sc, string doc_code, DataSet ds)
@@ -1460,8 +1455,7 @@ namespace VALSANO.Web.SmartBudget.Services
 
 		public static string GetObjId(SqlConnection sc, string objCode)
 		{		
-            string rezult = SqlCommon.GetScalar(sc, string.Format("select dbo.obj_id('{0}')", objCode));
-            return rezult;
+            return SqlCommon.GetScalar(sc, string.Format("select dbo.obj_id('{0}')", objCode));
 		}
 
 		public static DataSet GetDS(SqlConnection sq,string strComm, params SqlParameter[] parameters)
