@@ -383,7 +383,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 "where ovt.record=ov.link and ovt.link_up=@link_up " +
                 "order by ovt.orders";
                 int timeOut = Utils.ExtSqlCmdTimeout(sc.ConnectionString);
-                group = (DataTable)SqlHelper.ExecuteDataset(sc, CommandType.Text, query, timeOut, new SqlParameter("@link_up", dt.Rows[0]["link_up"])).Tables[0].Copy();
+                group = SqlHelper.ExecuteDataset(sc, CommandType.Text, query, timeOut, new SqlParameter("@link_up", dt.Rows[0]["link_up"])).Tables[0].Copy();
             }
             else
             {
