@@ -44,7 +44,7 @@ namespace VALSANO.Web.SmartBudget.Services
             foreach (Allabex.Reports.ReportOtbor ro in rc.Otbors())
             {
               
-                    saveOtbors1(ro.SelectedLinks, ro.SelectedUserSquery.ToString(), connectionString, rc.m_user);
+                    SaveUserOtbor(ro.SelectedLinks, ro.SelectedUserSquery.ToString(), connectionString, rc.m_user);
                 
             }
 
@@ -570,8 +570,8 @@ namespace VALSANO.Web.SmartBudget.Services
                 Logger.Error("Ошибка на сервисе при выполнении m_get_print_nastr." + sqr.L);
             }
 
-            DataSet rou = Misc.UnPackData<System.Data.DataSet>(sqr.D as byte[]);
-            foreach (DataRow dr in rou.Tables[0].Rows)
+            DataSet printNastr = Misc.UnPackData<System.Data.DataSet>(sqr.D as byte[]);
+            foreach (DataRow dr in printNastr.Tables[0].Rows)
             {
                 nastinfavalue[0] = dr[0];
                 nastinfavalue[1] = dr[1];
@@ -1043,7 +1043,7 @@ namespace VALSANO.Web.SmartBudget.Services
 			return userOtbors;
 		}
 
-        private static void saveOtbors1(string links,string otbor, string connectionString,string user)
+        private static void SaveUserOtbor(string links,string otbor, string connectionString,string user)
         {
             int timeOut = Utils.ExtSqlCmdTimeout(connectionString);
             using (SqlConnection sc=new SqlConnection(connectionString))
