@@ -1247,10 +1247,10 @@ namespace VALSANO.Web.SmartBudget.Services
                 {
                     arrayValues[0] = dr["link"];
                     arrayValues[1] = dr["number"];
-                    arrayValues[2] = KSService.Lib.Comm.dateprop1(Convert.ToDateTime(dr["date"]), Convert.ToBoolean(NASTR_LONG_YEAR == "1"), Convert.ToBoolean(NASTR_MONTH_WORD == "1"));
+                    arrayValues[2] = KSService.Lib.Comm.dateprop1(Convert.ToDateTime(dr["date"]), NASTR_LONG_YEAR == "1", NASTR_MONTH_WORD == "1");
                     double dd = Convert.ToDouble(dr["summa"].ToString());
-                    arrayValues[3] = KSService.Lib.Comm.summaprop1(dd, true, Convert.ToBoolean(NASTR_PAD_KOP == "1"), Convert.ToBoolean(NASTR_SUM_SIGN == "1"));
-                    arrayValues[4] = KSService.Lib.Comm.summaprop1(dd, false, false, Convert.ToBoolean(NASTR_SUM_SIGN == "1"));
+                    arrayValues[3] = KSService.Lib.Comm.summaprop1(dd, true, NASTR_PAD_KOP == "1", NASTR_SUM_SIGN == "1");
+                    arrayValues[4] = KSService.Lib.Comm.summaprop1(dd, false, false, NASTR_SUM_SIGN == "1");
                     arrayValues[5] = dr["summa"];
                     arrayValues[6] = "1";
                     if (dr["LINE_PL"] == DBNull.Value | dr["LINE_PL"].ToString().Trim() == "")
