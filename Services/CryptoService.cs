@@ -365,19 +365,19 @@ namespace VALSANO.Web.SmartBudget.Services
                 SqlParameter pOut = new SqlParameter("@out", System.Data.SqlDbType.VarChar, 100);
                 pOut.Direction = System.Data.ParameterDirection.Output;
 
-                DataSet result1 = SqlHelper.ExecuteDataset(connectionString, CommandType.StoredProcedure, "web_sign_DocsSign", Utils.ExtSqlCmdTimeout(connectionString), pDocCode, pLinks, pOut);
+                DataSet signData = SqlHelper.ExecuteDataset(connectionString, CommandType.StoredProcedure, "web_sign_DocsSign", Utils.ExtSqlCmdTimeout(connectionString), pDocCode, pLinks, pOut);
 
                 // The result starts as a failure with a structure error. Only a dataset that
                 // yields a non-empty protocol switches it to success.
                 result.S = false;
                 result.E = "Датасет возвращенный хранимкой установки ЭЦП имеет не верную структуру.";
-                if (result1.Tables.Count < 1)
+                if (signData.Tables.Count < 1)
                 {
                     Logger.Error(String.Format("Хранимка установки ЭЦП вернула DataSet.Table.Count < 1. {0}", Utils.GetConnParams(connectionString)));
                     return result;
                 }
 
-                HTMLReportData htmlCode = HTMLReport.GetHtmlCode(result1, connectionString);
+                HTMLReportData htmlCode = HTMLReport.GetHtmlCode(signData, connectionString);
 
                 if (Misc.IsStringEmpty(htmlCode.HTMLCode))
                 {
@@ -435,7 +435,7 @@ namespace VALSANO.Web.SmartBudget.Services
             String RID = String.Format("'{0}'", Guid.NewGuid());
             // This cleanup is appended to the batch and also kept apart, so it can run on its own
             // after a failure.
-            String q2 = String.Format(" exec dbo.SYS_LINK_DELETE @RID={0}", RID);
+            String clearSysLinkSql = String.Format(" exec dbo.SYS_LINK_DELETE @RID={0}", RID);
             try
             {
                 StringBuilder q = new StringBuilder("");
@@ -446,11 +446,11 @@ namespace VALSANO.Web.SmartBudget.Services
                 {
                     q.Append(String.Format(" insert dbo.SYS_LINK (link, rid) select {0}, {1} \r\n", ToSqlNumber(link), RID));
                 }
-                q.Append(String.Format(" exec dbo.DOC_SIGN_DELETE @RID={0},@ObjCode='{1}'\r\n {2}", RID, EscapeSqlText(objCode), q2));
+                q.Append(String.Format(" exec dbo.DOC_SIGN_DELETE @RID={0},@ObjCode='{1}'\r\n {2}", RID, EscapeSqlText(objCode), clearSysLinkSql));
 
-                DataSet result1 = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, q.ToString(), Utils.ExtSqlCmdTimeout(connectionString));
+                DataSet deleteData = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, q.ToString(), Utils.ExtSqlCmdTimeout(connectionString));
 
-                HTMLReportData htmlCode = HTMLReport.GetHtmlCode(result1, connectionString);
+                HTMLReportData htmlCode = HTMLReport.GetHtmlCode(deleteData, connectionString);
 
                 if (Misc.IsStringEmpty(htmlCode.HTMLCode))
                 {
@@ -465,7 +465,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 Logger.Error(String.Format("Ошибка удаления подписей. {0}", Utils.GetConnParams(connectionString)), e);
                 // Runs the cleanup separately, because a failed batch may have stopped before its
                 // own SYS_LINK_DELETE.
-                SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, q2, Utils.ExtSqlCmdTimeout(connectionString));
+                SqlHelper.ExecuteNonQuery(connectionString, CommandType.Text, clearSysLinkSql, Utils.ExtSqlCmdTimeout(connectionString));
                 return new ServerQueryResult(null, false, "", e.Message);
             }
         }
