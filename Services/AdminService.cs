@@ -184,10 +184,10 @@ namespace VALSANO.Web.SmartBudget.Services
         {
             try
             {
-                string[] sourceCodes = Misc.UnPackData<string[]>(compressedPaths);
-                for (int i = 0; i < sourceCodes.Length; i++)
+                string[] paths = Misc.UnPackData<string[]>(compressedPaths);
+                for (int i = 0; i < paths.Length; i++)
                 {
-                    ServerQueryResult qres = PrimaryService.RemovePrimaryFile(connectionString, sourceCodes[i]);
+                    ServerQueryResult qres = PrimaryService.RemovePrimaryFile(connectionString, paths[i]);
                     if (!qres.S)
                     {
                         Logger.Error(string.Format("Ошибка удаления первичного документа. {0}. {1}", Utils.GetConnParams(connectionString), qres.L));
