@@ -250,7 +250,7 @@ namespace VALSANO.Web.SmartBudget.Services
             try
             {
                 string query;
-                string str = "";
+                string execBoLink = "";
                 if (isState)
                 {
                     query = string.Format("EXECUTE [dbo].[AccStateShow] @nLink = {0}", SqlNumber(link));
@@ -262,7 +262,7 @@ namespace VALSANO.Web.SmartBudget.Services
                     query = "SELECT ov.[link] FROM [dbo].[Object_Var] ov WHERE ov.[object] = dbo.obj_id('DOCUMENTS_ACCSTATE') AND ov.[code] = 'DOCUMENTS_EXEC_BO'";
                     DataSet t = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, query, Utils.ExtSqlCmdTimeout(connectionString));
                     if (t != null && t.Tables.Count > 0 && t.Tables[0].Rows.Count > 0)
-                        str = t.Tables[0].Rows[0][0].ToString();
+                        execBoLink = t.Tables[0].Rows[0][0].ToString();
                     query = string.Format("EXECUTE [dbo].[AccStateBOEx] @nLink = {0}", SqlNumber(link));
                 }
                 DataSet ds = SqlHelper.ExecuteDataset(connectionString, CommandType.Text, query, Utils.ExtSqlCmdTimeout(connectionString));
@@ -270,7 +270,7 @@ namespace VALSANO.Web.SmartBudget.Services
                 // On success, the fourth argument carries the looked-up link. It stays empty when
                 // isState is true or no row is found. On failure, the same position carries the
                 // error message.
-                return new ServerQueryResult(Misc.SerializeAndCompress(ds), true, "", str);
+                return new ServerQueryResult(Misc.SerializeAndCompress(ds), true, "", execBoLink);
             }
             catch (Exception exc)
             {
