@@ -11,7 +11,7 @@ using VALSANO.Web.SmartBudget.KSPrimary;
 namespace VALSANO.Web.SmartBudget.Services
 {
     /// <summary>
-    /// Настройки документов (редактор настроек клиента, часть 003): свойства настроек документа и их значения
+    /// Настройки документов (редактор настроек клиента, SmartBudget/Settings): свойства настроек документа и их значения
     /// по пользователям (0 - общие), выбор из справочных списков (REFER), автомат операций (OPERATION)
     /// и форматы. Упакованные результаты - Misc.SerializeAndCompress.
     /// </summary>
