@@ -74,7 +74,7 @@ namespace VALSANO.Web.SmartBudget.Classes
                 // The directory of the library path is passed to initialization; for the bare
                 // default name it is empty.
                 long result = ApiInit(Path.GetDirectoryName(path));
-                if (result == 0)
+                if (result == ErrorOk)
                 {
                     // One beep signals success and three signal failure; the flag is set even
                     // after a failed initialization, so no retry happens.
@@ -177,7 +177,7 @@ namespace VALSANO.Web.SmartBudget.Classes
             {
                 err = GetXMLData(realCount, sb, ref realCount);
                 // при первом вызове очищаем внутрение буферы
-                if (needFlush && err == 0 && realCount == 0)
+                if (needFlush && err == ErrorOk && realCount == 0)
                 {
                     GetApiData(0, sb, ref realCount);
                     err = ErrorSmallBuffer;
