@@ -164,8 +164,8 @@ namespace VALSANO.Web.SmartBudget.Classes
                     toolbar.ShowInToolbarList = false;
                     toolbar.Settings.AllowCustomize = DefaultableBoolean.False;
                     toolbar.Settings.AllowFloating = DefaultableBoolean.False;
-                    (toolbar as UltraToolbarBase).Settings.AllowHiding = DefaultableBoolean.False;
-                    (toolbar as UltraToolbarBase).Settings.FillEntireRow = DefaultableBoolean.True;
+                    toolbar.Settings.AllowHiding = DefaultableBoolean.False;
+                    toolbar.Settings.FillEntireRow = DefaultableBoolean.True;
                     break;
                 default:
                     toolbar.IsMainMenuBar = false;
@@ -175,8 +175,8 @@ namespace VALSANO.Web.SmartBudget.Classes
                     toolbar.ShowInToolbarList = false;
                     toolbar.Settings.AllowCustomize = DefaultableBoolean.False;
                     toolbar.Settings.AllowFloating = DefaultableBoolean.True;
-                    (toolbar as UltraToolbarBase).Settings.AllowHiding = DefaultableBoolean.False;
-                    (toolbar as UltraToolbarBase).Settings.FillEntireRow = DefaultableBoolean.False;
+                    toolbar.Settings.AllowHiding = DefaultableBoolean.False;
+                    toolbar.Settings.FillEntireRow = DefaultableBoolean.False;
                     break;
             }
             toolbar.Text = caption.Trim();
