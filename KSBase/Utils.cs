@@ -370,7 +370,7 @@ namespace VALSANO.Web.SmartBudget.KSBase
                 return null;
             }
 
-            var tool = (ultraToolbarsManager.Tools[toolKey] as ToolBase);
+            var tool = ultraToolbarsManager.Tools[toolKey];
             if (tool != null && !tool.EnabledResolved)
             {
                 ClientLogger.Debug(string.Format("Плагин выполнить невозможно - кнопка {0} заблокирована.", tool.Key));
