@@ -37,8 +37,7 @@ namespace VALSANO.Web.SmartBudget.KSBase
                 sb.AppendFormat("CREATE TABLE #{0} (", TableName);
                 foreach (string colName in m_columnTypes.Keys)
                 {
-                    string temp = m_columnTypes[colName].ToString();
-                    sb.AppendFormat("[{0}] {1},", colName.Replace("]", "]]"), temp);
+                    sb.AppendFormat("[{0}] {1},", colName.Replace("]", "]]"), m_columnTypes[colName].ToString());
                 }
                 // Removes the comma after the last column. With no columns the result is "CREATE
                 // TABLE #name ()".
