@@ -17,8 +17,7 @@ namespace VALSANO.Web.SmartBudget.KSBase
         {
             get
             {
-                OperatingSystem os = Environment.OSVersion;
-                return os.Platform == PlatformID.Win32NT;                
+                return Environment.OSVersion.Platform == PlatformID.Win32NT;                
             }
             
         }
