@@ -15,15 +15,15 @@ namespace VALSANO.Web.SmartBudget.Classes
         /// </summary>
         public object GetValue(string tblName, string colName)
         {
-            string tBlName = tblName.ToUpper();
-            string cOlName = colName.ToUpper();
+            string tableUp = tblName.ToUpper();
+            string columnUp = colName.ToUpper();
 
-            if (!ContainsKey(tBlName))
+            if (!ContainsKey(tableUp))
                 return null;
 
-            if (this[tBlName].ContainsKey(cOlName))
+            if (this[tableUp].ContainsKey(columnUp))
             {
-                return this[tBlName][cOlName];
+                return this[tableUp][columnUp];
             }
             else
             {
@@ -37,25 +37,25 @@ namespace VALSANO.Web.SmartBudget.Classes
         /// </summary>
         public void SetValue(string tblName, string colName, T value)
         {
-            string tBlName = tblName.ToUpper();
-            string cOlName = colName.ToUpper();
-            if (!ContainsKey(tBlName))
+            string tableUp = tblName.ToUpper();
+            string columnUp = colName.ToUpper();
+            if (!ContainsKey(tableUp))
             {
                 // The new inner dictionary ignores case; a table added through Add directly keeps
                 // whatever comparer it was given.
-                var temp = new Dictionary<string, T>(StringComparer.InvariantCultureIgnoreCase);
-                temp.Add(cOlName, value);
-                Add(tBlName, temp);
+                var tableColumns = new Dictionary<string, T>(StringComparer.InvariantCultureIgnoreCase);
+                tableColumns.Add(columnUp, value);
+                Add(tableUp, tableColumns);
                 return;
             }
 
-            if (this[tBlName].ContainsKey(cOlName))
+            if (this[tableUp].ContainsKey(columnUp))
             {
-                this[tBlName][cOlName] = value;
+                this[tableUp][columnUp] = value;
             }
             else
             {
-                this[tBlName].Add(cOlName, value);
+                this[tableUp].Add(columnUp, value);
             }
         }
     }
