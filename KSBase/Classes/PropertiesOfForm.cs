@@ -54,24 +54,24 @@ namespace VALSANO.Web.SmartBudget.Classes
             if (Misc.IsStringEmpty(attributes))
                 return;
 
-            XmlDocument d = new XmlDocument();
+            XmlDocument xmlDocument = new XmlDocument();
             // External entities and DTDs are not resolved while parsing the settings XML.
-            d.XmlResolver = null;
-            d.LoadXml(attributes);
+            xmlDocument.XmlResolver = null;
+            xmlDocument.LoadXml(attributes);
             StringDictionary parameters = new StringDictionary();
-            foreach (XmlNode childNode in d.ChildNodes)
+            foreach (XmlNode childNode in xmlDocument.ChildNodes)
             {
                 // Only the first top-level node is examined: the outer break leaves the loop after
                 // one node whether or not it is "attr", and only the first "form" child is read.
                 if (!childNode.Name.Equals("attr", StringComparison.InvariantCultureIgnoreCase))
                     continue;
 
-                foreach (XmlNode node2 in childNode.ChildNodes)
+                foreach (XmlNode formNode in childNode.ChildNodes)
                 {
-                    if (!node2.Name.Equals("form", StringComparison.InvariantCultureIgnoreCase))
+                    if (!formNode.Name.Equals("form", StringComparison.InvariantCultureIgnoreCase))
                         continue;
 
-                    foreach (XmlNode node in node2.ChildNodes)
+                    foreach (XmlNode node in formNode.ChildNodes)
                     {
                         // Every child of "form" must carry a "name" attribute, otherwise this
                         // throws NullReferenceException; a repeated name keeps the last value.
