@@ -61,8 +61,8 @@ namespace VALSANO.Web.SmartBudget.Classes
             StringDictionary parameters = new StringDictionary();
             foreach (XmlNode childNode in xmlDocument.ChildNodes)
             {
-                // Only the first top-level node is examined: the outer break leaves the loop after
-                // one node whether or not it is "attr", and only the first "form" child is read.
+                // Only the first top-level "attr" node is read, and in it only the first "form"
+                // child: other nodes are skipped, and the breaks leave both loops after that one.
                 if (!childNode.Name.Equals("attr", StringComparison.InvariantCultureIgnoreCase))
                     continue;
 
