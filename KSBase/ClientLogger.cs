@@ -72,12 +72,12 @@ namespace VALSANO.Web.SmartBudget.KSBase
                 XmlNode xmlNode = xmlDocument.SelectSingleNode("//logger[@name = 'SmartBudget.Logging']");
                 if (xmlNode != null)
                 {
-                    XmlNode sNode = xmlNode.SelectSingleNode("level");
-                    if (sNode != null)
+                    XmlNode levelNode = xmlNode.SelectSingleNode("level");
+                    if (levelNode != null)
                     {
                         // Nothing checks the value here. If the level element has no value
                         // attribute, this throws, and the catch below logs the error.
-                        sNode.Attributes["value"].Value = logLevel;
+                        levelNode.Attributes["value"].Value = logLevel;
                     }
                 }
                 xmlDocument.Save(configFileName);
