@@ -101,8 +101,8 @@ namespace VALSANO.Web.SmartBudget.Classes
         private static T GetDelegate<T>(IntPtr hLib, string functionName)
         {
             IntPtr addr = ScanLib.GetProcAddress(hLib, functionName);
-            object tmp = Marshal.GetDelegateForFunctionPointer(addr, typeof(T));
-            return (T)tmp;
+            object functionDelegate = Marshal.GetDelegateForFunctionPointer(addr, typeof(T));
+            return (T)functionDelegate;
         }
 
         /// <summary>
