@@ -17,8 +17,7 @@ namespace VALSANO.Web.SmartBudget.KSBase
         {
             get
             {
-                OperatingSystem os = Environment.OSVersion;
-                return os.Platform == PlatformID.Win32NT;                
+                return Environment.OSVersion.Platform == PlatformID.Win32NT;                
             }
             
         }
@@ -370,7 +369,7 @@ namespace VALSANO.Web.SmartBudget.KSBase
                 return null;
             }
 
-            var tool = (ultraToolbarsManager.Tools[toolKey] as ToolBase);
+            var tool = ultraToolbarsManager.Tools[toolKey];
             if (tool != null && !tool.EnabledResolved)
             {
                 ClientLogger.Debug(string.Format("Плагин выполнить невозможно - кнопка {0} заблокирована.", tool.Key));
