@@ -242,9 +242,6 @@ namespace VALSANO.Web.SmartBudget.Forms
                     return serverResult;
                 }
 
-                ServerQueryResult sqr = serverResult as ServerQueryResult;
-                sqr.D = sqr.D;
-
                 return serverResult;
             }
             catch (Exception ex)
