@@ -559,7 +559,7 @@ namespace VALSANO.Web.SmartBudget.Forms
             // that holds the copied document.
             var copiedDoc = (Document)((global::KSCommon.Services.ServerQueryResult)sr).D;
 
-            ClientLogger.Debug($@"Документ созданный копированием [{((DocBase)copiedDoc).Schema.ObjectCode}][{((DocBase)copiedDoc).Link}]");
+            ClientLogger.Debug($@"Документ созданный копированием [{copiedDoc.Schema.ObjectCode}][{copiedDoc.Link}]");
 
             // Создаем форму для копии документа
             var frmDocument = new FormDocument(copiedDoc, false);

@@ -64,7 +64,7 @@ namespace VALSANO.Web.SmartBudget.KSCore
 
                 // The string is expected as three parts separated by '$': certificate Id,
                 // provider, filter value.
-                var info = ((ServerQueryResult)result).D as string;
+                var info = result.D as string;
 
                 if (Misc.IsStringEmpty(info))
                 {
