@@ -1098,12 +1098,12 @@ namespace VALSANO.Web.SmartBudget.Forms
             // Documents are copied one at a time. Each finished copy raises Copied, which comes
             // back into this method and takes the next link from m_linksToCopy, until the list is
             // empty.
-            var mgr = new Document(m_docList.Schema, m_linksToCopy[0], m_docList);
+            var docToCopy = new Document(m_docList.Schema, m_linksToCopy[0], m_docList);
             // The link is removed before the copy starts, so when the Copied callback re-enters
             // this method it sees the list already shortened and moves on to the next link.
             m_linksToCopy.RemoveAt(0);
-            mgr.Copied += CopyToDraftCompleted;
-            mgr.CopyToDraftAsync(m_prevLinkCopyMode);
+            docToCopy.Copied += CopyToDraftCompleted;
+            docToCopy.CopyToDraftAsync(m_prevLinkCopyMode);
         }
 
         private void contextMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
