@@ -723,8 +723,8 @@ namespace VALSANO.Web.SmartBudget.Forms
             m_statusManager.ShowProgress = false;
 
             var res = e.Result as global::KSCommon.Services.ServerResult;
-            var oQ = res as global::KSCommon.Services.ServerQueryResult;
-            var report = oQ == null ? "" : oQ.D as string;
+            var queryResult = res as global::KSCommon.Services.ServerQueryResult;
+            var report = queryResult == null ? "" : queryResult.D as string;
 
             if (!Misc.IsStringEmpty(report))
             {
