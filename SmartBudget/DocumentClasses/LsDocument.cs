@@ -97,7 +97,7 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
         {
             string aliasBd = Schema.ResolveAlias("1");
             int rowCount = GetRowCount(aliasBd);
-            List<string[]> aAV = new List<string[]>();
+            List<string[]> accounts = new List<string[]>();
             MultiRowCoord mrc = new MultiRowCoord(aliasBd, "");
             for (int i = 0; i < rowCount; i++)
             {
@@ -112,9 +112,9 @@ namespace VALSANO.Web.SmartBudget.DocumentClasses
                 string corr = GetText(mrc);
                 corr = Misc.IsStringEmpty(corr) ? "NULL" : corr;
 
-                aAV.Add(new string[] { account, baccount, corr });
+                accounts.Add(new string[] { account, baccount, corr });
             }
-            return aAV.ToArray();
+            return accounts.ToArray();
         }
 
         private void EvaluateDoWork(object sender, DoWorkEventArgs e)
