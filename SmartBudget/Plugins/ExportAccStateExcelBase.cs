@@ -23,9 +23,9 @@ namespace VALSANO.Web.SmartBudget.Plugins
     public class ExportAccStateExcelBase
     {
         /// <summary>
-        /// m_code selects the export definition, and only checked rows are exported.
+        /// code selects the export definition, and only checked rows are exported.
         /// </summary>
-        protected static Object Exec(UltraGrid ultraGrid, string m_code, global::KSCommon.ExcelPrintParams data)
+        protected static Object Exec(UltraGrid ultraGrid, string code, global::KSCommon.ExcelPrintParams data)
         {
             // An empty grid is rejected before the code is checked, so its message comes first.
             if (ultraGrid.Rows.Count == 0)
@@ -35,7 +35,7 @@ namespace VALSANO.Web.SmartBudget.Plugins
                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return null;
             }
-            if (Misc.IsStringEmpty(m_code))
+            if (Misc.IsStringEmpty(code))
             {
                 ClientLogger.Error("Нет указан код экспорта");
                 MessageBox.Show("Некорректные параметры вызова модуля.", "Ошибка",
@@ -46,11 +46,11 @@ namespace VALSANO.Web.SmartBudget.Plugins
             {
                 // The exporter's result is returned to the caller; after a failure the method
                 // returns null.
-                return CommonUtils.ExportExcel(ultraGrid, m_code, "checked", data);
+                return CommonUtils.ExportExcel(ultraGrid, code, "checked", data);
             }
             catch (Exception ex)
             {
-                ClientLogger.Error(string.Format("Ошибка при выводе {0} в Excel. ", m_code), ex);
+                ClientLogger.Error(string.Format("Ошибка при выводе {0} в Excel. ", code), ex);
                 MessageBox.Show("Не удалость вывести данные в Excel.", "Ошибка",
                     MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
