@@ -14,7 +14,7 @@ namespace VALSANO.Web.SmartBudget.Plugins
         /// <summary>
         /// code selects the marker set used by the analytics dialog.
         /// </summary>
-        protected static Object Exec(string selectedLinks, FormDocList docList, string code)
+        protected static Object Exec(string selectedLinks, FormDocList formDocList, string code)
         {
             string[] links = null;
 
@@ -44,7 +44,7 @@ namespace VALSANO.Web.SmartBudget.Plugins
                 return null;
             }
 
-            docList.LoadDocumentListFromServer();
+            formDocList.LoadDocumentListFromServer();
             return null;
         }
     }
