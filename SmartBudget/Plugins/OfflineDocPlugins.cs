@@ -840,20 +840,20 @@ namespace VALSANO.Web.SmartBudget.Plugins
             Hashtable resGroups = GetKeyGroups(resultData.Rows);
 
             // Проверить, что все строки в результирующем имеют нужную длинну и соответствуют старым строкам
-            foreach (DictionaryEntry curRow in resGroups)
+            foreach (DictionaryEntry group in resGroups)
             {
-                List<DataRow> list = (List<DataRow>)curRow.Value;
-                if (prevGroups.ContainsKey(curRow.Key))
+                List<DataRow> list = (List<DataRow>)group.Value;
+                if (prevGroups.ContainsKey(group.Key))
                 {
-                    List<DataRow> tgtList = (List<DataRow>)prevGroups[curRow.Key];
+                    List<DataRow> prevList = (List<DataRow>)prevGroups[group.Key];
 
                     foreach (DataRow resRow in list)
                     {
                         foreach (string curCaption in curColumns)
                         {
-                            // Every row in a group copies from tgtList[0] only. The other old rows
+                            // Every row in a group copies from prevList[0] only. The other old rows
                             // with that key do not contribute values.
-                            resRow[curCaption] = tgtList[0][curCaption];
+                            resRow[curCaption] = prevList[0][curCaption];
                         }
                     }
                 }
@@ -867,11 +867,11 @@ namespace VALSANO.Web.SmartBudget.Plugins
             }
 
             // Для групп, которых не оказалось в результирующей таблице необходимо и их добавить
-            foreach (DictionaryEntry curRow in prevGroups)
+            foreach (DictionaryEntry group in prevGroups)
             {
-                if (!resGroups.ContainsKey(curRow.Key))
+                if (!resGroups.ContainsKey(group.Key))
                 {
-                    List<DataRow> list = (List<DataRow>)curRow.Value;
+                    List<DataRow> list = (List<DataRow>)group.Value;
                     foreach (DataRow resRow in list)
                     {
                         resultData.Rows.Add(resRow.ItemArray);
