@@ -559,7 +559,7 @@ namespace VALSANO.Web.SmartBudget.Forms
             // that holds the copied document.
             var copiedDoc = (Document)((global::KSCommon.Services.ServerQueryResult)sr).D;
 
-            ClientLogger.Debug($@"Документ созданный копированием [{((DocBase)copiedDoc).Schema.ObjectCode}][{((DocBase)copiedDoc).Link}]");
+            ClientLogger.Debug($@"Документ созданный копированием [{copiedDoc.Schema.ObjectCode}][{copiedDoc.Link}]");
 
             // Создаем форму для копии документа
             var frmDocument = new FormDocument(copiedDoc, false);
@@ -723,8 +723,8 @@ namespace VALSANO.Web.SmartBudget.Forms
             m_statusManager.ShowProgress = false;
 
             var res = e.Result as global::KSCommon.Services.ServerResult;
-            var oQ = res as global::KSCommon.Services.ServerQueryResult;
-            var report = oQ == null ? "" : oQ.D as string;
+            var queryResult = res as global::KSCommon.Services.ServerQueryResult;
+            var report = queryResult == null ? "" : queryResult.D as string;
 
             if (!Misc.IsStringEmpty(report))
             {
@@ -1098,12 +1098,12 @@ namespace VALSANO.Web.SmartBudget.Forms
             // Documents are copied one at a time. Each finished copy raises Copied, which comes
             // back into this method and takes the next link from m_linksToCopy, until the list is
             // empty.
-            var mgr = new Document(m_docList.Schema, m_linksToCopy[0], m_docList);
+            var docToCopy = new Document(m_docList.Schema, m_linksToCopy[0], m_docList);
             // The link is removed before the copy starts, so when the Copied callback re-enters
             // this method it sees the list already shortened and moves on to the next link.
             m_linksToCopy.RemoveAt(0);
-            mgr.Copied += CopyToDraftCompleted;
-            mgr.CopyToDraftAsync(m_prevLinkCopyMode);
+            docToCopy.Copied += CopyToDraftCompleted;
+            docToCopy.CopyToDraftAsync(m_prevLinkCopyMode);
         }
 
         private void contextMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
