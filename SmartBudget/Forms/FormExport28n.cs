@@ -128,16 +128,16 @@ namespace VALSANO.Web.SmartBudget.Forms
                                                         notCreateEmptyFiles = uceNotCreateEmpty.Checked ? "1" : "0",
                                                         documentTypes = new string[] {}
                                                     };
-            List<string> docList = new List<string>();
+            List<string> documentTypes = new List<string>();
             if (uceDocumentType1.Checked)
             {
-                docList.Add("1");
+                documentTypes.Add("1");
             }
             if (uceDocumentType5.Checked)
             {
-                docList.Add("5");
+                documentTypes.Add("5");
             }
-            exportParameters.documentTypes = docList.ToArray();
+            exportParameters.documentTypes = documentTypes.ToArray();
             exportParameters.selectionNames = new[] {"счета бюджета", "ИМНС", "ОКАТО", "доходов"};
             // The rowFilters and selectionNames arrays, the links array and the editors array
             // below must stay the same length and in the same order. GetSelectionLinks and
