@@ -256,10 +256,10 @@ namespace VALSANO.Web.SmartBudget.Forms
                 IParser parser = ParserBuilder.GetParser(m_fileName);
 
                 // создаем временную таблицу в которой будут находиться построчно данные из файла
-                string fileContent = parser.SqlScriptCreate;
+                string createScript = parser.SqlScriptCreate;
                     // The file-name table is created after the parser's own temp tables so that
                     // the insert appended to fileScript below has a table to write into.
-                    fileContent += "\r\n create table #eod_filename ([filename] varchar(100))";
+                    createScript += "\r\n create table #eod_filename ([filename] varchar(100))";
 
                 // заполняем временную таблицу - вместе с ней заполняем другую временную таблицу
                 string fileScript = parser.SqlScriptInsert;
@@ -268,7 +268,7 @@ namespace VALSANO.Web.SmartBudget.Forms
                 // its directory is stored.
                 fileScript += string.Format("\r\n insert #eod_filename ([filename]) values ('{0}')", Path.GetFileName(m_fileName).Replace("'", "''")); // добавляет имя файла
                 // приклеиваем к схеме документа
-                m_script = string.Format("{0}{3}{1}{3}{2}", m_docList.Schema.TableSchemas.SqlScriptCreate, fileContent, fileScript, Environment.NewLine);
+                m_script = string.Format("{0}{3}{1}{3}{2}", m_docList.Schema.TableSchemas.SqlScriptCreate, createScript, fileScript, Environment.NewLine);
 
                 // запрашиваем список документов на сервере
                 ServerGetResult sgr = ServiceWrapper.GetService(SmartClientSettings.ConnectionString);
