@@ -565,16 +565,16 @@ namespace VALSANO.Web.SmartBudget.Forms
                 return;
             }
 
-            var sr = e.Result as string;
+            var report = e.Result as string;
             SetButtonsState(true);
 
-            if (Misc.IsStringEmpty(sr))
+            if (Misc.IsStringEmpty(report))
             {
                 MessageBox.Show("Ошибка удаления ЭЦП документа(ов).", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 return;
             }
 
-            var printForm = new FormPrint(sr) { Text = "Удаление ЭЦП" };
+            var printForm = new FormPrint(report) { Text = "Удаление ЭЦП" };
             printForm.ShowDialog();
 
             ClientLogger.Debug("Подписи документов успешно удалены.");
