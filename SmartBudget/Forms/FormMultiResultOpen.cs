@@ -16,7 +16,7 @@ namespace VALSANO.Web.SmartBudget.Forms
         /// Running bottom edge of the layout; starts below the label, which ends at y = 65.
         /// </summary>
         private int lastTop = 65;
-        private int br = 20;
+        private int spacing = 20;
         private int type;
         public FormMultiResultOpen()
         {
@@ -31,7 +31,7 @@ namespace VALSANO.Web.SmartBudget.Forms
         }
 
         /// <summary>
-        /// Each button takes 3 * br = 60 pixels of height, so with two books lastTop ends at 185
+        /// Each button takes 3 * spacing = 60 pixels of height, so with two books lastTop ends at 185
         /// and the form height becomes 185 + 40 = 225.
         /// </summary>
         private void FormMultiResultOpen_Load(object sender, EventArgs e)
@@ -42,17 +42,17 @@ namespace VALSANO.Web.SmartBudget.Forms
                 c++;
                 createBtn(x, c);
             }
-            this.Height = lastTop + br * 2;
+            this.Height = lastTop + spacing * 2;
         }
 
         private void createBtn(string nameBook, int numBook)
         {
             Button b = new Button();
-            b.Top = lastTop + br;
-            b.Height = br * 2;
-            b.Width = this.Width - br;
+            b.Top = lastTop + spacing;
+            b.Height = spacing * 2;
+            b.Width = this.Width - spacing;
             b.Left = 10;
-            lastTop += br * 3;
+            lastTop += spacing * 3;
             b.Text = string.Format("Книга {0}", numBook);
             b.Tag = nameBook;
             b.Click += new EventHandler(openBook);
