@@ -27,8 +27,7 @@ namespace VALSANO.Web.SmartBudget.Plugins
             {
                 Multiselect = false
             };
-            DialogResult dr = open.ShowDialog();
-            if (dr == DialogResult.OK)
+            if (open.ShowDialog() == DialogResult.OK)
             {
                 // The true flag is passed through to the load form unchanged.
                 FormEDE formEDE = new FormEDE(open.FileName, list, true);
