@@ -159,9 +159,8 @@ namespace VALSANO.Web.SmartBudget.Settings
                 {
                     break;
                 }
-                UltraTreeNode newNode = new UltraTreeNode(curInd.ToString(), propArr[curInd][1]);
-                newNode.Tag = propArr[curInd];
-                UltraTreeNode node = newNode;
+                UltraTreeNode node = new UltraTreeNode(curInd.ToString(), propArr[curInd][1]);
+                node.Tag = propArr[curInd];
                 parentNode.Nodes.Add(node);
                 // Recurse before moving on, because a child's own children come straight after it
                 // in the array.
@@ -221,9 +220,8 @@ namespace VALSANO.Web.SmartBudget.Settings
                 while (i < m_operData[2].Length)
                 {
                     string[] row = m_operData[2][i];
-                    UltraTreeNode newNode = new UltraTreeNode(i.ToString(), row[1]);
-                    newNode.Tag = row;
-                    UltraTreeNode node = newNode;
+                    UltraTreeNode node = new UltraTreeNode(i.ToString(), row[1]);
+                    node.Tag = row;
                     node.Override.NodeAppearance.Image = image;
                     tree.Nodes.Add(node);
                     // AddSubTree returns the index of the next root operation. The loop therefore
@@ -593,9 +591,8 @@ namespace VALSANO.Web.SmartBudget.Settings
                 if (!hasOperation
                     || MessageBox.Show("В документе операция уже присутствует. Добавить еще?", "Внимание", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
-                    UltraTreeNode newNode = new UltraTreeNode(operRow[1]);
-                    newNode.Tag = operRow;
-                    UltraTreeNode node = newNode;
+                    UltraTreeNode node = new UltraTreeNode(operRow[1]);
+                    node.Tag = operRow;
                     node.Override.NodeAppearance.Image = AssemblyHandler.GetImage("operation");
                     m_operTree.Nodes.Add(node);
                     m_insertedNode = node;
@@ -759,9 +756,8 @@ namespace VALSANO.Web.SmartBudget.Settings
                 }
                 else
                 {
-                    UltraTreeNode node2 = new UltraTreeNode(new System.Random().Next().ToString(), m_newCondText);
-                    node2.Override.NodeAppearance.Image = AssemblyHandler.GetImage("script");
-                    newNode = node2;
+                    newNode = new UltraTreeNode(new System.Random().Next().ToString(), m_newCondText);
+                    newNode.Override.NodeAppearance.Image = AssemblyHandler.GetImage("script");
                     condRow[1] = m_newCondText;
                     condRow[2] = "AUTO_EXPR";
                     // A null parent link is kept in the row. The saved parent comes from the tree
