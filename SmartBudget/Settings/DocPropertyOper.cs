@@ -922,8 +922,7 @@ namespace VALSANO.Web.SmartBudget.Settings
             // Operations are swapped by their number prefix as well as their position. For
             // example, moving "2 - A" down past "3 - B" gives "3- A" and "2- B", because the
             // trimmed number is joined back with '-' without its spaces.
-            string caclCur = node1.Text;
-            string[] splitCur = caclCur.Split('-');
+            string[] splitCur = node1.Text.Split('-');
             int calCurInd = int.Parse(splitCur[0].Trim());
             if (downMove)
             {
@@ -947,8 +946,7 @@ namespace VALSANO.Web.SmartBudget.Settings
             {
                 return false;
             }
-            string calcNode2 = node2.Text;
-            string[] splitNode2 = calcNode2.Split('-');
+            string[] splitNode2 = node2.Text.Split('-');
             int calcNode2Ind = int.Parse(splitNode2[0].Trim());
             splitCur[0] = calcNode2Ind.ToString();
             node1.Text = string.Join("-", splitCur);
