@@ -569,7 +569,7 @@ namespace VALSANO.Web.SmartBudget.Settings
                     maxInd = int.Parse(lastChild[0].Trim());
                 }
 
-                string[] operRow = new string[7];
+                string[] operRow = new string[m_tagLength];
                 string opText = string.Format("{0} {1}", closeCode, selectStr);
                 operRow[0] = "";
                 // Operation text has the form "N - code name". ReorderOperations, FinallyDelete
@@ -714,7 +714,7 @@ namespace VALSANO.Web.SmartBudget.Settings
                     isNew = !"OPERATION".Equals(res[2], System.StringComparison.InvariantCultureIgnoreCase)
                     || node.Nodes.Count != 0;
                 }
-                string[] condRow = new string[7];
+                string[] condRow = new string[m_tagLength];
                 // Temporary ids end in "new". GetConditionChecked relies on this to skip the
                 // server lookup for unsaved elements.
                 condRow[0] = string.Format("{0}new", new System.Random().Next());
