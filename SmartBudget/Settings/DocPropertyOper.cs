@@ -1081,14 +1081,14 @@ namespace VALSANO.Web.SmartBudget.Settings
             errorMessage = "";
             foreach (UltraTreeNode node in m_operTree.Nodes)
             {
-                UltraTreeNode node2;
-                if (CheckBranch(node, out node2, out errorMessage))
+                UltraTreeNode errNode;
+                if (CheckBranch(node, out errNode, out errorMessage))
                 {
                     continue;
                 }
                 // The first invalid node is selected, so the user sees where the check failed.
-                m_operTree.ActiveNode = node2;
-                node2.Selected = true;
+                m_operTree.ActiveNode = errNode;
+                errNode.Selected = true;
                 return false;
             }
             return true;
