@@ -101,8 +101,8 @@ namespace VALSANO.Web.SmartBudget.Settings
             /// тестируем настройку
             if (!String.IsNullOrEmpty(m_parametres[3].Trim()))
             {
-                FormDocumentSettingsRefer selBalances = new FormDocumentSettingsRefer(this);
-                selBalances.ShowDialog();
+                FormDocumentSettingsRefer referForm = new FormDocumentSettingsRefer(this);
+                referForm.ShowDialog();
             }
             else
             {
