@@ -378,7 +378,7 @@ namespace VALSANO.Web.SmartBudget.Settings
             foreach (var row in rows) set.Add(m_referGrid.Rows.GetRowWithListIndex(m_referTable.Rows.IndexOf(row)).Index, row);
 
             bool nextIsFound = false;
-            bool clArchived = false;
+            bool found = false;
             int indLast = m_referGrid.ActiveRow.Index;
             int indNextForSearch = -1;
             int indPrevForSearch = -1;
@@ -403,7 +403,7 @@ namespace VALSANO.Web.SmartBudget.Settings
                 if (String.IsNullOrEmpty(param[2]))
                 {
                     index = (int)set.GetKey(0);
-                    clArchived = true;
+                    found = true;
                 }
                 else
                 {
@@ -413,9 +413,9 @@ namespace VALSANO.Web.SmartBudget.Settings
                 if (index >= 0)
                 {
                     m_referGrid.ActiveRow = m_referGrid.Rows[index];
-                    clArchived = true;
+                    found = true;
                 }
-                return clArchived;
+                return found;
             }
             if ("selectButton".Equals(param[0], StringComparison.InvariantCultureIgnoreCase))
             {
@@ -433,17 +433,17 @@ namespace VALSANO.Web.SmartBudget.Settings
                     from = 0;
                     to = indPrevForSearch + 1;
                 }
-                clArchived = from < to;
+                found = from < to;
                 // Once the flag is set, it is not cleared by a later search that marks nothing.
-                m_dataHasChanged = m_dataHasChanged || clArchived;
+                m_dataHasChanged = m_dataHasChanged || found;
                 for (int i = from; i < to; i++)
                 {
                     int ind = (int)set.GetKey(i);
                     m_referGrid.Rows[ind].Cells[m_chColIndex].Value = "True";
                 }
-                return clArchived;
+                return found;
             }
-            return clArchived;
+            return found;
         }
         #endregion
         /// <span class="code-SummaryComment"><summary></span>
