@@ -159,9 +159,8 @@ namespace VALSANO.Web.SmartBudget.Settings
                 {
                     break;
                 }
-                UltraTreeNode newNode = new UltraTreeNode(curInd.ToString(), propArr[curInd][1]);
-                newNode.Tag = propArr[curInd];
-                UltraTreeNode node = newNode;
+                UltraTreeNode node = new UltraTreeNode(curInd.ToString(), propArr[curInd][1]);
+                node.Tag = propArr[curInd];
                 parentNode.Nodes.Add(node);
                 // Recurse before moving on, because a child's own children come straight after it
                 // in the array.
@@ -221,9 +220,8 @@ namespace VALSANO.Web.SmartBudget.Settings
                 while (i < m_operData[2].Length)
                 {
                     string[] row = m_operData[2][i];
-                    UltraTreeNode newNode = new UltraTreeNode(i.ToString(), row[1]);
-                    newNode.Tag = row;
-                    UltraTreeNode node = newNode;
+                    UltraTreeNode node = new UltraTreeNode(i.ToString(), row[1]);
+                    node.Tag = row;
                     node.Override.NodeAppearance.Image = image;
                     tree.Nodes.Add(node);
                     // AddSubTree returns the index of the next root operation. The loop therefore
@@ -571,7 +569,7 @@ namespace VALSANO.Web.SmartBudget.Settings
                     maxInd = int.Parse(lastChild[0].Trim());
                 }
 
-                string[] operRow = new string[7];
+                string[] operRow = new string[m_tagLength];
                 string opText = string.Format("{0} {1}", closeCode, selectStr);
                 operRow[0] = "";
                 // Operation text has the form "N - code name". ReorderOperations, FinallyDelete
@@ -593,9 +591,8 @@ namespace VALSANO.Web.SmartBudget.Settings
                 if (!hasOperation
                     || MessageBox.Show("В документе операция уже присутствует. Добавить еще?", "Внимание", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
-                    UltraTreeNode newNode = new UltraTreeNode(operRow[1]);
-                    newNode.Tag = operRow;
-                    UltraTreeNode node = newNode;
+                    UltraTreeNode node = new UltraTreeNode(operRow[1]);
+                    node.Tag = operRow;
                     node.Override.NodeAppearance.Image = AssemblyHandler.GetImage("operation");
                     m_operTree.Nodes.Add(node);
                     m_insertedNode = node;
@@ -717,7 +714,7 @@ namespace VALSANO.Web.SmartBudget.Settings
                     isNew = !"OPERATION".Equals(res[2], System.StringComparison.InvariantCultureIgnoreCase)
                     || node.Nodes.Count != 0;
                 }
-                string[] condRow = new string[7];
+                string[] condRow = new string[m_tagLength];
                 // Temporary ids end in "new". GetConditionChecked relies on this to skip the
                 // server lookup for unsaved elements.
                 condRow[0] = string.Format("{0}new", new System.Random().Next());
@@ -759,9 +756,8 @@ namespace VALSANO.Web.SmartBudget.Settings
                 }
                 else
                 {
-                    UltraTreeNode node2 = new UltraTreeNode(new System.Random().Next().ToString(), m_newCondText);
-                    node2.Override.NodeAppearance.Image = AssemblyHandler.GetImage("script");
-                    newNode = node2;
+                    newNode = new UltraTreeNode(new System.Random().Next().ToString(), m_newCondText);
+                    newNode.Override.NodeAppearance.Image = AssemblyHandler.GetImage("script");
                     condRow[1] = m_newCondText;
                     condRow[2] = "AUTO_EXPR";
                     // A null parent link is kept in the row. The saved parent comes from the tree
@@ -926,8 +922,7 @@ namespace VALSANO.Web.SmartBudget.Settings
             // Operations are swapped by their number prefix as well as their position. For
             // example, moving "2 - A" down past "3 - B" gives "3- A" and "2- B", because the
             // trimmed number is joined back with '-' without its spaces.
-            string caclCur = node1.Text;
-            string[] splitCur = caclCur.Split('-');
+            string[] splitCur = node1.Text.Split('-');
             int calCurInd = int.Parse(splitCur[0].Trim());
             if (downMove)
             {
@@ -951,8 +946,7 @@ namespace VALSANO.Web.SmartBudget.Settings
             {
                 return false;
             }
-            string calcNode2 = node2.Text;
-            string[] splitNode2 = calcNode2.Split('-');
+            string[] splitNode2 = node2.Text.Split('-');
             int calcNode2Ind = int.Parse(splitNode2[0].Trim());
             splitCur[0] = calcNode2Ind.ToString();
             node1.Text = string.Join("-", splitCur);
@@ -1087,14 +1081,14 @@ namespace VALSANO.Web.SmartBudget.Settings
             errorMessage = "";
             foreach (UltraTreeNode node in m_operTree.Nodes)
             {
-                UltraTreeNode node2;
-                if (CheckBranch(node, out node2, out errorMessage))
+                UltraTreeNode errNode;
+                if (CheckBranch(node, out errNode, out errorMessage))
                 {
                     continue;
                 }
                 // The first invalid node is selected, so the user sees where the check failed.
-                m_operTree.ActiveNode = node2;
-                node2.Selected = true;
+                m_operTree.ActiveNode = errNode;
+                errNode.Selected = true;
                 return false;
             }
             return true;
