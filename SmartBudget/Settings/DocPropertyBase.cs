@@ -11,47 +11,47 @@ using VALSANO.Web.SmartBudget.KSBase;
 
 namespace VALSANO.Web.SmartBudget.Settings
 {
-    /// <span class="code-SummaryComment"><summary></span>
+    /// <summary>
     /// Базовый класс для типов настроек
-    /// <span class="code-SummaryComment"></summary></span>
+    /// </summary>
     public abstract class DocPropertyBase : IDocumentProperty, IGetable, ILoadResult
     {
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Описание свойства при описании типа как массива строк
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         private string[] m_pDescr;
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Ссылка на отображаемое значение свойства (в том числе для сохранения от дилога выбора значений)
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         protected string m_propValue = "";
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Индикатор наличия моификаций настройки (при работе с формой выбора, после сохранения) 
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         protected bool m_dataHasChanged = false;
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Результат загрузки данных с сервера через Web-сервис
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         public ServerResult LoadResult { get; set; }
         #region IDocumentProperty интерфейс
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод загрузка данных типа при выборке через Web-сервис с клиента
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>Результат загрузки</returns></span>
+        /// </summary>
+        /// <returns>Результат загрузки</returns>
         public abstract ServerResult GetFromWebService(KSSmartService service);
         public abstract void ShowEditForm();
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод сброса пользовательских настроек
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>ServerResult</returns></span>
+        /// </summary>
+        /// <returns>ServerResult</returns>
         public abstract ServerResult ResetUserProperty();
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод сброся всех настроек для данного документа
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>ServerResult</returns></span>
+        /// </summary>
+        /// <returns>ServerResult</returns>
         public abstract ServerResult ResetAll();
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Произошло ли изменение свойства
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         public bool DataChanged { get { return m_dataHasChanged; } }
         #endregion
         /// <summary>
@@ -63,9 +63,9 @@ namespace VALSANO.Web.SmartBudget.Settings
         {
             PropertyDescription = propDesc;
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Строковый значение свойства для отображения
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         public string DisplayValue
         {
             get
@@ -76,9 +76,9 @@ namespace VALSANO.Web.SmartBudget.Settings
                 return m_propValue;
             }
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод подсчета значения свойства для отображения
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         protected abstract void CalcPropertyValue();
         #region IGetable интерфейс
         public bool IsUserProperty
@@ -90,10 +90,10 @@ namespace VALSANO.Web.SmartBudget.Settings
                 return !String.IsNullOrEmpty(PropertyDescription[3]);
             }
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Параметр из массива настройки: разрешен ли сброс свойства
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>true/false</returns></span>
+        /// </summary>
+        /// <returns>true/false</returns>
         public bool AllowResetAll
         {
             get
@@ -120,9 +120,9 @@ namespace VALSANO.Web.SmartBudget.Settings
                 return PropertyDescription[1];
             }
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Описание свойства (как массивом строк)
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         public string[] PropertyDescription
         {
             get { return m_pDescr; }

@@ -21,47 +21,47 @@ namespace VALSANO.Web.SmartBudget.Settings
     /// </summary>
     public class DocPropertyRefer : DocPropertyBase
     {
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Минимальное число параметров дл вызова методов для получения данных через Web-сервис
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         const int m_baseLength = 5;
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Код настройки
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         private readonly string m_settingCode = "";
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Объект работы с пользователями при настройке документов
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         private readonly DocumentSettingsUsers m_users;
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Параметры для выполнения функций на Web-сервисе
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         private readonly string[] m_parametres;
         private UltraGrid m_referGrid;
         private DataTable m_referTable;
         private string[][][] m_gridData;
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Число видимых (видимых не только в грид, но и видимых hidden в случае refer
         /// колонок. Опеределяются при инициализации
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         private int m_visibleColCount;
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Индекс колонки с чеками
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         private int m_chColIndex = -1;
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Индекс колонки со скрытыми данными
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         private int m_hideColIndex = -1;
         private int m_checkedElemIndex = -1;
         private string[] m_selectFormat;
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Массив с ключами выделенных элементов
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         private string[] m_checkedList;
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Справочник, связанные  с атрибутом
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         private string m_dictName = "";
         private List<string[]> m_sortParams;
         private List<string[]> m_totalParams;
@@ -111,10 +111,10 @@ namespace VALSANO.Web.SmartBudget.Settings
         }
         #endregion
         #region Методы RefersProperty
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод построения грида для сохраниения данных
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>true/false</returns></span>
+        /// </summary>
+        /// <returns>true/false</returns>
         private bool BuildGrid()
         {
             // The four slots are filled by the helpers: visible column count, check column index,
@@ -131,10 +131,10 @@ namespace VALSANO.Web.SmartBudget.Settings
             m_checkedElemIndex = res[3];
             return ok;
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод отображения данных
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>true/false</returns></span>
+        /// </summary>
+        /// <returns>true/false</returns>
         public bool RenderData(UltraGrid grid, DataTable table)
         {
             ClientLogger.Debug("Отображаем грид данных типа REFER");
@@ -147,9 +147,9 @@ namespace VALSANO.Web.SmartBudget.Settings
             m_totalParams = DefaultFieldOrder();
             return true;
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод для снимания выделения с предыдущего отмеченного (радио-баттоном) элемента
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         public void UncheckPrev(int clickIndex)
         {
             // The checked row is kept by its place in the table (ListIndex), which sorting the grid
@@ -167,12 +167,12 @@ namespace VALSANO.Web.SmartBudget.Settings
             m_checkedElemIndex = clickListIndex;
         }
         #region Сабж для формирования строки Value для записи (сохранения) результата
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Отображает столбцы с вспомогательной информацией о выбранных записях
         /// для десктоп-реализации - это колонка с текстом Value для отображения
         /// для ASP-реализации - это колонка с Hidden-данными для отображения
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>Массив ключей выделенных элементов</returns></span>
+        /// </summary>
+        /// <returns>Массив ключей выделенных элементов</returns>
         private string[] GetCheckedForSave()
         {
             var selRows = new List<UltraGridRow>();
@@ -204,9 +204,9 @@ namespace VALSANO.Web.SmartBudget.Settings
         }
         #endregion
         #region Сабж для обработки диалога сортировки
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Отображение столбцов в том порядке, в каком они отображаются в грид
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         private List<string[]> DefaultFieldOrder()
         {
             var result = new List<string[]>();
@@ -223,10 +223,10 @@ namespace VALSANO.Web.SmartBudget.Settings
                 }
             return result;
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод отображения диалога сортировки
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>true/false</returns></span>
+        /// </summary>
+        /// <returns>true/false</returns>
         public bool ShowSortForm()
         {
             ClientLogger.Debug("Отображаем форму сортировки");
@@ -238,9 +238,9 @@ namespace VALSANO.Web.SmartBudget.Settings
             }
             return false;
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Сортировка грида по параметрам, полученным из диалога сортировки
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         public void SortGrid()
         {
             if (m_sortParams == null)
@@ -273,9 +273,9 @@ namespace VALSANO.Web.SmartBudget.Settings
         }
         #endregion
         #region Сабж для обработки диалога подсчета итогов
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод отображения диалога подсчета итогов
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         public void ShowTotalForm()
         {
             ClientLogger.Debug("Отображаем форму подсчета итогов");
@@ -306,12 +306,12 @@ namespace VALSANO.Web.SmartBudget.Settings
         }
         #endregion
         #region Сабж для обработки диалога поиска
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод отображения диалога поиска. Обрабатывает результат диалога.
         /// При вызове метода если this.m_searchParams == null, параметры п
         /// </br>ридагаются по умолчанию
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>true/false</returns></span>
+        /// </summary>
+        /// <returns>true/false</returns>
         public bool ShowSearchForm()
         {
             ClientLogger.Debug("Отображаем форму поиска");
@@ -344,10 +344,10 @@ namespace VALSANO.Web.SmartBudget.Settings
             MessageBox.Show("Не заданы условия поиска.", "Внимание", MessageBoxButtons.OK, MessageBoxIcon.Information);
             return false;
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Поиск данных для диалога поиска
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>True - есть такие строки</returns></span>
+        /// </summary>
+        /// <returns>True - есть такие строки</returns>
         public bool SearchData()
         {
             var sb = new System.Text.StringBuilder("");
@@ -446,13 +446,13 @@ namespace VALSANO.Web.SmartBudget.Settings
             return found;
         }
         #endregion
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Получение новых меток чеков (для выбраных элементов) для типа свойства REFER
         /// на основе данных до диалога выбора и результата диалога выбора
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><param name="newChecks">Новые выбранные элементы</param></span>
-        /// <span class="code-SummaryComment"><param name="remChecks">Элементы, для которых надо удалить строки с отметкой чека</param></span>
-        /// <span class="code-SummaryComment"><param name="addChecks">Элементы, для которых надо добавить строки с отметкой чека</param></span>
+        /// </summary>
+        /// <param name="newChecks">Новые выбранные элементы</param>
+        /// <param name="remChecks">Элементы, для которых надо удалить строки с отметкой чека</param>
+        /// <param name="addChecks">Элементы, для которых надо добавить строки с отметкой чека</param>
         private void GetSaveChecks(string[] newChecks, out string[] remChecks, out string[] addChecks)
         {
             // The removed and added keys are the two set differences against the stored selection.
@@ -469,9 +469,9 @@ namespace VALSANO.Web.SmartBudget.Settings
             addChecks = addList.ToArray();
             remChecks = remList.ToArray();
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Сохранениие через Web-сервис
-        /// <span class="code-SummaryComment"></summary></span>
+        /// </summary>
         public ServerResult SaveToWebService()
         {
             ClientLogger.Debug("Сохраняем данные типа REFER через Web сервис");
@@ -515,10 +515,10 @@ namespace VALSANO.Web.SmartBudget.Settings
                 return ServiceWrapper.GetResultObject(null, t);
             }
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод загрузки данных через Web-сервис (RefersService)
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>serverresult</returns></span>
+        /// </summary>
+        /// <returns>serverresult</returns>
         public override ServerResult GetFromWebService(KSSmartService service)
         {
             ClientLogger.Debug("Загружаем данные типа REFER через Web-сервис");
@@ -554,19 +554,19 @@ namespace VALSANO.Web.SmartBudget.Settings
         }
         #endregion
         #region IDocumentProperty интерфейс
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод сброса пользовательских настроек
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>ServerResult</returns></span>
+        /// </summary>
+        /// <returns>ServerResult</returns>
         public override ServerResult ResetUserProperty()
         {
             // REFER settings have no reset; callers get NotSupportedException instead of a result.
             throw new NotSupportedException("Сброс пользовательских настроек для данного типа не поддерживается.");
         }
-        /// <span class="code-SummaryComment"><summary></span>
+        /// <summary>
         /// Метод сброся всех настроек для данного документа
-        /// <span class="code-SummaryComment"></summary></span>
-        /// <span class="code-SummaryComment"><returns>ServerResult</returns></span>
+        /// </summary>
+        /// <returns>ServerResult</returns>
         public override ServerResult ResetAll()
         {
             throw new NotSupportedException("Сброс всех настроек для данного типа не поддерживается.");
