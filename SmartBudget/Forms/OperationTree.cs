@@ -236,13 +236,7 @@ namespace VALSANO.Web.SmartBudget.Forms
                 // Single quotes are doubled so the operation number stays inside the SQL string
                 // literal; for example O'1 is sent as 'O''1'.
                 string query = String.Format("exec SELECT_OPER_RELATION '{0}', 0", (m_operationNum ?? String.Empty).Replace("'", "''"));
-                ServerResult serverResult = CommonUtils.GetDataSet(query);
-                if (!serverResult.S)
-                {
-                    return serverResult;
-                }
-
-                return serverResult;
+                return CommonUtils.GetDataSet(query);
             }
             catch (Exception ex)
             {
