@@ -175,8 +175,10 @@ namespace Infragistics.Win.UltraWinTree
 
         public void Reposition(NodesCollection nodes, int index)
         {
+            bool active = IsSelected;
             Remove();
             nodes.Insert(Math.Min(index, nodes.Count), this);
+            Selected = active;
         }
 
         public void BringIntoView(bool top)

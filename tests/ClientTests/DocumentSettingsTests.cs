@@ -67,6 +67,12 @@ namespace VALSANO.Web.SmartBudget.Tests
         }
 
         [Fact]
+        public void DownAndUpMoveTheActiveOperation()
+        {
+            ClientProcess.Run(m_server, GetType(), nameof(DownAndUp));
+        }
+
+        [Fact]
         public void RefreshAndExportWaitForTheRunningWork()
         {
             ClientProcess.Run(m_server, GetType(), nameof(BusyWorkers));
@@ -375,6 +381,50 @@ namespace VALSANO.Web.SmartBudget.Tests
             }).ToArray());
             closed.ForEach(f => f.Dispose());
             Assert.Equal(new[] { "НЕ: 1" }, wrapped);
+        }
+
+        /// <summary>
+        /// Автомат операций платёжных поручений с двумя операциями (без сохранения): "Вниз" на первой, затем "Вверх" на
+        /// ней же - она остается активной, номера операций меняются местами, окно открыто
+        /// </summary>
+        private static void DownAndUp(FormMain main)
+        {
+            FormDocList list = OpenFromNavigator(main, "Платёжные поручения");
+            var closed = new List<Form>();
+            var orders = new List<string>();
+            void Move(FormDocumentSettingsOper f, string tool)
+            {
+                Tool(f, tool).PerformClick();
+                orders.Add(string.Join(",", Tree(f).Nodes.Cast<UltraTreeNode>().Select(n => n.Text)) + ": " + Tree(f).ActiveNode?.Text);
+            }
+            Modal(() => Tool(list, "Настройки").PerformClick(),
+                () => Ready<FormDocumentSettings>(f => Grid(f).Rows.Count == 2, f =>
+                {
+                    Grid(f).CurrentCell = Grid(f).Rows[1].Cells[0];
+                    Button(f, "Изменить").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 1, f => Tool(f, "Добавить объект").PerformClick()),
+                () => Ready<Form>(f => f.Text == "Справочник", f =>
+                {
+                    DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
+                    grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => "102".Equals(c.Value))).Cells[1];
+                    Button(f, "Выбрать").PerformClick();
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 2, f =>
+                {
+                    Tree(f).ActiveNode = Tree(f).Nodes[0];
+                    Move(f, "Вниз");
+                }),
+                () => Ready<FormDocumentSettingsOper>(f => true, f => Move(f, "Вверх")),
+                () => Ready<FormDocumentSettingsOper>(f => true, f => f.Close()),
+                () => Ready<Form>(IsMessage, f => { closed.Add(f); Button(f, "No").PerformClick(); }),
+                () => Ready<FormDocumentSettings>(f => true, f => f.Close()));
+            closed.ForEach(f => f.Dispose());
+            Assert.Equal(new[]
+            {
+                "1- 102 Перечисление налога,2- 101 Оплата поставщику: 2- 101 Оплата поставщику",
+                "1- 101 Оплата поставщику,2- 102 Перечисление налога: 1- 101 Оплата поставщику"
+            }, orders);
         }
 
         /// <summary>
