@@ -231,12 +231,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                     deleteEnabled = Tool(f, "Удалить объект").Enabled;
                     Tool(f, "Добавить объект").PerformClick();
                 }),
-                () => Ready<Form>(f => f.Text == "Справочник", f =>
-                {
-                    DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
-                    grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => "102".Equals(c.Value))).Cells[1];
-                    Button(f, "Выбрать").PerformClick();
-                }),
+                ChooseOperation("102"),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 2, f => Tool(f, "Добавить элемент условия").PerformClick()),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes[1].HasNodes, f => Tool(f, "Контроль автомата").PerformClick()),
                 () => Ready<Form>(IsMessage, f => { messages.Add(DialogText(f)); f.Close(); closed.Add(f); }),
@@ -349,12 +344,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                 return new Func<bool>[]
                 {
                     () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == count - 1, f => Tool(f, "Добавить объект").PerformClick()),
-                    () => Ready<Form>(f => f.Text == "Справочник", f =>
-                    {
-                        DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
-                        grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => code.Equals(c.Value))).Cells[1];
-                        Button(f, "Выбрать").PerformClick();
-                    })
+                    ChooseOperation(code)
                 };
             }
             Modal(() => Tool(list, "Настройки").PerformClick(), new Func<bool>[]
@@ -404,12 +394,7 @@ namespace VALSANO.Web.SmartBudget.Tests
                     Button(f, "Изменить").PerformClick();
                 }),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 1, f => Tool(f, "Добавить объект").PerformClick()),
-                () => Ready<Form>(f => f.Text == "Справочник", f =>
-                {
-                    DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
-                    grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => "102".Equals(c.Value))).Cells[1];
-                    Button(f, "Выбрать").PerformClick();
-                }),
+                ChooseOperation("102"),
                 () => Ready<FormDocumentSettingsOper>(f => Tree(f).Nodes.Count == 2, f =>
                 {
                     Tree(f).ActiveNode = Tree(f).Nodes[0];
@@ -583,6 +568,17 @@ namespace VALSANO.Web.SmartBudget.Tests
         private static string Checked(FormDocumentSettingsRefer form)
         {
             return string.Join(",", Refer(form).Rows.Where(r => r.Cells["CHECK"].Text == "True").Select(r => r.Cells["CODE"].Text));
+        }
+
+        /// <summary>Справочник операций: выбрать операцию с кодом code</summary>
+        private static Func<bool> ChooseOperation(string code)
+        {
+            return () => Ready<Form>(f => f.Text == "Справочник", f =>
+            {
+                DataGridView grid = Descendants(f).OfType<DataGridView>().Single();
+                grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => code.Equals(c.Value))).Cells[1];
+                Button(f, "Выбрать").PerformClick();
+            });
         }
 
         /// <summary>Окно сортировки: по убыванию кода</summary>
